@@ -1,0 +1,8 @@
+using Newtonsoft.Json;
+
+namespace TaltaTix.Hope.UserAuthentication
+{
+	public class GameDataEquipmentArmor : GameDataEquipment
+	{
+	}
+}

@@ -1,0 +1,8 @@
+namespace TaltaTix.SocialMedia
+{
+    public abstract class ShareContent
+    {
+        public string Title;
+        public string Desciption;
+    }
+}

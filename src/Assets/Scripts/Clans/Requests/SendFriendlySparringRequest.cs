@@ -1,0 +1,27 @@
+using TrueSync;
+using System;
+using UnityEngine;
+using TaltaTix.Backend;
+
+namespace TaltaTix.Hope.Clans.Requests
+{
+    public class SendFriendlySparringRequest : GameRequest
+    {
+        public override Type ModelDataType { get { return typeof(SendFriendlySparringRequestResponse); } }
+        public override string ActionName { get { return "send_friendly_sparring_request"; } }
+
+        public SendFriendlySparringRequest(Params args, Action<Response> response) : base(response)
+        {
+            Debug.Assert(!string.IsNullOrEmpty(args.PlayerID), "PlayerID cannot be null or empty");
+
+            AddParameter("player_id", args.PlayerID);
+            AddParameter("preset_id", args.PresetID.ToString());
+        }
+
+        public struct Params
+        {
+            public string PlayerID;
+            public int PresetID;
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace TaltaTix.DeviceManagement
+{
+	public abstract class BaseDeviceInfoProvider
+	{
+		public abstract string GetDeviceID();
+	}
+}

@@ -1,0 +1,8 @@
+using TaltaTix.Hope.UI.Common;
+
+public class ButtonPrivacy : HopeButton
+{
+    protected override void OnClicked()
+    {
+    }
+}

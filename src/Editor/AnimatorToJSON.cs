@@ -1,0 +1,7 @@
+using UnityEngine;
+using Newtonsoft.Json;
+
+public class AnimatorToJSON : MonoBehaviour
+{
+    public RuntimeAnimatorController animator;
+}

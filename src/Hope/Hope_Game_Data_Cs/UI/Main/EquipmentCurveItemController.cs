@@ -1,0 +1,7 @@
+using UnityEngine;
+
+using TaltaTix.Hope.UI.Common;
+
+public class EquipmentCurveItemController : CurveItemController<EquipmentHolder>
+{
+}

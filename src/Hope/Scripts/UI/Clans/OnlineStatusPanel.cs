@@ -1,0 +1,18 @@
+namespace TaltaTix.Hope.UI.Clans
+{
+    using UnityEngine;
+    using UnityEngine.UI;
+    using Utilities.Inspector;
+    using static Utilities.LocalizationManager;
+
+    public class OnlineStatusPanel : MonoBehaviour
+    {
+        [SerializeField, NotNull]
+        private Text onlineText;
+
+        public void UpdateOnlineStatus(int onlineCount, int totalCount)
+        {
+            this.onlineText.text = $"{onlineCount} {"clans/common/online-status-title".Get()}";
+        }
+    }
+}

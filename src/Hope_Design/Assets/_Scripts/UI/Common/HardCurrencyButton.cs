@@ -1,0 +1,43 @@
+using TaltaTix.Hope.PlayerManagement;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace TaltaTix.Hope.UI.Common
+{
+    public class HardCurrencyButton : HopeButton
+    {
+        [SerializeField]
+        private Text buttonText;
+
+        protected override void Start()
+        {
+            CurrentPlayer.Data.UserDataChanged += OnUserDataChanged;
+            buttonText.text = CurrentPlayer.Profile.HardCurrency.ToString("#,##0");
+        }
+
+        protected override void OnClicked()
+        {
+            HopeDialogHelper.ShowBankShop();
+        }
+
+        private void OnUserDataChanged()
+        {
+            OnHardCurrencyChanged(CurrentPlayer.Profile.HardCurrency);
+        }
+
+        private void OnHardCurrencyChanged(long amount)
+        {
+            buttonText.text = amount.ToString("#,##0");
+        }
+
+        protected override void OnDestroy()
+        {
+            base.OnDestroy();
+
+            if (CurrentPlayer.Exists)
+            {
+                CurrentPlayer.Data.UserDataChanged -= OnUserDataChanged;
+            }
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace TaltaTix.Backend
+{
+	public abstract class ResponseData
+	{
+		protected ResponseData() { }
+	}
+}

@@ -1,0 +1,6 @@
+namespace TrueSync {
+    
+    public interface IBodyConstraint {
+        void PostStep();
+    }
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+using UnityEngine.UI;
+using TaltaTix.Pooling;
+
+namespace TaltaTix.Hope.UI.Tutorial
+{
+    public class RectangularHighlighter : TutorialHighlighter
+    {
+    }
+}

@@ -1,0 +1,10 @@
+namespace TaltaTix.Hope.Battle.Timer
+{
+    public enum BattleTimerStateType
+    {
+        PreBattle,
+        NormalBattle,
+        Overtime,
+        PostBattle
+    }
+}

@@ -1,0 +1,7 @@
+namespace TaltaTix.Hope.Clans
+{
+    public interface IChatMessageListener
+    {
+        void OnChatMessage(ChatEvent chatMessage);
+    }
+}

@@ -1,0 +1,22 @@
+namespace TaltaTix.Hope.Clans.Tournament
+{
+    public enum TournamentPhase
+    {
+        None,
+        WaitingRegistration,
+        Registration,
+        WaitingTournament,
+        RoundBattle,
+        RoundProcessing,
+        TournamentEnd
+    }
+
+    public enum TournamentNotificationEvent
+    {
+        AboutToStart,
+        Started,
+        RoundAboutToEnd,
+        Ended,
+        RoundEnded
+    }
+}

@@ -1,0 +1,14 @@
+namespace TaltaTix.Hope.Leaderboard
+{
+    public enum LeaderboardDataType
+    {
+        Player,
+        Clan
+    }
+
+    public enum LeaderboardTabType
+    {
+        PVP,
+        Tournament
+    }
+}

@@ -1,0 +1,8 @@
+namespace TaltaTix.Hope.MainGameplay
+{
+    public enum AnimationLayer
+    {
+        Secondary,
+        Primary
+    }
+}

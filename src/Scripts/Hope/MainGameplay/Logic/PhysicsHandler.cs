@@ -1,0 +1,10 @@
+using System;
+
+namespace TrueSync.Physics2D
+{
+    [Flags]
+    public enum PhysicsLogicType
+    {
+        Explosion = 0x01
+    }
+}

@@ -1,0 +1,9 @@
+namespace TaltaTix.Hope.SettingsManagement
+{
+    public enum GraphicSettings
+    {
+        Low,
+        Medium,
+        High
+    }
+}

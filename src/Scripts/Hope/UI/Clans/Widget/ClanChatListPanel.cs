@@ -1,0 +1,10 @@
+namespace TaltaTix.Hope.UI.Clans
+{
+    public enum ChatAlignment
+    {
+        Left,
+        Middle,
+        Right,
+        Stretch,
+    }
+}

@@ -1,0 +1,7 @@
+namespace TaltaTix.Hope.UI.Common
+{
+    internal static class CommonUIConfig
+    {
+        public const string CurrencyFormat = "#,##0";
+    }
+}

@@ -1,0 +1,9 @@
+namespace TaltaTix.Hope.UI.Common
+{
+    public enum EquipmentStatType
+    {
+        Health,
+        Atk,
+        Def,
+    }
+}

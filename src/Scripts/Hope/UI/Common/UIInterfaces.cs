@@ -1,0 +1,7 @@
+namespace TaltaTix.Hope.UI.Common
+{
+    public interface IClosingValidatable
+    {
+        bool IsCloseAllowed();
+    }
+}

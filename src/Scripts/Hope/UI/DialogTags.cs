@@ -1,0 +1,7 @@
+namespace TaltaTix.Hope.UI
+{
+    public static class DialogTags
+    {
+        public const string Clan = "Clan";
+    }
+}

@@ -1,0 +1,8 @@
+namespace TaltaTix.Hope.UserAuthentication
+{
+    public enum ConditionTimeType
+    {
+        OnPrepareAttack,
+        OnHit
+    }
+}

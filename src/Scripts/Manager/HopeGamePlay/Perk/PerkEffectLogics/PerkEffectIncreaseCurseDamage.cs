@@ -1,0 +1,21 @@
+namespace TaltaTix.Hope.MainGameplay.Perk
+{
+    public class PerkEffectIncreaseCurseDamage : PerkEffectBase
+    {
+        public override ExecutionType Execution => ExecutionType.None;
+
+        protected override void OnActivated(PlayerPerk perk)
+        {
+            base.OnActivated(perk);
+            
+            perk.Controller.EffectValues.ModifyCurseDamageIncrease(perk.EquipmentPerkValue);
+        }
+
+        protected override void OnDeactivated(PlayerPerk perk)
+        {
+            base.OnDeactivated(perk);
+            
+            perk.Controller.EffectValues.ModifyCurseDamageIncrease(-perk.EquipmentPerkValue);
+        }
+    }
+}

@@ -1,0 +1,23 @@
+using TrueSync;
+
+namespace TaltaTix.Hope.MainGameplay.Perk
+{
+    public class PerkEffectIncreaseForwardMovementSpeed : PerkEffectBase
+    {
+        public override ExecutionType Execution => ExecutionType.None;
+
+        protected override void OnActivated(PlayerPerk perk)
+        {
+            base.OnActivated(perk);
+            
+            perk.Controller.EffectValues.ModifyExtraForwardMovementSpeed(perk.EquipmentPerkValue);
+        }
+
+        protected override void OnDeactivated(PlayerPerk perk)
+        {
+            base.OnDeactivated(perk);
+            
+            perk.Controller.EffectValues.ModifyExtraForwardMovementSpeed( - perk.EquipmentPerkValue);
+        }
+    }
+}

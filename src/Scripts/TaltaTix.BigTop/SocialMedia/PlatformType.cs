@@ -1,0 +1,9 @@
+namespace TaltaTix.SocialMedia
+{
+    public enum PlatformType {
+        Facebook,
+        Line,
+        Twitter,
+        HotNow
+    }
+}

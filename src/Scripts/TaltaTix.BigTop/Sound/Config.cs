@@ -1,0 +1,9 @@
+namespace TaltaTix.Sound.Config
+{
+    public enum MaxClipMode
+    {
+        StopOldest,
+        StopLatest,
+        DontPlay
+    }
+}

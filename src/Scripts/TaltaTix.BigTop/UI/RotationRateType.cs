@@ -1,0 +1,8 @@
+namespace TaltaTix.UI
+{
+    public enum RotationRateType
+    {
+        DegreesPerPixel,
+        RoundPerScreen,
+    }
+}

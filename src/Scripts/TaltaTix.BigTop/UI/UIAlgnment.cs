@@ -1,0 +1,10 @@
+namespace TaltaTix.UI
+{
+    public enum UIAlignment
+    {
+        Left,
+        Right,
+        Top,
+        Bottom
+    }
+}

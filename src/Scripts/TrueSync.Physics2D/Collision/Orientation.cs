@@ -1,0 +1,9 @@
+namespace TrueSync.Physics2D
+{
+    internal enum Orientation
+    {
+        CW,
+        CCW,
+        Collinear,
+    }
+}

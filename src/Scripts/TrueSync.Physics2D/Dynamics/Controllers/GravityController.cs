@@ -1,0 +1,8 @@
+namespace TrueSync.Physics2D
+{
+    public enum GravityType
+    {
+        Linear,
+        DistanceSquared
+    }
+}

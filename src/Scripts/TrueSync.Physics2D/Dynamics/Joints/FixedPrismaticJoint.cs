@@ -1,0 +1,10 @@
+namespace TrueSync.Physics2D
+{
+    public enum LimitState
+    {
+        Inactive,
+        AtLower,
+        AtUpper,
+        Equal,
+    }
+}

@@ -1,0 +1,11 @@
+using TaltaTix.Hope.Battle;
+using TrueSync;
+using UnityEngine;
+
+namespace TaltaTix.Hope.UI.BattleFlow.DebugUI
+{
+    public class BasePlayerDebugPanel : MonoBehaviour
+    {
+        
+    }
+}

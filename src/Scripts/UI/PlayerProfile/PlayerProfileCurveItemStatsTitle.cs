@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace TaltaTix.Hope.UI.PlayerProfile
+{
+	public class PlayerProfileCurveItemStatsTitle : MonoBehaviour
+	{
+	}
+}

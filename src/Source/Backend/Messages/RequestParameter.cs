@@ -1,0 +1,12 @@
+using Newtonsoft.Json;
+
+namespace TaltaTix.Backend
+{
+    [JsonObject(MemberSerialization.OptIn)]
+    public abstract class RequestParameter
+    {
+        protected RequestParameter()
+        {
+        }
+    }
+}

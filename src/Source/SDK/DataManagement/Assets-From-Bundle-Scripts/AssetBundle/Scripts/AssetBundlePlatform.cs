@@ -1,0 +1,13 @@
+namespace TaltaTix.AssetBundle
+{
+    public static class AssetBundlePlatform
+    {
+        public const string IOS = "ios";
+        public const string Android = "android";
+
+        public static string GetPlatformString()
+        {
+            return Android;
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace TaltaTix.Hope.UI.MainMenu
+{
+    public class NewsUINotification : BaseUINotification
+    {
+        public override int GetNotificationCount()
+        {
+            return 0;
+        }
+    }
+}
