@@ -357,10 +357,10 @@ namespace TaltaTix.Hope.Battle {
                         else if (animParams.IsBlocking) {
                             lastBlockStance = (CurrentState == AnimationState.DefensivePosture)
                                 ? AnimationState.DefensivePosture
-                                : AnimationState.StanceBlock;
+                                : AnimationState.Block;
 
                             animParams.Strength = (animParams.IsDefenseBreaking)
-                                ? HitStrength.BlockWithBreak
+                                ? HitStrength.BlockBreak
                                 : HitStrength.Block;
                         }
                     }

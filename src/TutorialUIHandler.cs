@@ -124,7 +124,7 @@ namespace TaltaTix.Hope.Tutorial
             }
         }
 
-        public void HideBlockInputObject(bool hide)
+        public void HideBlockInputObject(bool hide = true)
         {
             blockUIInputObject.gameObject.SetActive(!hide);
         }

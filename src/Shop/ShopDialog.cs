@@ -17,6 +17,7 @@ using TaltaTix.Log;
 using TaltaTix.Hope.Sound;
 using TaltaTix.Sound;
 using UnityEngine.UI;
+using AnalyticsEnum = TaltaTix.Hope.Analytics.AnalyticsEnum;
 
 namespace TaltaTix.Hope.UI.Shop{
     public class ShopDialog : BaseDialog

@@ -20,6 +20,7 @@ using TaltaTix.UserAccount;
 using TaltaTix.UserAuthentication;
 using TaltaTix.Hope.Sound;
 using TaltaTix.Sound;
+using AnalyticsEnum = TaltaTix.Hope.Analytics.AnalyticsEnum;
 
 namespace TaltaTix.Hope.UI.Shop
 {
@@ -276,7 +277,7 @@ namespace TaltaTix.Hope.UI.Shop
 
         private void OnCountdownTimeUpdated(TimeSpan countdownTime)
         {
-            resetTimerText.text = Utilities.TimeFormat.Format(countdownTime, Utilities.TimeFormat.Component.Auto, 2);
+            resetTimerText.text = TimeFormat.Format(countdownTime, TimeFormat.Component.Auto, 2);
         }
 
         private void OnCountdownTimeFinished()

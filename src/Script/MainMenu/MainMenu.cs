@@ -20,7 +20,7 @@ namespace TaltaTix.Hope.MainMenu {
 	using UI.Rank;
 	using UI.Shop;
 	using UnityEngine;
-	using Utilities;
+	using TaltaTix.Utilities;
 
 	public class MainMenu : MonoBehaviour {
 		private readonly Type[] ignorePageForwardDialogs = {

@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using TaltaTix.Hope.MainGameplay.Controller;
-using TaltaTix.Hope.MainGameplay.World;
 using TaltaTix.Hope.UserAuthentication;
 using TaltaTix.Sound;
 

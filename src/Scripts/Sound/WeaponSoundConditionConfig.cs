@@ -26,7 +26,7 @@ namespace TaltaTix.Hope.Sound
             }
             else
             {
-                return PlayerManager.CurrentPlayer.PresetManager.ActivePreset.WeaponType == this.WeaponType;
+                return PlayerManager.Instance.CurrentPlayer.PresetManager.ActivePreset.WeaponType == this.WeaponType;
             }
         }
     }

@@ -89,7 +89,7 @@ namespace TaltaTix.Hope.Tutorial
             }
         }
 
-        protected void HideBlackCurtain(bool hide)
+        protected void HideBlackCurtain(bool hide = true)
         {
             Image curtainImage = tutorialPanel.GetComponent<Image>();
             Debug.Assert(curtainImage != null, "Cannot find image in tutorial panel");

@@ -6,6 +6,7 @@ using TaltaTix.Hope.UserAuthentication;
 using TaltaTix.Log;
 using TaltaTix.Utilities;
 using UnityEngine;
+using GameAuthentication = TaltaTix.UserAuthentication.GameAuthentication<TaltaTix.Hope.UserAuthentication.PlayerData, TaltaTix.Hope.UserAuthentication.GameData>;
 
 namespace TaltaTix.Hope.Tutorial
 {

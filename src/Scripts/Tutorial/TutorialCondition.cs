@@ -31,33 +31,33 @@ namespace TaltaTix.Hope.Tutorial
             EnoughSoftCurrency = new TutorialCondition("enough_soft_currency",
                 () =>
                 {
-                    var playerCard = PlayerManager.CurrentPlayer.CardManager.Inventory.GetFirstUpgradeableCard();
+                    var playerCard = PlayerManager.Instance.CurrentPlayer.CardManager.Inventory.GetFirstUpgradeableCard();
                     if (playerCard == null)
                     {
                         return false;
                     }
-                    return PlayerManager.CurrentPlayer.Profile.SoftCurrency >=
+                    return PlayerManager.Instance.CurrentPlayer.Profile.SoftCurrency >=
                            playerCard.GetLevelByRarity().SoftCurrencyRequired;
                 }),
             HasUpgradableCard = new TutorialCondition("has_upgradable_card",
                 () =>
                 {
-                    return PlayerManager.CurrentPlayer.CardManager.Inventory.GetFirstUpgradeableCard() != null;
+                    return PlayerManager.Instance.CurrentPlayer.CardManager.Inventory.GetFirstUpgradeableCard() != null;
                 }),
 
             RankedUp = new TutorialCondition("ranked_up", () =>
             {
-                return PlayerManager.CurrentPlayer.Profile.GetPVPRank().Rank > 1;
+                return PlayerManager.Instance.CurrentPlayer.Profile.GetPVPRank().Rank > 1;
             }),
 
             NewWeaponType = new TutorialCondition("new_weapon_type", () =>
             {
-                return PlayerManager.CurrentPlayer.PresetManager.IsNewWeaponPreset(WeaponType.SwordAndShield);
+                return PlayerManager.Instance.CurrentPlayer.PresetManager.IsNewWeaponPreset(WeaponType.SwordAndShield);
             }),
 
             ClanUnlock = new TutorialCondition("clan_unlock", () =>
             {
-                return PlayerManager.CurrentPlayer.Profile.Level >=
+                return PlayerManager.Instance.CurrentPlayer.Profile.Level >=
                        GameAuthentication<PlayerData, GameData>.Instance.GameData.GameConfig.ClanUnlockLevel;
             }),
 
@@ -76,7 +76,7 @@ namespace TaltaTix.Hope.Tutorial
                 }),
             CharacterComplete = new TutorialCondition("create_character_complete", () =>
             {
-                return PlayerManager.CurrentPlayer.Profile.CharacterCreated;
+                return PlayerManager.Instance.CurrentPlayer.Profile.CharacterCreated;
             });
     }
 }

@@ -26,7 +26,7 @@ namespace TaltaTix.Hope.Tutorial
         {
             yield return RecoverInventoryDialog();
             var equipmentDialog = MonoSingleton<DialogManager>.Instance.Factory.Create<EquipmentDialog>();
-            equipmentDialog.SetPresetID(PlayerManager.CurrentPlayer.PresetManager.ActivePresetID);
+            equipmentDialog.SetPresetID(PlayerManager.Instance.CurrentPlayer.PresetManager.ActivePresetID);
             equipmentDialog.SetEquipmentTab(TaltaTix.Hope.UserAuthentication.EquipmentSlotType.Weapon);
             MonoSingleton<DialogManager>.Instance.ShowDialog(equipmentDialog);
             yield return null;
@@ -39,7 +39,7 @@ namespace TaltaTix.Hope.Tutorial
             var equipmentHolder = equipmentDialog.GetEquipmentHolderById(equipmentId);
             var equipmentInfoDialog = MonoSingleton<DialogManager>.Instance.Factory.Create<EquipmentInfoDialog>();
             equipmentInfoDialog.SetEquipmentInfo(equipmentHolder.PlayerEquipment,
-                PlayerManager.CurrentPlayer.PresetManager.ActivePresetID);
+                PlayerManager.Instance.CurrentPlayer.PresetManager.ActivePresetID);
             MonoSingleton<DialogManager>.Instance.ShowDialog(equipmentInfoDialog);
             yield return null;
         }

@@ -7,7 +7,7 @@ namespace TaltaTix.Hope.Tutorial
 {
     public class CreateTutorialSet : GameRequest
     {
-        public CreateTutorialSet(string playerId, string setId, Action<Response> response) : base(response)
+        public CreateTutorialSet(string playerId, string setId, Action<Response> response = null) : base(response)
         {
             Debug.Assert(!string.IsNullOrEmpty(playerId), "PlayerId must be set!");
             Debug.Assert(!string.IsNullOrEmpty(setId), "SetID must be set!");
@@ -25,7 +25,7 @@ namespace TaltaTix.Hope.Tutorial
 
     public class SaveTutorialCheckpoint : GameRequest
     {
-        public SaveTutorialCheckpoint(string playerId, string setId, string checkpointId, Action<Response> response):
+        public SaveTutorialCheckpoint(string playerId, string setId, string checkpointId, Action<Response> response = null):
             base(response)
         {
             Debug.Assert(!string.IsNullOrEmpty(playerId), "PlayerId must be set!");

@@ -21,7 +21,7 @@ namespace TaltaTix.UI
         public void StartCountdown(DateTime endTime)
         {
             // Compute timespan from endTime
-            float serverTime = BackendService.Instance.ServerTime;
+            long serverTime = BackendService.Instance.ServerTime;
             DateTime currentTime = TimeManager.ConvertTimestampToDateTime(serverTime);
             TimeSpan timeSpan = endTime - currentTime;
 

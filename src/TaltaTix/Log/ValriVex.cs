@@ -6,6 +6,7 @@ using TaltaTix.Email;
 using TaltaTix.IO;
 using TaltaTix.Utilities;
 using UnityEngine;
+using Debug = UnityEngine.Debug;
 
 namespace TaltaTix.Log
 {

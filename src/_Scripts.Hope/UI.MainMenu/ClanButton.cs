@@ -1,3 +1,4 @@
+using GameAuthentication = TaltaTix.UserAuthentication.GameAuthentication<TaltaTix.Hope.UserAuthentication.PlayerData, TaltaTix.Hope.UserAuthentication.GameData>;
 namespace TaltaTix.Hope.UI.MainMenu
 {
     using TaltaTix.Dialog;

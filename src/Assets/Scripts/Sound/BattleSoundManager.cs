@@ -48,7 +48,7 @@ namespace TaltaTix.Hope.Sound
         public void OnOvertimeStarted()
         {
             Singleton<SoundManager>.Instance.Stop(SoundTypeID.Music, false, 0f);
-            playingMusicID = Singleton<SoundManager>.Instance.Play(SoundIDs.Overtime.Path, isLooping: false, 1);
+            playingMusicID = Singleton<SoundManager>.Instance.Play(SoundIDs.Overtime.Path, isLoop: false, 1);
         }
 
         public void FadeMusicVolume()
@@ -61,24 +61,24 @@ namespace TaltaTix.Hope.Sound
 
         public void StopPlayingMusic()
         {
-            Singleton<SoundManager>.Instance.Stop(playingMusicID, shouldFade: true, SoundFadeVolume.BattleConfig.FadingTime);
+            Singleton<SoundManager>.Instance.Stop(playingMusicID, isFadeOut: true, SoundFadeVolume.BattleConfig.FadingTime);
         }
 
         public void StopPlayingAmbience()
         {
-            Singleton<SoundManager>.Instance.Stop(playingAmbienceID, shouldFade: true, SoundFadeVolume.BattleConfig.FadingTime);
+            Singleton<SoundManager>.Instance.Stop(playingAmbienceID, isFadeOut: true, SoundFadeVolume.BattleConfig.FadingTime);
         }
 
         public void PlayMusic()
         {
             playingMusicID = Singleton<SoundManager>.Instance.Play(GetSound(SoundIDs.SceneMusic, null),
-                isLooping: true);
+                isLoop: true);
         }
 
         public void PlayAmbience()
         {
             playingAmbienceID = Singleton<SoundManager>.Instance.Play(GetSound(SoundIDs.Ambience, null),
-                isLooping: true);
+                isLoop: true);
         }
 
         public HashSet<SoundIDs> GetSoundIDsFromMoveCurveStates(List<MoveCurveState> moveCurveStates)

@@ -1,6 +1,6 @@
 using TaltaTix.Hope.MainGameplay.Controller;
 using TaltaTix.Hope.MainGameplay.Manager;
-using TaltaTix.Hope.UserAuthentication.PVPRank;
+using static TaltaTix.Hope.UserAuthentication.PVPRank;
 using TaltaTix.Utilities;
 using UnityEngine;
 

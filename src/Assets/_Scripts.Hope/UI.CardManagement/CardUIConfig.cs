@@ -44,7 +44,7 @@ namespace TaltaTix.Hope.UI.CardManagement
 
         public Sprite GetEmptyCardSprite(CardSpriteSize spriteSize)
         {
-            return (spriteSize == CardSpriteSize.regular) ? regularSizeEmptyCardSprite : largeSizeEmptyCardSprite;
+            return (spriteSize == CardSpriteSize.Regular) ? regularSizeEmptyCardSprite : largeSizeEmptyCardSprite;
         }
 
         public Sprite GetCardTypeIcon(WeaponType weaponType)

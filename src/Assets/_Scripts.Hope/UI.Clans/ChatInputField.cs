@@ -1,3 +1,4 @@
+using GameAuthentication = TaltaTix.UserAuthentication.GameAuthentication<TaltaTix.Hope.UserAuthentication.PlayerData, TaltaTix.Hope.UserAuthentication.GameData>;
 namespace TaltaTix.Hope.UI.Clans
 {
     using System;
@@ -25,7 +26,7 @@ namespace TaltaTix.Hope.UI.Clans
 
         protected override void Start()
         {
-            characterLimit = Hope.UserAuthentication.GameAuthentication.Instance.GameData.GameConfig.ChatMessageMaxCharacters;
+            characterLimit = GameAuthentication.Instance.GameData.GameConfig.ChatMessageMaxCharacters;
             interactable = true;
 
             onEndEdit.AddListener(OnInputFinished);

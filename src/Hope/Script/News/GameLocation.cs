@@ -1,5 +1,5 @@
 namespace TaltaTix.Hope.News {
-	using Utilities;
+	using TaltaTix.Utilities;
 
 	public class GameLocation : TAStringEnum<GameLocation> {
 		public static readonly GameLocation None = new GameLocation("none");

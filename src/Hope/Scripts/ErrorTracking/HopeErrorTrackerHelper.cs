@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using TaltaTix.ErrorTracker;
-using TaltaTix.Hope.SceneManagement;
 using TrueSync;
 
 namespace TaltaTix.Hope.ErrorTracking

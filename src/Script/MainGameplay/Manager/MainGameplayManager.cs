@@ -21,7 +21,7 @@ using TaltaTix.Hope.Sound;
 using TaltaTix.Hope.Tournament;
 using TaltaTix.Hope.UI.BattleFlow.Battle;
 using TaltaTix.Hope.UserAuthentication;
-using TaltaTix.Hope.UserAuthentication.PVPRank;
+using static TaltaTix.Hope.UserAuthentication.PVPRank;
 using TaltaTix.Hope.Utilities;
 using TaltaTix.Sound;
 using TaltaTix.Sound.Enum;

@@ -28,7 +28,7 @@ namespace TaltaTix.Hope.Tutorial
                 var inventory = MonoSingleton<DialogManager>.Instance.Factory.Create<InventoryDialog>();
                 MonoSingleton<DialogManager>.Instance.ShowDialog(inventory);
                 cardInventory = MonoSingleton<DialogManager>.Instance.Factory.Create<CardInventoryDialog>();
-                cardInventory.Init(PlayerManager.CurrentPlayer.PresetManager.ActivePresetID);
+                cardInventory.Init(PlayerManager.Instance.CurrentPlayer.PresetManager.ActivePresetID);
                 yield return new ShowAndWaitDialogOpened(cardInventory);
             }
             yield return new UnityEngine.WaitUntil(()=>{ return this.tutorialEventHandler.UIHandler.CurrentShowingDialog as CardInventoryDialog; });
@@ -39,7 +39,7 @@ namespace TaltaTix.Hope.Tutorial
 
         IEnumerator ExplainSelectUpgradeableCard()
         {
-            var playerCard = PlayerManager.CurrentPlayer.CardManager.Inventory.GetFirstUpgradeableCard();
+            var playerCard = PlayerManager.Instance.CurrentPlayer.CardManager.Inventory.GetFirstUpgradeableCard();
             UnityEngine.Debug.Assert(playerCard != null, "Player must have upgradeable card");
             var cardHolder = this.cardInventory.GetCardHolderByID(playerCard.GameDataID);
             

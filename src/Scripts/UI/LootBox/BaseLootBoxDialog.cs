@@ -12,6 +12,7 @@ using TaltaTix.UserAuthentication;
 using TaltaTix.Utilities;
 using TaltaTix.Utilities.Inspector;
 using UnityEngine;
+using AnalyticsEnum = TaltaTix.Hope.Analytics.AnalyticsEnum;
 
 namespace TaltaTix.Hope.UI.LootBox
 {
@@ -34,7 +35,7 @@ namespace TaltaTix.Hope.UI.LootBox
                 int maxLevel = Singleton<GameAuthentication<PlayerData, GameData>>.Instance.GameData.InventorySlots.Length - 1;
                 if (currentLevel == maxLevel)
                 {
-                    HopeDialogHelper.ShowConfirmation("inventory/max-upgrade-slot/title".Get(), "inventory/max-upgrade-slot/message".Get());
+                    HopeDialogHelper.ShowMessage("inventory/max-upgrade-slot/title".Get(), "inventory/max-upgrade-slot/message".Get(), null);
                     return false;
                 }
                 GameDataInventorySlot gameDataInventorySlot = Singleton<GameAuthentication<PlayerData, GameData>>.Instance.GameData.InventorySlots[currentLevel];
@@ -45,9 +46,9 @@ namespace TaltaTix.Hope.UI.LootBox
                 {
                     if (result)
                     {
-                        if (!CurrentPlayer.Player.IsEnoughCurrency(buyPrice))
+                        if (!CurrentPlayer.Player.IsEnoughCurrency(buyPrice, CurrencyID.HardCurrency))
                         {
-                            HopeDialogHelper.ShowCurrencyNotEnough(AnalyticsEnum.PurchaseType.UpgradeInventory, buyPrice: buyPrice);
+                            HopeDialogHelper.ShowCurrencyNotEnough(AnalyticsEnum.PurchaseType.UpgradeInventory, null, buyPrice, CurrencyID.HardCurrency);
                         }
                         else
                         {
@@ -62,7 +63,7 @@ namespace TaltaTix.Hope.UI.LootBox
                         }
                     }
                 });
-                confirmationDialog.SetShowCurrency(buyPrice);
+                confirmationDialog.SetShowCurrency(buyPrice, CurrencyID.HardCurrency);
                 return false;
             }
 

@@ -196,7 +196,7 @@ namespace TaltaTix.Hope.UI.News
             return NewsManager.Instance.HasPopupNews()
                     && !IsOpenedToday()
                     && TutorialManager.Instance.Checkpoint == TutorialCheckpoint.None
-                    && PlayerManager.CurrentPlayer.Profile.GetPVPRank().Rank >= Singleton<GameAuthentication<PlayerData, GameData>>.Instance.GameData.GameConfig.NewsPopupPVPRank;
+                    && PlayerManager.Instance.CurrentPlayer.Profile.GetPVPRank().Rank >= Singleton<GameAuthentication<PlayerData, GameData>>.Instance.GameData.GameConfig.NewsPopupPVPRank;
 
         }
 

@@ -48,7 +48,7 @@ namespace TaltaTix.Hope.UI.PlayerProfile
 			for (int i = 0; i < size; i++)
 			{
 				CardHolder cardHolder = holders[i];
-				cardHolder.SetCard(cards[i],useStatsLine:true);
+				cardHolder.SetCard(cards[i]);
 				cardHolder.HideCardDetail();
 			}
 		}

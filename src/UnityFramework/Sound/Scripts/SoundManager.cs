@@ -105,13 +105,13 @@ public class SoundManager : Singleton<SoundManager>
 		return group;
 	}
 
-	public int Play(SoundReference sound, bool isLoop, float volumeMultiplier = 1)
+	public int Play(SoundReference sound, bool isLoop = false, float volumeMultiplier = 1)
 	{
 		return SafeInvoke.InvokeWithResult(
 			() => Play(sound, isLoop, volumeMultiplier, null), 0);
 	}
 
-	public int Play(string soundPath, bool isLoop, float volumeMultiplier = 1)
+	public int Play(string soundPath, bool isLoop = false, float volumeMultiplier = 1)
 	{
 		return SafeInvoke.InvokeWithResult(() =>
 		{
@@ -163,7 +163,7 @@ public class SoundManager : Singleton<SoundManager>
 		SafeInvoke.Invoke(() => player.Stop(playID, isFadeOut, fadingTime));
 	}
 
-	public void FadeVolume(int playID, float volumeMultiplier, float time, Action callback)
+	public void FadeVolume(int playID, float volumeMultiplier, float time, Action callback = null)
 	{
 		player.FadeVolume(playID, volumeMultiplier, time, callback);
 	}

@@ -36,7 +36,7 @@ namespace TaltaTix.Hope.Purchase
                 }
                 else
                 {
-                    ValriVex.LogError(Log.LogChannel.InAppPurchase, "Purchase failed: Code:{0} | Message:{1}", result.errorReason, result.errorMessage);
+                    ValriVex.LogError(Log.LogChannel.InAppPurchase, string.Format("Purchase failed: Code:{0} | Message:{1}", result.errorReason, result.errorMessage));
                     iapDialog.ShowErrorPopup();
                 }
             }
@@ -83,7 +83,7 @@ namespace TaltaTix.Hope.Purchase
             }
             else
             {
-                ValriVex.LogError(Log.LogChannel.InAppPurchase, "Invalid product type given {0}", product.Location);
+                ValriVex.LogError(Log.LogChannel.InAppPurchase, string.Format("Invalid product type given {0}", product.Location));
                 dialog.ShowErrorPopup();
             }
 

@@ -165,7 +165,7 @@ namespace TaltaTix.UI.CardManagement
             this.name = this.gameDataCardToDisplay.ID;
         }
 
-        public void Init(PlayerCard playerCard, GameDataCard gameDataCard, bool canPurchase, Action buyButtonCallback)
+        public void Init(PlayerCard playerCard, GameDataCard gameDataCard, bool canPurchase, Action buyButtonCallback = null)
         {
             Debug.Assert(playerCard != null || gameDataCard != null, "PlayerCard and GameDataCard cannot be null at the same time");
 
@@ -347,7 +347,7 @@ namespace TaltaTix.UI.CardManagement
             if (this.playerCard != null)
             {
                 cardLevel = this.playerCard.Level;
-                this.cardHolder.SetCard(playerCard, showAmountNumber: false);
+                this.cardHolder.SetCard(playerCard);
                 this.cardHolder.HideNewIcon();
             }
             else

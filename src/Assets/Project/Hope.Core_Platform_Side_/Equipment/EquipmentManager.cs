@@ -176,7 +176,7 @@ namespace TaltaTix.Hope.EquipmentManagement
             return !equipment.IsLocked && !IsInAnyPreset(equipment);
         }
 
-        public void MarkEquipmentsSeen(IEnumerable<PlayerEquipment> equipments, Action<bool> callback)
+        public void MarkEquipmentsSeen(IEnumerable<PlayerEquipment> equipments, Action<bool> callback = null)
         {
             List<string> equipmentIDsToMarkSeen = new List<string>();
             List<EquipmentSlotType> affectedSlotTypes = new List<EquipmentSlotType>();

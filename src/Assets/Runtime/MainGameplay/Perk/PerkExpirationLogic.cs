@@ -147,7 +147,7 @@ namespace TaltaTix.Hope.MainGameplay.Perk
 
 		public override bool IsExpired(PlayerPerk perk)
 		{
-			Debug.Assert(perk.ConditionTrigger == PerkConditionLogicBase.TriggerType.OnStart || perk.ConditionTrigger == PerkConditionLogicBase.TriggerType.Update);
+			Debug.Assert(perk.ConditionTrigger == PerkConditionLogicBase.TriggerType.Start || perk.ConditionTrigger == PerkConditionLogicBase.TriggerType.Update);
 			return !perk.IsConditionValid();
 		}
 	}

@@ -118,7 +118,7 @@ namespace TaltaTix.Hope.MainGameplay.Perk
 
 		public void OnStart()
 		{
-			if (ConditionTrigger == PerkConditionLogicBase.TriggerType.OnStart)
+			if (ConditionTrigger == PerkConditionLogicBase.TriggerType.Start)
 			{
 				if (IsConditionValid())
 				{

@@ -35,7 +35,7 @@ namespace TaltaTix.Backend.TCP
             this.eventCallback = callback;
             this.connection = connection;
             this.keepAliveWatch = new Stopwatch();
-            this.keepAliveMessage = new KeepAlive(connection.Type);
+            this.keepAliveMessage = new KeepAlive(connection.Type, null);
         }
 
         public void Connect(string host, int port)

@@ -1,11 +1,7 @@
 using System.Collections.Generic;
 using Newtonsoft.Json;
 using TaltaTix.Hope.Battle;
-using TaltaTix.Hope.Inventory.Managers;
-using TaltaTix.Hope.Inventory.Model;
 using TaltaTix.Hope.MainGameplay.Manager;
-using TaltaTix.Hope.Quests.Managers;
-using TaltaTix.Hope.Quests.Requests;
 using TaltaTix.Hope.UserAuthentication;
 using TaltaTix.UserAuthentication;
 using TaltaTix.IO;

@@ -6,27 +6,11 @@ using TaltaTix.Analytics;
 using TaltaTix.UserAuthentication;
 
 using TaltaTix.Hope.Battle;
-using TaltaTix.Hope.Cards.Models;
-using TaltaTix.Hope.Graphics;
 using TaltaTix.Hope.MainMenu;
 using TaltaTix.Hope.MainGameplay;
 using TaltaTix.Hope.MainGameplay.Manager;
-using TaltaTix.Hope.Player;
 using TaltaTix.Hope.PlayerManagement;
-using TaltaTix.Hope.Quests.Managers;
-using TaltaTix.Hope.Quests.Requests;
 using TaltaTix.Hope.UserAuthentication;
-using TaltaTix.Hope.Quests.Models;
-using TaltaTix.Hope.Inventory;
-using TaltaTix.Hope.Inventory.Model;
-using TaltaTix.Hope.Inventory.Managers;
-using TaltaTix.Hope.Coliseum;
-using TaltaTix.Hope.Coliseum.Model;
-using TaltaTix.Hope.ClanManagement.Services;
-using TaltaTix.Hope.ClanManagement;
-using TaltaTix.Hope.VIP;
-using TaltaTix.Hope.VIP.Managers;
-using TaltaTix.Hope.News.Managers;
 
 namespace TaltaTix.Hope.Analytics
 {

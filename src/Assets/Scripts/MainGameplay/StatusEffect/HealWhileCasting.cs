@@ -25,7 +25,7 @@ namespace TaltaTix.Hope.MainGameplay.PlayerStatusEffect
 
     protected override void PerformLogic()
     {
-      HealPlayer(healPercent, fromStatusEffect: true);
+      HealPlayer(healPercent, checkMaxHP: true);
     }
   }
 }

@@ -83,7 +83,7 @@ namespace TaltaTix.Hope.UI.Tutorial
             return arrowDummy ? arrowDummy.transform : null;
         }
 
-        public void SetArrow(Transform gameObject, float xOffset, float yOffset, float rotationDegree)
+        public void SetArrow(Transform gameObject, float xOffset, float yOffset, float rotationDegree = 0f)
         {
             arrow.gameObject.SetActive(true);
             RectTransform rect = gameObject.GetComponent<RectTransform>();

@@ -5,6 +5,7 @@ using TaltaTix.Hope.CardManagement;
 using TaltaTix.Hope.PlayerManagement;
 using TaltaTix.Hope.Sound;
 using TaltaTix.Hope.UI.Common;
+using TaltaTix.Hope.UserAuthentication;
 using UnityEngine;
 
 namespace TaltaTix.UI.CardManagement

@@ -31,7 +31,7 @@ namespace TaltaTix.UI.CardManagement
             isInitialzed = true;
         }
 
-        public void Hide(bool hide)
+        public void Hide(bool hide = true)
         {
             gameObject.SetActive(!hide);            
         }

@@ -150,7 +150,7 @@ namespace TaltaTix.Hope.PresetManagement
 			presetInfos.Add(presetInfo.ID, presetInfo);
 		}
 
-		public void PopulatePresets(int presetID, int? sourcePresetID)
+		public void PopulatePresets(int presetID, int? sourcePresetID = null)
 		{
 			bool needCopy = sourcePresetID.HasValue && presetID != sourcePresetID.GetValueOrDefault();
 			PresetInfo info = GetPresetInfo(presetID);

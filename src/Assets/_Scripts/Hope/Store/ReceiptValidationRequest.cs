@@ -8,7 +8,7 @@ namespace TaltaTix.Hope.Purchase
 {
     internal class ReceiptValidationRequest : GameRequest
     {
-        public ReceiptValidationRequest(Action<Response> response) : base(response) { }
+        public ReceiptValidationRequest(Action<Response> response = null) : base(response) { }
 
         public override ConnectionType ConnectionType
         {

@@ -1,4 +1,3 @@
-using PolyAndCode.UI;
 using System.Collections.Generic;
 using System.Linq;
 using System;

@@ -1,4 +1,3 @@
-using ModestTree;
 using System;
 using System.Collections.Generic;
 using System.Linq;

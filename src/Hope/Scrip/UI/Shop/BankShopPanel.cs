@@ -18,6 +18,7 @@ using TaltaTix.UserAuthentication;
 using TaltaTix.Utilities;
 using UnityEngine;
 using UnityEngine.UI;
+using AnalyticsEnum = TaltaTix.Hope.Analytics.AnalyticsEnum;
 
 namespace TaltaTix.Hope.UI.Shop
 {

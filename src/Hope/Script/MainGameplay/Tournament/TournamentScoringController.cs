@@ -6,6 +6,7 @@ namespace TaltaTix.Hope.MainGameplay.Tournament {
 	using Manager;
 	using ScoringHandlers;
 	using Utilities;
+	using TaltaTix.Utilities;
 
 	public class TournamentScoringController {
 		private bool isActive;

@@ -8,6 +8,7 @@ namespace TaltaTix.Hope.MainGameplay.Tournament {
 	using TrueSync;
 	using UserAuthentication;
 	using Utilities;
+	using TaltaTix.Utilities;
 
 	public class TournamentSpecialModeController {
 		private bool isActive;

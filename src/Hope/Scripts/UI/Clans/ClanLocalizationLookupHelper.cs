@@ -2,7 +2,7 @@ namespace TaltaTix.Hope.UI.Clans
 {
     using System.Collections.Generic;
     using Hope.Clans;
-    using static Utilities.LocalizationManager;
+    using static TaltaTix.Localization.LocalizationManager;
 
     public static class ClanLocalizationLookupHelper
     {

@@ -3,7 +3,7 @@ namespace TaltaTix.Hope.UI.Clans
     using UnityEngine;
     using UnityEngine.UI;
     using Utilities.Inspector;
-    using static Utilities.LocalizationManager;
+    using static TaltaTix.Localization.LocalizationManager;
 
     public class OnlineStatusPanel : MonoBehaviour
     {

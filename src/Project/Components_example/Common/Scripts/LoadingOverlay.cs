@@ -37,7 +37,7 @@ namespace TaltaTix.Hope.UI.Common
         /// <returns>Loading overlay.</returns>
         /// <param name="transparent">If set to <c>true</c> transparent.</param>
         /// <param name="parent">No rule set shows main overlay.</param>
-        public static LoadingOverlay ShowLoading(bool transparent, Transform parent = null)
+        public static LoadingOverlay ShowLoading(bool transparent = false, Transform parent = null)
         {
             LoadingOverlay loaingOverlayHolder = null;
 

@@ -99,7 +99,7 @@ namespace TaltaTix.Hope.UserAuthentication
 
         public Sprite GetItemSprite(bool isLarge = false)
         {
-            return GetGameData().GetItemSprite(isLarge ? CardSpriteSize.Large : CardSpriteSize.Small);
+            return GetGameData().GetItemSprite(isLarge ? CardSpriteSize.Large : CardSpriteSize.Regular);
         }
 
         public bool IsCard()

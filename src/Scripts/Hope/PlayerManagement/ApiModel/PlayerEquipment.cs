@@ -66,7 +66,7 @@ namespace TaltaTix.Hope.UserAuthentication
             Stats = stats;
         }
 
-        public void SetIsLocked(bool isLocked, bool saved)
+        public void SetIsLocked(bool isLocked, bool saved = true)
         {
             if (!IsLockStateDirty)
                 originalIsLocked = IsLocked;

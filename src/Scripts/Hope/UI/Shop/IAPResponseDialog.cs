@@ -52,7 +52,7 @@ namespace TaltaTix.Hope.UI.Shop
 			SetNPC(UserAuthentication.NPC.Commander.GetNPCData(), false);
 			var popup = Instantiate(shopReceiveCurrencyPrefab);
 			var rewardData = JsonConvert.DeserializeObject<ProductReward>(product.Payload);
-			popup.InitHardCurrency(product, "iap/response-dialog/receive-gems".Get(),Singleton<ResourceManager>.Instance.LoadAsset<Sprite>(rewardData.IconPath));
+			popup.InitHardCurrency(product, "iap/response-dialog/receive-gems".Get(),Singleton<ResourceManager>.Instance.LoadAsset<Sprite>(rewardData.IconPath), null);
 			AddPopup(popup, popupContent);
 
 			Singleton<SoundManager>.Instance.Play(SoundIDs.GainHardCurrency.Path);

@@ -38,7 +38,7 @@ namespace TaltaTix.Hope.UI.Shop
 			typeText.text = card.GetGameData().CardType.GetName();
 
 			cardHolder = Instantiate(cardHolderPrefab, cardContainer);
-            cardHolder.SetCard(card, showDecrement:false);
+            cardHolder.SetCard(card);
 
             okButton.ButtonClicked += OnOkClicked;
         }

@@ -9,7 +9,6 @@ using TaltaTix.Hope.PlayerManagement;
 using TaltaTix.Hope.Shop;
 using TaltaTix.Hope.UI.Shop;
 using TaltaTix.Hope.UserAuthentication;
-using TaltaTix.Hope.UserAuthentication.Contract;
 using TaltaTix.Hope.Utilities;
 using TaltaTix.Store.Model;
 using TaltaTix.Utilities;

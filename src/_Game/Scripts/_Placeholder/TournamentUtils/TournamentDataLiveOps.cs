@@ -7,7 +7,7 @@ using TaltaTix.Hope.Battle;
 using TaltaTix.Hope.PlayerManagement;
 using TaltaTix.Hope.TranslateUtils.ScriptedTranslate;
 using TaltaTix.Hope.UserAuthentication;
-using TaltaTix.Hope.UserAuthentication.PVPRank;
+using static TaltaTix.Hope.UserAuthentication.PVPRank;
 using TaltaTix.UserAuthentication;
 using TaltaTix.Utilities;
 using UnityEngine;
@@ -180,7 +180,7 @@ namespace TaltaTix.Hope.Clans.Tournament
 
         private TournamentRewardInfo GetRewardInfo(TournamentRoundRewardLiveOps data)
         {
-            string rank = PlayerManagement.CurrentPlayer.Profile.GetPVPRank().Rank;
+            int rank = PlayerManagement.CurrentPlayer.Profile.GetPVPRank().Rank;
             GameDataLootbox lootBox = GameAuthentication<PlayerData, GameData>.Instance.GameData
                                                                               .GetGameDataLootBoxByCategoryAndRank(
                                                                                    LootBoxCategory.Tournament,
@@ -191,7 +191,7 @@ namespace TaltaTix.Hope.Clans.Tournament
 
         private TournamentRewardInfo GetRewardInfo(TournamentEndRewardLiveOps data)
         {
-            string rank = PlayerManagement.CurrentPlayer.Profile.GetPVPRank().Rank;
+            int rank = PlayerManagement.CurrentPlayer.Profile.GetPVPRank().Rank;
             GameDataLootbox lootBox = GameAuthentication<PlayerData, GameData>.Instance.GameData
                                                                               .GetGameDataLootBoxByCategoryAndRank(
                                                                                    LootBoxCategory.Tournament,

@@ -278,7 +278,7 @@ namespace TaltaTix.Hope.Battle
             SetMatchmakingData(data);
             SetLocalBattleData(new PlayerBattleData(data.PlayerData));
             SetRemoteBattleData(new PlayerBattleData(data.OpponentData));
-            Singleton<Sound.SoundManager>.Instance.Stop(Sound.Enum.SoundGroupID.Background, false, 0f);
+            Singleton<TaltaTix.Sound.SoundManager>.Instance.Stop(TaltaTix.Sound.Enum.SoundGroupID.Background, false, 0f);
         }
 
         public PVPRank GetMinPVPRank()

@@ -448,7 +448,7 @@ namespace TaltaTix.Hope.UI.LootBox
         private void OpenCardInfo()
         {
             var dialog = MonoSingleton<DialogManager>.Instance.Factory.Create<CardInfoDialog>();
-            dialog.Init(PlayerCard, PlayerCard.GetGameData());
+            dialog.Init(PlayerCard, PlayerCard.GetGameData(), false, null);
             dialog.SetShowBottomBar(false);
             MonoSingleton<DialogManager>.Instance.ShowDialog(dialog);
         }

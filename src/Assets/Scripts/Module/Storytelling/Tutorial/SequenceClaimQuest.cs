@@ -1,7 +1,6 @@
 using System.Collections;
 using TaltaTix.Dialog;
 using TaltaTix.Hope.Constant;
-using TaltaTix.Hope.Localization;
 using TaltaTix.Hope.QuestManagement;
 using TaltaTix.Hope.UI;
 using TaltaTix.Hope.UI.Common;

@@ -16,6 +16,7 @@ using TaltaTix.Utilities.Inspector;
 using TaltaTix.UserAuthentication;
 using UnityEngine;
 using UnityEngine.UI;
+using GameAuthentication = TaltaTix.UserAuthentication.GameAuthentication<TaltaTix.Hope.UserAuthentication.PlayerData, TaltaTix.Hope.UserAuthentication.GameData>;
 
 public class CardDonationTab : BaseClanTab
 {

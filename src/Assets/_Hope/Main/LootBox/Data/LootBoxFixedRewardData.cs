@@ -1,7 +1,7 @@
 using TaltaTix.Hope.UserAuthentication;
-using TaltaTix.Hope.Localization;
 using TaltaTix.Hope.MainGameplay;
 using TaltaTix.Utilities;
+using TaltaTix.UserAuthentication;
 using UnityEngine;
 
 namespace TaltaTix.Hope.UserAuthentication

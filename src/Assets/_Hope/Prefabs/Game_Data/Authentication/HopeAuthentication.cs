@@ -1,5 +1,4 @@
 using TaltaTix.Hope.GameServices;
-using TaltaTix.Hope.Localization;
 using TaltaTix.Hope.MainGameplay;
 using TaltaTix.Hope.StoreManagement;
 using TaltaTix.Localization;

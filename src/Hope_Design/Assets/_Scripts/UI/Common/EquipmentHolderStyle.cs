@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using TaltaTix.Hope.UserAuthentication;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.UI.Extensions;
 
 namespace TaltaTix.Hope.UI.Common
 {

@@ -10,7 +10,6 @@ using TaltaTix.Hope.UserAuthentication;
 using TaltaTix.UserAuthentication;
 using TaltaTix.Utilities;
 using UnityEngine;
-using UnityEngine.UI.Extensions;
 
 namespace TaltaTix.Hope.UI.Common
 {
@@ -29,7 +28,7 @@ namespace TaltaTix.Hope.UI.Common
         /// <param name="message">Dialog message string</param>
         /// <param name="callback">Invoke on close dialog</param>
         /// <returns>A CommonDialog instance</returns>
-        public static CommonModalDialog ShowMessage(string title, string message, Action callback)
+        public static CommonModalDialog ShowMessage(string title, string message, Action callback = null)
         {
             CommonModalDialog dialog = MonoSingleton<DialogManager>.Instance.Factory.Create<CommonModalDialog>();
 
@@ -177,7 +176,7 @@ namespace TaltaTix.Hope.UI.Common
         /// Show error message from Response
         /// </summary>
         /// <param name="error">Response object from fetching server</param>
-        public static CommonModalDialog ShowResponseError(Response error, Action callback)
+        public static CommonModalDialog ShowResponseError(Response error, Action callback = null)
         {         
             string message = string.Format("Error code: {0}\n{1}", error.StatusCode, error.ExceptionMessage);
             return ShowMessage("ERROR", message, callback);

@@ -36,7 +36,7 @@ namespace TaltaTix.Hope.UserAuthentication
 
 	    public static implicit operator CardType(SerializableCardType serializable)
 	    {
-		    return serializable != (CardType)null ? serializable.ToEnum() : null;
+		    return serializable != null ? serializable.ToEnum() : null;
 	    }
 
 	    public static implicit operator SerializableCardType(CardType nonSerialize)

@@ -1,5 +1,6 @@
 using TaltaTix.Customized.UserData;
 using TaltaTix.Utilities;
+using GameAuthentication = TaltaTix.UserAuthentication.GameAuthentication<TaltaTix.Hope.UserAuthentication.PlayerData, TaltaTix.Hope.UserAuthentication.GameData>;
 
 namespace TaltaTix.Hope.UserAuthentication
 {

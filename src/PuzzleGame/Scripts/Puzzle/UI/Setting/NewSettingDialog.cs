@@ -124,12 +124,12 @@ namespace TaltaTix.Hope.UI.Settings
 
         private void OnMusicVolumeChanged(float value)
         {
-            Singleton<SoundManager>.Instance.SetVolume(Sound.Enum.SoundGroupID.Background, value);
+            Singleton<SoundManager>.Instance.SetVolume(TaltaTix.Sound.Enum.SoundGroupID.Background, value);
         }
 
         private void OnSoundVolumeChanged(float value)
         {
-            Singleton<SoundManager>.Instance.SetVolume(Sound.Enum.SoundGroupID.Effect, value);
+            Singleton<SoundManager>.Instance.SetVolume(TaltaTix.Sound.Enum.SoundGroupID.Effect, value);
         }
 
         private void OnApplicationQuit()

@@ -201,7 +201,7 @@ namespace TaltaTix.Hope.UI.LootBox
         {
             foreach (var lootBox in LootBoxManager.Instance.PlayerLootBoxes)
             {
-                var newLootBox = CreateLootBoxItem(lootBox, renderMode:true);
+                var newLootBox = CreateLootBoxItem(lootBox, init:true);
                 lootBoxObjects.Add(newLootBox);
                 lootBoxRenderer.AddTargetModel(newLootBox.gameObject);
             }
@@ -278,7 +278,7 @@ namespace TaltaTix.Hope.UI.LootBox
         #region Player loot box changed
         void OnLootBoxAdded(PlayerLootBox lootBox)
         {
-            var newLootBox = CreateLootBoxItem(lootBox, renderMode: true);
+            var newLootBox = CreateLootBoxItem(lootBox, init: true);
             lootBoxObjects.Add(newLootBox);
             lootBoxRenderer.AddTargetModel(newLootBox.gameObject);
         }

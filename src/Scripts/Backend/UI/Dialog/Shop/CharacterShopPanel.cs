@@ -13,6 +13,7 @@ using TaltaTix.Hope.UserAuthentication;
 using TaltaTix.Hope.PlayerManagement;
 using TaltaTix.Hope.Sound;
 using TaltaTix.Hope.UI.Common;
+using AnalyticsEnum = TaltaTix.Hope.Analytics.AnalyticsEnum;
 
 namespace TaltaTix.Hope.UI.Shop
 {

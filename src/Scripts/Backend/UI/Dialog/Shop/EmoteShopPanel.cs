@@ -14,6 +14,7 @@ using TaltaTix.Utilities;
 using TaltaTix.Hope.Sound;
 using TaltaTix.Sound;
 using TaltaTix.Hope.Analytics;
+using AnalyticsEnum = TaltaTix.Hope.Analytics.AnalyticsEnum;
 
 namespace TaltaTix.Hope.UI.Shop
 {
@@ -93,7 +94,7 @@ namespace TaltaTix.Hope.UI.Shop
 
         private void Update()
         {
-            var diff = BackendService.Instance.ServerTime.ConvertTimestampToDateTime() - lastRefreshTime;
+            var diff = TimeManager.ConvertTimestampToDateTime(BackendService.Instance.ServerTime) - lastRefreshTime;
             if (!isBuying && !isRequesting && diff.TotalSeconds > refreshInterval)
             {
                 RefreshRemainingTime();
@@ -175,15 +176,15 @@ namespace TaltaTix.Hope.UI.Shop
 
             var model = (GetEmoteShopModel)successResponse.ModelData;
             CreateShopItems(model.EmoteShopItems);
-            offerTimeEnd = BackendService.Instance.ServerTime.ConvertTimestampToDateTime() + TimeSpan.FromSeconds(model.TimeRemaining);
+            offerTimeEnd = TimeManager.ConvertTimestampToDateTime(BackendService.Instance.ServerTime) + TimeSpan.FromSeconds(model.TimeRemaining);
 
             RefreshRemainingTime();
         }
 
         private TimeSpan RefreshRemainingTime()
         {
-            lastRefreshTime = BackendService.Instance.ServerTime.ConvertTimestampToDateTime();
-            var timeLeft = offerTimeEnd - BackendService.Instance.ServerTime.ConvertTimestampToDateTime();
+            lastRefreshTime = TimeManager.ConvertTimestampToDateTime(BackendService.Instance.ServerTime);
+            var timeLeft = offerTimeEnd - TimeManager.ConvertTimestampToDateTime(BackendService.Instance.ServerTime);
             timerText.text = TimeFormat.Format(timeLeft, TimeFormat.Component.Auto, 2);
 
             return timeLeft;

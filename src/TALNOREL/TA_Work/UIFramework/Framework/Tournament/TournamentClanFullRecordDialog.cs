@@ -3,7 +3,6 @@ using TaltaTix.Dialog;
 using TaltaTix.Hope.Battle;
 using TaltaTix.Hope.Clans;
 using TaltaTix.Hope.Clans.Tournament;
-using TaltaTix.Hope.Localization;
 using TaltaTix.Hope.PlayerManagement;
 using TaltaTix.Hope.UI.Common;
 using TaltaTix.Pooling;

@@ -58,7 +58,7 @@ namespace TaltaTix.Hope.UI.CardManagement
             }
         }
 
-        public void HideAvatar(bool hide)
+        public void HideAvatar(bool hide = true)
         {
             if(hide)
             {

@@ -5,6 +5,7 @@ using TaltaTix.Utilities;
 using TaltaTix.Utilities.Inspector;
 using UnityEngine;
 using UnityEngine.UI;
+using GameAuthentication = TaltaTix.UserAuthentication.GameAuthentication<TaltaTix.Hope.UserAuthentication.PlayerData, TaltaTix.Hope.UserAuthentication.GameData>;
 
 namespace TaltaTix.Hope.UI.Shop
 {

@@ -6,6 +6,7 @@ using TaltaTix.Utilities;
 using TaltaTix.UserAuthentication;
 using UnityEngine;
 using UnityEngine.UI;
+using GameAuthentication = TaltaTix.UserAuthentication.GameAuthentication<TaltaTix.Hope.UserAuthentication.PlayerData, TaltaTix.Hope.UserAuthentication.GameData>;
 
 namespace TaltaTix.Hope.UI.Shop
 {

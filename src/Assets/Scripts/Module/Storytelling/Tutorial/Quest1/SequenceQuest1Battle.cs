@@ -1,7 +1,6 @@
 using System.Collections;
 using TaltaTix.Hope.Battle;
 using TaltaTix.Hope.Constant;
-using TaltaTix.Hope.Localization;
 using TaltaTix.Hope.UI;
 using TaltaTix.Hope.UI.Common;
 using TaltaTix.Hope.UI.Player;

@@ -4,7 +4,6 @@ using TaltaTix.Hope.Battle;
 using TaltaTix.Hope.Common;
 using TaltaTix.Hope.Constant;
 using TaltaTix.Hope.Dungeon;
-using TaltaTix.Hope.Localization;
 using TaltaTix.Hope.QuestManagement;
 using TaltaTix.Hope.StoreFront;
 using TaltaTix.Hope.UI;

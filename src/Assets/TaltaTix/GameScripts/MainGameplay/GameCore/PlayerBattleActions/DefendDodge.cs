@@ -36,6 +36,8 @@ namespace TaltaTix.Hope.MainGameplay.PlayerBattleActions
             DefenseState.TryRepeatDefense();
         }
 
+        protected override bool ShouldPlayGetHitAnimation() => false;
+
         protected override void OnStart()
         {
             base.OnStart();

@@ -12,6 +12,8 @@ namespace TaltaTix.Hope.MainGameplay.PlayerBattleActions
         protected virtual bool NextActionOnAnimationEnd => true;
         public override bool ShouldPerformAction() => CurrentCard.ActionsConfig.DefenseCategory == CardDefenseCategory.StepBack && !DefenseState.IsAbnormalDefense(CurrentCard.ActionsConfig.DefenseType);
 
+        protected override bool ShouldPlayGetHitAnimation() => false;
+
         protected override void OnStart()
         {
             base.OnStart();

@@ -79,7 +79,7 @@ namespace Tutorial.Sets.Combat.Sequences
 
         private void OnIntroVideoComplete()
         {
-            Singleton<SoundManager>.Instance.Play(SoundIDs.MainTheme.Path, true, volume: 1.0f);
+            Singleton<SoundManager>.Instance.Play(SoundIDs.MainTheme.Path, true, volumeMultiplier: 1.0f);
         }
 
         private void OnSceneLoaded(string scene)

@@ -4,6 +4,7 @@ using TaltaTix.Hope.Battle;
 using TaltaTix.Hope.MainGameplay.Controller;
 using TaltaTix.Hope.MainGameplay.Model;
 using TaltaTix.Hope.MainGameplay;
+using PlayerStatusEffect = TaltaTix.Hope.MainGameplay.PlayerStatusEffect;
 
 namespace TaltaTix.Hope.UserAuthentication
 {

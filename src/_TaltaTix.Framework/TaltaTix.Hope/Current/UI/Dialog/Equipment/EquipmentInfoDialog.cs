@@ -13,6 +13,7 @@ using TaltaTix.Utilities.Inspector;
 using TaltaTix.Utilities.Performance;
 using UnityEngine;
 using UnityEngine.UI;
+using GameAuthentication = TaltaTix.UserAuthentication.GameAuthentication<TaltaTix.Hope.UserAuthentication.PlayerData, TaltaTix.Hope.UserAuthentication.GameData>;
 
 namespace TaltaTix.Hope.UI.Equipment
 {
@@ -311,7 +312,7 @@ namespace TaltaTix.Hope.UI.Equipment
                 gameDataEquipments[i] = gameDataEquipment.Slot == this.gameDataEquipment.Slot ? this.gameDataEquipment : gameDataEquipment;
             }
 
-            avatar = AvatarManager.Instance.Create(CurrentPlayer.Profile.Gender, gameDataEquipments, Avatar.AvatarOptions.Default);
+            avatar = Avatar.AvatarManager.Instance.Create(CurrentPlayer.Profile.Gender, gameDataEquipments, Avatar.AvatarOptions.Default);
             avatarRenderer.SetAvatar(avatar);
             avatarRenderer.AddTargetModel(avatar.gameObject);
             avatarRenderer.SetAvatarPosition();

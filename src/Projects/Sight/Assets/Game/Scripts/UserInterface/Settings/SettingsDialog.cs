@@ -10,6 +10,7 @@ using TaltaTix.Utilities.Inspector;
 using UnityEngine;
 using UnityEngine.UI;
 using SettingsManager = TaltaTix.Hope.SettingsManagement.SettingsManager;
+using GameAuthentication = TaltaTix.UserAuthentication.GameAuthentication<TaltaTix.Hope.UserAuthentication.PlayerData, TaltaTix.Hope.UserAuthentication.GameData>;
 
 namespace TaltaTix.Hope.UI.Settings
 {
@@ -113,12 +114,12 @@ namespace TaltaTix.Hope.UI.Settings
 
         private void OnMusicVolumeChanged(float value)
         {
-            TaltaTix.Sound.SoundManager.Instance.SetVolume(Sound.Enum.SoundGroupID.Background,value);
+            TaltaTix.Sound.SoundManager.Instance.SetVolume(TaltaTix.Sound.Enum.SoundGroupID.Background,value);
         }
 
         private void OnSoundVolumeChanged(float value)
         {
-            TaltaTix.Sound.SoundManager.Instance.SetVolume(Sound.Enum.SoundGroupID.Effect,value);
+            TaltaTix.Sound.SoundManager.Instance.SetVolume(TaltaTix.Sound.Enum.SoundGroupID.Effect,value);
         }
         
         private void OnApplicationQuit()

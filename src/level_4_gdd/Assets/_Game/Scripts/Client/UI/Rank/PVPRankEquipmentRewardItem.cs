@@ -2,6 +2,7 @@ using TaltaTix.Dialog;
 using TaltaTix.Hope.UI.Common;
 using TaltaTix.Hope.UserAuthentication;
 using TaltaTix.Hope.PlayerManagement;
+using QuickMenu = TaltaTix.Hope.UI.Common.QuickMenu;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,6 +1,5 @@
 using TaltaTix.Hope.Clans.Tournament;
 using TaltaTix.Hope.Leaderboards;
-using TaltaTix.Hope.Localization;
 using TaltaTix.Hope.Profile;
 using TaltaTix.Utilities;
 using TaltaTix.Utilities.Inspector;

@@ -1,0 +1,9 @@
+namespace TaltaTix.Dialog
+{
+    public enum DialogTransitionState
+    {
+        None,
+        Showing,
+        Closing
+    }
+}

@@ -1,0 +1,9 @@
+namespace TaltaTix.Backend
+{
+    public enum RestMethod
+    {
+        Get,
+        Post,
+        Head
+    }
+}

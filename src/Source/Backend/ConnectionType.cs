@@ -1,0 +1,9 @@
+namespace TaltaTix.Backend
+{
+    public enum ConnectionType
+    {
+        GameServer,
+        ChatServer,
+        REST
+    }
+}

@@ -1,0 +1,8 @@
+namespace TaltaTix.Analytics
+{
+    public enum AnalyticsEnvironment
+    {
+        Development,
+        Production
+    }
+}
