@@ -1,9 +1,7 @@
 namespace TaltaTix.Hope.MainGameplay
 {
 	using TaltaTix.Hope.PlayerManagement;
-	using TaltaTix.Hope.Databases.Sheets;
 	using TaltaTix.Hope.MainGameplay.Perk;
-	using TaltaTix.Hope.MainGameplay.Utility;
 	using TaltaTix.Hope.MainGameplay.Controller;
 	using TaltaTix.Hope.MainGameplay.Model;
 	using TaltaTix.Hope.MainGameplay.PlayerStatusEffect;

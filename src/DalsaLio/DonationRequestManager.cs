@@ -68,7 +68,7 @@ namespace TaltaTix.Hope.Clans.Donation
                 {
                     ResponseSuccess successResponse = response as ResponseSuccess;
                     var responseData = successResponse.ModelData as SendCardDonationResponse;
-                    CurrentPlayer.UpdatePlayerProfile(responseData.User, save: true);
+                    CurrentPlayer.UpdatePlayerProfile(responseData.User, true);
                     UpdatePlayerCard(responseData.DonatedCard);
                     var clan = ClanSystem.Instance.PlayerClan;
                     clan.GetCurrentPlayerClanMember().UpdateClanMemberData(responseData.DonorClanMemberData);
@@ -128,7 +128,7 @@ namespace TaltaTix.Hope.Clans.Donation
         //Update PlayerCardData
         private void UpdatePlayerCard(PlayerCard card)
         {
-            CurrentPlayer.Data.UpdatePlayerCardData(card);
+            CurrentPlayer.Data.UpdatePlayerCardData(new[] { card });
         }
     }
 }

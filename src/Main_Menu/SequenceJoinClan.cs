@@ -1,7 +1,6 @@
 using System.Collections;
 using TaltaTix.Dialog;
 using TaltaTix.Hope.UI.MainMenu;
-using TaltaTix.Hope.UI.ShopFlow;
 using TaltaTix.Hope.UI.Tutorial;
 using TaltaTix.Utilities;
 using UnityEngine;

@@ -1,9 +1,7 @@
 using TaltaTix.Dialog;
 using TaltaTix.Hope.Analytics;
-using TaltaTix.Hope.Battle.Quest;
 using TaltaTix.Hope.Tutorial;
 using TaltaTix.Hope.UI.MainMenu;
-using TaltaTix.Hope.UI.Quest;
 using TaltaTix.Hope.UI.Tutorial;
 using TaltaTix.Utilities;
 using UnityEngine;

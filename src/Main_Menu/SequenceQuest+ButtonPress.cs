@@ -1,12 +1,8 @@
 using System.Collections;
 using System.Collections.Generic;
 using TaltaTix.Hope.Analytics;
-using TaltaTix.Hope.Pool;
 using TaltaTix.Hope.Tutorial;
-using TaltaTix.Hope.UI.Lootbox;
 using TaltaTix.Hope.UI.MainMenu;
-using TaltaTix.Hope.UI.Quest;
-using TaltaTix.Hope.UI.Result;
 using TaltaTix.Hope.UI.Tutorial;
 using UnityEngine;
 using UnityEngine.UI;

@@ -10,8 +10,6 @@ using TaltaTix.Hope.UserAuthentication;
 using TaltaTix.Localization;
 using TaltaTix.Hope.Analytics;
 using TaltaTix.Store;
-using TaltaTix.Datas;
-using TaltaTix.Hope.Shop.IAP;
 using TaltaTix.Purchase;
 using TaltaTix.Log;
 using TaltaTix.Hope.Sound;

@@ -181,6 +181,33 @@ namespace TaltaTix.Hope.Clans
             MonoSingleton<BackendService>.Instance.SendRequest(request);
         }
 
+        public void AcceptJoinRequest(string requesterID, Action<Response> callback)
+        {
+            AcceptClanRequest.Params parameters = new AcceptClanRequest.Params()
+            {
+                ClanId = Data.ID,
+                ClanMemberId = PlayerManagement.CurrentPlayer.Profile.PlayerId,
+                RequesterId = requesterID
+            };
+
+            AcceptClanRequest request = new AcceptClanRequest(parameters, callback);
+
+            MonoSingleton<BackendService>.Instance.SendRequest(request);
+        }
+
+        public void DeclineJoinRequest(string requesterID, Action<Response> callback)
+        {
+            DeclineClanRequest.Params parameters = new DeclineClanRequest.Params()
+            {
+                ClanMemberId = PlayerManagement.CurrentPlayer.Profile.PlayerId,
+                RequesterId = requesterID
+            };
+
+            DeclineClanRequest request = new DeclineClanRequest(parameters, callback);
+
+            MonoSingleton<BackendService>.Instance.SendRequest(request);
+        }
+
         public void ChangeMemberRoleRequest(string targetID, Role newRole, Action<Response> callback)
         {
             ClanMember target = GetMemberByID(targetID);

@@ -1,7 +1,6 @@
 using System;
 using Newtonsoft.Json;
 using TaltaTix.Backend;
-using TaltaTix.Hope.Cards;
 using TaltaTix.Hope.PlayerManagement;
 using TaltaTix.Hope.UserAuthentication;
 using TaltaTix.Utilities;

@@ -154,7 +154,7 @@ namespace Tutorial.Battle
 
         void OnRoundInit()
         {
-            tutorialStartStamina = UserAuthentication.Instance.GameData.GameConfig.TutorialStartStamina;
+            tutorialStartStamina = GameAuthentication<PlayerData, GameData>.Instance.GameData.GameConfig.TutorialStartStamina;
 
             MainGameplayManager.Instance.MyController.BattleController.SetStamina(tutorialStartStamina);
             MainGameplayManager.Instance.EnemyController.BattleController.SetStamina(tutorialStartStamina);
@@ -385,7 +385,7 @@ namespace Tutorial.Battle
             }
 
             // reset stamina
-            int tutorialStartStamina = UserAuthentication.Instance.GameData.GameConfig.TutorialStartStamina;
+            int tutorialStartStamina = GameAuthentication<PlayerData, GameData>.Instance.GameData.GameConfig.TutorialStartStamina;
             MainGameplayManager.Instance.MyController.BattleController.SetStamina(tutorialStartStamina);
             MainGameplayManager.Instance.EnemyController.BattleController.SetStamina(tutorialStartStamina);
 

@@ -12,5 +12,16 @@ namespace TaltaTix.Utilities
             rectTransform.offsetMin = Vector2.zero;
             rectTransform.offsetMax = Vector2.zero;
         }
+
+        /// <summary>Anchors the rect at its parent's centre, keeping its size, and places it there.</summary>
+        public static void CenterAnchors(this RectTransform rectTransform)
+        {
+            var size = rectTransform.rect.size;
+            var center = new Vector2(0.5f, 0.5f);
+            rectTransform.anchorMin = center;
+            rectTransform.anchorMax = center;
+            rectTransform.anchoredPosition = Vector2.zero;
+            rectTransform.sizeDelta = size;
+        }
     }
 }

@@ -21,5 +21,15 @@ namespace TaltaTix.Utilities
         {
             return TAStringEnum<T>.FromString(value);
         }
+
+        public static bool operator ==(SerializableStringEnum<T> serialized, T member)
+        {
+            return (ReferenceEquals(serialized, null) ? null : serialized.value) == (member == null ? null : member.Value);
+        }
+
+        public static bool operator !=(SerializableStringEnum<T> serialized, T member)
+        {
+            return !(serialized == member);
+        }
     }
 }

@@ -5,7 +5,6 @@ using TaltaTix.Hope.Shop;
 using TaltaTix.Localization;
 using UnityEngine.Assertions;
 using UnityEngine;
-using TaltaTix.Backend.Shop;
 
 namespace TaltaTix.Hope.Shop
 {

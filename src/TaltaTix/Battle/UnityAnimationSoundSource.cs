@@ -12,7 +12,7 @@ namespace TaltaTix.Hope.Battle
 
         private void SoundEvent(string arg)
         {
-            TAStringEnum<SoundIDs> sound = TAStringEnum<SoundIDs>.FromString(arg);
+            SoundIDs sound = TAStringEnum<SoundIDs>.FromString(arg);
             Play(sound.Path, false);
         }
     }

@@ -5,12 +5,10 @@ namespace TaltaTix.Hope.UI.MainMenu
     using TaltaTix.Hope.Analytics;
     using TaltaTix.Hope.Clans;
     using TaltaTix.Hope.LootBox;
-    using TaltaTix.Hope.LootBox.Operations;
     using TaltaTix.Hope.PlayerManagement;
     using TaltaTix.Hope.Tutorial;
     using TaltaTix.Hope.UI.Clans;
     using TaltaTix.Hope.UI.Common;
-    using TaltaTix.Hope.UI.Stage;
     using TaltaTix.Hope.UserAuthentication;
     using TaltaTix.Utilities;
 

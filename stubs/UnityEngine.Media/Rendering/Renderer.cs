@@ -19,6 +19,11 @@ namespace UnityEngine
                 }
                 return sharedMaterialValue;
             }
+            set
+            {
+                sharedMaterialValue = value;
+                instanced = true;
+            }
         }
 
         public Material[] materials

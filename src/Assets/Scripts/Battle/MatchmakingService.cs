@@ -5,6 +5,7 @@ using TaltaTix.Hope.Battle.Requests;
 using TaltaTix.Hope.PlayerManagement;
 using TaltaTix.Utilities;
 using UnityEngine;
+using AnalyticsEnum = TaltaTix.Hope.Analytics.AnalyticsEnum;
 
 namespace TaltaTix.Hope.Battle
 {

@@ -25,7 +25,7 @@ namespace TaltaTix.Hope.Sound
             playedSoundIndexDict = new Dictionary<BaseSoundConditionConfig, int>();
         }
 
-        public SoundReference GetSound(SoundIDs soundID, PlayerController playerController)
+        public SoundReference GetSound(SoundIDs soundID, PlayerController playerController = null)
         {
             SoundReference soundToPlay = null;
 

@@ -8,6 +8,7 @@ namespace TaltaTix.Hope.UI.CardManagement
     using TaltaTix.Hope.Analytics;
     using TaltaTix.Utilities;
     using TaltaTix.Utilities.Inspector;
+    using AnalyticsEnum = TaltaTix.Hope.Analytics.AnalyticsEnum;
 
     public class CardUpgradeButton : HopeButton
     {

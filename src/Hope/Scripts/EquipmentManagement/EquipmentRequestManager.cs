@@ -10,7 +10,6 @@ using CurrentPlayer = TaltaTix.Hope.PlayerManagement.CurrentPlayer;
 using TaltaTix.ErrorTracker;
 using TaltaTix.UserAuthentication;
 using TaltaTix.Hope.UserAuthentication;
-using TaltaTix.Hope.SceneManagement;
 using TaltaTix.Hope.LootBox;
 using TaltaTix.Hope.Analytics;
 

@@ -1,9 +1,5 @@
 using Newtonsoft.Json;
-using TaltaTix.Hope.GameServices;
 using TaltaTix.Hope.MainGameplay;
-using TaltaTix.Hope.Network;
-using TaltaTix.Hope.StoreManagement;
-using TaltaTix.Hope.Util;
 using TaltaTix.Utilities;
 using UnityEngine;
 

@@ -1,7 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Debug = TaltaTix.Debug;
-using TaltaTix.Hope.UI.PowerUp;
 
 namespace TaltaTix.Hope.UI.Tutorial
 {

@@ -7,9 +7,9 @@ namespace TaltaTix.Hope.UI.Tutorial
     [Serializable]
     public class InfoPanel
     {
-        [SerializeField] [Utilities.Inspector.NotNull] private Text text;
-        [SerializeField] [Utilities.Inspector.NotNull] private Text buttonText;
-        [SerializeField] [Utilities.Inspector.NotNull] private RectTransform rectTransform;
+        [SerializeField] [TaltaTix.Utilities.Inspector.NotNull] private Text text;
+        [SerializeField] [TaltaTix.Utilities.Inspector.NotNull] private Text buttonText;
+        [SerializeField] [TaltaTix.Utilities.Inspector.NotNull] private RectTransform rectTransform;
 
         public void Show(string message)
         {

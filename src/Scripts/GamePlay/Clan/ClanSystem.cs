@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using TaltaTix.Backend;
-using TaltaTix.Backend.Chat;
 using TaltaTix.Hope.Clans.Requests;
 using TaltaTix.Hope.Analytics;
 using TaltaTix.Hope.NotificationManagement;

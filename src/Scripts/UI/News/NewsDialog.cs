@@ -7,7 +7,6 @@ namespace TaltaTix.Hope.UI.News
     using TaltaTix.Backend;
     using TaltaTix.Dialog;
     using TaltaTix.Hope.UI.Common;
-    using TaltaTix.Hope.Transition;
     using TaltaTix.Localization;
     using TaltaTix.Utilities;
     using TaltaTix.Utilities.Inspector;

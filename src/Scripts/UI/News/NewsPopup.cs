@@ -9,7 +9,6 @@ namespace TaltaTix.Hope.UI.News
 
     using TaltaTix.Backend;
     using TaltaTix.Dialog;
-    using TaltaTix.Hope.Campaign;
     using TaltaTix.Localization;
     using TaltaTix.Utilities;
     using TaltaTix.Utilities.Inspector;

@@ -3,7 +3,6 @@ namespace TaltaTix.Hope.UI.NotificationManagement
     using TaltaTix.Hope.NotificationManagement;
     using TaltaTix.Hope.PlayerManagement;
     using TaltaTix.Hope.QuestManagement;
-    using TaltaTix.Hope.ResourceTransfer;
     using TaltaTix.Hope.Sound;
     using TaltaTix.Hope.UI.Common;
     using TaltaTix.Hope.UI.QuestManagement;

@@ -2,7 +2,6 @@ namespace TaltaTix.Hope.UI.NotificationManagement
 {
     using System;
     using TaltaTix.Dialog;
-    using TaltaTix.Hope.Environment;
     using TaltaTix.Localization;
     using TaltaTix.Utilities;
     using TaltaTix.Utilities.Inspector;

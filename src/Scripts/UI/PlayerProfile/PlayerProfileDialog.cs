@@ -5,7 +5,6 @@ using UnityEngine;
 using TaltaTix.Backend;
 using TaltaTix.Dialog;
 using TaltaTix.Hope.Avatar;
-using TaltaTix.Hope.Backend;
 using TaltaTix.Hope.SocialManagement.Requests;
 using TaltaTix.Hope.UI.Common;
 using TaltaTix.Hope.UserAuthentication;

@@ -3,7 +3,6 @@ using TaltaTix.Backend;
 using TaltaTix.Hope.PlayerManagement;
 using TaltaTix.Hope.QuestManagement;
 using TaltaTix.Hope.Tutorial;
-using TaltaTix.Hope.UI.Animation;
 using TaltaTix.Hope.UI.Common;
 using TaltaTix.Hope.UI.LootBox;
 using TaltaTix.Hope.UserAuthentication;
@@ -63,7 +62,7 @@ namespace TaltaTix.Hope.UI.QuestManagement
 
             if (playerQuest.IsSearching() && !playerQuest.IsQuestForFastForwardSearchingTimeTutorial())
             {
-                var remainTime = Quest.SearchEndTimeStamp - MonoSingleton<BackendService>.Instance.ServerTime.ConvertTimestampToDateTime();
+                var remainTime = Quest.SearchEndTimeStamp - TimeManager.ConvertTimestampToDateTime(MonoSingleton<BackendService>.Instance.ServerTime);
                 SetSearchingTimer(remainTime);
                 countdownTimer.StartCountdown(remainTime);
             }
@@ -253,7 +252,7 @@ namespace TaltaTix.Hope.UI.QuestManagement
 
         private void SetOverrideSearchingTime(float seconds)
         {
-            this.overrideStartSearchingTimeStamp = MonoSingleton<BackendService>.Instance.ServerTime.ConvertTimestampToDateTime();
+            this.overrideStartSearchingTimeStamp = TimeManager.ConvertTimestampToDateTime(MonoSingleton<BackendService>.Instance.ServerTime);
             this.overrideEndSearchingTimeStamp = this.overrideStartSearchingTimeStamp.AddSeconds(seconds);
 
             SetSearchingTimer(TimeSpan.FromSeconds(seconds));
@@ -373,7 +372,7 @@ namespace TaltaTix.Hope.UI.QuestManagement
 
             double progress = remainingTime == TimeSpan.Zero ?
                             1 :
-                            ((MonoSingleton<BackendService>.Instance.ServerTime.ConvertTimestampToDateTime() - startTime).TotalSeconds / totalTime.TotalSeconds);
+                            ((TimeManager.ConvertTimestampToDateTime(MonoSingleton<BackendService>.Instance.ServerTime) - startTime).TotalSeconds / totalTime.TotalSeconds);
             mainContainerController.SetSearchingTimeText(remainingTime, forceToOverrideQuestSearchingTime);
             mainContainerController.SetSearchingTimeProgress((float)progress);
         }

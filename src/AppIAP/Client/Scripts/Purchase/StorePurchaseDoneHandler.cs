@@ -1,8 +1,5 @@
 using System;
-using TaltaTix.Account;
-using TaltaTix.Datas;
 using TaltaTix.Hope.Analytics;
-using TaltaTix.Hope.Gamification;
 using TaltaTix.Hope.LootBox;
 using TaltaTix.Hope.PlayerManagement;
 using TaltaTix.Hope.UI.Common;

@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using TaltaTix.Dialog;
-using TaltaTix.Game.TournamentManagement;
 using TaltaTix.Hope.Battle;
 using TaltaTix.Hope.Clans;
-using TaltaTix.Hope.Config;
 using TaltaTix.Hope.PlayerManagement;
 using TaltaTix.Hope.Tutorial;
 using TaltaTix.Hope.UI;
@@ -38,7 +36,7 @@ namespace TaltaTix.Hope.QuestManagement
 
         public void ProceedToLocation(PlayerQuest playerQuest)
         {
-            QuestData questData = playerQuest.GetData();
+            GameDataQuest questData = playerQuest.GetData();
             QuestLocation questLocation = questData.QuestLocation;
 
             Debug.Assert(questLocationLookup.ContainsKey(questLocation), "Cannot find this quest location; " + questLocation);

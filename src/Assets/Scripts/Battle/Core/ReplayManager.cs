@@ -3,13 +3,9 @@ using System.Collections.Generic;
 using Newtonsoft.Json;
 using TaltaTix.Backend;
 using TaltaTix.Hope.Battle.Requests;
-using TaltaTix.Hope.Card.Model;
 using TaltaTix.Hope.MainGameplay.Controller;
 using TaltaTix.Hope.MainGameplay.Manager;
 using TaltaTix.Hope.MatchHistory;
-using TaltaTix.Hope.MatchmakingFound.Model;
-using TaltaTix.Hope.Rounds.Controller;
-using TaltaTix.Hope.Rounds.Render;
 using TaltaTix.Hope.UI.BattleFlow;
 using TaltaTix.Hope.UI.BattleFlow.Introduction;
 using TaltaTix.Hope.UserAuthentication;
@@ -211,12 +207,12 @@ namespace TaltaTix.Hope.Battle
 
         public void InitBattleData(BattleGameplayHolder gameplayHolder)
         {
-            PlayerReplayController startPositionController = FindObjectOfType<PlayerReplayController>();
+            PlayerReplayController startPositionController = GameObject.FindObjectOfType<PlayerReplayController>();
             startPositionController.Initialize(false, gameplayHolder.TrueSyncManager.customConfig.syncWindow);
 
             GameObject[] prefabs = gameplayHolder.TrueSyncManager.playerPrefabs;
             Debug.Assert(prefabs.Length == 1, "Player Prefabs is incorrect");
-            GameObject player = Instantiate(prefabs[0]);
+            GameObject player = GameObject.Instantiate(prefabs[0]);
             PlayerReplayController replayController = player.GetComponent<PlayerReplayController>();
             replayController.Initialize(true, 0);
         }

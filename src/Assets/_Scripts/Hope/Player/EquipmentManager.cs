@@ -4,12 +4,9 @@ using UnityEngine;
 
 // CLIENT REQUESTS
 using TaltaTix.Backend;
-using TaltaTix.Hope.Inventory;
 using TaltaTix.Hope.UserAuthentication;
 using TaltaTix.Hope.Utilities;
 using TaltaTix.Utilities;
-using TaltaTix.Hope.Entity;
-using TaltaTix.Hope.Message;
 using TaltaTix.Hope.EquipmentManagement;
 using TaltaTix.UserAuthentication;
 

@@ -97,7 +97,7 @@ namespace TaltaTix.Hope.UI.LootBox
 			foreach (LootBoxSoftCurrencyDuplicate cardDuplicate in openLootBoxModel.SoftCurrencyDuplicates)
 			{
 				RewardItem rewardItem = this.CreateUIReward();
-				PlayerCard card = (PlayerManagement.CurrentPlayer).CardManager.Inventory.GetCard(
+				PlayerCard card = PlayerManagement.CurrentPlayer.CardManager.Inventory.GetCard(
 						cardDuplicate.CardGameDataID);
 				rewardItem.InitRewardItem(card, cardDuplicate.CardAmountExceeded);
 				rewardItem.ConvertToCurrency(cardDuplicate.SoftCurrency, CurrencyID.SoftCurrency);

@@ -1,6 +1,5 @@
 using System;
 using JetBrains.Annotations;
-using TaltaTix.Hope.Clans.Donation.Messaging;
 using TaltaTix.Hope.Clans.Donation.Requests;
 using TaltaTix.Hope.NotificationManagement;
 using TaltaTix.Hope.PlayerManagement;

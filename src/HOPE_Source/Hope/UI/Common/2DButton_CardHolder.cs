@@ -6,7 +6,6 @@ using TaltaTix.Hope.UI.CardManagement;
 using TaltaTix.Hope.UserAuthentication;
 using TaltaTix.Pooling;
 using TaltaTix.UI.CardManagement;
-using TaltaTix.Unity.Localization;
 using TaltaTix.UserAuthentication;
 using TaltaTix.Utilities;
 using TaltaTix.Utilities.Inspector;

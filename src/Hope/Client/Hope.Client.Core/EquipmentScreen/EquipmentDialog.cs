@@ -5,7 +5,6 @@ using TaltaTix.Dialog;
 using TaltaTix.Hope.EquipmentManagement;
 using TaltaTix.Hope.PlayerManagement;
 using TaltaTix.Hope.PresetManagement;
-using TaltaTix.Hope.PurchaseManagement;
 using TaltaTix.Hope.UI.Common;
 using TaltaTix.Hope.UI.Equipment;
 using TaltaTix.Hope.UI.Inventory;

@@ -2,7 +2,6 @@
 
 namespace TaltaTix.Hope.UI.Inventory
 {
-    using TaltaTix.Hope.AnalyticsData;
     using TaltaTix.Hope.Analytics;
     using TaltaTix.Hope.PlayerManagement;
     using TaltaTix.Hope.UI.Common;
@@ -16,6 +15,7 @@ namespace TaltaTix.Hope.UI.Inventory
     using UnityEngine;
     using UnityEngine.UI;
     using TaltaTix.Hope.Sound;
+    using AnalyticsEnum = TaltaTix.Hope.Analytics.AnalyticsEnum;
 
     public class EnhanceEquipmentDialogSelection : MonoBehaviour
     {

@@ -9,8 +9,6 @@ using TaltaTix.Hope.Shop;
 using TaltaTix.Hope.Sound;
 using TaltaTix.Hope.UI.Common;
 using TaltaTix.Hope.UserAuthentication;
-using TaltaTix.Hope.UserAuthentication.Command;
-using TaltaTix.Localization.KeyExtension;
 using TaltaTix.Sound;
 using TaltaTix.Store;
 using TaltaTix.Store.Model;

@@ -1,6 +1,5 @@
 using System;
 using TaltaTix.Hope.UI.Common;
-using TaltaTix.Hope.UI.Common.List;
 using TaltaTix.Hope.UI.Shop;
 using TaltaTix.Hope.UserAuthentication;
 using TaltaTix.UI;

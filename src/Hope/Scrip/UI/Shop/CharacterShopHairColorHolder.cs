@@ -1,5 +1,4 @@
 using TaltaTix.Hope.PlayerManagement;
-using TaltaTix.Hope.UI.Common.List;
 using TaltaTix.Hope.UserAuthentication;
 using TaltaTix.UI;
 using UnityEngine;

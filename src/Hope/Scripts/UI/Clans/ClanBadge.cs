@@ -4,7 +4,7 @@ namespace TaltaTix.Hope.UI.Clans
     using Hope.UI.Common;
     using UnityEngine;
     using UnityEngine.UI;
-    using Utilities.Inspector;
+    using TaltaTix.Utilities.Inspector;
 
     public class ClanBadge : HopeButton
     {

@@ -3,8 +3,8 @@ namespace TaltaTix.Hope.UI.Clans
     using Hope.Clans;
     using UnityEngine;
     using UnityEngine.UI;
-    using Utilities;
-    using Utilities.Inspector;
+    using TaltaTix.Utilities;
+    using TaltaTix.Utilities.Inspector;
 
     public class ClanBadgePanel : MonoBehaviour
     {

@@ -11,8 +11,8 @@ namespace TaltaTix.Hope.UI.Clans
     using UnityEngine;
     using UnityEngine.Assertions;
     using UnityEngine.UI;
-    using Utilities;
-    using Utilities.Inspector;
+    using TaltaTix.Utilities;
+    using TaltaTix.Utilities.Inspector;
 
     public class ClanMemberUIElement : PoolObject
     {
@@ -102,7 +102,7 @@ namespace TaltaTix.Hope.UI.Clans
         {
             Debug.Assert(this.clanMember != null, "Clan member cannot be null");
 
-            if (displayType == ClanMemberTab.ClanMemberDisplayTypes.PvpScores)
+            if (displayType == ClanMemberTab.ClanMemberDisplayTypes.Overall)
             {
                 this.SetStatColumnInfo("common/column-name/donated".Get(), this.clanMember.Data.DonationSentPerWeek);
                 this.SetScoreColumnInfo("common/column-name/pvp-scores".Get(), this.clanMember.Data.PvpRating);
@@ -131,7 +131,7 @@ namespace TaltaTix.Hope.UI.Clans
         /// <param name="displayType"> The current display type </param>
         private void SetScoreIcon(ClanMemberTab.ClanMemberDisplayTypes displayType)
         {
-            if (displayType == ClanMemberTab.ClanMemberDisplayTypes.PvpScores)
+            if (displayType == ClanMemberTab.ClanMemberDisplayTypes.Overall)
             {
                 this.pvpScoreIcon.SetActive(true);
                 this.tournamentScoreIcon.SetActive(false);

@@ -5,14 +5,14 @@ namespace TaltaTix.Hope.UI.Clans
     using Backend;
     using Dialog;
     using Hope.Clans;
+    using Hope.PlayerManagement;
     using Hope.UI.Common;
     using Hope.UI.Common.QuickMenu;
     using UnityEngine;
     using UnityEngine.Assertions;
     using UnityEngine.UI;
-    using Utilities;
-    using Utilities.Inspector;
-    using Utilities.Popup;
+    using TaltaTix.Utilities;
+    using TaltaTix.Utilities.Inspector;
 
     public class ClanQuickMenuPopupManager : MonoBehaviour
     {
@@ -69,7 +69,7 @@ namespace TaltaTix.Hope.UI.Clans
         {
             var newRole = (Role)target.Role - 1;
             var isButtonActive = this.viewer.CanPromote(newRole);
-            var buttonType = isButtonActive ? ButtonType.Normal : ButtonType.Close;
+            var buttonType = isButtonActive ? ButtonType.Normal : ButtonType.Disabled;
             return new ButtonData(buttonType, "clans/edit-member-popup/promote-button".Get(), () =>
             {
                 this.OnPromoteButtonClicked(newRole);
@@ -80,7 +80,7 @@ namespace TaltaTix.Hope.UI.Clans
         {
             var newRole = (Role)target.Role + 1;
             var isButtonActive = this.viewer.CanDemote(newRole);
-            var buttonType = isButtonActive ? ButtonType.Normal : ButtonType.Close;
+            var buttonType = isButtonActive ? ButtonType.Normal : ButtonType.Disabled;
             return new ButtonData(buttonType, "clans/edit-member-popup/demote-button".Get(), () =>
             {
                 this.OnDemoteButtonClicked(newRole);
@@ -89,7 +89,7 @@ namespace TaltaTix.Hope.UI.Clans
 
         private ButtonData CreateKickButtonData()
         {
-            var buttonType = this.viewer.CanKick(this.target.Role) ? ButtonType.Normal : ButtonType.Close;
+            var buttonType = this.viewer.CanKick(this.target.Role) ? ButtonType.Normal : ButtonType.Disabled;
             return new ButtonData(buttonType, "clans/edit-member-popup/kick-button".Get(), this.OnKickButtonClicked);
         }
 

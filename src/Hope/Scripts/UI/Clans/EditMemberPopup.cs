@@ -4,13 +4,14 @@ namespace TaltaTix.Hope.UI.Clans
     using Backend;
     using Dialog;
     using Hope.Clans;
+    using Hope.PlayerManagement;
     using Hope.UI.Common;
     using Hope.UI.PlayerProfile;
     using UnityEngine;
     using UnityEngine.Assertions;
     using UnityEngine.UI;
-    using Utilities;
-    using Utilities.Inspector;
+    using TaltaTix.Utilities;
+    using TaltaTix.Utilities.Inspector;
 
     public class EditMemberPopup : MonoBehaviour
     {

@@ -2,7 +2,7 @@ namespace TaltaTix.Hope.UI.Clans
 {
     using UnityEngine;
     using UnityEngine.UI;
-    using Utilities.Inspector;
+    using TaltaTix.Utilities.Inspector;
     using static TaltaTix.Localization.LocalizationManager;
 
     public class OnlineStatusPanel : MonoBehaviour

@@ -2,7 +2,6 @@ using System.Collections;
 using TaltaTix.Dialog;
 using TaltaTix.GameState;
 using TaltaTix.Hope.Analytics;
-using TaltaTix.Hope.Battle.Data;
 using TaltaTix.Hope.Clans;
 using TaltaTix.Hope.CinematicManagement;
 using TaltaTix.Hope.ErrorTracking;

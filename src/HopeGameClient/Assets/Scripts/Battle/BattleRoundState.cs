@@ -1,7 +1,6 @@
 using System.Collections;
 using TaltaTix.GameState;
 using TaltaTix.Hope.Analytics;
-using TaltaTix.Hope.Battle.Data;
 using TaltaTix.Hope.MainGameplay.Manager;
 using TaltaTix.Hope.Tutorial;
 using TaltaTix.Utilities;

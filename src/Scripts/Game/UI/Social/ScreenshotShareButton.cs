@@ -5,10 +5,7 @@ using TaltaTix.SocialMedia;
 using TaltaTix.Utilities;
 using System;
 using TaltaTix.IO;
-using TaltaTix.Facebook;
 using NotNullAttributeInspector = TaltaTix.Utilities.Inspector.NotNullAttribute;
-using TaltaTix.IO.Backend;
-using TaltaTix.UI.Button;
 
 namespace TaltaTix.Hope.UI.Social
 {

@@ -7,7 +7,6 @@ using TaltaTix.Hope.PlayerManagement;
 using TaltaTix.Hope.SocialManagement.Requests;
 using TaltaTix.IO;
 using TaltaTix.SocialMedia;
-using TaltaTix.UI.Button;
 using TaltaTix.Utilities;
 using NotNullAttributeInspector = TaltaTix.Utilities.Inspector.NotNullAttribute;
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using TaltaTix.Hope.UI.Social;
-using TaltaTix.UI.Button;
 using TaltaTix.Hope.UI.Common;
 using TaltaTix.Dialog;
 using TaltaTix.Utilities;

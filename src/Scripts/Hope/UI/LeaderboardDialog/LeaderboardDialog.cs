@@ -74,7 +74,7 @@ namespace TaltaTix.Hope.UI.Leaderboard
 
             if (Singleton<LeaderboardManager>.Instance.SendRequestByType(type))
             {
-                LoadingOverlay.ShowLoading(forcedFakeProgress: true);
+                LoadingOverlay.ShowLoading(true);
             }
         }
 

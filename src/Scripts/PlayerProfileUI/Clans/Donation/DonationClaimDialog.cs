@@ -103,6 +103,11 @@ namespace TaltaTix.Hope.UI.Clans.Donation
             }
         }
 
+        private void OnOkButtonClicked()
+        {
+            CloseWithCallback(closeCallback);
+        }
+
         private void SetupDonorElementLayout()
         {
             foreach (KeyValuePair<string, int> receivedCard in playerClanMember.Data.DonationRequest.ReceivedCards)

@@ -1,6 +1,4 @@
 using TaltaTix.Hope.Battle;
-using TaltaTix.Hope.Battle.Logic;
-using TaltaTix.Hope.Player;
 using TaltaTix.Utilities;
 using UnityEngine;
 using UnityEngine.UI;

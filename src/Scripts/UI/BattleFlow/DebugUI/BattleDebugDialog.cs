@@ -1,6 +1,5 @@
 using TaltaTix.Dialog;
 using TaltaTix.Hope.Battle;
-using TaltaTix.Hope.Player;
 using TaltaTix.Utilities;
 using UnityEngine;
 

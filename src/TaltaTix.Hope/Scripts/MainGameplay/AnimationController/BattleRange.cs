@@ -1,5 +1,4 @@
 using System;
-using TaltaTix.Hope.MainGameplay.Fx;
 using TaltaTix.Hope.UserAuthentication;
 using TaltaTix.UserAuthentication;
 using TaltaTix.Utilities;

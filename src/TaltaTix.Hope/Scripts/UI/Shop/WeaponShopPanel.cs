@@ -9,7 +9,6 @@ using TaltaTix.Hope.Shop;
 using TaltaTix.Hope.Sound;
 using TaltaTix.Hope.UI.Common;
 using TaltaTix.Hope.UserAuthentication;
-using TaltaTix.Resource;
 using TaltaTix.ResourceMamanagement;
 using TaltaTix.Sound;
 using TaltaTix.UI;
@@ -18,6 +17,7 @@ using TaltaTix.Utilities;
 
 using UnityEngine;
 using UnityEngine.UI;
+using AnalyticsEnum = TaltaTix.Hope.Analytics.AnalyticsEnum;
 
 
 namespace TaltaTix.Hope.UI.Shop

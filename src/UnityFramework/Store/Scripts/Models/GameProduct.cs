@@ -7,6 +7,12 @@ namespace TaltaTix.Store.Model
 {
 	public class GameProduct
 	{
+		public static class ShopLocation
+		{
+			// Promotions are offered at the SpecialOffers game state, like PromotionShopPanel's.
+			public const int HopeShopPromotion = 12;
+		}
+
 		#region properties
 		[JsonProperty("product_id")]
 		public string ProductID { get; private set; }

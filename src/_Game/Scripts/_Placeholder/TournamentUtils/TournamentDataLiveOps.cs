@@ -5,7 +5,6 @@ using Newtonsoft.Json;
 using TaltaTix.Backend;
 using TaltaTix.Hope.Battle;
 using TaltaTix.Hope.PlayerManagement;
-using TaltaTix.Hope.TranslateUtils.ScriptedTranslate;
 using TaltaTix.Hope.UserAuthentication;
 using static TaltaTix.Hope.UserAuthentication.PVPRank;
 using TaltaTix.UserAuthentication;

@@ -8,18 +8,18 @@ namespace TaltaTix.Hope.UI.Rank
     public abstract class BasePVPRankRewardItem : MonoBehaviour
     {
         [SerializeField]
-        [Utilities.Inspector.NotNull]
+        [TaltaTix.Utilities.Inspector.NotNull]
         protected PrefabPlaceholder prefabPlaceholder;
         [SerializeField]
-        [Utilities.Inspector.NotNull]
+        [TaltaTix.Utilities.Inspector.NotNull]
         protected RectTransform selectedImage;
         [SerializeField]
         protected float selectedScale;
         [SerializeField]
-        [Utilities.Inspector.NotNull]
+        [TaltaTix.Utilities.Inspector.NotNull]
         protected QuickMenuPopup moreInfoPopupPrefab;
         [SerializeField]
-        [Utilities.Inspector.NotNull]
+        [TaltaTix.Utilities.Inspector.NotNull]
         protected RectTransform itemContainer;
 
         protected PVPRankRewardInfoPanel RewardPanel;

@@ -3,7 +3,6 @@ namespace TaltaTix.Hope.MainGameplay.PlayerBattleStates
 	using System.Linq;
 	using System.Collections.Generic;
 	using TaltaTix.Hope.Battle;
-	using TaltaTix.Hope.Databases.Sheets;
 	using TaltaTix.Hope.MainGameplay.Manager;
 	using TaltaTix.Hope.MainGameplay.Model;
 	using TaltaTix.Hope.MainGameplay.PlayerBattleActions;

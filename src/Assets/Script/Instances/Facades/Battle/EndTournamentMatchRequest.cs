@@ -1,6 +1,5 @@
 using System;
 using TaltaTix.Backend;
-using TaltaTix.Hope.Backend.ServerResponse.Request;
 using TaltaTix.Hope.Clans;
 using TaltaTix.Hope.UserAuthentication;
 using UnityEngine;

@@ -1,4 +1,3 @@
-using TaltaTix.Auth;
 using TaltaTix.Hope.PlayerManagement;
 using TaltaTix.Hope.UI.Common;
 using TaltaTix.Hope.Utilities;

@@ -3,7 +3,6 @@ using UnityEngine;
 
 using TaltaTix.GameState;
 using TaltaTix.Hope.ErrorTracking;
-using TaltaTix.Hope.Navigations;
 using TaltaTix.Sound;
 using TaltaTix.Hope.UI;
 using TaltaTix.Hope.UI.BattleFlow.Result;

@@ -1,7 +1,6 @@
 using System.Collections;
 using TaltaTix.GameState;
 using TaltaTix.Hope.MainGameplay.Manager;
-using TaltaTix.Hope.Navigations;
 using TaltaTix.Hope.UI;
 using TaltaTix.Hope.UI.BattleFlow.Result;
 using TaltaTix.Utilities;

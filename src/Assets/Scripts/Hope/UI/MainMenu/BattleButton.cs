@@ -11,7 +11,6 @@ using TaltaTix.UserAuthentication;
 using TaltaTix.Utilities;
 using UnityEngine;
 using UnityEngine.Assertions;
-using UtilsApp = TaltaTix.Utilities.Utils;
 
 namespace TaltaTix.Hope.UI.MainMenu
 {

@@ -1,9 +1,7 @@
 using TaltaTix.Dialog;
 using TaltaTix.Hope.PlayerManagement;
 using TaltaTix.Hope.UI.Common;
-using TaltaTix.Hope.UI.Currency;
 using TaltaTix.Hope.UI.Inventory;
-using TaltaTix.Hope.UI.ShopFacade;
 using TaltaTix.Hope.UserAuthentication;
 using TaltaTix.UserAuthentication;
 using TaltaTix.Utilities;

@@ -1,10 +1,8 @@
 using System.Collections;
 using TaltaTix.Dialog;
-using TaltaTix.Hope.Constant;
 using TaltaTix.Hope.QuestManagement;
 using TaltaTix.Hope.UI;
 using TaltaTix.Hope.UI.Common;
-using TaltaTix.Hope.UI.Player;
 using TaltaTix.Hope.UI.QuestManagement;
 using TaltaTix.Hope.UI.Tutorial;
 using TaltaTix.Hope.UserAuthentication;

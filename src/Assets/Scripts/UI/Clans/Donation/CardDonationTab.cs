@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using TaltaTix.Dialog;
-using TaltaTix.Hope.Cards;
 using TaltaTix.Hope.Clans;
 using TaltaTix.Hope.PlayerManagement;
 using TaltaTix.Hope.UI.Clans;

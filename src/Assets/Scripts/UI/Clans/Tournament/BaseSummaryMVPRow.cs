@@ -5,7 +5,6 @@ using TaltaTix.Hope.UI.Common;
 using TaltaTix.Hope.UI.PlayerProfile;
 using UnityEngine;
 using UnityEngine.UI;
-using TaltaTix.Hope.Helper;
 using TaltaTix.Utilities;
 using TaltaTix.Dialog;
 using TaltaTix.UserAuthentication;

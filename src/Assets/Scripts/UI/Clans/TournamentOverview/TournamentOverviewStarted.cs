@@ -2,23 +2,19 @@ using System;
 using System.Text;
 using TaltaTix.Hope.Clans;
 using TaltaTix.Hope.Clans.Tournament;
-using TaltaTix.Hope.GameManagement;
 using TaltaTix.Hope.PlayerManagement;
 using TaltaTix.Hope.UI.Common;
 using TaltaTix.Hope.UI.Inventory;
-using TaltaTix.Hope.UserAuthentication.NPC;
+using NPC = TaltaTix.Hope.UserAuthentication.NPC;
 using TaltaTix.Hope.UI.PlayerProfile;
 using TaltaTix.UserAuthentication;
 using UnityEngine;
 using UnityEngine.UI;
 using TaltaTix.Utilities;
 using TaltaTix.Utilities.Inspector;
-using TaltaTix.Utilities.ObjectPicker;
 using WebExt = TaltaTix.Backend.BackendServiceExtension;
-using TaltaTix.Hope.EventSystem;
 using TaltaTix.Dialog;
 using TaltaTix.UI;
-using TaltaTix.Hope.Backend.Data;
 using TaltaTix.Backend;
 
 namespace TaltaTix.Hope.UI.Clans.Tournament.Overview

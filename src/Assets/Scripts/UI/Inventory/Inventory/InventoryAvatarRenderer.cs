@@ -1,8 +1,6 @@
-using TaltaTix.Hope.PermissionManagement;
 using TaltaTix.Hope.PlayerManagement;
 using TaltaTix.Hope.PresetManagement;
 using TaltaTix.Hope.UI.Common;
-using TaltaTix.Hope.UI.Customization;
 using TaltaTix.Utilities;
 using UnityEngine;
 using UnityEngine.UI;

@@ -5,7 +5,6 @@ using System.Linq;
 using TaltaTix.Dialog;
 using TaltaTix.Hope.Analytics;
 using TaltaTix.Hope.CardManagement;
-using TaltaTix.Hope.PlayerInput;
 using TaltaTix.Hope.PlayerManagement;
 using TaltaTix.Hope.PresetManagement;
 using TaltaTix.Hope.Sound;

@@ -4,8 +4,6 @@ using Newtonsoft.Json;
 using TaltaTix.Backend;
 using TaltaTix.Hope.CardManagement;
 using TaltaTix.Hope.EquipmentManagement;
-using TaltaTix.Hope.Entity;
-using TaltaTix.Hope.Message;
 using TaltaTix.Hope.UserAuthentication;
 using TaltaTix.Log;
 using TaltaTix.UserAuthentication;

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using TaltaTix.Dialog;
-using TaltaTix.Haptic;
 using TaltaTix.Hope.Battle;
 using TaltaTix.Hope.MainGameplay.Controller;
 using TaltaTix.Hope.MainGameplay.Manager;

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
-using TaltaTix.Logs;
 using TaltaTix.Pooling;
 using TaltaTix.Hope.UserAuthentication;
 using UnityEngine;

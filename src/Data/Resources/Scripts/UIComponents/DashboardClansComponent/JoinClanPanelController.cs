@@ -100,12 +100,12 @@ namespace TaltaTix.Hope.UI.Clans
         {
           if (result)
           {
-            LoadingOverlay.ShowLoading(true, (string) null);
+            LoadingOverlay.ShowLoading(true);
             this.clan.JoinRequest((Action<JoinClanRequestResult.ResultStatus, string>) ((status, errorMessage) =>
             {
               switch (status)
               {
-                case JoinClanRequestResult.ResultStatus.Success:
+                case JoinClanRequestResult.ResultStatus.Joined:
                   if (this.JoinedClan == null)
                     break;
                   this.JoinedClan(this.clan.Data.ID);
@@ -134,7 +134,7 @@ namespace TaltaTix.Hope.UI.Clans
       {
         if (!result)
           return;
-        LoadingOverlay.ShowLoading(true, (string) null);
+        LoadingOverlay.ShowLoading(true);
         this.clan.CancelJoinRequest((Action<TaltaTix.Backend.Response>) (response =>
         {
           if (response.IsSuccess)

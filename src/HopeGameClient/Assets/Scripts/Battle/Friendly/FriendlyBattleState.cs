@@ -1,7 +1,6 @@
 using System.Collections;
 using TaltaTix.GameState;
 using TaltaTix.Hope.Analytics;
-using TaltaTix.Hope.ChangeAvatar;
 using TaltaTix.Hope.Clans;
 using TaltaTix.Hope.ErrorTracking;
 using TaltaTix.Hope.MainGameplay.Manager;

@@ -10,6 +10,7 @@ using TaltaTix.Hope.UserAuthentication;
 using TaltaTix.UserAuthentication;
 using TaltaTix.Utilities;
 using UnityEngine;
+using AnalyticsEnum = TaltaTix.Hope.Analytics.AnalyticsEnum;
 
 namespace TaltaTix.Hope.UI.Common
 {

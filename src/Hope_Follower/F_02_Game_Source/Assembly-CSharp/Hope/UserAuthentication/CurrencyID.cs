@@ -1,4 +1,3 @@
-using TaltaTix.Customized.UserData;
 using TaltaTix.Utilities;
 using GameAuthentication = TaltaTix.UserAuthentication.GameAuthentication<TaltaTix.Hope.UserAuthentication.PlayerData, TaltaTix.Hope.UserAuthentication.GameData>;
 

@@ -2,6 +2,7 @@ using TaltaTix.Dialog;
 using TaltaTix.Utilities.Inspector;
 using UnityEngine;
 using UnityEngine.UI;
+using TaltaTix.Hope.UI.Common;
 using TaltaTix.Hope.UI.Social;
 
 namespace TaltaTix.Hope.UI.Settings

@@ -39,8 +39,8 @@ namespace TaltaTix.Hope.UI.Clans
 
         private void OnLocationBrowseButtonClick()
         {
-            var countryChooseDialog = Utilities.MonoSingleton<Dialog.DialogManager>.Instance.Factory.Create<CountryChooseDialog>();
-            Utilities.MonoSingleton<Dialog.DialogManager>.Instance.ShowDialog(countryChooseDialog);
+            var countryChooseDialog = TaltaTix.Utilities.MonoSingleton<Dialog.DialogManager>.Instance.Factory.Create<CountryChooseDialog>();
+            TaltaTix.Utilities.MonoSingleton<Dialog.DialogManager>.Instance.ShowDialog(countryChooseDialog);
             countryChooseDialog.Init(country, true);
             countryChooseDialog.CountrySelected += SetLocationData;
         }

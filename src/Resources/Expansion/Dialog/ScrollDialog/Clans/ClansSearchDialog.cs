@@ -73,8 +73,8 @@ namespace TaltaTix.Hope.UI.Clans
 
         private void OnButtonAdvancedSearchClick()
         {
-            var clansSearchAdvancedDialog = Utilities.MonoSingleton<DialogManager>.Instance.Factory.Create<ClansSearchAdvancedDialog>();
-            Utilities.MonoSingleton<DialogManager>.Instance.ShowDialog(clansSearchAdvancedDialog);
+            var clansSearchAdvancedDialog = TaltaTix.Utilities.MonoSingleton<DialogManager>.Instance.Factory.Create<ClansSearchAdvancedDialog>();
+            TaltaTix.Utilities.MonoSingleton<DialogManager>.Instance.ShowDialog(clansSearchAdvancedDialog);
             clansSearchAdvancedDialog.Init(filterCountry, filterClanType, filterPvpRatingRequired);
             clansSearchAdvancedDialog.Apply += (GameDataCountry filterCountry, ClanType filterClanType, long filterPvpRatingRequired) =>
             {
@@ -87,9 +87,9 @@ namespace TaltaTix.Hope.UI.Clans
 
         private void OnButtonCreateClick()
         {
-            var createDialog = Utilities.MonoSingleton<DialogManager>.Instance.Factory.Create<ClanCreationDialog>();
+            var createDialog = TaltaTix.Utilities.MonoSingleton<DialogManager>.Instance.Factory.Create<ClanCreationDialog>();
             createDialog.Init();
-            Utilities.MonoSingleton<DialogManager>.Instance.ShowDialog(createDialog);
+            TaltaTix.Utilities.MonoSingleton<DialogManager>.Instance.ShowDialog(createDialog);
         }
 
         private void SearchClans(string pattern)
@@ -247,7 +247,7 @@ namespace TaltaTix.Hope.UI.Clans
                                     break;
                                 case JoinClanRequestResult.ResultStatus.Sent:
                                     SetJoinState(JoinState.Wait);
-                                    Utilities.MonoSingleton<HopeAnalytics>.Instance.Clan.LogJoinClanRequested(clanData.ID);
+                                    TaltaTix.Utilities.MonoSingleton<HopeAnalytics>.Instance.Clan.LogJoinClanRequested(clanData.ID);
                                     break;
                                 case JoinClanRequestResult.ResultStatus.Error:
                                     HopeDialogHelper.ShowMessage(

@@ -1,10 +1,8 @@
 using System;
 using TaltaTix.Dialog;
-using TaltaTix.Hope.BuildConfiguration;
 using TaltaTix.Hope.Purchase;
 using TaltaTix.Hope.UI.Common;
 using TaltaTix.Hope.UserAuthentication;
-using TaltaTix.Logger;
 using TaltaTix.Store;
 using TaltaTix.Utilities;
 using TaltaTix.Utilities.Inspector;

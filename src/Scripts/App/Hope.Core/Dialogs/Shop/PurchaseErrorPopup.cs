@@ -1,12 +1,7 @@
-using TaltaTix.Hope.BuildConfiguration;
-using TaltaTix.Hope.Monetag;
-using TaltaTix.Hope.Monetag.Model;
-using TaltaTix.Hope.Monetag.RestAPI;
 using TaltaTix.Hope.PlayerManagement;
 using TaltaTix.Hope.Sound;
 using TaltaTix.Hope.UI.Common;
 using TaltaTix.Hope.UserAuthentication;
-using TaltaTix.Logger;
 using TaltaTix.Sound;
 using TaltaTix.Utilities;
 using UnityEngine;

@@ -6,7 +6,6 @@ using TaltaTix.Hope.Battle;
 using TaltaTix.Hope.Purchase;
 using TaltaTix.Hope.UI.LootBox;
 using TaltaTix.Hope.UserAuthentication;
-using TaltaTix.Logger;
 using TaltaTix.Utilities;
 using TaltaTix.Utilities.Inspector;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using TaltaTix.Hope.Battle;
-using TaltaTix.Hope.Player;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using TaltaTix.Dialog;
+using TaltaTix.Hope.Clans;
 using TaltaTix.Hope.Clans.Tournament;
 using TaltaTix.Hope.PlayerManagement;
 using TaltaTix.Hope.UI.Common;

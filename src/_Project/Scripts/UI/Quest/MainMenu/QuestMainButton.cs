@@ -2,7 +2,6 @@ using TaltaTix.Hope.Analytics;
 using TaltaTix.Hope.LootBox;
 using TaltaTix.Hope.PlayerManagement;
 using TaltaTix.Hope.QuestManagement;
-using TaltaTix.Hope.QuestManagement.Card.Searching;
 using TaltaTix.Hope.Sound;
 using TaltaTix.Hope.UI.Common;
 using TaltaTix.Hope.UI.QuestManagement;
@@ -11,6 +10,7 @@ using TaltaTix.UserAuthentication;
 using TaltaTix.Utilities;
 using UnityEngine;
 using UnityEngine.UI;
+using AnalyticsEnum = TaltaTix.Hope.Analytics.AnalyticsEnum;
 
 namespace TaltaTix.Hope.UI
 {
@@ -22,22 +22,22 @@ namespace TaltaTix.Hope.UI
         private const string fastForwardTextColorCode = "78becd";
 
         [SerializeField]
-        [Utilities.Inspector.NotNull]
+        [TaltaTix.Utilities.Inspector.NotNull]
         private Text buttonText;
         [SerializeField]
-        [Utilities.Inspector.NotNull]
+        [TaltaTix.Utilities.Inspector.NotNull]
         private Image currencyImage;
         [SerializeField]
-        [Utilities.Inspector.NotNull]
+        [TaltaTix.Utilities.Inspector.NotNull]
         private Text finishNowText;
         [SerializeField]
-        [Utilities.Inspector.NotNull]
+        [TaltaTix.Utilities.Inspector.NotNull]
         private Sprite proceedStateSprite;
         [SerializeField]
-        [Utilities.Inspector.NotNull]
+        [TaltaTix.Utilities.Inspector.NotNull]
         private Sprite claimStateSprite;
         [SerializeField]
-        [Utilities.Inspector.NotNull]
+        [TaltaTix.Utilities.Inspector.NotNull]
         private Sprite disableStateSprite;
         [SerializeField]
         private Color proceedStateTextColor;

@@ -13,16 +13,16 @@ namespace TaltaTix.Hope.UI.QuestManagement
     public class QuestRerollButton : HopeButton
     {
         [SerializeField]
-        [Utilities.Inspector.NotNull]
+        [TaltaTix.Utilities.Inspector.NotNull]
         private Image buttonImage;
         [SerializeField]
-        [Utilities.Inspector.NotNull]
+        [TaltaTix.Utilities.Inspector.NotNull]
         private RectTransform rerollButtonContainer;
         [SerializeField]
-        [Utilities.Inspector.NotNull]
+        [TaltaTix.Utilities.Inspector.NotNull]
         private Sprite activeRerollButtonSprite;
         [SerializeField]
-        [Utilities.Inspector.NotNull]
+        [TaltaTix.Utilities.Inspector.NotNull]
         private Sprite inactiveRerollButtonSprite;
 
         private QuestElement questElement;

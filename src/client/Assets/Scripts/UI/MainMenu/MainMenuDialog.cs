@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using TaltaTix.Backend;
 using TaltaTix.Dialog;
-using TaltaTix.Dialog.Animations;
 using TaltaTix.Hope.Analytics;
 using TaltaTix.Hope.Avatar;
 using TaltaTix.Hope.Clans;

@@ -54,7 +54,7 @@ namespace TaltaTix.Hope.UI.CardManagement
             {
                 avatarRenderer.Animation.ApplyAnimatorSpeed(1);
                 avatarRenderer.Animation.ApplySpeedMultiplier(1);
-                avatarRenderer.Animation.GoToState(AnimationState.Idle);
+                avatarRenderer.Animation.GoToState(AnimationState.Idle, AnimStateParams.Default);
             }
         }
 

@@ -36,7 +36,7 @@ namespace TaltaTix.Hope.Battle
         }
 
         protected override StateType StateType { get { return StateType.Introduction; } }
-        public override StateType NextStateType { get { return Singleton<ReplayManager>.Instance.IsReplaying ? StateType.Skip : StateType.Battle; } }
+        public override StateType NextStateType { get { return Singleton<ReplayManager>.Instance.IsReplaying ? StateType.BattleReplay : StateType.BattleRound; } }
 
         #region Implement BattleState
 

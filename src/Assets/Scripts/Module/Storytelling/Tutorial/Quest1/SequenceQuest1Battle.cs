@@ -1,9 +1,7 @@
 using System.Collections;
 using TaltaTix.Hope.Battle;
-using TaltaTix.Hope.Constant;
 using TaltaTix.Hope.UI;
 using TaltaTix.Hope.UI.Common;
-using TaltaTix.Hope.UI.Player;
 using TaltaTix.Hope.UI.QuestManagement;
 using TaltaTix.Hope.UI.Tutorial;
 using TaltaTix.Hope.UserAuthentication;

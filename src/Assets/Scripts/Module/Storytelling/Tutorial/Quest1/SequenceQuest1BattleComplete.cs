@@ -1,17 +1,11 @@
 using System.Collections;
 using TaltaTix.Dialog;
 using TaltaTix.Hope.Battle;
-using TaltaTix.Hope.Common;
-using TaltaTix.Hope.Constant;
-using TaltaTix.Hope.Dungeon;
 using TaltaTix.Hope.QuestManagement;
-using TaltaTix.Hope.StoreFront;
 using TaltaTix.Hope.UI;
-using TaltaTix.Hope.UI.Battle;
 using TaltaTix.Hope.UI.Common;
 using TaltaTix.Hope.UI.LootBox;
 using TaltaTix.Hope.UI.MainMenu;
-using TaltaTix.Hope.UI.Player;
 using TaltaTix.Hope.UI.QuestManagement;
 using TaltaTix.Hope.UI.Tutorial;
 using TaltaTix.Hope.UserAuthentication;

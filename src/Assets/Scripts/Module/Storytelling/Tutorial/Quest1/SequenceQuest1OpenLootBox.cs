@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using TaltaTix.Dialog;
 using TaltaTix.Hope.LootBox;
-using TaltaTix.Hope.UI.Battle;
 using TaltaTix.Hope.UI.Common;
 using TaltaTix.Hope.UI.LootBox;
 using TaltaTix.Hope.UI.MainMenu;

@@ -1,6 +1,5 @@
 using System.Collections;
 using TaltaTix.Hope.QuestManagement;
-using TaltaTix.Hope.UI.Battle;
 using TaltaTix.Hope.UI.Common;
 using TaltaTix.Hope.UI.LootBox;
 using static TaltaTix.Hope.UI.Tutorial.TutorialPanel;

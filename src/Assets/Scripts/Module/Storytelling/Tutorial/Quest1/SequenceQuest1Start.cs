@@ -1,5 +1,4 @@
 using System.Collections;
-using TaltaTix.Hope.Constant;
 using TaltaTix.Hope.UI.MainMenu;
 
 namespace TaltaTix.Hope.Tutorial

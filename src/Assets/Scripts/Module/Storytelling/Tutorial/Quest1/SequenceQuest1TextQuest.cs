@@ -1,5 +1,4 @@
 using System.Collections;
-using TaltaTix.Hope.Constant;
 using TaltaTix.Hope.UI.QuestManagement;
 using TaltaTix.Hope.UI.Tutorial;
 using TaltaTix.Hope.UserAuthentication;

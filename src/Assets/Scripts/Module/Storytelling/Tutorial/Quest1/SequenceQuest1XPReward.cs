@@ -1,7 +1,6 @@
 using System.Collections;
 using TaltaTix.Dialog;
 using TaltaTix.Hope.Battle;
-using TaltaTix.Hope.UI.Battle;
 using TaltaTix.Hope.UI.MainMenu;
 using TaltaTix.Hope.UI.QuestManagement;
 using TaltaTix.Utilities;

@@ -1,5 +1,5 @@
 using System.Collections;
-using TaltaTix.Hope.Constant;
+using TaltaTix.Hope.UI;
 using TaltaTix.Hope.UI.Common;
 using TaltaTix.Hope.UI.MainMenu;
 using TaltaTix.Hope.UI.QuestManagement;

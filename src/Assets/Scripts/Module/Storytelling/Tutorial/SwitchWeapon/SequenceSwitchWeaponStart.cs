@@ -1,6 +1,4 @@
 using System.Collections;
-using TaltaTix.Hope.Constant;
-using TaltaTix.Hope.Extension;
 using TaltaTix.Hope.UI.Inventory;
 using TaltaTix.Hope.UI.MainMenu;
 using TaltaTix.Hope.UI.Tutorial;

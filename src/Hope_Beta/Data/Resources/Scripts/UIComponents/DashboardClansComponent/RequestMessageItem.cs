@@ -48,7 +48,7 @@ namespace TaltaTix.Hope.UI.Clans
       }
       this.levelValue.text = this.message.Member.PlayerLevel.ToString();
       this.joinMessage.text = string.Format("clans/chat/join-request-message".Get((LocalizationSourceData) null, true), (object) this.message.Member.PlayerName);
-      this.timestamp.text = ChatMessageItem.FormatTimestamp(this.message.Timestamp);
+      this.timestamp.text = this.FormatTimestamp(this.message.Timestamp);
       this.acceptButton.ButtonClicked += new Action(this.OnAccept);
       this.declineButton.ButtonClicked += new Action(this.OnDecline);
       this.profileButton.ButtonClicked += new Action(this.OnProfile);

@@ -1,5 +1,4 @@
 using TaltaTix.Utilities;
-using TaltaTix.Hope.ScriptableObjects;
 using TaltaTix.Hope.Battle;
 using TaltaTix.Hope.MainGameplay.Controller;
 using TaltaTix.Hope.MainGameplay.Model;

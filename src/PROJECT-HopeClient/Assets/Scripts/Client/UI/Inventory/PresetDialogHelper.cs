@@ -1,7 +1,6 @@
 using System;
 using TaltaTix.Hope.UI.Common;
 using TaltaTix.Utilities;
-using TaltaTix.Utilities.Localization;
 
 namespace TaltaTix.Hope.UI.Inventory
 {

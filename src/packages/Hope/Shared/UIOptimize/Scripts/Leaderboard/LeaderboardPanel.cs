@@ -46,7 +46,7 @@ namespace TaltaTix.Hope.UI.Leaderboard
                 LeaderboardPlayerItemData[] playerData = leaderboardData as LeaderboardPlayerItemData[];
                 Debug.Assert(playerData.Length > 0, $"There is no leaderboard player item");
 
-                if (tabType == LeaderboardTabType.LifeTime)
+                if (tabType == LeaderboardTabType.PVP)
                     playerData = playerData.OrderByDescending(o => o.PvpRating).ThenByDescending(o => o.PlayerLevel).ToArray();
                 else
                     playerData = playerData.OrderByDescending(o => o.CurrentSeasonalTotalScore).ThenByDescending(o => o.PlayerLevel).ToArray();
@@ -63,7 +63,7 @@ namespace TaltaTix.Hope.UI.Leaderboard
                 LeaderboardClanItemData[] clanData = leaderboardData as LeaderboardClanItemData[];
                 Debug.Assert(clanData.Length > 0, $"There is no leaderboard clan item");
 
-                if (tabType == LeaderboardTabType.LifeTime)
+                if (tabType == LeaderboardTabType.PVP)
                     clanData = clanData.OrderByDescending(o => o.CurrentClanStrength).ToArray();
                 else
                     clanData = clanData.OrderByDescending(o => o.CurrentSeasonalClanTotalScore).ToArray();

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.GameObjectExtensions;
-using Battle.Animations.Scripts.Enums;
 using Newtonsoft.Json;
 using TaltaTix.Hope.Avatar;
 using TaltaTix.Hope.UserAuthentication;
@@ -91,7 +90,7 @@ namespace TaltaTix.Hope.Battle
             weaponMats.Insert(0, RightHand.GetComponentInChildren<WeaponFXController>().weaponObj.GetComponent<MeshRenderer>().material);
             characterMats.Insert(countMatForCharacter, RightHand.GetComponentInChildren<WeaponFXController>().weaponObj.GetComponent<MeshRenderer>().material);
 
-            if(GetComponent<AnimationController>().WeaponSet == AnimationWeaponSet.SwordShield)
+            if(GetComponent<AnimationController>().WeaponSet == AnimationWeaponSet.SAS)
             {
                 weaponMats.Insert(1, LefttHand.GetComponentInChildren<WeaponFXController>().weaponObj.GetComponent<MeshRenderer>().material);
                 characterMats.Insert(countMatForCharacter + 1, LefttHand.GetComponentInChildren<WeaponFXController>().weaponObj.GetComponent<MeshRenderer>().material);

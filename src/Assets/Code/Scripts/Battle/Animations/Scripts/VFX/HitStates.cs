@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Battle.Animations.Scripts.Enums;
 using UnityEngine;
 
 namespace TaltaTix.Hope.Battle

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using TaltaTix.Hope.PlayerManagement;
 using TaltaTix.Hope.UserAuthentication;
-using TaltaTix.Utilities.Localization;
 
 namespace TaltaTix.Hope.UI.Equipment
 {

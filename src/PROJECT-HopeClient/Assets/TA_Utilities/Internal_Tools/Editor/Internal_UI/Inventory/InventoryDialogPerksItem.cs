@@ -1,13 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using TaltaTix.Hope.Inventory;
 using TaltaTix.Hope.UI.Common;
 using TaltaTix.Hope.UserAuthentication;
 using TaltaTix.UserAuthentication;
 using TaltaTix.Utilities;
 using TaltaTix.Utilities.Inspector;
-using TaltaTix.Utilities.Localization;
 using UnityEngine;
 using UnityEngine.UI;
 using Authentication = TaltaTix.UserAuthentication.GameAuthentication<TaltaTix.Hope.UserAuthentication.PlayerData, TaltaTix.Hope.UserAuthentication.GameData>;

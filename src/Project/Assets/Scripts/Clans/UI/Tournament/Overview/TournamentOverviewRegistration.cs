@@ -4,7 +4,6 @@ using TaltaTix.Backend;
 using TaltaTix.Hope.Clans;
 using TaltaTix.Hope.Clans.Tournament;
 using TaltaTix.Hope.UI.Common;
-using TaltaTix.Hope.UI.System.LoadingScreen;
 using TaltaTix.Hope.UserAuthentication;
 using TaltaTix.UI;
 using TaltaTix.UserAuthentication;

@@ -1,8 +1,5 @@
-using TaltaTix.Dialog.TournamentReward;
 using TaltaTix.Hope.Battle;
 using TaltaTix.Hope.Clans.Tournament;
-using TaltaTix.Hope.Common;
-using TaltaTix.Hope.Reward;
 using TaltaTix.Hope.UI.Common;
 using TaltaTix.Utilities.Inspector;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Engine.Battle.Client.Model;
 using Newtonsoft.Json;
 using TaltaTix.Backend;
 using TaltaTix.Hope.Battle;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Newtonsoft.Json;
 using TaltaTix.Backend;
-using TaltaTix.Hope.Clans.Data;
 using TaltaTix.Hope.UserAuthentication;
 using TaltaTix.Utilities;
 using UnityEngine;

@@ -1,6 +1,4 @@
 using TaltaTix.Hope.Clans.Tournament;
-using TaltaTix.Hope.Leaderboards;
-using TaltaTix.Hope.Profile;
 using TaltaTix.Utilities;
 using TaltaTix.Utilities.Inspector;
 using UnityEngine;

@@ -38,7 +38,7 @@ namespace TaltaTix.Hope.UI.Clans
             if (GameAuthentication<PlayerData, GameData>.Instance.PlayerData.User.SoftCurrency < price)
             {
                 CommonModalDialog dialog = HopeDialogHelper.ShowCurrencyNotEnough(
-                    AnalyticsEnum.PurchaseType.CreateClan,
+                    TaltaTix.Hope.Analytics.AnalyticsEnum.PurchaseType.CreateClan,
                     null, price, UserAuthentication.CurrencyID.SoftCurrency);
                 return;
             }

@@ -46,12 +46,12 @@ namespace TaltaTix.Hope.UI.Clans
             }
             LoadingOverlay.ShowLoading(true);
             clan.Edit(
-                clanDescription: clanDescription.text,
-                clanBadge: clanBadge.Data,
-                country: location.CountryCode,
-                requiredPVPRating: requiredPVPRatingSwitch.GetValue(),
-                clanType: clanType.GetValue(),
-                onComplete: OnClanEdited);
+                clanDescription.text,
+                clanBadge.Data,
+                location.CountryCode,
+                requiredPVPRatingSwitch.GetValue(),
+                clanType.GetValue(),
+                OnClanEdited);
         }
 
         private void OnClanEdited(Response response)

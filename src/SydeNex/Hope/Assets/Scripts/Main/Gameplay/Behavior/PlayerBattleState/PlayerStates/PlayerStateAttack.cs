@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using TaltaTix.Hope.Battle;
-using TaltaTix.Hope.MainGameplay.Configs;
 using TaltaTix.Hope.MainGameplay.Controller;
 using TaltaTix.Hope.MainGameplay.Model;
 using TaltaTix.Hope.MainGameplay.PlayerBattleActions;

@@ -1,0 +1,48 @@
+// Makes character avatars: a GameObject with an Animator and an AvatarController, dressed in the given equipment.
+using System.Collections.Generic;
+using System.Linq;
+using TaltaTix.Hope.UserAuthentication;
+using TaltaTix.Utilities;
+using UnityEngine;
+
+namespace TaltaTix.Hope.Avatar
+{
+    public class AvatarManager : Singleton<AvatarManager>
+    {
+        public AvatarController Create(string gender, PlayerEquipment[] equipments, AvatarOptions options)
+        {
+            return Create(gender, equipments, equipments.Select(equipment => equipment.GetGameData()), options);
+        }
+
+        public AvatarController Create(string gender, GameDataEquipment[] equipments, AvatarOptions options)
+        {
+            return Create(gender, null, equipments, options);
+        }
+
+        public void UpdateWeapon(AvatarController avatar, GameDataEquipmentWeapon weapon)
+        {
+            if (avatar != null && weapon != null)
+            {
+                avatar.SetPart(weapon);
+            }
+        }
+
+        private AvatarController Create(string gender, IEnumerable<PlayerEquipment> playerEquipments, IEnumerable<GameDataEquipment> equipments, AvatarOptions options)
+        {
+            var avatarObject = new GameObject("Avatar_" + gender);
+            avatarObject.AddComponent<Animator>();
+            var avatar = avatarObject.AddComponent<AvatarController>();
+            avatar.Init(gender, playerEquipments);
+
+            foreach (GameDataEquipment equipment in equipments)
+            {
+                if (equipment != null && (options.CreateArmor || equipment.SlotID == EquipmentSlotType.Weapon))
+                {
+                    avatar.SetPart(equipment);
+                }
+            }
+
+            return avatar;
+        }
+    }
+}
