@@ -13,6 +13,7 @@ using TaltaTix.Hope.UI;
 using TaltaTix.Hope.UI.Common;
 using TaltaTix.Sound.Config;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.Headless;
 
 namespace Hope.Start
@@ -39,6 +40,7 @@ namespace Hope.Start
             Set(dialogManager, "dialogFactory", factory);
             Placeholders.Fill(dialogManager.gameObject.AddComponent<DialogReferenceHolder>());
             dialogManager.gameObject.SetActive(true);
+            UnityEngine.Object.DontDestroyOnLoad(new GameObject("EventSystem").AddComponent<EventSystem>().gameObject);
             Engine.CreatePlaceholder<LoadingOverlay>();
             Engine.CreatePlaceholder<TutorialManager>();
             Engine.CreatePlaceholder<InGameNotificationManager>();
