@@ -1,11 +1,13 @@
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
+using Newtonsoft.Json;
 
 namespace TaltaTix.Utilities
 {
     /// <summary>
     /// Enum whose members are named by strings (the values the server and the data files use).
     /// </summary>
+    [JsonConverter(typeof(TAStringEnumJsonConverter))]
     public abstract class TAStringEnum
     {
         public string Value { get; private set; }
