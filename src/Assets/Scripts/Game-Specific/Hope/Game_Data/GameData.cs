@@ -15,79 +15,79 @@ namespace TaltaTix.Hope.UserAuthentication
     public class GameData : BaseGameDataModel
     {
         private const string perkDefault = "0";
-        [field: JsonProperty("achievement")]
+        [JsonProperty("achievement")]
         public GameDataAchievement[] Achievements { get; private set; }
-        [field: JsonProperty("cards")]
+        [JsonProperty("cards")]
         public GameDataCard[] Cards { get; private set; }
-        [field: JsonProperty("cards_level")]
+        [JsonProperty("cards_level")]
         public GameDataCardLevel[] CardsLevels { get; private set; }
-        [field: JsonProperty("cards_configuration")]
+        [JsonProperty("cards_configuration")]
         public CardActionsConfig[] CardActionsConfigs { get; private set; }
-        [field: JsonProperty("equipment_armor")]
+        [JsonProperty("equipment_armor")]
         public GameDataEquipmentArmor[] EquipmentArmors { get; private set; }
-        [field: JsonProperty("equipment_level")]
+        [JsonProperty("equipment_level")]
         public GameDataEquipmentLevel[] EquipmentLevels { get; private set; }
-        [field: JsonProperty("equipment_perks")]
+        [JsonProperty("equipment_perks")]
         public GameDataEquipmentPerk[] EquipmentPerks { get; private set; }
-        [field: JsonProperty("equipment_weapon")]
+        [JsonProperty("equipment_weapon")]
         public GameDataEquipmentWeapon[] EquipmentWeapons { get; private set; }
-        [field: JsonProperty("ai_equipment")]
+        [JsonProperty("ai_equipment")]
         public AIEquipment[] AIEquipments { get; private set; }
-        [field: JsonProperty("ai_config")]
+        [JsonProperty("ai_config")]
         public AIConfig[] AIConfig { get; private set; }
-        [field: JsonProperty("game_config")]
+        [JsonProperty("game_config")]
         public GameConfig GameConfig { get; private set; }
-        [field: JsonProperty("player_level")]
+        [JsonProperty("player_level")]
         public GameDataPlayerLevel[] PlayerLevels { get; private set; }
-        [field: JsonProperty("pvp_ranks")]
+        [JsonProperty("pvp_ranks")]
         public PVPRank[] PvpRanks { get; private set; }
-        [field: JsonProperty("loot_box")]
+        [JsonProperty("loot_box")]
         public GameDataLootbox[] LootBoxes { get; private set; }
-        [field: JsonProperty("shop_loot_box")]
+        [JsonProperty("shop_loot_box")]
         public GameDataShopLootBox[] ShopLootBox { get; private set; }
-        [field: JsonProperty("soft_currency_shop")]
+        [JsonProperty("soft_currency_shop")]
         public GameDataSoftCurrencyShop[] SoftCurrencyShop { get; private set; }
-        [field: JsonProperty("currencies")]
+        [JsonProperty("currencies")]
         public GameDataCurrency[] Currencies { get; private set; }
-        [field: JsonProperty("inventory_slots")]
+        [JsonProperty("inventory_slots")]
         public GameDataInventorySlot[] InventorySlots { get; private set; }
-        [field: JsonProperty("quests")]
+        [JsonProperty("quests")]
         public GameDataQuest[] Quests { get; private set; }
-        [field: JsonProperty("character_customization")]
+        [JsonProperty("character_customization")]
         public GameDataCharacterCustomization[] CharacterCustomizations { get; private set; }
-        [field: JsonProperty("emote")]
+        [JsonProperty("emote")]
         public GameDataEmote[] Emotes { get; private set; }
-        [field: JsonProperty("execution")]
+        [JsonProperty("execution")]
         public GameDataExecution[] Executions { get; private set; }
-        [field: JsonProperty("npc_level")]
+        [JsonProperty("npc_level")]
         public GameDataNpcLevel[] NpcLevels { get; private set; }
-        [field: JsonProperty("clan_badge")]
+        [JsonProperty("clan_badge")]
         public GameDataClanBadge[] ClanBadges { get; private set; }
-        [field: JsonProperty("clan_strength")]
+        [JsonProperty("clan_strength")]
         public ClanStrengthData[] ClanStrength { get; private set; }
-        [field: JsonProperty("country")]
+        [JsonProperty("country")]
         public GameDataCountry[] Countries { get; private set; }
-        [field: JsonProperty("chat_activity")]
+        [JsonProperty("chat_activity")]
         public ChatActivity[] ChatActivity { get; private set; }
-        [field: JsonProperty("card_shuffling")]
+        [JsonProperty("card_shuffling")]
         public DeckRarityChance[] DeckRarityChances { get; private set; }
-        [field: JsonProperty("tournament_data_liveops")]
+        [JsonProperty("tournament_data_liveops")]
         public TournamentDataLiveOps[] TournamentDataLiveOps { get; private set; }
-        [field: JsonProperty("tournament_round_reward_liveops")]
+        [JsonProperty("tournament_round_reward_liveops")]
         public TournamentRoundRewardLiveOps[] TournamentRoundRewardLiveOps { get; private set; }
-        [field: JsonProperty("tournament_end_reward_liveops")]
+        [JsonProperty("tournament_end_reward_liveops")]
         public TournamentEndRewardLiveOps[] TournamentEndRewardLiveOps { get; private set; }
-        [field: JsonProperty("tournament_rule_liveops")]
+        [JsonProperty("tournament_rule_liveops")]
         public TournamentRuleLiveops[] TournamentRuleLiveOps { get; private set; }
-        [field: JsonProperty("tournament_special_mode_liveops")]
+        [JsonProperty("tournament_special_mode_liveops")]
         public TournamentSpecialModeLiveops[] TournamentSpecialModeLiveOps { get; private set; }
-        [field: JsonProperty("tournament_rule")]
+        [JsonProperty("tournament_rule")]
         public TournamentRuleData[] TournamentRuleData { get; private set; }
-        [field: JsonProperty("tournament_special_mode")]
+        [JsonProperty("tournament_special_mode")]
         public TournamentSpecialModeData[] TournamentSpecialModeData { get; private set; }
-        [field: JsonProperty("news")]
+        [JsonProperty("news")]
         public NewsData[] NewsDatas { get; private set; }
-        [field: JsonProperty("active_news_type_array")]
+        [JsonProperty("active_news_type_array")]
         public NewsType[] ActiveNewsType { get; private set; }
         [JsonProperty("tutorial_check_point")]
         private TutorialCheckpointData[] tutorialCheckpoints;
