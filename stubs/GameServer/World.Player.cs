@@ -113,15 +113,20 @@ namespace GameServer
 
         private JToken MarkCardSeen(GameSession session, JObject args)
         {
-            JObject player = Player(args);
-            var cards = new JArray();
-            foreach (string code in ArgList(args, "card_codes"))
+            return new JObject { ["cards"] = MarkSeen(Player(args), "cards", "card_code", ArgList(args, "card_codes")) };
+        }
+
+        // Clears the "new" mark of the player's rows with the given keys and returns copies of them.
+        private JArray MarkSeen(JObject player, string table, string key, IEnumerable<string> ids)
+        {
+            var rows = new JArray();
+            foreach (string id in ids)
             {
-                JObject card = FindIn(player, "cards", "card_code", code);
-                card["is_new"] = 0;
-                cards.Add(card.DeepClone());
+                JObject row = FindIn(player, table, key, id);
+                row["is_new"] = 0;
+                rows.Add(row.DeepClone());
             }
-            return new JObject { ["cards"] = cards };
+            return rows;
         }
 
         private JToken UpgradeCard(GameSession session, JObject args)
@@ -202,15 +207,7 @@ namespace GameServer
 
         private JToken MarkEquipmentSeen(GameSession session, JObject args)
         {
-            JObject player = Player(args);
-            var list = new JArray();
-            foreach (string id in ArgList(args, "equipment_ids"))
-            {
-                JObject e = FindIn(player, "equipment", "equipment_database_id", id);
-                e["is_new"] = 0;
-                list.Add(e.DeepClone());
-            }
-            return new JObject { ["equipments"] = list };
+            return new JObject { ["equipments"] = MarkSeen(Player(args), "equipment", "equipment_database_id", ArgList(args, "equipment_ids")) };
         }
 
         private JToken SellEquipment(GameSession session, JObject args)
