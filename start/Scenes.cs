@@ -26,11 +26,24 @@ namespace Hope.Start
         public static void Register()
         {
             Engine.RegisterScene(Loader, BuildLoader);
-            Engine.RegisterScene(MainMenu, () => Engine.CreatePlaceholder<TaltaTix.Hope.MainMenu.MainMenu>());
+            Engine.RegisterScene(MainMenu, () =>
+            {
+                MainCamera();
+                Engine.CreatePlaceholder<TaltaTix.Hope.MainMenu.MainMenu>();
+            });
+        }
+
+        // Every scene holds its own camera tagged "MainCamera".
+        private static void MainCamera()
+        {
+            GameObject camera = new GameObject("Main Camera");
+            camera.tag = "MainCamera";
+            camera.AddComponent<Camera>();
         }
 
         private static void BuildLoader()
         {
+            MainCamera();
             DialogFactory factory = Engine.CreatePrefab<DialogFactory>();
             Set(factory, "dialogPrefabs", typeof(BaseDialog).Assembly.GetTypes()
                 .Where(type => typeof(BaseDialog).IsAssignableFrom(type) && !type.IsAbstract && !type.ContainsGenericParameters)
@@ -40,16 +53,23 @@ namespace Hope.Start
             Set(dialogManager, "dialogFactory", factory);
             Placeholders.Fill(dialogManager.gameObject.AddComponent<DialogReferenceHolder>());
             dialogManager.gameObject.SetActive(true);
-            UnityEngine.Object.DontDestroyOnLoad(new GameObject("EventSystem").AddComponent<EventSystem>().gameObject);
-            Engine.CreatePlaceholder<LoadingOverlay>();
-            Engine.CreatePlaceholder<TutorialManager>();
-            Engine.CreatePlaceholder<InGameNotificationManager>();
+            Keep(dialogManager);
+            Keep(new GameObject("EventSystem").AddComponent<EventSystem>());
+            Keep(Engine.CreatePlaceholder<LoadingOverlay>());
+            Keep(Engine.CreatePlaceholder<TutorialManager>());
+            Keep(Engine.CreatePlaceholder<InGameNotificationManager>());
 
             MainLoader loader = Engine.CreatePlaceholder<MainLoader>(false);
             Set(loader, "soundConfig", Resources.Load<SoundConfig>("SoundConfig"));
             Set(loader, "qualityRequirementSettings", Resources.Load<QualityRequirementSettings>("QualityRequirementSettings"));
             Set(loader, "preloadedLocalization", Resources.Load<TextAsset>("PreloadedLocalization"));
             loader.gameObject.SetActive(true);
+        }
+
+        // The Loader scene's rig lives on in every scene that follows, until a game restart.
+        private static void Keep(Component component)
+        {
+            UnityEngine.Object.DontDestroyOnLoad(component.gameObject);
         }
 
         private static void Set(object target, string field, object value)

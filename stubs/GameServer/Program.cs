@@ -182,7 +182,8 @@ namespace GameServer
         }
     }
 
-    // The remote config the client fetches at start (any path under /config), and a blank image for any other file.
+    // The remote config the client fetches at start (any path under /config), the files under data/files/ (asset bundles
+    // as the engine stand-in reads them), and a blank image for any other file.
     public class HttpServer
     {
         private static readonly byte[] blankPng = Convert.FromBase64String(
@@ -216,10 +217,15 @@ namespace GameServer
                         body = Encoding.UTF8.GetBytes(Json.Line(RemoteConfig()));
                         ctx.Response.ContentType = "application/json";
                     }
+                    else if (File.Exists(Path.Combine(settings.DataDir, path.TrimStart('/'))))
+                    {
+                        body = File.ReadAllBytes(Path.Combine(settings.DataDir, path.TrimStart('/')));
+                        ctx.Response.ContentType = "application/octet-stream; charset=utf-8";
+                    }
                     else
                     {
                         body = blankPng;
-                        ctx.Response.ContentType = "image/png";
+                        ctx.Response.ContentType = "image/png; charset=utf-8";
                     }
                     Program.Log("http", $"{ctx.Request.HttpMethod} {path} -> {body.Length} bytes");
                     ctx.Response.ContentLength64 = body.Length;

@@ -49,13 +49,13 @@ namespace UnityEngine
         {
             get
             {
-                if (isPrefabAsset || destroyed)
+                if (destroyed)
                 {
                     return false;
                 }
                 for (Transform t = transformValue; t != null; t = t.parentValue)
                 {
-                    if (!t.gameObject.activeSelfValue)
+                    if (!t.gameObject.activeSelfValue || t.gameObject.isPrefabAsset)
                     {
                         return false;
                     }

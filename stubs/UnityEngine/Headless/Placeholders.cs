@@ -218,7 +218,18 @@ namespace UnityEngine.Headless
             {
                 if (type.IsAbstract && type != typeof(Component))
                 {
-                    return null;
+                    // A scene holds some concrete component there: the only one the assemblies offer, else none.
+                    Type abstractType = type;
+                    if (!SoleConcrete.TryGetValue(abstractType, out type))
+                    {
+                        Type[] concrete = AppDomain.CurrentDomain.GetAssemblies().SelectMany(LoadableTypes)
+                            .Where(candidate => abstractType.IsAssignableFrom(candidate) && !candidate.IsAbstract && !candidate.ContainsGenericParameters).Take(2).ToArray();
+                        type = SoleConcrete[abstractType] = concrete.Length == 1 ? concrete[0] : null;
+                    }
+                    if (type == null)
+                    {
+                        return null;
+                    }
                 }
                 GameObject child = Engine.CreatePlaceholderObject(name, owner == null);
                 child.SetActive(false);
@@ -242,6 +253,20 @@ namespace UnityEngine.Headless
                 return so;
             }
             return CreateAsset(type, name);
+        }
+
+        private static readonly Dictionary<Type, Type> SoleConcrete = new Dictionary<Type, Type>();
+
+        private static IEnumerable<Type> LoadableTypes(Assembly assembly)
+        {
+            try
+            {
+                return assembly.GetTypes();
+            }
+            catch (ReflectionTypeLoadException e)
+            {
+                return e.Types.Where(t => t != null);
+            }
         }
 
         internal static Object CreateAsset(Type type, string name)

@@ -16,7 +16,8 @@ namespace TaltaTix.Utilities
     }
 
     /// <summary>
-    /// Single instance of <typeparamref name="T"/>: the one in the scene, or a new GameObject holding it when there is none.
+    /// Single instance of <typeparamref name="T"/>: the one in the scene, or a new GameObject holding it when there is none,
+    /// kept across scene loads until a game restart destroys it.
     /// </summary>
     public class MonoSingleton<T> : MonoSingleton where T : MonoBehaviour
     {
@@ -32,6 +33,7 @@ namespace TaltaTix.Utilities
                     if (instance == null)
                     {
                         instance = new GameObject(typeof(T).Name).AddComponent<T>();
+                        DontDestroyOnLoad(instance.gameObject);
                     }
                 }
                 return instance;
