@@ -47,7 +47,7 @@ namespace Hope.Start
             DialogFactory factory = Engine.CreatePrefab<DialogFactory>();
             Set(factory, "dialogPrefabs", typeof(BaseDialog).Assembly.GetTypes()
                 .Where(type => typeof(BaseDialog).IsAssignableFrom(type) && !type.IsAbstract && !type.ContainsGenericParameters)
-                .Select(type => (BaseDialog)Engine.CreatePrefab(type)).ToArray());
+                .Select(type => (BaseDialog)Prefabs.Create(type)).ToArray());
 
             DialogManager dialogManager = Engine.CreatePlaceholder<DialogManager>(false);
             Set(dialogManager, "dialogFactory", factory);
