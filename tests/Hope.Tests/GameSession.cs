@@ -1,0 +1,150 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using Hope.Start;
+using TaltaTix.Utilities;
+using UnityEngine.Headless;
+using UnityEngine.SceneManagement;
+
+namespace Hope.Tests
+{
+    // The game as the start joins it (its scene builders, the engine stand-in's loop, the typed screen commands),
+    // against the server stand-in run as a child process on free ports; the client's Resources are a copy whose
+    // remote-config URL points at that server.
+    public sealed class GameSession : IDisposable
+    {
+        public static readonly string Root = FindRoot();
+        private readonly string folder = Path.Combine(Path.GetTempPath(), "hope-session-" + Guid.NewGuid().ToString("N"));
+        private readonly int httpPort = FreePort();
+        private readonly int gamePort = FreePort();
+        private readonly int chatPort = FreePort();
+        private Process server;
+
+        public GameSession(string serverOptions = "")
+        {
+            string resources = Path.Combine(folder, "client", "Resources");
+            CopyFolder(Path.Combine(Root, "src", "Resources"), resources);
+            File.Copy(Path.Combine(Root, "src", "PlayerSettings.json"), Path.Combine(folder, "client", "PlayerSettings.json"));
+            string config = Path.Combine(resources, "Environments", "RemoteConfigSettings.json");
+            File.WriteAllText(config, File.ReadAllText(config).Replace("127.0.0.1:8080", "127.0.0.1:" + httpPort));
+            Engine.Reset();
+            Singleton.ClearAllSingleton();
+            Engine.ResourcesFolder = resources;
+            Engine.PersistentDataPath = Path.Combine(folder, "persistent");
+            StartServer(serverOptions);
+        }
+
+        public string ServerLog { get; private set; } = "";
+
+        public void StartServer(string options = "")
+        {
+            string configuration = new DirectoryInfo(AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar)).Parent.Name;
+            string dll = Path.Combine(Root, "stubs", "GameServer", "bin", configuration, "net10.0", "GameServer.dll");
+            string args = $"\"{dll}\" --settings \"{Path.Combine(Root, "stubs", "GameServer", "settings.json")}\" --http_port {httpPort} " +
+                $"--game_port {gamePort} --chat_port {chatPort} --photon_port {FreePort()} --save_dir \"{Path.Combine(folder, "saves")}\" {options}";
+            server = Process.Start(new ProcessStartInfo("dotnet", args) { RedirectStandardOutput = true, UseShellExecute = false });
+            ManualResetEventSlim ready = new ManualResetEventSlim();
+            server.OutputDataReceived += (sender, e) =>
+            {
+                lock (this)
+                {
+                    ServerLog += e.Data + "\n";
+                }
+                if (e.Data != null && e.Data.StartsWith("GameServer:", StringComparison.Ordinal))
+                {
+                    ready.Set();
+                }
+            };
+            server.BeginOutputReadLine();
+            ready.Wait(TimeSpan.FromSeconds(20));
+        }
+
+        public void StopServer()
+        {
+            server.Kill(true);
+            server.WaitForExit();
+        }
+
+        // Loads "Loader" as the start does.
+        public void Launch()
+        {
+            Scenes.Register();
+            SceneManager.LoadScene(Scenes.Loader);
+        }
+
+        // Runs the loop in real time until the screen shows the text, or fails after the timeout.
+        public string WaitFor(string text, float seconds = 30f)
+        {
+            Stopwatch clock = Stopwatch.StartNew();
+            while (clock.Elapsed.TotalSeconds < seconds)
+            {
+                Run(0.1f);
+                string screen = UiConsole.Show();
+                if (screen.Contains(text))
+                {
+                    return screen;
+                }
+            }
+            throw new TimeoutException($"\"{text}\" not shown in {seconds} s. Screen:\n{UiConsole.Show()}\nServer:\n{ServerLog}");
+        }
+
+        public void Run(float seconds)
+        {
+            for (float t = 0f; t < seconds; t += 1f / 30f)
+            {
+                Engine.Step(1f / 30f);
+                Thread.Sleep(5);
+            }
+        }
+
+        public string Click(string path)
+        {
+            string result = UiConsole.Click(path);
+            Run(0.2f);
+            return result;
+        }
+
+        public void Dispose()
+        {
+            Engine.Reset();
+            Singleton.ClearAllSingleton();
+            if (!server.HasExited)
+            {
+                StopServer();
+            }
+            Directory.Delete(folder, true);
+        }
+
+        private static int FreePort()
+        {
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
+
+        private static string FindRoot()
+        {
+            string dir = AppContext.BaseDirectory;
+            while (!File.Exists(Path.Combine(dir, "Hope.sln")))
+            {
+                dir = Path.GetDirectoryName(dir);
+            }
+            return dir;
+        }
+
+        private static void CopyFolder(string from, string to)
+        {
+            foreach (string file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
+            {
+                string target = Path.Combine(to, Path.GetRelativePath(from, file));
+                Directory.CreateDirectory(Path.GetDirectoryName(target));
+                File.Copy(file, target);
+            }
+        }
+    }
+}
