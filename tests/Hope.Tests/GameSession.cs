@@ -111,6 +111,7 @@ namespace Hope.Tests
         {
             Engine.Reset();
             Singleton.ClearAllSingleton();
+            Engine.ResourcesFolder = null;
             if (!server.HasExited)
             {
                 StopServer();
