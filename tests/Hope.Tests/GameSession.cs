@@ -39,6 +39,11 @@ namespace Hope.Tests
 
         public string ServerLog { get; private set; } = "";
 
+        public int GamePort
+        {
+            get { return gamePort; }
+        }
+
         public void StartServer(string options = "")
         {
             string configuration = new DirectoryInfo(AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar)).Parent.Name;

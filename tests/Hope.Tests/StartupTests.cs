@@ -1,3 +1,6 @@
+using System.IO;
+using System.Net.Sockets;
+using System.Text.RegularExpressions;
 using TaltaTix.Utilities;
 using UnityEngine.Headless;
 using Xunit;
@@ -9,6 +12,27 @@ namespace Hope.Tests
     public class StartupTests
     {
         private const string PlayerName = "MainMenuDialog(Clone)/playerProfilePanel/playerName";
+        private const string MainMenu = "MainMenuDialog(Clone)/softCurrencyButton/buttonText  text \"1,000\"";
+        private const string LoginGroup = "TitleDialog(Clone)/loginGroup";
+
+        [Fact]
+        public void WithoutTheServerOrInMaintenanceTheTitleSaysSoAndARetryGoesOn()
+        {
+            using (GameSession game = new GameSession())
+            {
+                game.StopServer();
+                game.Launch();
+                game.WaitFor("messageText  text \"Cannot reach the game server.");
+                game.StartServer();
+                game.Click("yesButton");
+                game.WaitFor(LoginGroup);
+            }
+            using (GameSession game = new GameSession("--maintenance true"))
+            {
+                game.Launch();
+                game.WaitFor("messageText  text \"The server is under maintenance.\"");
+            }
+        }
 
         [Fact]
         public void AGuestReachesTheMainMenuAndTheNextStartResumesThem()
@@ -18,7 +42,7 @@ namespace Hope.Tests
                 game.Launch();
                 game.WaitFor("TitleDialog(Clone)/loginGroup");
                 game.Click("startGameButton");
-                string menu = game.WaitFor("MainMenuDialog(Clone)/softCurrencyButton/buttonText  text \"1,000\"");
+                string menu = game.WaitFor(MainMenu);
                 Assert.Contains("\"action\":\"register_user\"", game.ServerLog);
 
                 Engine.Reset();
@@ -27,6 +51,70 @@ namespace Hope.Tests
                 game.WaitFor(menu.Substring(menu.IndexOf(PlayerName)).Split('\n')[0]);
                 Assert.Contains("\"action\":\"get_user\"", game.ServerLog);
             }
+        }
+    
+        [Fact]
+        public void GameDataIsDownloadedOnceAndAgainWhenTheServerVersionChanges()
+        {
+            using (GameSession game = new GameSession())
+            {
+                game.Launch();
+                game.WaitFor(LoginGroup);
+                game.Click("startGameButton");
+                game.WaitFor(MainMenu);
+                Relaunch(game);
+                Assert.Single(Regex.Matches(game.ServerLog, "-> {\"action\":\"get_game_data\""));
+
+                string data = Path.Combine(Path.GetTempPath(), "hope-data-" + System.Guid.NewGuid().ToString("N"));
+                Directory.CreateDirectory(data);
+                foreach (string file in Directory.GetFiles(Path.Combine(GameSession.Root, "stubs", "GameServer", "data")))
+                {
+                    File.Copy(file, Path.Combine(data, Path.GetFileName(file)));
+                }
+                string gameData = Path.Combine(data, "game_data.json");
+                File.WriteAllText(gameData, File.ReadAllText(gameData).Replace("\"version\": \"1\"", "\"version\": \"2\""));
+                game.StopServer();
+                game.StartServer("--data_dir " + data);
+                Relaunch(game);
+                Assert.Equal(2, Regex.Matches(game.ServerLog, "-> {\"action\":\"get_game_data\"").Count);
+                Directory.Delete(data, true);
+            }
+        }
+
+        [Fact]
+        public void ASecondLoginAsTheSamePlayerLogsTheFirstOutAndRestartsIt()
+        {
+            using (GameSession game = new GameSession())
+            {
+                game.Launch();
+                game.WaitFor(LoginGroup);
+                game.Click("startGameButton");
+                game.WaitFor(MainMenu);
+                string id = Regex.Match(game.ServerLog, "\"player_id\":\"(\\w+)\"").Groups[1].Value;
+
+                using (TcpClient other = new TcpClient("127.0.0.1", game.GamePort))
+                {
+                    StreamWriter writer = new StreamWriter(other.GetStream()) { NewLine = "\r\n", AutoFlush = true };
+                    StreamReader reader = new StreamReader(other.GetStream());
+                    reader.ReadLine();
+                    writer.WriteLine("{\"action\":\"get_user\",\"params\":{\"player_id\":\"" + id + "\"}}");
+                    Assert.Contains("\"error_code\":403", reader.ReadLine());
+                    writer.WriteLine("{\"action\":\"force_logout\",\"params\":{\"player_id\":\"" + id + "\"}}");
+                    reader.ReadLine();
+
+                    game.WaitFor("messageText  text \"Your account has been logged in on another device.\"");
+                    game.Click("yesButton");
+                    game.WaitFor("TitleDialog(Clone)");
+                }
+            }
+        }
+
+        private static void Relaunch(GameSession game)
+        {
+            Engine.Reset();
+            Singleton.ClearAllSingleton();
+            game.Launch();
+            game.WaitFor(PlayerName);
         }
     }
 }

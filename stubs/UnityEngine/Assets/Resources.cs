@@ -15,6 +15,11 @@ namespace UnityEngine
     {
         private static readonly Dictionary<string, Object> Cache = new Dictionary<string, Object>();
 
+        internal static void ClearCache()
+        {
+            Cache.Clear();
+        }
+
         public static Object Load(string path)
         {
             return Load(path, typeof(Object));
