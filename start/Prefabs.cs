@@ -2,8 +2,10 @@
 // prefab assets, so the start adds them as blank children when it makes each dialog's prefab.
 using System;
 using System.Collections.Generic;
+using TaltaTix.Hope;
 using TaltaTix.Hope.UI.Common;
 using TaltaTix.Hope.UI.MainMenu;
+using TaltaTix.Hope.UI.Title;
 using UnityEngine;
 using UnityEngine.Headless;
 
@@ -13,6 +15,7 @@ namespace Hope.Start
     {
         private static readonly Dictionary<Type, Type[]> Contents = new Dictionary<Type, Type[]>
         {
+            [typeof(TitleDialog)] = new[] { typeof(DebugInfoBottomPanel) },
             [typeof(MainMenuDialog)] = new[]
             {
                 typeof(PlayerProfilePanel), typeof(PVPInfoPanel), typeof(SoftCurrencyButton), typeof(HardCurrencyButton),

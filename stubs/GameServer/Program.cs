@@ -24,6 +24,7 @@ namespace GameServer
         public string VersionFile = "../../src/PlayerSettings.json";
         public string ClientVersion = "";
         public bool Maintenance;
+        public string Country = "TH";
         public int Seed = 1;
 
         // Reads the settings file (JSON, snake_case keys) and then "--key value" pairs that override it.
@@ -76,6 +77,7 @@ namespace GameServer
                     case "client_version": s.ClientVersion = v; break;
                     case "maintenance": s.Maintenance = v == "1" || v.Equals("true", StringComparison.OrdinalIgnoreCase); break;
                     case "seed": s.Seed = int.Parse(v); break;
+                    case "country": s.Country = v; break;
                     case "settings": break;
                     default: Console.WriteLine("unknown setting ignored: " + kv.Key); break;
                 }

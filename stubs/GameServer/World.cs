@@ -65,6 +65,11 @@ namespace GameServer
             {
                 ["keep_alive"] = (s, p) => new JObject(),
                 ["get_localization"] = GetLocalization,
+                ["get_geo"] = (s, p) => new JObject
+                {
+                    ["country_code"] = settings.Country,
+                    ["time_zone"] = (long)TimeZoneInfo.Local.GetUtcOffset(DateTime.UtcNow).TotalMilliseconds
+                },
                 ["register_user"] = RegisterUser,
                 ["get_user"] = GetUser,
                 ["force_logout"] = ForceLogout,
