@@ -2,9 +2,16 @@
 // prefab assets, so the start adds them as blank children when it makes each dialog's prefab.
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using TaltaTix.Hope.UI.CardManagement;
 using TaltaTix.Hope.UI.Common;
+using TaltaTix.Hope.UI.Inventory;
 using TaltaTix.Hope.UI.MainMenu;
+using TaltaTix.Hope.UserAuthentication;
 using UnityEngine;
+using Object = UnityEngine.Object;
+using TaltaTix.Utilities;
 using UnityEngine.Headless;
 
 namespace Hope.Start
@@ -20,7 +27,40 @@ namespace Hope.Start
                 typeof(RankingButton), typeof(MatchHistoryButton), typeof(SocialButton), typeof(ProfileButton), typeof(NewsButton),
                 typeof(SettingsButton),
             },
+            [typeof(InventoryDialog)] = new[] { typeof(BackButton) },
         };
+
+        // The shared prefab each PrefabPlaceholder field of a component places (its asset names it).
+        private static readonly Dictionary<Type, (string Field, Type Holds)[]> Placed = new Dictionary<Type, (string, Type)[]>
+        {
+            [typeof(InventoryDialogPerksItem)] = new[] { ("equipmentPlaceholder", typeof(EquipmentHolder)) },
+        };
+
+        // Dialogs whose prefabs nest shared prefabs (card and equipment holders) deeper than the placeholder depth.
+        private static readonly HashSet<Type> Nested = new HashSet<Type>
+        {
+            typeof(InventoryDialog),
+        };
+
+        // The rows the UI config assets hold, one per rarity.
+        private static readonly Dictionary<Type, Action<ScriptableObject>> Assets = new Dictionary<Type, Action<ScriptableObject>>
+        {
+            [typeof(CardUIConfig)] = asset =>
+            {
+                Placeholders.SetField(asset, "cardUIConfigs", Rarity.Members.Select(r => new CardUIConfig.UIConfig
+                {
+                    CardRarity = r,
+                    AuraConfig = ScriptableObject.CreateInstance<CardUIAuraConfig>(),
+                }).ToArray());
+                Placeholders.SetField(asset, "cardTypeIcons", WeaponType.Members.Select(w => new CardUIConfig.CardTypeIcon { WeaponType = w }).ToArray());
+            },
+            [typeof(EquipmentUIConfig)] = asset => Placeholders.SetField(asset, "equipmentUIConfigs", Rarity.Members.Select(r => new EquipmentUIConfig.UIConfig
+            {
+                EquipmentRarity = r,
+            }).ToArray()),
+        };
+
+        private static readonly HashSet<ScriptableObject> Filled = new HashSet<ScriptableObject>();
 
         public static Component Create(Type type)
         {
@@ -36,7 +76,59 @@ namespace Hope.Start
                     child.SetActive(true);
                 }
             }
+            foreach (Component owner in prefab.GetComponentsInChildren<Component>())
+            {
+                if (Placed.TryGetValue(owner.GetType(), out (string Field, Type Holds)[] placed))
+                {
+                    foreach ((string field, Type holds) in placed)
+                    {
+                        object placeholder = owner.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(owner);
+                        Placeholders.SetField(placeholder, "prefab", Create(holds).gameObject);
+                    }
+                }
+            }
+            foreach (Component component in prefab.GetComponentsInChildren<Component>())
+            {
+                Complete(component, false);
+                if (Nested.Contains(type))
+                {
+                    Placeholders.Fill(component, 2);
+                }
+            }
+            foreach (Component component in prefab.GetComponentsInChildren<Component>())
+            {
+                Complete(component, true);
+            }
             return prefab;
+        }
+
+        // Past the placeholder depth a child's reference to the component that holds it stays null: in the asset it
+        // is that ancestor (a card holder's progress bar names its card holder). Config assets get their per-rarity rows.
+        private static void Complete(Component component, bool assets)
+        {
+            for (Type type = component.GetType(); type != typeof(MonoBehaviour) && type != null; type = type.BaseType)
+            {
+                foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (!field.IsPublic && !field.IsDefined(typeof(SerializeField), true))
+                    {
+                        continue;
+                    }
+                    Object value = field.GetValue(component) as Object;
+                    if (assets && value is ScriptableObject asset && Assets.TryGetValue(asset.GetType(), out Action<ScriptableObject> fill) && Filled.Add(asset))
+                    {
+                        fill(asset);
+                    }
+                    for (Transform parent = component.transform.parent; !assets && value == null && typeof(MonoBehaviour).IsAssignableFrom(field.FieldType) && parent != null; parent = parent.parent)
+                    {
+                        value = parent.gameObject.GetComponent(field.FieldType);
+                        if (value != null)
+                        {
+                            field.SetValue(component, value);
+                        }
+                    }
+                }
+            }
         }
     }
 }
