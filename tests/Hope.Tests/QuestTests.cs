@@ -1,3 +1,9 @@
+using System;
+using System.IO;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+using TaltaTix.Utilities;
+using UnityEngine.Headless;
 using Xunit;
 
 namespace Hope.Tests
@@ -19,6 +25,31 @@ namespace Hope.Tests
             game.WaitFor("MainMenuDialog(Clone)/questButton");
         }
 
+        // Stops the server, changes the saved player as the game would have over time, starts it and the game again.
+        private static void ChangePlayer(GameSession game, string saves, Action<JObject> change)
+        {
+            game.StopServer();
+            string file = Path.Combine(saves, "players.json");
+            JObject save = JObject.Parse(File.ReadAllText(file));
+            change((JObject)((JObject)save["players"]).Properties().Single().Value);
+            File.WriteAllText(file, save.ToString());
+            game.StartServer("--save_dir " + saves);
+            Engine.Reset();
+            Singleton.ClearAllSingleton();
+            game.Launch();
+            game.WaitFor("MainMenuDialog(Clone)/questButton");
+        }
+
+        private static JObject Quest(JObject player, string id)
+        {
+            return (JObject)player["quests"].First(q => (string)q["quest_game_data_id"] == id);
+        }
+
+        private static string Saves()
+        {
+            return Path.Combine(Path.GetTempPath(), "hope-quests-" + Guid.NewGuid().ToString("N"));
+        }
+
         [Fact]
         public void TheQuestDialogListsTheQuestsWithProgressAndMarksThemSeen()
         {
@@ -30,6 +61,28 @@ namespace Hope.Tests
                 game.WaitFor(Slot2 + "/progressBarController/progressText  text \"0/3\"");
                 Assert.Contains("\"action\":\"mark_quest_seen\"", game.ServerLog);
             }
+        }
+
+        [Fact]
+        public void ACompletedQuestIsClaimedForXpWithALevelUp()
+        {
+            string saves = Saves();
+            using (GameSession game = new GameSession("--save_dir " + saves))
+            {
+                NewPlayerAtMenu(game);
+                ChangePlayer(game, saves, player =>
+                {
+                    Quest(player, "q-win-3")["quest_type_progress"] = 3;
+                    player["user"]["xp"] = 50;
+                });
+                game.Click("questButton");
+                game.WaitFor(Slot2 + "/mainButton/buttonText  text \"common/buttons/claim\"");
+                game.Run(3f);
+                game.Click(Slot2 + "/mainButton");
+                game.WaitFor("QuestClaimXPRewardDialog(Clone)/level  text \"2\"");
+                Assert.Contains("\"action\":\"claim_quest\"", game.ServerLog);
+            }
+            Directory.Delete(saves, true);
         }
     }
 }
