@@ -40,6 +40,16 @@ namespace Hope.Tests
             game.WaitFor("MainMenuDialog(Clone)/questButton");
         }
 
+        // Runs the game until the server has answered the action (its reply line carries server_time).
+        private static void WaitForReply(GameSession game, string action)
+        {
+            for (int i = 0; i < 100 && !game.ServerLog.Contains("\"action\":\"" + action + "\",\"server_time\""); i++)
+            {
+                game.Run(0.2f);
+            }
+            Assert.Contains("\"action\":\"" + action + "\",\"server_time\"", game.ServerLog);
+        }
+
         private static JObject Quest(JObject player, string id)
         {
             return (JObject)player["quests"].First(q => (string)q["quest_game_data_id"] == id);
@@ -83,6 +93,25 @@ namespace Hope.Tests
                 Assert.Contains("\"action\":\"claim_quest\"", game.ServerLog);
             }
             Directory.Delete(saves, true);
+        }
+    
+        [Fact]
+        public void TheDailyFreeLootBoxIsClaimedOnceAndCoolsDownAcrossRestarts()
+        {
+            using (GameSession game = new GameSession())
+            {
+                NewPlayerAtMenu(game);
+                game.WaitFor("dailyRewardsButton/activeIcon");
+                game.Click("dailyRewardsButton");
+                WaitForReply(game, "get_free_loot_box");
+                Assert.DoesNotContain("\"error\"", game.ServerLog.Substring(game.ServerLog.LastIndexOf("get_free_loot_box")));
+                game.WaitFor("dailyRewardsButton  button (not interactable)");
+
+                Engine.Reset();
+                Singleton.ClearAllSingleton();
+                game.Launch();
+                game.WaitFor("MainMenuDialog(Clone)/dailyRewardsButton/inactiveIcon");
+            }
         }
     }
 }
