@@ -9,12 +9,14 @@ using TaltaTix.Hope.UI.CardManagement;
 using TaltaTix.Hope.UI.Common;
 using TaltaTix.Hope.UI.Inventory;
 using TaltaTix.Hope.UI.MainMenu;
+using TaltaTix.Hope.UI.QuestManagement;
 using TaltaTix.Hope.UI.Title;
 using TaltaTix.Hope.UserAuthentication;
 using UnityEngine;
 using Object = UnityEngine.Object;
 using TaltaTix.Utilities;
 using UnityEngine.Headless;
+using UnityEngine.UI;
 
 namespace Hope.Start
 {
@@ -37,6 +39,20 @@ namespace Hope.Start
         private static readonly Dictionary<Type, (string Field, Type Holds)[]> Placed = new Dictionary<Type, (string, Type)[]>
         {
             [typeof(InventoryDialogPerksItem)] = new[] { ("equipmentPlaceholder", typeof(EquipmentHolder)) },
+            [typeof(QuestDialog)] = new[] { ("prefabPlaceholder", typeof(TopBar)), ("npcPanelPlaceholder", typeof(NpcPanel)) },
+        };
+
+        // The values a component's asset gives its serialized fields, and the components its object carries besides.
+        private static readonly Dictionary<Type, (string Field, object Value)[]> Values = new Dictionary<Type, (string, object)[]>
+        {
+            [typeof(QuestProgressBarController)] = new[] { ("progressTextFormat", (object)"{0}/{1}") },
+        };
+
+        private static readonly Dictionary<Type, Type> Carries = new Dictionary<Type, Type>
+        {
+            [typeof(QuestLootBoxInfoButton)] = typeof(Image),
+            [typeof(TaltaTix.Hope.UI.QuestMainButton)] = typeof(Image),
+            [typeof(QuestRerollButton)] = typeof(Image),
         };
 
         // Dialogs whose prefabs nest shared prefabs (card and equipment holders) deeper than the placeholder depth.
@@ -88,6 +104,17 @@ namespace Hope.Start
                         object placeholder = owner.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(owner);
                         Placeholders.SetField(placeholder, "prefab", Create(holds).gameObject);
                     }
+                }
+                if (Values.TryGetValue(owner.GetType(), out (string Field, object Value)[] values))
+                {
+                    foreach ((string field, object value) in values)
+                    {
+                        Placeholders.SetField(owner, field, value);
+                    }
+                }
+                if (Carries.TryGetValue(owner.GetType(), out Type carried) && owner.gameObject.GetComponent(carried) == null)
+                {
+                    owner.gameObject.AddComponent(carried);
                 }
             }
             foreach (Component component in prefab.GetComponentsInChildren<Component>())
