@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Reflection;
 using TaltaTix.Hope.UI.Clans;
+using TaltaTix.Hope.UI.Clans.Donation;
 using TaltaTix.Hope.UI.Common;
 using TaltaTix.Hope.UI.MainMenu;
 using UnityEngine;
@@ -32,10 +33,16 @@ namespace Hope.Start
             [typeof(ClanEditDialog)] = new[] { ("clanBadgePlaceholder", typeof(ClanBadge)), ("topbarPrefabPlaceholder", typeof(TopBar)) },
             [typeof(ClanDialog)] = new[] { ("clanBadgePlaceholder", typeof(ClanBadge)), ("topBarPrefabPlaceHolder", typeof(TopBar)) },
             [typeof(ClanBadgePanel)] = new[] { ("badgePlaceholder", typeof(ClanBadge)) },
+            [typeof(PlayerDonationRequestElement)] = new[] { ("prefabPlaceholder", typeof(CardHolder)) },
+            [typeof(ClanMemberDonationRequestElement)] = new[] { ("prefabPlaceholder", typeof(CardHolder)) },
         };
 
-        // Dialogs whose asset nests deeper than the placeholders reach: every component in them gets its fields filled.
-        private static readonly HashSet<Type> Deep = new HashSet<Type> { typeof(ClanDialog) };
+        // Dialogs whose asset wires its nested parts: list rows made from their own prefabs, renderers pointing back at
+        // their tab, and parts nested deeper than the placeholders reach.
+        private static readonly Dictionary<Type, Action<Component>> Wiring = new Dictionary<Type, Action<Component>>
+        {
+            [typeof(ClanDialog)] = ClanTabs,
+        };
 
         public static Component Create(Type type)
         {
@@ -57,12 +64,12 @@ namespace Hope.Start
                 {
                     foreach ((string field, Type holds) in placed)
                     {
+                        if (Field(owner, field) == null)
+                        {
+                            Placeholders.Fill(owner);
+                        }
                         Placeholders.SetField(Field(owner, field), "prefab", Create(holds).gameObject);
                     }
-                }
-                if (Deep.Contains(type))
-                {
-                    Placeholders.Fill(owner);
                 }
                 if (owner is TaltaTix.UI.TAToggle toggle && toggle.targetGraphic == null)
                 {
@@ -72,7 +79,36 @@ namespace Hope.Start
                     toggle.targetGraphic = highlight.AddComponent<Image>();
                 }
             }
+            if (Wiring.TryGetValue(type, out Action<Component> wire))
+            {
+                wire(prefab);
+            }
             return prefab;
+        }
+
+        private static void ClanTabs(Component dialog)
+        {
+            ClanMemberTab members = dialog.GetComponentInChildren<ClanMemberTab>(true);
+            Placeholders.Fill(Field(members, "displayTypeButton"));
+            Placeholders.SetField(members, "itemPrefab", Create(typeof(ClanMemberUIElement)));
+            Placeholders.SetField(Field(members, "renderController"), "clanMemberTab", members);
+            Placeholders.Fill(Field(members, "renderController"));
+            Placeholders.SetField(members, "contentHeight", 100f);
+            ScrollView(Field(members, "renderController"));
+            CardDonationTab donations = dialog.GetComponentInChildren<CardDonationTab>(true);
+            Placeholders.Fill(Field(donations, "playerDonationRequestElement"));
+            Placeholders.SetField(donations, "clanMemberDonationRequestElementPrefab", Create(typeof(ClanMemberDonationRequestElement)));
+            Placeholders.SetField(Field(donations, "donationRequestRenderController"), "cardDonationTab", donations);
+            Placeholders.Fill(Field(donations, "donationRequestRenderController"));
+            Placeholders.SetField(donations, "clanMemberElementHeight", 100f);
+            ScrollView(Field(donations, "donationRequestRenderController"));
+        }
+
+        // A list's scroll view has the height its asset gives it, room for a screenful of rows.
+        private static void ScrollView(object renderer)
+        {
+            ScrollRect view = (ScrollRect)Field(renderer, "scrollRect");
+            ((RectTransform)view.transform).SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, 1000f);
         }
 
         private static object Field(object owner, string name)

@@ -142,9 +142,21 @@ namespace GameServer
                 ["clan_id"] = clanId, ["player_id"] = User(player)["player_id"], ["name"] = User(player)["name"], ["level"] = User(player)["level"],
                 ["tournament_battle_count"] = 0, ["tournament_score"] = 0, ["facebook_id"] = User(player)["facebook_id"], ["role"] = role,
                 ["pvp_rating"] = User(player)["pvp_rating"], ["request_card_ts"] = "1970-01-01T00:00:00Z",
-                ["remaining_daily_donation"] = DonationLimit(player), ["donation_sent_per_week"] = 0, ["donation_request"] = null,
+                ["remaining_daily_donation"] = DonationLimit(player), ["donation_sent_per_week"] = 0, ["donation_request"] = NoDonationRequest(),
                 ["active_timestamp"] = now, ["joined_timestamp"] = now, ["online"] = 1
             };
+        }
+
+        // A member without an open card request: the client reads the request's fields without checking for null.
+        private static JObject NoDonationRequest()
+        {
+            return new JObject { ["card_request_amount"] = 0, ["received_card"] = new JObject(), ["card_code"] = "" };
+        }
+
+        private static JObject OpenDonationRequest(JObject member)
+        {
+            return member["donation_request"] is JObject request && !string.IsNullOrEmpty((string)request["card_code"])
+                ? request : throw new GameError(NotFound, "no donation request");
         }
 
         private long DonationLimit(JObject player)
@@ -622,7 +634,7 @@ namespace GameServer
             JObject donorMember = Member(clan, (string)User(donor)["player_id"]);
             JObject requesterMember = Member(clan, (string)User(requester)["player_id"]);
             int amount = int.Parse(Arg(args, "card_amount"));
-            var request = requesterMember["donation_request"] as JObject ?? throw new GameError(NotFound, "no donation request");
+            var request = OpenDonationRequest(requesterMember);
             var received = (JObject)request["received_card"];
             long got = received.Properties().Sum(p => (long)p.Value);
             string code = (string)request["card_code"];
@@ -656,11 +668,11 @@ namespace GameServer
             JObject player = Player(args);
             JObject clan = Clan(Arg(args, "clan_id"));
             JObject member = Member(clan, (string)User(player)["player_id"]);
-            var request = member["donation_request"] as JObject ?? throw new GameError(NotFound, "no donation request");
+            var request = OpenDonationRequest(member);
             int amount = (int)((JObject)request["received_card"]).Properties().Sum(p => (long)p.Value);
             var changed = new List<JObject>();
             AddCard(player, (string)request["card_code"], amount, changed);
-            member["donation_request"] = null;
+            member["donation_request"] = NoDonationRequest();
             ClanEvent(clan, "CLAIM_CARD_DONATION", player, new JObject());
             return new JObject { ["received_card"] = changed[0].DeepClone() };
         }
