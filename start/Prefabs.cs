@@ -6,6 +6,8 @@ using TaltaTix.Hope;
 using System.Linq;
 using System.Reflection;
 using TaltaTix.Hope.UI.CardManagement;
+using TaltaTix.Hope.UI.Clans;
+using TaltaTix.Hope.UI.Clans.Donation;
 using TaltaTix.Hope.UI.Common;
 using TaltaTix.Hope.UI.Inventory;
 using TaltaTix.Hope.UI.MainMenu;
@@ -40,6 +42,12 @@ namespace Hope.Start
         {
             [typeof(InventoryDialogPerksItem)] = new[] { ("equipmentPlaceholder", typeof(EquipmentHolder)) },
             [typeof(QuestDialog)] = new[] { ("prefabPlaceholder", typeof(TopBar)), ("npcPanelPlaceholder", typeof(NpcPanel)) },
+            [typeof(ClanCreationDialog)] = new[] { ("clanBadgePlaceholder", typeof(ClanBadge)), ("topbarPrefabPlaceholder", typeof(TopBar)) },
+            [typeof(ClanEditDialog)] = new[] { ("clanBadgePlaceholder", typeof(ClanBadge)), ("topbarPrefabPlaceholder", typeof(TopBar)) },
+            [typeof(ClanDialog)] = new[] { ("clanBadgePlaceholder", typeof(ClanBadge)), ("topBarPrefabPlaceHolder", typeof(TopBar)) },
+            [typeof(ClanBadgePanel)] = new[] { ("badgePlaceholder", typeof(ClanBadge)) },
+            [typeof(PlayerDonationRequestElement)] = new[] { ("prefabPlaceholder", typeof(CardHolder)) },
+            [typeof(ClanMemberDonationRequestElement)] = new[] { ("prefabPlaceholder", typeof(CardHolder)) },
         };
 
         // The values a component's asset gives its serialized fields, and the components its object carries besides.
@@ -53,6 +61,13 @@ namespace Hope.Start
             [typeof(QuestLootBoxInfoButton)] = typeof(Image),
             [typeof(TaltaTix.Hope.UI.QuestMainButton)] = typeof(Image),
             [typeof(QuestRerollButton)] = typeof(Image),
+        };
+
+        // Dialogs whose asset wires its nested parts: list rows made from their own prefabs, renderers pointing back at
+        // their tab, and parts nested deeper than the placeholders reach.
+        private static readonly Dictionary<Type, Action<Component>> Wiring = new Dictionary<Type, Action<Component>>
+        {
+            [typeof(ClanDialog)] = ClanTabs,
         };
 
         // Dialogs whose prefabs nest shared prefabs (card and equipment holders) deeper than the placeholder depth.
@@ -101,9 +116,19 @@ namespace Hope.Start
                 {
                     foreach ((string field, Type holds) in placed)
                     {
-                        object placeholder = owner.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(owner);
-                        Placeholders.SetField(placeholder, "prefab", Create(holds).gameObject);
+                        if (Field(owner, field) == null)
+                        {
+                            Placeholders.Fill(owner);
+                        }
+                        Placeholders.SetField(Field(owner, field), "prefab", Create(holds).gameObject);
                     }
+                }
+                if (owner is TaltaTix.UI.TAToggle toggle && toggle.targetGraphic == null)
+                {
+                    // A tab toggle's asset gives it a highlight image of its own.
+                    GameObject highlight = new GameObject("highlight");
+                    highlight.transform.SetParent(toggle.transform, false);
+                    toggle.targetGraphic = highlight.AddComponent<Image>();
                 }
                 if (Values.TryGetValue(owner.GetType(), out (string Field, object Value)[] values))
                 {
@@ -116,6 +141,10 @@ namespace Hope.Start
                 {
                     owner.gameObject.AddComponent(carried);
                 }
+            }
+            if (Wiring.TryGetValue(type, out Action<Component> wire))
+            {
+                wire(prefab);
             }
             foreach (Component component in prefab.GetComponentsInChildren<Component>())
             {
@@ -159,6 +188,44 @@ namespace Hope.Start
                     }
                 }
             }
+        }
+    
+        private static void ClanTabs(Component dialog)
+        {
+            ClanMemberTab members = dialog.GetComponentInChildren<ClanMemberTab>(true);
+            Placeholders.Fill(Field(members, "displayTypeButton"));
+            Placeholders.SetField(members, "itemPrefab", Create(typeof(ClanMemberUIElement)));
+            Placeholders.SetField(Field(members, "renderController"), "clanMemberTab", members);
+            Placeholders.Fill(Field(members, "renderController"));
+            Placeholders.SetField(members, "contentHeight", 100f);
+            ScrollView(Field(members, "renderController"));
+            CardDonationTab donations = dialog.GetComponentInChildren<CardDonationTab>(true);
+            Placeholders.Fill(Field(donations, "playerDonationRequestElement"));
+            Placeholders.SetField(donations, "clanMemberDonationRequestElementPrefab", Create(typeof(ClanMemberDonationRequestElement)));
+            Placeholders.SetField(Field(donations, "donationRequestRenderController"), "cardDonationTab", donations);
+            Placeholders.Fill(Field(donations, "donationRequestRenderController"));
+            Placeholders.SetField(donations, "clanMemberElementHeight", 100f);
+            ScrollView(Field(donations, "donationRequestRenderController"));
+        }
+
+        // A list's scroll view has the height its asset gives it, room for a screenful of rows.
+        private static void ScrollView(object renderer)
+        {
+            ScrollRect view = (ScrollRect)Field(renderer, "scrollRect");
+            ((RectTransform)view.transform).SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, 1000f);
+        }
+
+        private static object Field(object owner, string name)
+        {
+            for (Type t = owner.GetType(); t != null; t = t.BaseType)
+            {
+                FieldInfo field = t.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
+                if (field != null)
+                {
+                    return field.GetValue(owner);
+                }
+            }
+            throw new ArgumentException(owner.GetType().Name + " has no field " + name);
         }
     }
 }
