@@ -50,6 +50,7 @@ namespace Hope.Start
                 .Select(type => (BaseDialog)Prefabs.Create(type)).ToArray());
 
             DialogManager dialogManager = Engine.CreatePlaceholder<DialogManager>(false);
+            dialogManager.gameObject.AddComponent<Canvas>();
             Set(dialogManager, "dialogFactory", factory);
             Placeholders.Fill(dialogManager.gameObject.AddComponent<DialogReferenceHolder>());
             dialogManager.gameObject.SetActive(true);

@@ -44,8 +44,10 @@ namespace GameServer
         {
             this.settings = settings;
             random = new Random(settings.Seed);
-            gameData = Json.Parse(ResolvePlaceholders(File.ReadAllText(Path.Combine(settings.DataDir, "game_data.json"))));
-            gameDataVersion = (string)gameData["version"];
+            string gameDataText = ResolvePlaceholders(File.ReadAllText(Path.Combine(settings.DataDir, "game_data.json")));
+            gameData = Json.Parse(gameDataText);
+            // Another day or other data is another version: the client keeps its copy only while the version holds.
+            gameDataVersion = (string)gameData["version"] + "." + Convert.ToHexString(System.Security.Cryptography.MD5.HashData(System.Text.Encoding.UTF8.GetBytes(gameDataText))).Substring(0, 8);
             template = Json.Load(Path.Combine(settings.DataDir, "player_template.json"));
             string locPath = Path.Combine(settings.DataDir, "localization.json");
             localization = File.Exists(locPath) ? Json.Load(locPath) : new JObject();
@@ -98,11 +100,12 @@ namespace GameServer
 
         // ---- helpers ----
 
-        // The game-data file names the file server as {files} and dates relative to the start day as {today+N} / {today-N}.
+        // The game-data file names the file server as {files} and dates relative to the start day as {today+N} / {today-N};
+        // the today_offset setting moves that day (days from now) to see timed events in their later phases.
         private string ResolvePlaceholders(string text)
         {
             text = text.Replace("{files}", $"http://{settings.Host}:{settings.HttpPort}/files/");
-            DateTime today = DateTime.UtcNow.Date;
+            DateTime today = DateTime.UtcNow.Date.AddDays(settings.TodayOffset);
             return System.Text.RegularExpressions.Regex.Replace(text, @"\{today([+-]\d+)\}",
                 m => today.AddDays(int.Parse(m.Groups[1].Value)).ToString("yyyy-MM-dd'T'HH:mm:ss'Z'"));
         }

@@ -1,0 +1,96 @@
+using System.IO;
+using System.Net.Sockets;
+using System.Text.RegularExpressions;
+using Newtonsoft.Json.Linq;
+using TaltaTix.Hope.PlayerManagement;
+using TaltaTix.Utilities;
+using UnityEngine.Headless;
+using Xunit;
+
+namespace Hope.Tests
+{
+    // Jobs T1..T6 of the clan tournaments, from the start against the server stand-in; the game data's tournament
+    // opens registration today and starts tomorrow (--today_offset moves that day to see its later phases).
+    [Collection("Engine")]
+    public class TournamentTests
+    {
+        private const string Dialog = "TournamentDialog(Clone)";
+        private const string Overview = Dialog + "/contentParent/TournamentOverview(Clone)/contentPanel/";
+
+        [Fact]
+        public void T1TheOverviewShowsRegistrationAndAfterTheEndTheResult()
+        {
+            using (GameSession game = new GameSession())
+            {
+                StartInClan(game, "Blades");
+                OpenTournament(game);
+                game.WaitFor(Overview + "TournamentOverviewRegistration(Clone)/tournamentNameText  text \"First Tournament\"");
+                game.Click("rulesTab");
+                game.WaitFor("/subContentText  text \"tournament/special/stamina\"");
+                game.Click("infoButton");
+                game.WaitFor("TournamentInfoDialog(Clone)/tournamentStory  text \"Clans fight for glory.\"");
+
+                Relaunch(game, "--today_offset -4");
+                OpenTournament(game);
+                game.WaitFor(Overview + "TournamentOverviewResult(Clone)/tournamentNameText  text \"First Tournament\"");
+            }
+        }
+
+        // A new guest who then founds a clan (a raw request, as the clan dialog would send it) and comes back in.
+        private static void StartInClan(GameSession game, string clanName)
+        {
+            game.Launch();
+            game.WaitFor("TitleDialog(Clone)/loginGroup");
+            game.Click("startGameButton");
+            game.WaitFor("MainMenuDialog(Clone)/softCurrencyButton");
+            JObject reply = Send(game, "create_clan", new JObject
+            {
+                ["player_id"] = CurrentPlayer.Profile.PlayerId, ["clan_name"] = clanName, ["clan_description"] = "",
+                ["clan_badge"] = "{\"badge_crest\":\"c1\",\"badge_color\":\"r\"}", ["clan_country"] = "US",
+                ["clan_pvp_rating_required"] = "0", ["clan_type"] = "0"
+            });
+            Assert.True(reply["result"]?["clan"] != null, reply.ToString());
+            Relaunch(game, null);
+        }
+
+        // The game again from the start; with options, on a restarted server.
+        private static void Relaunch(GameSession game, string serverOptions)
+        {
+            Engine.Reset();
+            Singleton.ClearAllSingleton();
+            if (serverOptions != null)
+            {
+                game.StopServer();
+                game.StartServer(serverOptions);
+            }
+            game.Launch();
+            game.WaitFor("MainMenuDialog(Clone)/softCurrencyButton");
+            game.Run(2f);
+            if (UiConsole.Show().Contains("StorytellingDialog(Clone)/skipButton"))
+            {
+                game.Click("skipButton");
+            }
+        }
+
+        private static void OpenTournament(GameSession game)
+        {
+            Assert.StartsWith("clicked", game.Click("tournamentButton"));
+            game.WaitFor(Dialog + "/overviewTab  toggle on");
+        }
+
+        // One request on a connection of its own to the server's game port, and its reply.
+        private static JObject Send(GameSession game, string action, JObject parameters)
+        {
+            int port = int.Parse(Regex.Match(game.ServerLog, @", game (\d+),").Groups[1].Value);
+            using (TcpClient client = new TcpClient("127.0.0.1", port))
+            using (StreamReader reader = new StreamReader(client.GetStream()))
+            using (StreamWriter writer = new StreamWriter(client.GetStream()))
+            {
+                reader.ReadLine();
+                writer.Write(new JObject { ["action"] = action, ["params"] = parameters }.ToString(Newtonsoft.Json.Formatting.None) + "\r\n");
+                writer.Flush();
+                return JObject.Parse(reader.ReadLine());
+            }
+        }
+    }
+}
