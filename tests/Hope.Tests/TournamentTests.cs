@@ -36,20 +36,59 @@ namespace Hope.Tests
             }
         }
 
-        // A new guest who then founds a clan (a raw request, as the clan dialog would send it) and comes back in.
-        private static void StartInClan(GameSession game, string clanName)
+        [Fact]
+        public void T2AMemberMayNotRegisterACoLeaderDoesAndTheRoundShowsTheClanBattle()
+        {
+            using (GameSession game = new GameSession())
+            {
+                StartAsGuest(game);
+                string leader = (string)Send(game, "register_user", new JObject { ["region"] = "US" })["result"]["user"]["player_id"];
+                string clan = CreateClan(game, leader, "Shields");
+                string me = CurrentPlayer.Profile.PlayerId;
+                Assert.Equal("JOINED", (string)Send(game, "clan_join_request", new JObject { ["player_id"] = me, ["clan_id"] = clan })["result"]["status"]);
+                Relaunch(game, null);
+                OpenTournament(game);
+                game.Click("registerButton");
+                game.WaitFor("titleText  text \"tournament/overview/unable-to-register\"");
+
+                Send(game, "change_member_role", new JObject { ["requester_player_id"] = leader, ["change_role_player_id"] = me, ["new_role"] = "CoLeader" });
+                Relaunch(game, null);
+                OpenTournament(game);
+                game.Click("registerButton");
+                game.WaitFor(Overview + "TournamentOverviewStarted(Clone)/pendingContent");
+                Assert.Contains("REGISTERED_TOURNAMENT", game.ServerLog);
+
+                Relaunch(game, "--today_offset -2");
+                OpenTournament(game);
+                game.WaitFor(Overview + "TournamentOverviewStarted(Clone)/battleContent/playerClanName  text \"Shields\"");
+            }
+        }
+
+        private static void StartAsGuest(GameSession game)
         {
             game.Launch();
             game.WaitFor("TitleDialog(Clone)/loginGroup");
             game.Click("startGameButton");
             game.WaitFor("MainMenuDialog(Clone)/softCurrencyButton");
+        }
+
+        private static string CreateClan(GameSession game, string playerId, string clanName)
+        {
             JObject reply = Send(game, "create_clan", new JObject
             {
-                ["player_id"] = CurrentPlayer.Profile.PlayerId, ["clan_name"] = clanName, ["clan_description"] = "",
+                ["player_id"] = playerId, ["clan_name"] = clanName, ["clan_description"] = "",
                 ["clan_badge"] = "{\"badge_crest\":\"c1\",\"badge_color\":\"r\"}", ["clan_country"] = "US",
                 ["clan_pvp_rating_required"] = "0", ["clan_type"] = "0"
             });
             Assert.True(reply["result"]?["clan"] != null, reply.ToString());
+            return (string)reply["result"]["clan"]["clan_id"];
+        }
+
+        // A new guest who then founds a clan (a raw request, as the clan dialog would send it) and comes back in.
+        private static void StartInClan(GameSession game, string clanName)
+        {
+            StartAsGuest(game);
+            CreateClan(game, CurrentPlayer.Profile.PlayerId, clanName);
             Relaunch(game, null);
         }
 
