@@ -8,6 +8,8 @@ using System.Reflection;
 using TaltaTix.Hope.UI.CardManagement;
 using TaltaTix.Hope.UI.Clans;
 using TaltaTix.Hope.UI.Clans.Donation;
+using TaltaTix.Hope.UI.Clans.Tournament;
+using TaltaTix.Hope.UI.Clans.Tournament.Overview;
 using TaltaTix.Hope.UI.Common;
 using TaltaTix.Hope.UI.Inventory;
 using TaltaTix.Hope.UI.MainMenu;
@@ -48,6 +50,21 @@ namespace Hope.Start
             [typeof(ClanBadgePanel)] = new[] { ("badgePlaceholder", typeof(ClanBadge)) },
             [typeof(PlayerDonationRequestElement)] = new[] { ("prefabPlaceholder", typeof(CardHolder)) },
             [typeof(ClanMemberDonationRequestElement)] = new[] { ("prefabPlaceholder", typeof(CardHolder)) },
+            [typeof(DetailRewardRow)] = new[] { ("battleWinStatePlaceholder", typeof(BattleWinStateHolder)) },
+            [typeof(TournamentClanLeaderboardRowItem)] = new[] { ("clanBadgePlaceholder", typeof(ClanBadge)) },
+            [typeof(TournamentClanResultRowItem)] = new[] { ("clanBadgePlaceholder", typeof(ClanBadge)) },
+            [typeof(TournamentClanFullRecordDialog)] = new[] { ("clanBadgePlaceholder", typeof(ClanBadge)) },
+            [typeof(TournamentOverviewResult)] = new[] { ("resultRowPlaceHolder", typeof(TournamentClanResultRowItem)) },
+            [typeof(TournamentOverviewStarted)] = new[] { ("npcPlaceholder", typeof(NpcPanel)) },
+            [typeof(TournamentOverviewStartedBattle)] = new[] { ("playerClanBadgePlaceholder", typeof(ClanBadge)), ("opponentClanBadgePlaceholder", typeof(ClanBadge)) },
+            [typeof(SummaryMVP)] = new[] { ("rowEndedPlaceholder", typeof(SummaryMVPEndedRow)) },
+            [typeof(SummaryReward)] = new[] { ("rowEndedPlaceholder", typeof(SummaryRewardEndedRow)) },
+            [typeof(TournamentEndedMvpResult)] = new[] { ("clanBadgePlaceholder", typeof(ClanBadge)), ("clanMemberFramePlaceholder", typeof(ClanMemberFrame)) },
+            [typeof(TournamentRoundEndedResult)] = new[]
+            {
+                ("battleResultHolder", typeof(BattleWinStateHolder)), ("mvpPanelHolder", typeof(SummaryMVPEndedRow)),
+                ("playerClanBadgeHolder", typeof(ClanBadge)), ("opponentClanBadgeHolder", typeof(ClanBadge)),
+            },
         };
 
         // The values a component's asset gives its serialized fields, and the components its object carries besides.
@@ -68,6 +85,26 @@ namespace Hope.Start
         private static readonly Dictionary<Type, Action<Component>> Wiring = new Dictionary<Type, Action<Component>>
         {
             [typeof(ClanDialog)] = ClanTabs,
+            [typeof(TournamentDialog)] = TournamentTabs,
+            [typeof(TournamentLeaderboard)] = leaderboard => Refer(leaderboard, "renderController", "dialog"),
+            [typeof(TournamentFinalResultDialog)] = dialog => Refer(dialog, "renderController", "dialog"),
+            [typeof(TournamentContributionDialog)] = dialog => Refer(dialog, "renderController", "dialog"),
+            [typeof(TournamentClanFullRecordDialog)] = dialog => Refer(dialog, "renderController", "dialog"),
+        };
+
+        // Fields holding a prefab asset of its own (made with its full contents, not as a shallow placeholder).
+        private static readonly Dictionary<Type, string[]> OwnPrefabs = new Dictionary<Type, string[]>
+        {
+            [typeof(TournamentOverview)] = new[] { "registrationContentPrefab", "resultContentPrefab", "startedContentPrefab" },
+            [typeof(TournamentRewardDrawer)] = new[] { "rewardItemPrefab" },
+            [typeof(TournamentLeaderboard)] = new[] { "rowPrefab" },
+            [typeof(TournamentRewards)] = new[] { "rewardRowPrefab" },
+            [typeof(TournamentRules)] = new[] { "topicObjectPrefab" },
+            [typeof(SummaryResult)] = new[] { "resultRowPrefab" },
+            [typeof(SummaryReward)] = new[] { "rowPrefab" },
+            [typeof(TournamentFinalResultDialog)] = new[] { "contentPrefab" },
+            [typeof(TournamentContributionDialog)] = new[] { "contentPrefab" },
+            [typeof(TournamentClanFullRecordDialog)] = new[] { "resultRowPrefab" },
         };
 
         // Dialogs whose prefabs nest shared prefabs (card and equipment holders) deeper than the placeholder depth.
@@ -112,6 +149,16 @@ namespace Hope.Start
             }
             foreach (Component owner in prefab.GetComponentsInChildren<Component>())
             {
+                if (owner == null)
+                {
+                    continue;
+                }
+                foreach (string name in OwnPrefabs.TryGetValue(owner.GetType(), out string[] names) ? names : new string[0])
+                {
+                    FieldInfo field = owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+                    UnityEngine.Object.DestroyImmediate(((Component)field.GetValue(owner)).gameObject);
+                    field.SetValue(owner, Create(field.FieldType));
+                }
                 if (Placed.TryGetValue(owner.GetType(), out (string Field, Type Holds)[] placed))
                 {
                     foreach ((string field, Type holds) in placed)
@@ -190,6 +237,46 @@ namespace Hope.Start
             }
         }
     
+        // The component that a part of it (in the field holder) refers back to.
+        private static void Refer(Component owner, string holder, string field)
+        {
+            object part = owner.GetType().GetField(holder, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
+            FieldInfo reference = part.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic);
+            UnityEngine.Object.DestroyImmediate(((Component)reference.GetValue(part)).gameObject);
+            reference.SetValue(part, owner);
+        }
+
+        // One tab per content class, in tab order: its toggle a child of the dialog, its content that class's prefab;
+        // the banner's RemoteSprite draws into the dialog's background image.
+        private static void TournamentTabs(Component dialog)
+        {
+            FieldInfo field = dialog.GetType().GetField("tabData", BindingFlags.Instance | BindingFlags.NonPublic);
+            Type entry = field.FieldType.GetElementType();
+            BaseTournamentContent[] contents = typeof(BaseTournamentContent).Assembly.GetTypes()
+                .Where(t => typeof(BaseTournamentContent).IsAssignableFrom(t) && !t.IsAbstract)
+                .Select(t => (BaseTournamentContent)Create(t)).OrderBy(c => c.GetTabType()).ToArray();
+            Array tabs = Array.CreateInstance(entry, contents.Length);
+            for (int i = 0; i < contents.Length; i++)
+            {
+                TournamentTabType tabType = contents[i].GetTabType();
+                GameObject child = new GameObject(char.ToLowerInvariant(tabType.ToString()[0]) + tabType.ToString().Substring(1) + "Tab");
+                child.SetActive(false);
+                child.transform.SetParent(dialog.transform, false);
+                TournamentTab toggle = child.AddComponent<TournamentTab>();
+                Placeholders.Fill(toggle);
+                Placeholders.SetField(toggle, "tabType", tabType);
+                child.SetActive(true);
+                object tab = Activator.CreateInstance(entry, true);
+                Placeholders.SetField(tab, "TabType", tabType);
+                Placeholders.SetField(tab, "tabToggle", toggle);
+                Placeholders.SetField(tab, "contentPrefab", contents[i]);
+                tabs.SetValue(tab, i);
+            }
+            field.SetValue(dialog, tabs);
+            object banner = dialog.GetType().GetField("backgroundRemoteSprite", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialog);
+            Placeholders.SetField(banner, "target", dialog.GetType().GetField("backgroundImage", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialog));
+        }
+
         private static void ClanTabs(Component dialog)
         {
             ClanMemberTab members = dialog.GetComponentInChildren<ClanMemberTab>(true);
