@@ -43,8 +43,8 @@ namespace GameServer
             actions["cancel_friendly_sparring_request"] = CancelSparring;
             actions["end_friendly_match"] = EndFriendlyMatch;
             actions["get_clan_strength_leaderboard"] = (s, a) => ClanLeaderboard("clan_strength_leaderboard", a);
-            actions["get_seasonal_clan_score_leaderboard"] = (s, a) => ClanLeaderboard("seasonal_clan_score_leaderboard", a);
-            actions["get_seasonal_player_score_leaderboard"] = (s, a) => Leaderboard("seasonal_player_score_leaderboard", a, null);
+            actions["get_seasonal_clan_score_leaderboard"] = SeasonalClanLeaderboard;
+            actions["get_seasonal_player_score_leaderboard"] = SeasonalPlayerLeaderboard;
         }
 
         private void LoadClans(JObject saved)

@@ -1,0 +1,63 @@
+using System;
+using System.Diagnostics;
+using UnityEngine.Headless;
+using Xunit;
+
+namespace Hope.Tests
+{
+    // Jobs R1..R6, P1, P2, A3, A4: leaderboards, ranks, match history, profiles and Facebook, from the start against
+    // the server stand-in.
+    [Collection("Engine")]
+    public class SocialTests
+    {
+        private const string Row = "LeaderboardDialog(Clone)/contentPanel/renderController/scrollRect/leaderboard_item/";
+
+        // A new guest past the opening story, on the main menu.
+        private static void ReachMenu(GameSession game)
+        {
+            game.Launch();
+            game.WaitFor("TitleDialog(Clone)/loginGroup");
+            game.Click("startGameButton");
+            game.WaitFor("StorytellingDialog(Clone)/skipButton");
+            game.Click("skipButton");
+            WaitForReply(game, "save_tutorial_checkpoint");
+            game.Run(1f);
+        }
+
+        // Runs the loop until the server has answered the action.
+        private static void WaitForReply(GameSession game, string action, float seconds = 20f)
+        {
+            Stopwatch clock = Stopwatch.StartNew();
+            while (!game.ServerLog.Contains("<- {\"action\":\"" + action + "\"") && clock.Elapsed.TotalSeconds < seconds)
+            {
+                game.Run(0.1f);
+            }
+            Assert.True(game.ServerLog.Contains("<- {\"action\":\"" + action + "\""), game.ServerLog + UiConsole.Show());
+            game.Run(0.5f);
+        }
+
+        [Fact]
+        public void TheLeaderboardsListPlayersAndClansPerTabWithTheOwnRow()
+        {
+            using (GameSession game = new GameSession())
+            {
+                ReachMenu(game);
+                game.Click("rankingButton");
+                WaitForReply(game, "get_global_leaderboard");
+                string screen = game.WaitFor(Row + "playerName  text \"Newcomer p1\"");
+                Assert.Contains(Row + "pvpScore  text \"0\"", screen);
+                Assert.Contains("\"initial_position\":\"0\",", game.ServerLog);
+
+                game.Click("tournamentTab");
+                WaitForReply(game, "get_seasonal_player_score_leaderboard");
+                game.WaitFor(Row + "pvpScore  text \"0\"");
+                game.Click("clanToggle");
+                WaitForReply(game, "get_seasonal_clan_score_leaderboard");
+                game.Click("pvpTab");
+                game.Click("clanToggle");
+                WaitForReply(game, "get_clan_strength_leaderboard");
+                Assert.Contains("LeaderboardDialog(Clone)/clanToggle  toggle on", UiConsole.Show());
+            }
+        }
+    }
+}
