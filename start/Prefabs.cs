@@ -2,12 +2,18 @@
 // prefab assets, so the start adds them as blank children when it makes each dialog's prefab.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using TaltaTix.Hope.Leaderboard;
+using TaltaTix.Hope.UI.CardManagement;
 using TaltaTix.Hope.UI.Common;
 using TaltaTix.Hope.UI.Leaderboard;
 using TaltaTix.Hope.UI.MainMenu;
+using TaltaTix.Hope.UI.PlayerProfile;
+using TaltaTix.Hope.UserAuthentication;
+using TaltaTix.Pooling;
 using UnityEngine;
+using Object = UnityEngine.Object;
 using UnityEngine.Headless;
 using UnityEngine.UI;
 
@@ -24,12 +30,14 @@ namespace Hope.Start
                 typeof(RankingButton), typeof(MatchHistoryButton), typeof(SocialButton), typeof(ProfileButton), typeof(NewsButton),
                 typeof(SettingsButton),
             },
+            [typeof(PlayerProfileDialog)] = new[] { typeof(BackButton) },
         };
 
         // The shared prefab each PrefabPlaceholder field of a component places (its asset names it).
         private static readonly Dictionary<Type, (string Field, Type Holds)[]> Placed = new Dictionary<Type, (string, Type)[]>
         {
             [typeof(LeaderboardDialog)] = new[] { ("topbarPlaceholder", typeof(TopBar)) },
+            [typeof(PlayerProfileDialog)] = new[] { ("curvePlaceholder", typeof(TaltaTix.Hope.UI.UICurve)) },
         };
 
         private static readonly Dictionary<Type, Type> Carries = new Dictionary<Type, Type>
@@ -37,10 +45,31 @@ namespace Hope.Start
             [typeof(LeaderboardPanel)] = typeof(ScrollRect),
         };
 
+        // The rows the UI config assets hold, one per rarity.
+        private static readonly Dictionary<Type, Action<ScriptableObject>> Assets = new Dictionary<Type, Action<ScriptableObject>>
+        {
+            [typeof(CardUIConfig)] = asset =>
+            {
+                Placeholders.SetField(asset, "cardUIConfigs", Rarity.Members.Select(r => new CardUIConfig.UIConfig
+                {
+                    CardRarity = r,
+                    AuraConfig = ScriptableObject.CreateInstance<CardUIAuraConfig>(),
+                }).ToArray());
+                Placeholders.SetField(asset, "cardTypeIcons", WeaponType.Members.Select(w => new CardUIConfig.CardTypeIcon { WeaponType = w }).ToArray());
+            },
+            [typeof(EquipmentUIConfig)] = asset => Placeholders.SetField(asset, "equipmentUIConfigs", Rarity.Members.Select(r => new EquipmentUIConfig.UIConfig
+            {
+                EquipmentRarity = r,
+            }).ToArray()),
+        };
+
+        private static readonly HashSet<ScriptableObject> Filled = new HashSet<ScriptableObject>();
+
         // Dialogs whose asset links parts to each other or fills a serialized array with entries.
         private static readonly Dictionary<Type, Action<Component>> Wiring = new Dictionary<Type, Action<Component>>
         {
             [typeof(LeaderboardDialog)] = LeaderboardParts,
+            [typeof(PlayerProfileDialog)] = ProfileParts,
         };
 
         public static Component Create(Type type)
@@ -76,13 +105,54 @@ namespace Hope.Start
             {
                 wire(prefab);
             }
+            foreach (Component component in prefab.GetComponentsInChildren<Component>())
+            {
+                Complete(component, false);
+            }
+            foreach (Component component in prefab.GetComponentsInChildren<Component>())
+            {
+                Complete(component, true);
+            }
             return prefab;
+        }
+
+        // Past the placeholder depth a child's reference to the component that holds it stays null: in the asset it
+        // is that ancestor (a card holder's progress bar names its card holder). Config assets get their per-rarity rows.
+        private static void Complete(Component component, bool assets)
+        {
+            for (Type type = component.GetType(); type != typeof(MonoBehaviour) && type != null; type = type.BaseType)
+            {
+                foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (!field.IsPublic && !field.IsDefined(typeof(SerializeField), true))
+                    {
+                        continue;
+                    }
+                    Object value = field.GetValue(component) as Object;
+                    if (assets && value is ScriptableObject asset && Assets.TryGetValue(asset.GetType(), out Action<ScriptableObject> fill) && Filled.Add(asset))
+                    {
+                        fill(asset);
+                    }
+                    for (Transform parent = component.transform.parent; !assets && value == null && typeof(MonoBehaviour).IsAssignableFrom(field.FieldType) && parent != null; parent = parent.parent)
+                    {
+                        value = parent.gameObject.GetComponent(field.FieldType);
+                        if (value != null)
+                        {
+                            field.SetValue(component, value);
+                        }
+                    }
+                }
+            }
         }
 
         // A serialized reference that the asset points at another part of the same prefab: the blank placeholder goes.
         private static void Link(object owner, string field, Component part)
         {
-            FieldInfo info = owner.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+            FieldInfo info = null;
+            for (Type t = owner.GetType(); info == null; t = t.BaseType)
+            {
+                info = t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
+            }
             if (info.GetValue(owner) is Component blank && blank != part)
             {
                 UnityEngine.Object.DestroyImmediate(blank.gameObject);
@@ -107,6 +177,35 @@ namespace Hope.Start
                 toggles.Add(Toggle<DataTypeToggle>(dialog, data.ToString().ToLowerInvariant() + "Toggle", "dataType", data));
             }
             dialog.GetType().GetField("tabToggles", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(dialog, toggles.ToArray());
+        }
+
+        // The profile's curve of panels: one pooled row (a HorizontalLayoutGroup) per panel, each panel made from the
+        // item's own prefabs; the equipment slots are EquipmentHolder prefabs.
+        private static void ProfileParts(Component dialog)
+        {
+            PlayerProfileCurveItemController controller = dialog.GetComponentInChildren<PlayerProfileCurveItemController>(true);
+            Component row = Engine.CreatePrefab(typeof(PoolObject));
+            row.gameObject.AddComponent<HorizontalLayoutGroup>();
+            Link(controller, "rowPrefab", row);
+            Component item = Create(typeof(PlayerProfileCurveItem));
+            foreach (FieldInfo field in item.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic))
+            {
+                if (field.Name.StartsWith("prefab", StringComparison.Ordinal))
+                {
+                    Component panel = Create(field.FieldType);
+                    if (panel is PlayerProfileCurveItemCards)
+                    {
+                        Link(panel, "cardHolderPrefab", Create(typeof(CardHolder)));
+                    }
+                    Link(item, field.Name, panel);
+                }
+            }
+            Link(controller, "itemPrefab", item);
+            Link(controller, "curveController", (Component)dialog.GetType().GetField("curveController", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialog));
+            Placeholders.SetField(controller, "poolName", "profile_curve");
+            Placeholders.SetField(controller, "poolOption", new PoolOptions { MaximumSize = 32 });
+            Component equipment = dialog.GetComponentInChildren<PlayerProfileEquipment>(true);
+            Link(equipment, "equipmentHolderPrefab", Create(typeof(EquipmentHolder)));
         }
 
         private static T Toggle<T>(Component dialog, string name, string field, object value) where T : LeaderboardBaseToggle

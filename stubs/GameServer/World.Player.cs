@@ -842,9 +842,14 @@ namespace GameServer
         private JToken GetProfileStats(GameSession session, JObject args)
         {
             JObject player = Player(args);
+            var user = (JObject)User(player).DeepClone();
+            if (string.IsNullOrEmpty((string)user["clan_id"]))
+            {
+                user["clan_id"] = null; // a profile without a clan names none (the client looks its clan up otherwise)
+            }
             return new JObject
             {
-                ["user"] = User(player).DeepClone(),
+                ["user"] = user,
                 ["stats"] = player["player_stats"]["stats"].DeepClone(),
                 ["equipment_preset"] = player["presets"].DeepClone(),
                 ["card_preset"] = player["card_presets"].DeepClone()

@@ -1,5 +1,8 @@
 using System;
 using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using TaltaTix.Utilities;
 using UnityEngine.Headless;
 using Xunit;
 
@@ -22,6 +25,30 @@ namespace Hope.Tests
             game.Click("skipButton");
             WaitForReply(game, "save_tutorial_checkpoint");
             game.Run(1f);
+            game.WaitFor("MainMenuDialog(Clone)/playerProfilePanel/playerName");
+        }
+
+        // The next start on this device registers another guest.
+        private static void ReachMenuAsAnotherPlayer(GameSession game)
+        {
+            Engine.Reset();
+            Singleton.ClearAllSingleton();
+            Directory.Delete(Engine.PersistentDataPath, true);
+            ReachMenu(game);
+        }
+
+        private static string PlayerName(string screen)
+        {
+            string line = screen.Split('\n').First(l => l.Contains("MainMenuDialog(Clone)/playerProfilePanel/playerName  text"));
+            return line.Substring(line.IndexOf('"')).Trim('"');
+        }
+
+        // The path of the object holding the text, to click its siblings.
+        private static string PathOf(string screen, string text)
+        {
+            string line = screen.Split('\n').First(l => l.Contains(text));
+            line = line.Trim();
+            return line.Substring(0, line.LastIndexOf('/', line.IndexOf("  ")) + 1);
         }
 
         // Runs the loop until the server has answered the action.
@@ -57,6 +84,34 @@ namespace Hope.Tests
                 game.Click("clanToggle");
                 WaitForReply(game, "get_clan_strength_leaderboard");
                 Assert.Contains("LeaderboardDialog(Clone)/clanToggle  toggle on", UiConsole.Show());
+            }
+        }
+    
+        [Fact]
+        public void AProfileShowsItsPlayersLevelRatingDeckAndStatsOwnOrFromALeaderboardRow()
+        {
+            using (GameSession game = new GameSession())
+            {
+                ReachMenu(game);
+                string first = PlayerName(UiConsole.Show());
+                ReachMenuAsAnotherPlayer(game);
+                string second = PlayerName(UiConsole.Show());
+                Assert.NotEqual(first, second);
+
+                game.Click("MainMenuDialog(Clone)/profileButton");
+                string screen = game.WaitFor("PlayerProfileCurveItemPlayerData(Clone)/playerName  text \"" + second + "\"");
+                Assert.Contains("PlayerProfileCurveItemClanAndRating(Clone)/ratingValue  text \"0\"", screen);
+                Assert.Contains("CardHolder(Clone)[1]/staminaText", screen);
+                screen = game.WaitFor("stats-average-stamina");
+                Assert.Contains(PathOf(screen, "stats-cards-found") + "value  text \"8\"", screen);
+
+                game.Click("PlayerProfileDialog(Clone)/backButton");
+                game.Run(1f);
+                game.Click("rankingButton");
+                screen = game.WaitFor(Row + "playerName  text \"" + first + "\"");
+                game.Click(PathOf(screen, "playerName  text \"" + first + "\"") + "profileButton");
+                game.WaitFor("PlayerProfileCurveItemPlayerData(Clone)/playerName  text \"" + first + "\"");
+                Assert.Contains("\"action\":\"get_profile_stats\",\"params\":{\"apiVersion\":\"1\",\"client_version\":\"1.0.0\",\"passwd\"", game.ServerLog);
             }
         }
     }
