@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using TaltaTix.Hope;
+using TaltaTix.Hope.Leaderboard;
 using System.Linq;
 using System.Reflection;
 using TaltaTix.Hope.UI.CardManagement;
@@ -12,10 +13,13 @@ using TaltaTix.Hope.UI.Clans.Tournament;
 using TaltaTix.Hope.UI.Clans.Tournament.Overview;
 using TaltaTix.Hope.UI.Common;
 using TaltaTix.Hope.UI.Inventory;
+using TaltaTix.Hope.UI.Leaderboard;
 using TaltaTix.Hope.UI.MainMenu;
+using TaltaTix.Hope.UI.PlayerProfile;
 using TaltaTix.Hope.UI.QuestManagement;
 using TaltaTix.Hope.UI.Title;
 using TaltaTix.Hope.UserAuthentication;
+using TaltaTix.Pooling;
 using UnityEngine;
 using Object = UnityEngine.Object;
 using TaltaTix.Utilities;
@@ -37,12 +41,15 @@ namespace Hope.Start
                 typeof(SettingsButton),
             },
             [typeof(InventoryDialog)] = new[] { typeof(BackButton) },
+            [typeof(PlayerProfileDialog)] = new[] { typeof(BackButton) },
         };
 
         // The shared prefab each PrefabPlaceholder field of a component places (its asset names it).
         private static readonly Dictionary<Type, (string Field, Type Holds)[]> Placed = new Dictionary<Type, (string, Type)[]>
         {
             [typeof(InventoryDialogPerksItem)] = new[] { ("equipmentPlaceholder", typeof(EquipmentHolder)) },
+            [typeof(LeaderboardDialog)] = new[] { ("topbarPlaceholder", typeof(TopBar)) },
+            [typeof(PlayerProfileDialog)] = new[] { ("curvePlaceholder", typeof(TaltaTix.Hope.UI.UICurve)) },
             [typeof(QuestDialog)] = new[] { ("prefabPlaceholder", typeof(TopBar)), ("npcPanelPlaceholder", typeof(NpcPanel)) },
             [typeof(ClanCreationDialog)] = new[] { ("clanBadgePlaceholder", typeof(ClanBadge)), ("topbarPrefabPlaceholder", typeof(TopBar)) },
             [typeof(ClanEditDialog)] = new[] { ("clanBadgePlaceholder", typeof(ClanBadge)), ("topbarPrefabPlaceholder", typeof(TopBar)) },
@@ -78,6 +85,7 @@ namespace Hope.Start
             [typeof(QuestLootBoxInfoButton)] = typeof(Image),
             [typeof(TaltaTix.Hope.UI.QuestMainButton)] = typeof(Image),
             [typeof(QuestRerollButton)] = typeof(Image),
+            [typeof(LeaderboardPanel)] = typeof(ScrollRect),
         };
 
         // Dialogs whose asset wires its nested parts: list rows made from their own prefabs, renderers pointing back at
@@ -85,6 +93,8 @@ namespace Hope.Start
         private static readonly Dictionary<Type, Action<Component>> Wiring = new Dictionary<Type, Action<Component>>
         {
             [typeof(ClanDialog)] = ClanTabs,
+            [typeof(LeaderboardDialog)] = LeaderboardParts,
+            [typeof(PlayerProfileDialog)] = ProfileParts,
             [typeof(TournamentDialog)] = TournamentTabs,
             [typeof(TournamentLeaderboard)] = leaderboard => Refer(leaderboard, "renderController", "dialog"),
             [typeof(TournamentFinalResultDialog)] = dialog => Refer(dialog, "renderController", "dialog"),
@@ -237,6 +247,82 @@ namespace Hope.Start
             }
         }
     
+        // A serialized reference that the asset points at another part of the same prefab: the blank placeholder goes.
+        private static void Link(object owner, string field, Component part)
+        {
+            FieldInfo info = null;
+            for (Type t = owner.GetType(); info == null; t = t.BaseType)
+            {
+                info = t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
+            }
+            if (info.GetValue(owner) is Component blank && blank != part)
+            {
+                UnityEngine.Object.DestroyImmediate(blank.gameObject);
+            }
+            info.SetValue(owner, part);
+        }
+
+        // The list's row renderer draws into the dialog's panel, whose rows are LeaderboardItemUI; one toggle per tab
+        // (PvP, Tournament) and per data type (Player, Clan).
+        private static void LeaderboardParts(Component dialog)
+        {
+            LeaderboardPanel panel = dialog.GetComponentInChildren<LeaderboardPanel>(true);
+            Link(panel.GetComponentInChildren<LeaderboardRenderController>(true), "leaderboardPanel", panel);
+            Link(panel, "itemPrefab", Create(typeof(LeaderboardItemUI)));
+            List<LeaderboardBaseToggle> toggles = new List<LeaderboardBaseToggle>();
+            foreach (LeaderboardTabType tab in Enum.GetValues(typeof(LeaderboardTabType)))
+            {
+                toggles.Add(Toggle<TabTypeToggle>(dialog, tab.ToString().ToLowerInvariant() + "Tab", "tabType", tab));
+            }
+            foreach (LeaderboardDataType data in Enum.GetValues(typeof(LeaderboardDataType)))
+            {
+                toggles.Add(Toggle<DataTypeToggle>(dialog, data.ToString().ToLowerInvariant() + "Toggle", "dataType", data));
+            }
+            dialog.GetType().GetField("tabToggles", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(dialog, toggles.ToArray());
+        }
+
+        // The profile's curve of panels: one pooled row (a HorizontalLayoutGroup) per panel, each panel made from the
+        // item's own prefabs; the equipment slots are EquipmentHolder prefabs.
+        private static void ProfileParts(Component dialog)
+        {
+            PlayerProfileCurveItemController controller = dialog.GetComponentInChildren<PlayerProfileCurveItemController>(true);
+            Component row = Engine.CreatePrefab(typeof(PoolObject));
+            row.gameObject.AddComponent<HorizontalLayoutGroup>();
+            Link(controller, "rowPrefab", row);
+            Component item = Create(typeof(PlayerProfileCurveItem));
+            foreach (FieldInfo field in item.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic))
+            {
+                if (field.Name.StartsWith("prefab", StringComparison.Ordinal))
+                {
+                    Component panel = Create(field.FieldType);
+                    if (panel is PlayerProfileCurveItemCards)
+                    {
+                        Link(panel, "cardHolderPrefab", Create(typeof(CardHolder)));
+                    }
+                    Link(item, field.Name, panel);
+                }
+            }
+            Link(controller, "itemPrefab", item);
+            Link(controller, "curveController", (Component)dialog.GetType().GetField("curveController", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialog));
+            Placeholders.SetField(controller, "poolName", "profile_curve");
+            Placeholders.SetField(controller, "poolOption", new PoolOptions { MaximumSize = 32 });
+            Component equipment = dialog.GetComponentInChildren<PlayerProfileEquipment>(true);
+            Link(equipment, "equipmentHolderPrefab", Create(typeof(EquipmentHolder)));
+        }
+
+        private static T Toggle<T>(Component dialog, string name, string field, object value) where T : LeaderboardBaseToggle
+        {
+            GameObject child = new GameObject(name);
+            child.SetActive(false);
+            child.transform.SetParent(dialog.transform, false);
+            T toggle = child.AddComponent<T>();
+            Placeholders.SetField(toggle, "dialog", dialog);
+            Placeholders.Fill(toggle);
+            Placeholders.SetField(toggle, field, value);
+            child.SetActive(true);
+            return toggle;
+        }
+
         // The component that a part of it (in the field holder) refers back to.
         private static void Refer(Component owner, string holder, string field)
         {
