@@ -35,7 +35,7 @@ namespace Hope.Tests
         }
 
         [Fact]
-        public void AGuestReachesTheMainMenuAndTheNextStartResumesThem()
+        public void AGuestReachesTheMainMenuTheNextStartResumesThemAndAnUnknownOneLogsInAgain()
         {
             using (GameSession game = new GameSession())
             {
@@ -50,6 +50,14 @@ namespace Hope.Tests
                 game.Launch();
                 game.WaitFor(menu.Substring(menu.IndexOf(PlayerName)).Split('\n')[0]);
                 Assert.Contains("\"action\":\"get_user\"", game.ServerLog);
+
+                game.StopServer();
+                game.StartServer("--save_dir " + Path.Combine(Path.GetTempPath(), "hope-saves-" + System.Guid.NewGuid().ToString("N")));
+                Engine.Reset();
+                Singleton.ClearAllSingleton();
+                game.Launch();
+                game.WaitFor(LoginGroup);
+                Assert.Contains("\"error_code\":4004", game.ServerLog);
             }
         }
     
