@@ -58,6 +58,7 @@ namespace Hope.Start
             Keep(Engine.CreatePlaceholder<LoadingOverlay>());
             Keep(Engine.CreatePlaceholder<TutorialManager>());
             Keep(Engine.CreatePlaceholder<InGameNotificationManager>());
+            Keep(new GameObject("GlobalCoroutineStarter").AddComponent<TaltaTix.Hope.Utilities.GlobalCoroutineStarter>());
 
             MainLoader loader = Engine.CreatePlaceholder<MainLoader>(false);
             Set(loader, "soundConfig", Resources.Load<SoundConfig>("SoundConfig"));

@@ -51,5 +51,34 @@ namespace Hope.Tests
                 Assert.DoesNotContain(Inventory, game.WaitFor("MainMenuDialog(Clone)/inventoryButton"));
             }
         }
+
+        private static string Sent(GameSession game, string action)
+        {
+            return game.ServerLog.Split('\n').LastOrDefault(line => line.Contains("-> {\"action\":\"" + action + "\""));
+        }
+
+        [Fact]
+        public void ACollectionCardSwappedIntoTheDeckIsUploadedAndItsNewMarkCleared()
+        {
+            using (GameSession game = AtMainMenu())
+            {
+                game.Click("inventoryButton");
+                game.WaitFor(Inventory + "/staminaAverageText");
+                game.Click(Inventory + "/presetPanel/cardHolderPrefab(Clone)[1]");
+                game.WaitFor("CardInventoryDialog(Clone)/renderController/scrollRect/card/ls-09/name  button");
+                game.Click("CardInventoryDialog(Clone)/renderController/scrollRect/card/ls-09/name");
+                game.WaitFor("ls-09/cardNameText");
+                game.Click("ls-09/addCardButton");
+                game.WaitFor("CardEquipDialog(Clone)/instructionText");
+                game.Click("CardEquipDialog(Clone)/cardPresetPanel/cardHolderPrefab(Clone)[2]");
+                game.Click("CardInventoryDialog(Clone)/topBarPlaceholder/TopBar(Clone)/backButton");
+                game.Run(2f);
+
+                Assert.Contains(CurrentPlayer.CardManager.GetPreset(1).Cards, card => card.GameDataID == "ls-09");
+                Assert.Contains("ls-09", Sent(game, "upload_preset"));
+                Assert.Contains("ls-09", Sent(game, "mark_card_seen"));
+                Assert.False(CurrentPlayer.CardManager.Inventory.GetCards().First(card => card.GameDataID == "ls-09").IsNew);
+            }
+        }
     }
 }
