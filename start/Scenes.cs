@@ -50,6 +50,7 @@ namespace Hope.Start
                 .Select(type => (BaseDialog)Prefabs.Create(type)).ToArray());
 
             DialogManager dialogManager = Engine.CreatePlaceholder<DialogManager>(false);
+            dialogManager.gameObject.AddComponent<Canvas>();
             Set(dialogManager, "dialogFactory", factory);
             Placeholders.Fill(dialogManager.gameObject.AddComponent<DialogReferenceHolder>());
             dialogManager.gameObject.SetActive(true);
@@ -58,7 +59,7 @@ namespace Hope.Start
             Keep(Engine.CreatePlaceholder<LoadingOverlay>());
             Keep(Engine.CreatePlaceholder<TutorialManager>());
             Keep(Engine.CreatePlaceholder<InGameNotificationManager>());
-            Keep(new GameObject("GlobalCoroutineStarter").AddComponent<TaltaTix.Hope.Utilities.GlobalCoroutineStarter>());
+            Keep(Engine.CreatePlaceholder<TaltaTix.Hope.Utilities.GlobalCoroutineStarter>());
 
             MainLoader loader = Engine.CreatePlaceholder<MainLoader>(false);
             Set(loader, "soundConfig", Resources.Load<SoundConfig>("SoundConfig"));
