@@ -17,6 +17,7 @@ using TaltaTix.Hope.UI.Equipment;
 using TaltaTix.Hope.UI.Inventory;
 using TaltaTix.Hope.UI.Leaderboard;
 using TaltaTix.Hope.UI.MainMenu;
+using TaltaTix.Hope.UI.Npc;
 using TaltaTix.Hope.UI.PlayerProfile;
 using TaltaTix.Hope.UI.QuestManagement;
 using TaltaTix.Hope.UI.Title;
@@ -58,6 +59,15 @@ namespace Hope.Start
         {
             [typeof(InventoryDialogPerksItem)] = new[] { ("equipmentPlaceholder", typeof(EquipmentHolder)) },
             [typeof(CardInventoryDialog)] = new[] { ("curvePlaceholder", typeof(UICurve)), ("topBarPlaceholder", typeof(TopBar)) },
+            [typeof(CardInfoDialog)] = new[] { ("topBarPlaceholder", typeof(TopBar)) },
+            [typeof(CardUpgradeDialog)] = new[] { ("npcPanelPlaceholder", typeof(NpcPanel)) },
+            [typeof(CardUpgradeSuccessPopup)] = new[] { ("cardHolderPlaceholder", typeof(CardHolder)) },
+            [typeof(NpcLevelUpDialog)] = new[] { ("npcPanelPlaceholder", typeof(NpcPanel)) },
+            [typeof(EquipmentDialog)] = new[] { ("curvePlaceholder", typeof(UICurve)) },
+            [typeof(EquipmentInfoDialog)] = new[] { ("equipmentPrefabPlaceholder", typeof(EquipmentHolder)) },
+            [typeof(EnhanceEquipmentDialog)] = new[] { ("npcPlaceholder", typeof(NpcPanel)) },
+            [typeof(EnhanceEquipmentDialogSelection)] = new[] { ("equipmentHolderPlaceholder", typeof(EquipmentHolder)) },
+            [typeof(EnhanceEquipmentDialogSuccess)] = new[] { ("equipmentHolderPlaceholder", typeof(EquipmentHolder)) },
             [typeof(LeaderboardDialog)] = new[] { ("topbarPlaceholder", typeof(TopBar)) },
             [typeof(PlayerProfileDialog)] = new[] { ("curvePlaceholder", typeof(TaltaTix.Hope.UI.UICurve)) },
             [typeof(QuestDialog)] = new[] { ("prefabPlaceholder", typeof(TopBar)), ("npcPanelPlaceholder", typeof(NpcPanel)) },

@@ -80,5 +80,53 @@ namespace Hope.Tests
                 Assert.False(CurrentPlayer.CardManager.Inventory.GetCards().First(card => card.GameDataID == "ls-09").IsNew);
             }
         }
+
+        // The card holder in the collection's deck panel whose child shows the text.
+        private static string DeckCard(string screen, string childText)
+        {
+            string line = screen.Split('\n').First(l => l.Contains("CardInventoryDialog(Clone)/presetPanel/") && l.Contains(childText)).Trim();
+            return line.Substring(0, line.LastIndexOf('/', line.IndexOf("  ")));
+        }
+
+        private static void OpenDeckCard(GameSession game, string childText)
+        {
+            game.Click("inventoryButton");
+            game.WaitFor(Inventory + "/staminaAverageText");
+            game.Click(Inventory + "/presetPanel/cardHolderPrefab(Clone)[1]");
+            game.Click(DeckCard(game.WaitFor("CardInventoryDialog(Clone)/presetInfoPanel"), childText));
+        }
+
+        [Fact]
+        public void AnUpgradeSpendsCurrencyRaisesTheLevelAndShowsThePopupsAndWithoutCurrencyOnlyThePrompt()
+        {
+            using (GameSession game = AtMainMenu())
+            {
+                OpenDeckCard(game, "amountProgressText  text \"3/2\"");
+                game.WaitFor("ls-01/upgradeButton");
+                game.Click("ls-01/upgradeButton");
+                game.WaitFor("CardUpgradeDialog(Clone)/priceText  text \"5\"");
+                game.Click("CardUpgradeDialog(Clone)/upgradeButton");
+                game.WaitFor("cardSuccessUpgradePopupPrefab(Clone)/okayButton");
+                Assert.Contains("ls-01", Sent(game, "upgrade_card"));
+                Assert.Equal(995, CurrentPlayer.Profile.SoftCurrency);
+                Assert.Equal(2, CurrentPlayer.CardManager.Inventory.GetCards().First(card => card.GameDataID == "ls-01").Level);
+                game.Click("CardUpgradeDialog(Clone)/cardSuccessUpgradePopupPrefab(Clone)/okayButton");
+                game.WaitFor("NpcLevelUpDialog(Clone)/okButton");
+                game.Click("NpcLevelUpDialog(Clone)/okButton");
+                game.Click("ls-01/topBarPlaceholder/TopBar(Clone)/backButton");
+                game.Run(1.5f);
+
+                // The legendary card costs 400: with 100 the prompt to the Bank shows and nothing is sent.
+                CurrentPlayer.Profile.SetCurrencies(100, CurrentPlayer.Profile.HardCurrency);
+                game.Click(DeckCard(game.WaitFor("CardInventoryDialog(Clone)/presetInfoPanel"), "staminaText  text \"5\""));
+                game.WaitFor("ls-08/upgradeButton");
+                game.Click("ls-08/upgradeButton");
+                game.WaitFor("CardUpgradeDialog(Clone)/priceText  text \"400\"");
+                game.Click("CardUpgradeDialog(Clone)/upgradeButton");
+                game.WaitFor("CommonModalDialog(Clone)");
+                Assert.DoesNotContain("ls-08", Sent(game, "upgrade_card"));
+                Assert.Equal(1, CurrentPlayer.CardManager.Inventory.GetCards().First(card => card.GameDataID == "ls-08").Level);
+            }
+        }
     }
 }
