@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Newtonsoft.Json.Linq;
 using TaltaTix.Utilities;
 using UnityEngine.Headless;
@@ -111,6 +112,29 @@ namespace Hope.Tests
                 Singleton.ClearAllSingleton();
                 game.Launch();
                 game.WaitFor("MainMenuDialog(Clone)/dailyRewardsButton/inactiveIcon");
+            }
+        }
+    
+        [Fact]
+        public void AQuestIsRerolledOnceThenTheCooldownMessageShows()
+        {
+            using (GameSession game = new GameSession())
+            {
+                NewPlayerAtMenu(game);
+                game.Click("questButton");
+                game.WaitFor(Slot2 + "/rerollButton");
+                game.Run(3f);
+                game.Click(Slot2 + "/rerollButton");
+                game.WaitFor("CommonModalDialog(Clone)/messageText  text \"quest/quest-reroll-dialog/confirmation-possible-message\"");
+                game.Click("yesButton");
+                WaitForReply(game, "reroll_quest");
+                game.Run(3f);
+                string screen = UiConsole.Show();
+                Assert.DoesNotContain("QuestDBID: q-win-3", screen);
+                string slot = Regex.Match(screen, @"Slot: 02 \| QuestDBID: [^/\n]+/rerollButton").Value;
+                Assert.NotEmpty(slot);
+                game.Click(slot);
+                game.WaitFor("CommonModalDialog(Clone)/messageText  text \"quest/quest-reroll-dialog/confirmation-impossible-message\"");
             }
         }
     }
