@@ -741,17 +741,34 @@ namespace GameServer
             return new JObject { ["new_quest"] = next.DeepClone(), ["user"] = user.DeepClone() };
         }
 
+        // Ends a quest's search now; fast_forward_limit counts the day's uses (reset fast_forward_reset_time hours after
+        // the first), and the price is quest_fast_forward_price per started quest_fast_forward_time minutes left; the
+        // tutorial's event quest is free.
         private JToken FastForwardQuest(GameSession session, JObject args)
         {
             JObject player = Player(args);
             JObject user = User(player);
             JObject quest = FindIn(player, "quests", "quest_database_id", Arg(args, "quest_db_id"));
-            if ((long)user["fast_forward_limit"] <= 0)
+            JObject data = Row("quests", "quest_id", (string)quest["quest_game_data_id"]);
+            JObject server = Server(player);
+            DateTime now = DateTime.UtcNow;
+            if (server["fast_forward_ts"] == null || now >= ParseTime(server["fast_forward_ts"]).AddHours(Cfg("fast_forward_reset_time")))
             {
-                throw new GameError(BadRequest, "no fast forwards left");
+                server["fast_forward_ts"] = Now();
+                user["fast_forward_limit"] = 0;
             }
-            Spend(player, "hard_currency", Cfg("quest_fast_forward_price"));
-            user["fast_forward_limit"] = (long)user["fast_forward_limit"] - 1;
+            if ((long)user["fast_forward_limit"] >= Cfg("quest_fast_forward_limit"))
+            {
+                throw new GameError(BadRequest, "no fast forwards left today");
+            }
+            bool tutorial = (string)data["type"] == "Event" && (string)data["quest_id"] == (string)Config["fast_forward_tutorial_quest_id"];
+            double minutes = (ParseTime(quest["end_timestamp"]) - now).TotalMinutes;
+            if (minutes <= 0 && !tutorial)
+            {
+                throw new GameError(BadRequest, "quest is not searching");
+            }
+            Spend(player, "hard_currency", tutorial ? 0 : (long)Math.Ceiling(minutes / Cfg("quest_fast_forward_time")) * Cfg("quest_fast_forward_price"));
+            user["fast_forward_limit"] = (long)user["fast_forward_limit"] + 1;
             quest["end_timestamp"] = Now();
             return new JObject { ["user"] = user.DeepClone(), ["new_quests"] = new JArray(quest.DeepClone()) };
         }

@@ -56,6 +56,13 @@ namespace Hope.Tests
             return (JObject)player["quests"].First(q => (string)q["quest_game_data_id"] == id);
         }
 
+        // The quest searches for 90 minutes more: two started hours at 10 hard currency each.
+        private static void Searching(JObject quest)
+        {
+            quest["start_timestamp"] = DateTime.UtcNow.ToString("yyyy-MM-dd'T'HH:mm:ss'Z'");
+            quest["end_timestamp"] = DateTime.UtcNow.AddMinutes(90).ToString("yyyy-MM-dd'T'HH:mm:ss'Z'");
+        }
+
         private static string Saves()
         {
             return Path.Combine(Path.GetTempPath(), "hope-quests-" + Guid.NewGuid().ToString("N"));
@@ -136,6 +143,61 @@ namespace Hope.Tests
                 game.Click(slot);
                 game.WaitFor("CommonModalDialog(Clone)/messageText  text \"quest/quest-reroll-dialog/confirmation-impossible-message\"");
             }
+        }
+    
+        [Fact]
+        public void ASearchingQuestIsFinishedNowForHardCurrency()
+        {
+            string saves = Saves();
+            using (GameSession game = new GameSession("--save_dir " + saves))
+            {
+                NewPlayerAtMenu(game);
+                ChangePlayer(game, saves, player => Searching(Quest(player, "q-win-3")));
+                game.Click("questButton");
+                game.WaitFor(Slot2 + "/mainButton/buttonText  text \"20\"");
+                game.Run(3f);
+                game.Click(Slot2 + "/mainButton");
+                game.WaitFor("CommonModalDialog(Clone)/messageText  text \"quest/quest-fast-forward-dialog/limit-message: <color=#78becd>0/3</color>");
+                game.Click("yesButton");
+                WaitForReply(game, "fast_forward_quest");
+                game.WaitFor(Slot2 + "/mainButton/buttonText  text \"common/buttons/proceed\"");
+                game.WaitFor("MainMenuDialog(Clone)/hardCurrencyButton/buttonText  text \"80\"");
+            }
+            Directory.Delete(saves, true);
+        }
+
+        [Fact]
+        public void FinishingASearchNeedsTheCurrencyAndADailyUseLeft()
+        {
+            string saves = Saves();
+            using (GameSession game = new GameSession("--save_dir " + saves))
+            {
+                NewPlayerAtMenu(game);
+                ChangePlayer(game, saves, player =>
+                {
+                    Searching(Quest(player, "q-win-3"));
+                    player["user"]["hard_currency"] = 10;
+                });
+                game.Click("questButton");
+                game.WaitFor(Slot2 + "/mainButton/buttonText  text \"20\"");
+                game.Run(3f);
+                game.Click(Slot2 + "/mainButton");
+                game.Click("yesButton");
+                game.WaitFor("CommonModalDialog(Clone)/titleText  text \"common/dialog-helper/currency-not-enough/title\"");
+                Assert.DoesNotContain("\"action\":\"fast_forward_quest\"", game.ServerLog);
+
+                ChangePlayer(game, saves, player =>
+                {
+                    player["user"]["fast_forward_limit"] = 3;
+                    player["_server"] = new JObject { ["fast_forward_ts"] = DateTime.UtcNow.ToString("yyyy-MM-dd'T'HH:mm:ss'Z'") };
+                });
+                game.Click("questButton");
+                game.WaitFor(Slot2 + "/mainButton/buttonText  text \"common/buttons/maxed\"");
+                game.Run(3f);
+                game.Click(Slot2 + "/mainButton");
+                game.WaitFor("CommonModalDialog(Clone)/messageText  text \"quest/quest-fast-forward-dialog/reached-limit-message\"");
+            }
+            Directory.Delete(saves, true);
         }
     }
 }

@@ -31,7 +31,7 @@ namespace UnityEngine
             {
                 return null;
             }
-            string key = systemTypeInstance.FullName + "|" + path;
+            string key = Engine.ResourcesFolder + "|" + systemTypeInstance.FullName + "|" + path;
             if (Cache.TryGetValue(key, out Object cached) && !Object.IsNull(cached))
             {
                 return cached;
