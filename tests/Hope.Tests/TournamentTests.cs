@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using System.Net.Sockets;
 using System.Text.RegularExpressions;
 using Newtonsoft.Json.Linq;
@@ -64,6 +65,39 @@ namespace Hope.Tests
             }
         }
 
+        [Fact]
+        public void T4TheStandingsListTheRegisteredClansAndARowOpensItsClan()
+        {
+            using (GameSession game = new GameSession())
+            {
+                string mine = StartInClan(game, "Blades");
+                string other = Register(game, null, "Shields");
+                Register(game, CurrentPlayer.Profile.PlayerId, mine);
+                Relaunch(game, "--today_offset -1");
+                OpenTournament(game);
+                game.Click("leaderboardTab");
+                string screen = game.WaitFor("/clanNameText  text \"Shields\"");
+                game.WaitFor("/clanNameText  text \"Blades\"");
+                string row = screen.Split('\n').First(line => line.Contains("/clanNameText  text \"Shields\"")).Trim();
+                Assert.StartsWith("clicked", game.Click(row.Substring(0, row.IndexOf("/clanNameText")) + "/infoButton"));
+                game.Run(1f);
+                Assert.Contains("\"action\":\"get_clan_info\",\"params\":{\"apiVersion\":\"1\",\"clan_id\":\"" + other + "\"", game.ServerLog);
+            }
+        }
+
+        // Registers the clan for the tournament; without a player, a new player's new clan of that name.
+        private static string Register(GameSession game, string playerId, string clan)
+        {
+            if (playerId == null)
+            {
+                playerId = (string)Send(game, "register_user", new JObject { ["region"] = "US" })["result"]["user"]["player_id"];
+                clan = CreateClan(game, playerId, clan);
+            }
+            JObject reply = Send(game, "register_tournament", new JObject { ["player_id"] = playerId, ["clan_id"] = clan, ["tournament_id"] = "t-001" });
+            Assert.True(reply["result"] != null, reply.ToString());
+            return clan;
+        }
+
         private static void StartAsGuest(GameSession game)
         {
             game.Launch();
@@ -77,7 +111,7 @@ namespace Hope.Tests
             JObject reply = Send(game, "create_clan", new JObject
             {
                 ["player_id"] = playerId, ["clan_name"] = clanName, ["clan_description"] = "",
-                ["clan_badge"] = "{\"badge_crest\":\"c1\",\"badge_color\":\"r\"}", ["clan_country"] = "US",
+                ["clan_badge"] = "{\"badge_crest\":\"crest-01\",\"badge_color\":\"color-01\"}", ["clan_country"] = "US",
                 ["clan_pvp_rating_required"] = "0", ["clan_type"] = "0"
             });
             Assert.True(reply["result"]?["clan"] != null, reply.ToString());
@@ -85,11 +119,12 @@ namespace Hope.Tests
         }
 
         // A new guest who then founds a clan (a raw request, as the clan dialog would send it) and comes back in.
-        private static void StartInClan(GameSession game, string clanName)
+        private static string StartInClan(GameSession game, string clanName)
         {
             StartAsGuest(game);
-            CreateClan(game, CurrentPlayer.Profile.PlayerId, clanName);
+            string clan = CreateClan(game, CurrentPlayer.Profile.PlayerId, clanName);
             Relaunch(game, null);
+            return clan;
         }
 
         // The game again from the start; with options, on a restarted server.
@@ -115,6 +150,11 @@ namespace Hope.Tests
         {
             Assert.StartsWith("clicked", game.Click("tournamentButton"));
             game.WaitFor(Dialog + "/overviewTab  toggle on");
+            game.Run(1f);
+            if (UiConsole.Show().Contains("text \"tournament/special-rules-popup-title\""))
+            {
+                game.Click("CommonModalDialog(Clone)/yesButton");
+            }
         }
 
         // One request on a connection of its own to the server's game port, and its reply.
