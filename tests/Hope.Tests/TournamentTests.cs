@@ -1,10 +1,23 @@
+using System;
 using System.IO;
 using System.Linq;
 using System.Net.Sockets;
+using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Text.RegularExpressions;
+using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using TaltaTix.Backend;
+using TaltaTix.Hope.Clans.Tournament;
+using TaltaTix.Hope.MainGameplay;
+using TaltaTix.Hope.MainGameplay.Controller;
+using TaltaTix.Hope.MainGameplay.PlayerBattleStates;
+using TaltaTix.Hope.MainGameplay.Tournament;
+using TaltaTix.Hope.MainGameplay.Tournament.ScoringHandlers;
+using TaltaTix.Hope.UserAuthentication;
 using TaltaTix.Hope.PlayerManagement;
 using TaltaTix.Utilities;
+using UnityEngine;
 using UnityEngine.Headless;
 using Xunit;
 
@@ -83,6 +96,118 @@ namespace Hope.Tests
                 game.Run(1f);
                 Assert.Contains("\"action\":\"get_clan_info\",\"params\":{\"apiVersion\":\"1\",\"clan_id\":\"" + other + "\"", game.ServerLog);
             }
+        }
+
+        // The phase and round follow from the server's clock and the tournament's dates: registration window, start,
+        // rounds of round_duration hours whose last tournament_processing_time minutes (1 here) are processing, end.
+        [Fact]
+        public void ThePhaseAndRoundFollowFromTheServerTime()
+        {
+            using (GameSession game = new GameSession())
+            {
+                StartAsGuest(game);
+                DateTime now = BackendService.Instance.ServerDateTime;
+                Assert.Equal(TournamentPhase.WaitingRegistration, Tournament(now.AddHours(1), now.AddHours(2), now.AddHours(3)).GetTournamentPhase());
+                Assert.Equal(TournamentPhase.Registration, Tournament(now.AddHours(-1), now.AddHours(2), now.AddHours(3)).GetTournamentPhase());
+                Assert.Equal(TournamentPhase.WaitingTournament, Tournament(now.AddHours(-2), now.AddHours(-1), now.AddHours(3)).GetTournamentPhase());
+
+                TournamentDataLiveOps first = Tournament(now.AddHours(-3), now.AddHours(-2), now.AddHours(-1));
+                Assert.Equal(TournamentPhase.RoundBattle, first.GetTournamentPhase());
+                Assert.Equal(1, first.GetCurrentRound());
+                Assert.InRange(first.GetPhaseTimeRemaining(TournamentPhase.RoundBattle).TotalMinutes, 22 * 60 + 58, 22 * 60 + 59);
+
+                TournamentDataLiveOps processing = Tournament(now.AddDays(-3), now.AddDays(-2), now.AddHours(-24).AddSeconds(20));
+                Assert.Equal(TournamentPhase.RoundProcessing, processing.GetTournamentPhase());
+                Assert.Equal(1, processing.GetCurrentRound());
+
+                TournamentDataLiveOps second = Tournament(now.AddDays(-3), now.AddDays(-2), now.AddHours(-25));
+                Assert.Equal(TournamentPhase.RoundBattle, second.GetTournamentPhase());
+                Assert.Equal(2, second.GetCurrentRound());
+
+                TournamentDataLiveOps ended = Tournament(now.AddDays(-5), now.AddDays(-4), now.AddHours(-73));
+                Assert.Equal(TournamentPhase.TournamentEnd, ended.GetTournamentPhase());
+                Assert.Equal(3, ended.GetCurrentRound());
+            }
+        }
+
+        // Three rounds of 24 hours.
+        private static TournamentDataLiveOps Tournament(DateTime registrationStart, DateTime registrationEnd, DateTime start)
+        {
+            return JsonConvert.DeserializeObject<TournamentDataLiveOps>(new JObject
+            {
+                ["tournament_id"] = "t", ["registration_start_date"] = registrationStart, ["registration_end_date"] = registrationEnd,
+                ["tournament_start_date"] = start, ["round_amount"] = 3, ["round_duration"] = 24.0
+            }.ToString());
+        }
+
+        // A handler rewards its rule's score to its own player for the event its rule names, and nothing once cleaned up.
+        [Fact]
+        public void ScoringHandlersRewardTheRulesScoreForTheirEventOnly()
+        {
+            Engine.Reset();
+            PlayerController me = Fighter("me");
+            PlayerController other = Fighter("other");
+            Set(me, "otherPlayerController", other);
+            Set(other, "otherPlayerController", me);
+            int mine = 0;
+
+            BaseScoringHandler parry = ScoringRuleType.FromString("successful_parry").CreateScoringHandler(Rule(4), me);
+            parry.ScoreRewarded += (player, score) => mine += player == me ? score : 1000;
+            Raise(me.PlayerBattleState.DefenseState, "DefenseSuccess", CardDefenseCategory.Parry);
+            Raise(me.PlayerBattleState.DefenseState, "DefenseSuccess", CardDefenseCategory.Block);
+            Assert.Equal(4, mine);
+
+            BaseScoringHandler hit = ScoringRuleType.FromString("attack_hit").CreateScoringHandler(Rule(2), me);
+            hit.ScoreRewarded += (player, score) => mine += player == me ? score : 1000;
+            Raise(other.PlayerBattleState, "GotHit", Hit(BattleHitInfo.BlockResultType.NotBlocked));
+            Raise(other.PlayerBattleState, "GotHit", Hit(BattleHitInfo.BlockResultType.Blocked));
+            Raise(me.PlayerBattleState, "GotHit", Hit(BattleHitInfo.BlockResultType.NotBlocked));
+            Assert.Equal(6, mine);
+
+            parry.CleanUp();
+            hit.CleanUp();
+            Raise(me.PlayerBattleState.DefenseState, "DefenseSuccess", CardDefenseCategory.Parry);
+            Raise(other.PlayerBattleState, "GotHit", Hit(BattleHitInfo.BlockResultType.NotBlocked));
+            Assert.Equal(6, mine);
+            Engine.Reset();
+        }
+
+        private static TournamentRuleLiveops Rule(int score)
+        {
+            return JsonConvert.DeserializeObject<TournamentRuleLiveops>("{\"liveops_id\":\"l\",\"rule_id\":\"r\",\"score_given\":" + score + ",\"param1\":\"\"}");
+        }
+
+        // A fighter with only its battle states (their defense state), as the battle's events reach the handlers.
+        private static PlayerController Fighter(string name)
+        {
+            PlayerController player = new GameObject(name).AddComponent<PlayerController>();
+            PlayerBattleStateController states = (PlayerBattleStateController)RuntimeHelpers.GetUninitializedObject(typeof(PlayerBattleStateController));
+            Set(states, "DefenseState", RuntimeHelpers.GetUninitializedObject(typeof(PlayerStateDefense)));
+            Set(player, "PlayerBattleState", states);
+            return player;
+        }
+
+        private static BattleHitInfo Hit(BattleHitInfo.BlockResultType blockResult)
+        {
+            BattleHitInfo hit = (BattleHitInfo)RuntimeHelpers.GetUninitializedObject(typeof(BattleHitInfo));
+            hit.SetBlockResult(blockResult);
+            return hit;
+        }
+
+        private static FieldInfo Field(object target, string name)
+        {
+            const BindingFlags all = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+            return target.GetType().GetField(name, all) ?? target.GetType().GetField("<" + name + ">k__BackingField", all);
+        }
+
+        private static void Set(object target, string name, object value)
+        {
+            Field(target, name).SetValue(target, value);
+        }
+
+        private static void Raise(object source, string name, object argument)
+        {
+            ((Delegate)Field(source, name).GetValue(source))?.DynamicInvoke(argument);
         }
 
         // Registers the clan for the tournament; without a player, a new player's new clan of that name.
