@@ -32,10 +32,18 @@ namespace Hope.Start
         private static readonly Dictionary<Type, Action<Component>> Wiring = new Dictionary<Type, Action<Component>>
         {
             [typeof(TournamentDialog)] = TournamentTabs,
+            [typeof(TournamentSummary)] = summary => Tabs(summary, "contentData", "SubTab", "tabName", new (object, Type)[]
+            {
+                (TournamentSummary.SummaryTab.Results, typeof(SummaryResult)), (TournamentSummary.SummaryTab.Rewards, typeof(SummaryReward)),
+                (TournamentSummary.SummaryTab.MVP, typeof(SummaryMVP)),
+            }),
             [typeof(TournamentLeaderboard)] = leaderboard => Refer(leaderboard, "renderController", "dialog"),
             [typeof(TournamentFinalResultDialog)] = dialog => Refer(dialog, "renderController", "dialog"),
             [typeof(TournamentContributionDialog)] = dialog => Refer(dialog, "renderController", "dialog"),
             [typeof(TournamentClanFullRecordDialog)] = dialog => Refer(dialog, "renderController", "dialog"),
+            [typeof(SummaryResult)] = summary => Refer(summary, "renderController", "dialog"),
+            [typeof(SummaryReward)] = summary => Refer(summary, "renderController", "dialog"),
+            [typeof(SummaryMVP)] = summary => Refer(summary, "renderController", "dialog"),
         };
 
         // Fields holding a prefab asset of its own (made with its full contents, not as a shallow placeholder).
@@ -120,39 +128,51 @@ namespace Hope.Start
         {
             object part = owner.GetType().GetField(holder, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
             FieldInfo reference = part.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic);
-            UnityEngine.Object.DestroyImmediate(((Component)reference.GetValue(part)).gameObject);
+            if (reference.GetValue(part) is Component blank && blank != null)
+            {
+                UnityEngine.Object.DestroyImmediate(blank.gameObject);
+            }
             reference.SetValue(part, owner);
         }
 
-        // One tab per content class, in tab order: its toggle a child of the dialog, its content that class's prefab;
-        // the banner's RemoteSprite draws into the dialog's background image.
+        // The dialog's tabs, and the banner's RemoteSprite drawing into the dialog's background image.
         private static void TournamentTabs(Component dialog)
         {
-            FieldInfo field = dialog.GetType().GetField("tabData", BindingFlags.Instance | BindingFlags.NonPublic);
-            Type entry = field.FieldType.GetElementType();
-            BaseTournamentContent[] contents = typeof(BaseTournamentContent).Assembly.GetTypes()
-                .Where(t => typeof(BaseTournamentContent).IsAssignableFrom(t) && !t.IsAbstract)
-                .Select(t => (BaseTournamentContent)Create(t)).OrderBy(c => c.GetTabType()).ToArray();
-            Array tabs = Array.CreateInstance(entry, contents.Length);
-            for (int i = 0; i < contents.Length; i++)
+            Tabs(dialog, "tabData", "Tab", "tabType", new (object, Type)[]
             {
-                TournamentTabType tabType = contents[i].GetTabType();
-                GameObject child = new GameObject(char.ToLowerInvariant(tabType.ToString()[0]) + tabType.ToString().Substring(1) + "Tab");
-                child.SetActive(false);
-                child.transform.SetParent(dialog.transform, false);
-                TournamentTab toggle = child.AddComponent<TournamentTab>();
-                Placeholders.Fill(toggle);
-                Placeholders.SetField(toggle, "tabType", tabType);
-                child.SetActive(true);
-                object tab = Activator.CreateInstance(entry, true);
-                Placeholders.SetField(tab, "TabType", tabType);
-                Placeholders.SetField(tab, "tabToggle", toggle);
-                Placeholders.SetField(tab, "contentPrefab", contents[i]);
-                tabs.SetValue(tab, i);
-            }
-            field.SetValue(dialog, tabs);
+                (TournamentTabType.Overview, typeof(TournamentOverview)), (TournamentTabType.Rewards, typeof(TournamentRewards)),
+                (TournamentTabType.Rules, typeof(TournamentRules)), (TournamentTabType.Summary, typeof(TournamentSummary)),
+                (TournamentTabType.Leaderboard, typeof(TournamentLeaderboard)),
+            });
             object banner = dialog.GetType().GetField("backgroundRemoteSprite", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialog);
             Placeholders.SetField(banner, "target", dialog.GetType().GetField("backgroundImage", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialog));
+        }
+
+        // A serialized array of tab entries (tab, toggle, content prefab, in that field order): per tab a toggle child
+        // named after it that knows its tab (in its field toggleTab), and the prefab of the tab's content.
+        private static void Tabs(Component owner, string array, string suffix, string toggleTab, (object Tab, Type Content)[] tabs)
+        {
+            FieldInfo field = owner.GetType().GetField(array, BindingFlags.Instance | BindingFlags.NonPublic);
+            Type entry = field.FieldType.GetElementType();
+            FieldInfo[] parts = entry.GetFields();
+            Array entries = Array.CreateInstance(entry, tabs.Length);
+            for (int i = 0; i < tabs.Length; i++)
+            {
+                string name = tabs[i].Tab.ToString();
+                GameObject child = new GameObject(char.ToLowerInvariant(name[0]) + name.Substring(1) + suffix);
+                child.SetActive(false);
+                child.transform.SetParent(owner.transform, false);
+                Component toggle = child.AddComponent(parts[1].FieldType);
+                Placeholders.Fill(toggle);
+                Placeholders.SetField(toggle, toggleTab, tabs[i].Tab);
+                child.SetActive(true);
+                object tab = Activator.CreateInstance(entry, true);
+                parts[0].SetValue(tab, tabs[i].Tab);
+                parts[1].SetValue(tab, toggle);
+                parts[2].SetValue(tab, Create(tabs[i].Content));
+                entries.SetValue(tab, i);
+            }
+            field.SetValue(owner, entries);
         }
     }
 }

@@ -347,7 +347,8 @@ namespace GameServer
             };
         }
 
-        // Gives the player the rewards of the rounds finished since the last claim, and the end reward once the tournament is over.
+        // Gives the player the rewards of the rounds finished since the last claim, and the end reward once the tournament is over;
+        // null for a reward with nothing new to give.
         private JToken TournamentReward(GameSession session, JObject args)
         {
             JObject player = Player(args);
@@ -368,9 +369,10 @@ namespace GameServer
             }
             int amount = (int)(long)data["round_amount"];
             int finished = Math.Max(0, Math.Min(CurrentRound(data) - 1, amount));
-            JObject roundReward = EmptyReward();
+            JObject roundReward = null;
             foreach (int r in Enumerable.Range(1, finished).Where(r => !done.Any(d => (int)d == r)))
             {
+                roundReward = roundReward ?? EmptyReward();
                 int result = RoundResult(state, r, clanId);
                 JObject row = Table("tournament_round_reward_liveops").FirstOrDefault(x => (long)x["result"] == result) as JObject;
                 if (row != null)
@@ -379,9 +381,10 @@ namespace GameServer
                 }
                 done.Add(r);
             }
-            JObject endReward = EmptyReward();
+            JObject endReward = null;
             if (CurrentRound(data) > amount && !done.Any(d => (int)d == 0))
             {
+                endReward = EmptyReward();
                 int wins = Wins(state, data, clanId);
                 JObject row = Table("tournament_end_reward_liveops").Where(x => (long)x["win_count"] <= wins)
                     .OrderByDescending(x => (long)x["win_count"]).FirstOrDefault() as JObject;

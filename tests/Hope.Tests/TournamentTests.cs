@@ -98,6 +98,28 @@ namespace Hope.Tests
             }
         }
 
+        [Fact]
+        public void T5TheContributionsAndTheSummaryShowTheClansMembersAndRounds()
+        {
+            using (GameSession game = new GameSession())
+            {
+                string mine = StartInClan(game, "Blades");
+                Register(game, null, "Shields");
+                Register(game, CurrentPlayer.Profile.PlayerId, mine);
+                Relaunch(game, "--today_offset -1");
+                OpenTournament(game);
+                game.Click("contributionButton");
+                game.WaitFor("TournamentContributionDialog(Clone)/enemyClanName  text \"Shields\"");
+                game.WaitFor("/player_score_row_item/playerNameText  text \"" + CurrentPlayer.Profile.Name + "\"");
+                game.Click("TournamentContributionDialog(Clone)/closeButton");
+
+                game.Click("summaryTab");
+                game.WaitFor("SummaryResult(Clone)/renderController/scrollRect/summary_result_row[3]/roundNumber  text \"3\"");
+                game.Click("mVPSubTab");
+                game.WaitFor("TournamentSummary(Clone)/contentParent/SummaryMVP(Clone)");
+            }
+        }
+
         // The phase and round follow from the server's clock and the tournament's dates: registration window, start,
         // rounds of round_duration hours whose last tournament_processing_time minutes (1 here) are processing, end.
         [Fact]
