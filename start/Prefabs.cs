@@ -26,6 +26,9 @@ namespace Hope.Start
                 typeof(RankingButton), typeof(MatchHistoryButton), typeof(SocialButton), typeof(ProfileButton), typeof(NewsButton),
                 typeof(SettingsButton),
             },
+            [typeof(TournamentDialog)] = new[] { typeof(BackButton) },
+            [typeof(TournamentInfoDialog)] = new[] { typeof(BackButton) },
+            [typeof(TournamentReceivedRewardDialog)] = new[] { typeof(BackButton) },
         };
 
         // Dialogs whose asset fills a serialized array with entries (tabs with their toggles and content prefabs).

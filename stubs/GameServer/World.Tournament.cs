@@ -377,7 +377,7 @@ namespace GameServer
                 JObject row = Table("tournament_round_reward_liveops").FirstOrDefault(x => (long)x["result"] == result) as JObject;
                 if (row != null)
                 {
-                    GiveReward(player, roundReward, (long)row["reward_amount"], (long)row["soft_currency_reward"], 0);
+                    GiveReward(player, roundReward, (long)row["reward_amount"], (long)row["soft_currency_reward"] * MvpMultiplier(state, data, r, clanId, playerId), 0);
                 }
                 done.Add(r);
             }
@@ -390,11 +390,17 @@ namespace GameServer
                     .OrderByDescending(x => (long)x["win_count"]).FirstOrDefault() as JObject;
                 if (row != null)
                 {
-                    GiveReward(player, endReward, (long)row["reward_amount"], (long)row["soft_currency_reward"], (long)row["hard_currency_reward"]);
+                    GiveReward(player, endReward, (long)row["reward_amount"], (long)row["soft_currency_reward"] * MvpMultiplier(state, data, 0, clanId, playerId), (long)row["hard_currency_reward"]);
                 }
                 done.Add(0);
             }
             return new JObject { ["round_reward"] = roundReward, ["end_reward"] = endReward, ["user"] = User(player).DeepClone() };
+        }
+
+        // The round's (0: the tournament's) MVP of the clan gets its gold times the tournament's MVP multiplier.
+        private long MvpMultiplier(JObject state, JObject data, int round, string clanId, string playerId)
+        {
+            return (string)Mvp(state, round, clanId)?["player_id"] == playerId ? (long)data["mvp_reward_multiplier"] : 1;
         }
 
         private static JObject EmptyReward()

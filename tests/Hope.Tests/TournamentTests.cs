@@ -120,6 +120,43 @@ namespace Hope.Tests
             }
         }
 
+        [Fact]
+        public void T6RoundAndFinalResultsShowAndTheirRewardsAreReceivedOnce()
+        {
+            using (GameSession game = new GameSession())
+            {
+                string mine = StartInClan(game, "Blades");
+                Register(game, null, "Shields");
+                Register(game, CurrentPlayer.Profile.PlayerId, mine);
+                Relaunch(game, "--today_offset -2");
+                OpenTournament(game);
+                game.WaitFor("TournamentRoundEndedResult(Clone)/roundText  text \"tournament/round 1/3\"");
+                game.Click("TournamentRoundEndedResult(Clone)/okButton");
+                game.WaitFor("TournamentReceivedRewardDialog(Clone)/titleText  text \"tournament/received-reward-dialog/round-end-title\"");
+                game.Click("TournamentReceivedRewardDialog(Clone)/backButton");
+                Assert.Equal(100, CurrentPlayer.Profile.SoftCurrency);
+
+                Relaunch(game, null);
+                OpenTournament(game);
+                game.Run(1f);
+                Assert.DoesNotContain("TournamentRoundEndedResult(Clone)", UiConsole.Show());
+                Assert.Contains("\"round_reward\":null,\"end_reward\":null", game.ServerLog);
+
+                Relaunch(game, "--today_offset -4");
+                OpenTournament(game);
+                game.WaitFor("TournamentRoundEndedResult(Clone)/roundText  text \"tournament/round 3/3\"");
+                game.Click("TournamentRoundEndedResult(Clone)/okButton");
+                game.WaitFor("TournamentReceivedRewardDialog(Clone)/titleText  text \"tournament/received-reward-dialog/round-end-title\"");
+                game.Click("TournamentReceivedRewardDialog(Clone)/backButton");
+                game.WaitFor("TournamentFinalResultDialog(Clone)/tournamentName  text \"First Tournament\"");
+                game.Click("TournamentFinalResultDialog(Clone)/okayButton");
+                game.WaitFor("TournamentEndedMvpResult(Clone)");
+                game.Click("TournamentEndedMvpResult(Clone)/okButton");
+                game.WaitFor("TournamentReceivedRewardDialog(Clone)/titleText  text \"tournament/received-reward-dialog/tournament-end-title\"");
+                game.Click("TournamentReceivedRewardDialog(Clone)/backButton");
+            }
+        }
+
         // The phase and round follow from the server's clock and the tournament's dates: registration window, start,
         // rounds of round_duration hours whose last tournament_processing_time minutes (1 here) are processing, end.
         [Fact]
