@@ -8,6 +8,7 @@ using System.Text.RegularExpressions;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using TaltaTix.Backend;
+using TaltaTix.Hope.Battle;
 using TaltaTix.Hope.Clans.Tournament;
 using TaltaTix.Hope.MainGameplay;
 using TaltaTix.Hope.MainGameplay.Controller;
@@ -75,6 +76,37 @@ namespace Hope.Tests
                 Relaunch(game, "--today_offset -2");
                 OpenTournament(game);
                 game.WaitFor(Overview + "TournamentOverviewStarted(Clone)/battleContent/playerClanName  text \"Shields\"");
+            }
+        }
+
+        // The battle button starts the tournament battle flow (matchmaking); the battle itself is the battle flow's, so
+        // its end is the request its result state sends: a win with 4 rule points gives the clan 4 + battle_win_reward 3.
+        [Fact]
+        public void T3TheBattleButtonStartsMatchmakingAndAWonBattlesPointsReachTheClan()
+        {
+            using (GameSession game = new GameSession())
+            {
+                string mine = StartInClan(game, "Blades");
+                Register(game, null, "Shields");
+                Register(game, CurrentPlayer.Profile.PlayerId, mine);
+                Relaunch(game, "--today_offset -1");
+                OpenTournament(game);
+                Assert.StartsWith("clicked", game.Click("TournamentOverviewStarted(Clone)/battleButton"));
+                game.WaitFor("MatchmakingDialog(Clone)");
+
+                Relaunch(game, null);
+                bool ended = false;
+                BackendService.Instance.SendRequest(new EndTournamentMatchRequest(new EndTournamentMatchRequest.Params
+                {
+                    PlayerId = CurrentPlayer.Profile.PlayerId, MatchResult = (int)BattleWinState.Win, RoomId = "room",
+                    Result = new BattleResult { RoundsWins = 2 }, PointEarned = 4
+                }, response => ended = response.IsSuccess));
+                game.Run(1f);
+                Assert.True(ended);
+                OpenTournament(game);
+                game.WaitFor("TournamentOverviewStarted(Clone)/battleContent/playerClanScore  text \"7\"");
+                game.Click("contributionButton");
+                game.WaitFor("/player_score_row_item/tournamentScoreText  text \"7\"");
             }
         }
 
