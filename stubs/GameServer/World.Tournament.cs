@@ -347,7 +347,8 @@ namespace GameServer
             };
         }
 
-        // Gives the player the rewards of the rounds finished since the last claim, and the end reward once the tournament is over.
+        // Gives the player the rewards of the rounds finished since the last claim, and the end reward once the tournament is over;
+        // null for a reward with nothing new to give.
         private JToken TournamentReward(GameSession session, JObject args)
         {
             JObject player = Player(args);
@@ -368,30 +369,38 @@ namespace GameServer
             }
             int amount = (int)(long)data["round_amount"];
             int finished = Math.Max(0, Math.Min(CurrentRound(data) - 1, amount));
-            JObject roundReward = EmptyReward();
+            JObject roundReward = null;
             foreach (int r in Enumerable.Range(1, finished).Where(r => !done.Any(d => (int)d == r)))
             {
+                roundReward = roundReward ?? EmptyReward();
                 int result = RoundResult(state, r, clanId);
                 JObject row = Table("tournament_round_reward_liveops").FirstOrDefault(x => (long)x["result"] == result) as JObject;
                 if (row != null)
                 {
-                    GiveReward(player, roundReward, (long)row["reward_amount"], (long)row["soft_currency_reward"], 0);
+                    GiveReward(player, roundReward, (long)row["reward_amount"], (long)row["soft_currency_reward"] * MvpMultiplier(state, data, r, clanId, playerId), 0);
                 }
                 done.Add(r);
             }
-            JObject endReward = EmptyReward();
+            JObject endReward = null;
             if (CurrentRound(data) > amount && !done.Any(d => (int)d == 0))
             {
+                endReward = EmptyReward();
                 int wins = Wins(state, data, clanId);
                 JObject row = Table("tournament_end_reward_liveops").Where(x => (long)x["win_count"] <= wins)
                     .OrderByDescending(x => (long)x["win_count"]).FirstOrDefault() as JObject;
                 if (row != null)
                 {
-                    GiveReward(player, endReward, (long)row["reward_amount"], (long)row["soft_currency_reward"], (long)row["hard_currency_reward"]);
+                    GiveReward(player, endReward, (long)row["reward_amount"], (long)row["soft_currency_reward"] * MvpMultiplier(state, data, 0, clanId, playerId), (long)row["hard_currency_reward"]);
                 }
                 done.Add(0);
             }
             return new JObject { ["round_reward"] = roundReward, ["end_reward"] = endReward, ["user"] = User(player).DeepClone() };
+        }
+
+        // The round's (0: the tournament's) MVP of the clan gets its gold times the tournament's MVP multiplier.
+        private long MvpMultiplier(JObject state, JObject data, int round, string clanId, string playerId)
+        {
+            return (string)Mvp(state, round, clanId)?["player_id"] == playerId ? (long)data["mvp_reward_multiplier"] : 1;
         }
 
         private static JObject EmptyReward()
