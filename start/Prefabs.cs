@@ -10,6 +10,7 @@ using TaltaTix.Hope.UI.Common;
 using TaltaTix.Hope.UI.Leaderboard;
 using TaltaTix.Hope.UI.MainMenu;
 using TaltaTix.Hope.UI.PlayerProfile;
+using TaltaTix.Hope.UI.Rank;
 using TaltaTix.Hope.UserAuthentication;
 using TaltaTix.Pooling;
 using UnityEngine;
@@ -38,6 +39,30 @@ namespace Hope.Start
         {
             [typeof(LeaderboardDialog)] = new[] { ("topbarPlaceholder", typeof(TopBar)) },
             [typeof(PlayerProfileDialog)] = new[] { ("curvePlaceholder", typeof(TaltaTix.Hope.UI.UICurve)) },
+            [typeof(PVPRankInfoDialog)] = new[] { ("topBarPlaceholder", typeof(TopBar)) },
+            [typeof(PVPRankCardRewardItem)] = new[] { ("prefabPlaceholder", typeof(CardHolder)) },
+            [typeof(PVPRankEquipmentRewardItem)] = new[] { ("prefabPlaceholder", typeof(EquipmentHolder)) },
+        };
+
+        // Serialized fields that the asset points at prefabs of their own (rows, items, panels it instantiates).
+        private static readonly Dictionary<Type, string[]> Made = new Dictionary<Type, string[]>
+        {
+            [typeof(PlayerProfileCurveItem)] = new[] { "prefabClanAndRating", "prefabPlayerData", "prefabCardsTitle", "prefabCards", "prefabStatsTitle", "prefabStatsLine" },
+            [typeof(PlayerProfileCurveItemCards)] = new[] { "cardHolderPrefab" },
+            [typeof(PlayerProfileEquipment)] = new[] { "equipmentHolderPrefab" },
+            [typeof(PVPRankInfoDialog)] = new[] { "infoPanelPrefab" },
+            [typeof(PVPRankIconPanel)] = new[] { "pvpRankInfoItemPrefab" },
+            [typeof(PVPRankCardRewardContainer)] = new[] { "rewardItemPrefab" },
+            [typeof(PVPRankEquipmentRewardContainer)] = new[] { "rewardItemPrefab" },
+        };
+
+        // The values a component's asset gives its serialized fields, and the components its object carries besides.
+        private static readonly Dictionary<Type, (string Field, object Value)[]> Values = new Dictionary<Type, (string, object)[]>
+        {
+            [typeof(PVPRankIconPanel)] = new[]
+            {
+                ("moveToNearestMaxDelta", (object)40f), ("moveToTargetMaxDelta", 40f), ("minDistance", 1f), ("nextRankDuration", 0.5f),
+            },
         };
 
         private static readonly Dictionary<Type, Type> Carries = new Dictionary<Type, Type>
@@ -88,12 +113,30 @@ namespace Hope.Start
             }
             foreach (Component owner in prefab.GetComponentsInChildren<Component>())
             {
+                if (owner == null)
+                {
+                    continue; // a blank part that a link below has replaced
+                }
                 if (Placed.TryGetValue(owner.GetType(), out (string Field, Type Holds)[] placed))
                 {
                     foreach ((string field, Type holds) in placed)
                     {
                         object placeholder = owner.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(owner);
-                        Placeholders.SetField(placeholder, "prefab", Engine.CreatePrefab(holds).gameObject);
+                        Placeholders.SetField(placeholder, "prefab", Create(holds).gameObject);
+                    }
+                }
+                if (Made.TryGetValue(owner.GetType(), out string[] made))
+                {
+                    foreach (string field in made)
+                    {
+                        Link(owner, field, Create(Field(owner, field).FieldType));
+                    }
+                }
+                if (Values.TryGetValue(owner.GetType(), out (string Field, object Value)[] values))
+                {
+                    foreach ((string field, object value) in values)
+                    {
+                        Placeholders.SetField(owner, field, value);
                     }
                 }
                 if (Carries.TryGetValue(owner.GetType(), out Type carried) && owner.gameObject.GetComponent(carried) == null)
@@ -148,16 +191,22 @@ namespace Hope.Start
         // A serialized reference that the asset points at another part of the same prefab: the blank placeholder goes.
         private static void Link(object owner, string field, Component part)
         {
-            FieldInfo info = null;
-            for (Type t = owner.GetType(); info == null; t = t.BaseType)
-            {
-                info = t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
-            }
+            FieldInfo info = Field(owner, field);
             if (info.GetValue(owner) is Component blank && blank != part)
             {
                 UnityEngine.Object.DestroyImmediate(blank.gameObject);
             }
             info.SetValue(owner, part);
+        }
+
+        private static FieldInfo Field(object owner, string field)
+        {
+            FieldInfo info = null;
+            for (Type t = owner.GetType(); info == null; t = t.BaseType)
+            {
+                info = t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
+            }
+            return info;
         }
 
         // The list's row renderer draws into the dialog's panel, whose rows are LeaderboardItemUI; one toggle per tab
@@ -180,7 +229,7 @@ namespace Hope.Start
         }
 
         // The profile's curve of panels: one pooled row (a HorizontalLayoutGroup) per panel, each panel made from the
-        // item's own prefabs; the equipment slots are EquipmentHolder prefabs.
+        // item's own prefabs.
         private static void ProfileParts(Component dialog)
         {
             PlayerProfileCurveItemController controller = dialog.GetComponentInChildren<PlayerProfileCurveItemController>(true);
@@ -188,24 +237,10 @@ namespace Hope.Start
             row.gameObject.AddComponent<HorizontalLayoutGroup>();
             Link(controller, "rowPrefab", row);
             Component item = Create(typeof(PlayerProfileCurveItem));
-            foreach (FieldInfo field in item.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic))
-            {
-                if (field.Name.StartsWith("prefab", StringComparison.Ordinal))
-                {
-                    Component panel = Create(field.FieldType);
-                    if (panel is PlayerProfileCurveItemCards)
-                    {
-                        Link(panel, "cardHolderPrefab", Create(typeof(CardHolder)));
-                    }
-                    Link(item, field.Name, panel);
-                }
-            }
             Link(controller, "itemPrefab", item);
             Link(controller, "curveController", (Component)dialog.GetType().GetField("curveController", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialog));
             Placeholders.SetField(controller, "poolName", "profile_curve");
             Placeholders.SetField(controller, "poolOption", new PoolOptions { MaximumSize = 32 });
-            Component equipment = dialog.GetComponentInChildren<PlayerProfileEquipment>(true);
-            Link(equipment, "equipmentHolderPrefab", Create(typeof(EquipmentHolder)));
         }
 
         private static T Toggle<T>(Component dialog, string name, string field, object value) where T : LeaderboardBaseToggle

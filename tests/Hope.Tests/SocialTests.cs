@@ -2,6 +2,8 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using TaltaTix.Hope.UserAuthentication;
+using TaltaTix.UserAuthentication;
 using TaltaTix.Utilities;
 using UnityEngine.Headless;
 using Xunit;
@@ -112,6 +114,28 @@ namespace Hope.Tests
                 game.Click(PathOf(screen, "playerName  text \"" + first + "\"") + "profileButton");
                 game.WaitFor("PlayerProfileCurveItemPlayerData(Clone)/playerName  text \"" + first + "\"");
                 Assert.Contains("\"action\":\"get_profile_stats\",\"params\":{\"apiVersion\":\"1\",\"client_version\":\"1.0.0\",\"passwd\"", game.ServerLog);
+            }
+        }
+    
+        [Fact]
+        public void TheRankLadderShowsEachRankWithItsRatingAndRewardsAndARatingFallsInItsRank()
+        {
+            using (GameSession game = new GameSession())
+            {
+                ReachMenu(game);
+                game.Click("rankPanelButton");
+                string screen = game.WaitFor("PVPRankIconItem(Clone)[2]/rankRequired  text \"100\"");
+                Assert.Contains("PVPRankIconItem(Clone)[1]/rankName  text \"rank/1\"", screen);
+                Assert.Contains("PVPRankRewardInfoPanel(Clone)/rewardAmount  text \"10\"", screen);
+                Assert.Contains("PVPRankCardRewardItem(Clone)/prefabPlaceholder/CardHolder(Clone)/staminaText", screen);
+                game.Click("PVPRankIconItem(Clone)[2]");
+                game.WaitFor("PVPRankRewardInfoPanel(Clone)/rewardAmount  text \"20\"");
+
+                GameData data = Singleton<GameAuthentication<PlayerData, GameData>>.Instance.GameData;
+                Assert.Equal(1, data.GetPVPRankByRating(0).Rank);
+                Assert.Equal(1, data.GetPVPRankByRating(99).Rank);
+                Assert.Equal(2, data.GetPVPRankByRating(100).Rank);
+                Assert.Equal(2, data.GetPVPRankByRating(5000).Rank);
             }
         }
     }
