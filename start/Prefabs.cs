@@ -9,6 +9,7 @@ using TaltaTix.Hope.UI.CardManagement;
 using TaltaTix.Hope.UI.Common;
 using TaltaTix.Hope.UI.Leaderboard;
 using TaltaTix.Hope.UI.MainMenu;
+using TaltaTix.Hope.UI.MatchHistory;
 using TaltaTix.Hope.UI.PlayerProfile;
 using TaltaTix.Hope.UI.Rank;
 using TaltaTix.Hope.UserAuthentication;
@@ -42,6 +43,8 @@ namespace Hope.Start
             [typeof(PVPRankInfoDialog)] = new[] { ("topBarPlaceholder", typeof(TopBar)) },
             [typeof(PVPRankCardRewardItem)] = new[] { ("prefabPlaceholder", typeof(CardHolder)) },
             [typeof(PVPRankEquipmentRewardItem)] = new[] { ("prefabPlaceholder", typeof(EquipmentHolder)) },
+            [typeof(MatchHistoryPlayerInfo)] = new[] { ("clanBadgePlaceholder", typeof(TaltaTix.Hope.UI.Clans.ClanBadge)) },
+            [typeof(MatchHistoryOpponentInfo)] = new[] { ("clanBadgePlaceholder", typeof(TaltaTix.Hope.UI.Clans.ClanBadge)) },
         };
 
         // Serialized fields that the asset points at prefabs of their own (rows, items, panels it instantiates).
@@ -54,6 +57,8 @@ namespace Hope.Start
             [typeof(PVPRankIconPanel)] = new[] { "pvpRankInfoItemPrefab" },
             [typeof(PVPRankCardRewardContainer)] = new[] { "rewardItemPrefab" },
             [typeof(PVPRankEquipmentRewardContainer)] = new[] { "rewardItemPrefab" },
+            [typeof(MatchHistoryDialog)] = new[] { "historyItemPrefab" },
+            [typeof(MatchHistoryDetailPopup)] = new[] { "cardHolderPrefab" },
         };
 
         // The values a component's asset gives its serialized fields, and the components its object carries besides.
@@ -68,6 +73,12 @@ namespace Hope.Start
         private static readonly Dictionary<Type, Type> Carries = new Dictionary<Type, Type>
         {
             [typeof(LeaderboardPanel)] = typeof(ScrollRect),
+        };
+
+        // Dialogs whose prefabs nest shared prefabs (card and equipment holders) deeper than the placeholder depth.
+        private static readonly HashSet<Type> Nested = new HashSet<Type>
+        {
+            typeof(MatchHistoryDialog),
         };
 
         // The rows the UI config assets hold, one per rarity.
@@ -95,6 +106,7 @@ namespace Hope.Start
         {
             [typeof(LeaderboardDialog)] = LeaderboardParts,
             [typeof(PlayerProfileDialog)] = ProfileParts,
+            [typeof(MatchHistoryDialog)] = dialog => Link(dialog.GetComponentInChildren<MatchHistoryRenderController>(true), "replayDialog", dialog),
         };
 
         public static Component Create(Type type)
@@ -121,7 +133,12 @@ namespace Hope.Start
                 {
                     foreach ((string field, Type holds) in placed)
                     {
-                        object placeholder = owner.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(owner);
+                        object placeholder = Field(owner, field).GetValue(owner);
+                        if (placeholder == null)
+                        {
+                            Placeholders.Fill(owner, 2); // deeper in the asset than the placeholder depth reaches
+                            placeholder = Field(owner, field).GetValue(owner);
+                        }
                         Placeholders.SetField(placeholder, "prefab", Create(holds).gameObject);
                     }
                 }
@@ -151,6 +168,10 @@ namespace Hope.Start
             foreach (Component component in prefab.GetComponentsInChildren<Component>())
             {
                 Complete(component, false);
+                if (Nested.Contains(type))
+                {
+                    Placeholders.Fill(component, 2);
+                }
             }
             foreach (Component component in prefab.GetComponentsInChildren<Component>())
             {

@@ -2,6 +2,10 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Net.Sockets;
+using System.Text.RegularExpressions;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using TaltaTix.Hope.UserAuthentication;
 using TaltaTix.UserAuthentication;
 using TaltaTix.Utilities;
@@ -136,6 +140,95 @@ namespace Hope.Tests
                 Assert.Equal(1, data.GetPVPRankByRating(99).Rank);
                 Assert.Equal(2, data.GetPVPRankByRating(100).Rank);
                 Assert.Equal(2, data.GetPVPRankByRating(5000).Rank);
+            }
+        }
+    
+        // The other side of a played PvP match, as two more clients of the server stand-in: a new opponent and the
+        // game's player each enqueue, play two rounds and end the match; the game's player wins.
+        private static string PlayMatchAgainstANewOpponent(GameSession game, string playerId)
+        {
+            int port = int.Parse(Regex.Match(game.ServerLog, @" game (\d+),").Groups[1].Value);
+            using (Client mine = new Client(port))
+            using (Client theirs = new Client(port))
+            {
+                string opponent = (string)theirs.Call("register_user", new JObject { ["region"] = "US" })["user"]["player_id"];
+                theirs.Call("enqueue_pvp_match", new JObject { ["player_id"] = opponent });
+                mine.Call("enqueue_pvp_match", new JObject { ["player_id"] = playerId });
+                string room = (string)mine.Next("START_MATCH")["event"]["room_id"];
+                foreach ((Client client, string id, string win) in new[] { (mine, playerId, "1"), (theirs, opponent, "0") })
+                {
+                    for (int round = 1; round <= 2; round++)
+                    {
+                        client.Call("upload_replay", new JObject
+                        {
+                            ["player_id"] = id, ["room_id"] = room, ["round"] = round.ToString(), ["round_win"] = win, ["replay"] = "{}"
+                        });
+                    }
+                    client.Call("end_pvp_match", new JObject { ["player_id"] = id, ["room_id"] = room, ["match_res"] = win });
+                }
+                return opponent;
+            }
+        }
+
+        private sealed class Client : IDisposable
+        {
+            private readonly TcpClient tcp;
+            private readonly StreamReader reader;
+
+            public Client(int port)
+            {
+                tcp = new TcpClient("127.0.0.1", port);
+                reader = new StreamReader(tcp.GetStream());
+                reader.ReadLine();
+            }
+
+            public JToken Call(string action, JObject args)
+            {
+                byte[] line = System.Text.Encoding.ASCII.GetBytes(new JObject { ["action"] = action, ["params"] = args }.ToString(Formatting.None) + "\r\n");
+                tcp.GetStream().Write(line, 0, line.Length);
+                JObject reply = Next(action);
+                Assert.Null(reply["error"]);
+                return reply["result"];
+            }
+
+            public JObject Next(string action)
+            {
+                JObject message;
+                do
+                {
+                    message = JObject.Parse(reader.ReadLine());
+                }
+                while ((string)message["action"] != action);
+                return message;
+            }
+
+            public void Dispose()
+            {
+                tcp.Dispose();
+            }
+        }
+
+        [Fact]
+        public void TheMatchHistoryListsAPlayedMatchWithItsDecksAndOpensTheOpponentsProfile()
+        {
+            using (GameSession game = new GameSession())
+            {
+                ReachMenu(game);
+                string name = PlayerName(UiConsole.Show());
+                string opponent = PlayMatchAgainstANewOpponent(game, name.Substring(name.LastIndexOf(' ') + 1));
+
+                game.Click("matchHistoryButton");
+                string element = "MatchHistoryDialog(Clone)/renderController/scrollRect/replay_element/";
+                string screen = game.WaitFor(element + "resultPanel/opponentInfo/userName  text \"Newcomer " + opponent + "\"");
+                Assert.Contains(element + "resultPanel/playerInfo/userName  text \"" + name + "\"", screen);
+                Assert.Contains(element + "resultPanel/playerInfo/winCount  text \"2\"", screen);
+                Assert.Contains(element + "resultPanel/battleWinStateHolder/resultText  text \"replay/result/win-text\"", screen);
+
+                game.Click(element + "deckButton");
+                screen = game.WaitFor("MatchHistoryDialog(Clone)/detailPopup/gridLeft/CardHolder(Clone)[1]/staminaText");
+                Assert.Contains("MatchHistoryDialog(Clone)/detailPopup/gridRight/CardHolder(Clone)[1]/staminaText", screen);
+                game.Click("MatchHistoryDialog(Clone)/detailPopup/opponentInfoButton");
+                game.WaitFor("PlayerProfileCurveItemPlayerData(Clone)/playerName  text \"Newcomer " + opponent + "\"");
             }
         }
     }
