@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Net.Sockets;
 using System.Text.RegularExpressions;
+using Facebook.Unity;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using TaltaTix.Hope.UserAuthentication;
@@ -31,7 +32,7 @@ namespace Hope.Tests
             game.Click("skipButton");
             WaitForReply(game, "save_tutorial_checkpoint");
             game.Run(1f);
-            game.WaitFor("MainMenuDialog(Clone)/playerProfilePanel/playerName");
+            game.WaitFor("MainMenuDialog(Clone)/playerProfilePanel/playerName  text \"Newcomer");
         }
 
         // The next start on this device registers another guest.
@@ -229,6 +230,49 @@ namespace Hope.Tests
                 Assert.Contains("MatchHistoryDialog(Clone)/detailPopup/gridRight/CardHolder(Clone)[1]/staminaText", screen);
                 game.Click("MatchHistoryDialog(Clone)/detailPopup/opponentInfoButton");
                 game.WaitFor("PlayerProfileCurveItemPlayerData(Clone)/playerName  text \"Newcomer " + opponent + "\"");
+            }
+        }
+    
+        // From the title screen, signed in with the Facebook stand-in's test user; past the opening story if there is one.
+        private static string LogInWithFacebook(GameSession game)
+        {
+            game.Launch();
+            game.WaitFor("TitleDialog(Clone)/loginGroup");
+            game.Click("socialLoginButton");
+            string screen = game.WaitFor("MainMenuDialog(Clone)/playerProfilePanel/playerName  text \"Newcomer");
+            if (screen.Contains("StorytellingDialog(Clone)/skipButton"))
+            {
+                game.Click("skipButton");
+                WaitForReply(game, "save_tutorial_checkpoint");
+                game.Run(1f);
+            }
+            return PlayerName(UiConsole.Show());
+        }
+
+        [Fact]
+        public void FacebookLoginRegistersAnUnknownUserAndFindsTheirAccountOnAnotherDevice()
+        {
+            FB.LogOut();
+            try
+            {
+                using (GameSession game = new GameSession())
+                {
+                    string name = LogInWithFacebook(game);
+                    Assert.Contains("\"error\":{\"error_code\":4005", game.ServerLog);
+                    Assert.Matches("register_user\",\"params\":\\{[^}]*\"facebook_id\":\"100000000000001\"", game.ServerLog);
+
+                    Engine.Reset();
+                    Singleton.ClearAllSingleton();
+                    Directory.Delete(Engine.PersistentDataPath, true);
+                    FB.LogOut();
+                    Assert.Equal(name, LogInWithFacebook(game));
+                    Assert.Equal(2, Regex.Matches(game.ServerLog, "-> \\{\"action\":\"get_user\",\"params\":\\{[^}]*\"facebook_id\"").Count);
+                    Assert.Single(Regex.Matches(game.ServerLog, "-> \\{\"action\":\"register_user\""));
+                }
+            }
+            finally
+            {
+                FB.LogOut();
             }
         }
     }
