@@ -17,9 +17,11 @@ using TaltaTix.Hope.UI.Equipment;
 using TaltaTix.Hope.UI.Inventory;
 using TaltaTix.Hope.UI.Leaderboard;
 using TaltaTix.Hope.UI.MainMenu;
+using TaltaTix.Hope.UI.MatchHistory;
 using TaltaTix.Hope.UI.Npc;
 using TaltaTix.Hope.UI.PlayerProfile;
 using TaltaTix.Hope.UI.QuestManagement;
+using TaltaTix.Hope.UI.Rank;
 using TaltaTix.Hope.UI.Title;
 using TaltaTix.Hope.UserAuthentication;
 using TaltaTix.Pooling;
@@ -73,6 +75,11 @@ namespace Hope.Start
             [typeof(EnhanceEquipmentDialogSuccess)] = new[] { ("equipmentHolderPlaceholder", typeof(EquipmentHolder)) },
             [typeof(LeaderboardDialog)] = new[] { ("topbarPlaceholder", typeof(TopBar)) },
             [typeof(PlayerProfileDialog)] = new[] { ("curvePlaceholder", typeof(TaltaTix.Hope.UI.UICurve)) },
+            [typeof(PVPRankInfoDialog)] = new[] { ("topBarPlaceholder", typeof(TopBar)) },
+            [typeof(PVPRankCardRewardItem)] = new[] { ("prefabPlaceholder", typeof(CardHolder)) },
+            [typeof(PVPRankEquipmentRewardItem)] = new[] { ("prefabPlaceholder", typeof(EquipmentHolder)) },
+            [typeof(MatchHistoryPlayerInfo)] = new[] { ("clanBadgePlaceholder", typeof(ClanBadge)) },
+            [typeof(MatchHistoryOpponentInfo)] = new[] { ("clanBadgePlaceholder", typeof(ClanBadge)) },
             [typeof(QuestDialog)] = new[] { ("prefabPlaceholder", typeof(TopBar)), ("npcPanelPlaceholder", typeof(NpcPanel)) },
             [typeof(ClanCreationDialog)] = new[] { ("clanBadgePlaceholder", typeof(ClanBadge)), ("topbarPrefabPlaceholder", typeof(TopBar)) },
             [typeof(ClanEditDialog)] = new[] { ("clanBadgePlaceholder", typeof(ClanBadge)), ("topbarPrefabPlaceholder", typeof(TopBar)) },
@@ -101,6 +108,10 @@ namespace Hope.Start
         private static readonly Dictionary<Type, (string Field, object Value)[]> Values = new Dictionary<Type, (string, object)[]>
         {
             [typeof(QuestProgressBarController)] = new[] { ("progressTextFormat", (object)"{0}/{1}") },
+            [typeof(PVPRankIconPanel)] = new[]
+            {
+                ("moveToNearestMaxDelta", (object)40f), ("moveToTargetMaxDelta", 40f), ("minDistance", 1f), ("nextRankDuration", 0.5f),
+            },
         };
 
         private static readonly Dictionary<Type, Type> Carries = new Dictionary<Type, Type>
@@ -118,6 +129,7 @@ namespace Hope.Start
             [typeof(ClanDialog)] = ClanTabs,
             [typeof(LeaderboardDialog)] = LeaderboardParts,
             [typeof(PlayerProfileDialog)] = ProfileParts,
+            [typeof(MatchHistoryDialog)] = dialog => Link(dialog.GetComponentInChildren<MatchHistoryRenderController>(true), "replayDialog", dialog),
             [typeof(TournamentDialog)] = TournamentTabs,
             [typeof(TournamentSummary)] = summary => Tabs(summary, "contentData", "SubTab", "tabName", new (object, Type)[]
             {
@@ -146,13 +158,22 @@ namespace Hope.Start
             [typeof(TournamentFinalResultDialog)] = new[] { "contentPrefab" },
             [typeof(TournamentContributionDialog)] = new[] { "contentPrefab" },
             [typeof(TournamentClanFullRecordDialog)] = new[] { "resultRowPrefab" },
+            [typeof(PlayerProfileCurveItem)] = new[] { "prefabClanAndRating", "prefabPlayerData", "prefabCardsTitle", "prefabCards", "prefabStatsTitle", "prefabStatsLine" },
+            [typeof(PlayerProfileCurveItemCards)] = new[] { "cardHolderPrefab" },
+            [typeof(PlayerProfileEquipment)] = new[] { "equipmentHolderPrefab" },
+            [typeof(PVPRankInfoDialog)] = new[] { "infoPanelPrefab" },
+            [typeof(PVPRankIconPanel)] = new[] { "pvpRankInfoItemPrefab" },
+            [typeof(PVPRankCardRewardContainer)] = new[] { "rewardItemPrefab" },
+            [typeof(PVPRankEquipmentRewardContainer)] = new[] { "rewardItemPrefab" },
+            [typeof(MatchHistoryDialog)] = new[] { "historyItemPrefab" },
+            [typeof(MatchHistoryDetailPopup)] = new[] { "cardHolderPrefab" },
         };
 
         // Dialogs whose prefabs nest shared prefabs (card and equipment holders) deeper than the placeholder depth.
         private static readonly HashSet<Type> Nested = new HashSet<Type>
         {
             typeof(InventoryDialog), typeof(CardInventoryDialog), typeof(CardInfoDialog), typeof(CardEquipDialog), typeof(CardUpgradeDialog),
-            typeof(EquipmentDialog), typeof(EquipmentInfoDialog), typeof(CardHolder), typeof(EquipmentHolder),
+            typeof(EquipmentDialog), typeof(EquipmentInfoDialog), typeof(CardHolder), typeof(EquipmentHolder), typeof(MatchHistoryDialog),
         };
 
         private const BindingFlags AllFields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
@@ -250,9 +271,7 @@ namespace Hope.Start
                 }
                 foreach (string name in OwnPrefabs.TryGetValue(owner.GetType(), out string[] names) ? names : new string[0])
                 {
-                    FieldInfo field = owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-                    UnityEngine.Object.DestroyImmediate(((Component)field.GetValue(owner)).gameObject);
-                    field.SetValue(owner, Create(field.FieldType));
+                    Link(owner, name, Create(FieldOf(owner, name).FieldType));
                 }
                 if (Placed.TryGetValue(owner.GetType(), out (string Field, Type Holds)[] placed))
                 {
@@ -371,16 +390,22 @@ namespace Hope.Start
         // A serialized reference that the asset points at another part of the same prefab: the blank placeholder goes.
         private static void Link(object owner, string field, Component part)
         {
+            FieldInfo info = FieldOf(owner, field);
+            if (info.GetValue(owner) is Component blank && blank != null && blank != part)
+            {
+                UnityEngine.Object.DestroyImmediate(blank.gameObject);
+            }
+            info.SetValue(owner, part);
+        }
+
+        private static FieldInfo FieldOf(object owner, string field)
+        {
             FieldInfo info = null;
             for (Type t = owner.GetType(); info == null; t = t.BaseType)
             {
                 info = t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
             }
-            if (info.GetValue(owner) is Component blank && blank != part)
-            {
-                UnityEngine.Object.DestroyImmediate(blank.gameObject);
-            }
-            info.SetValue(owner, part);
+            return info;
         }
 
         // The list's row renderer draws into the dialog's panel, whose rows are LeaderboardItemUI; one toggle per tab
@@ -403,7 +428,7 @@ namespace Hope.Start
         }
 
         // The profile's curve of panels: one pooled row (a HorizontalLayoutGroup) per panel, each panel made from the
-        // item's own prefabs; the equipment slots are EquipmentHolder prefabs.
+        // item's own prefabs.
         private static void ProfileParts(Component dialog)
         {
             PlayerProfileCurveItemController controller = dialog.GetComponentInChildren<PlayerProfileCurveItemController>(true);
@@ -411,24 +436,10 @@ namespace Hope.Start
             row.gameObject.AddComponent<HorizontalLayoutGroup>();
             Link(controller, "rowPrefab", row);
             Component item = Create(typeof(PlayerProfileCurveItem));
-            foreach (FieldInfo field in item.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic))
-            {
-                if (field.Name.StartsWith("prefab", StringComparison.Ordinal))
-                {
-                    Component panel = Create(field.FieldType);
-                    if (panel is PlayerProfileCurveItemCards)
-                    {
-                        Link(panel, "cardHolderPrefab", Create(typeof(CardHolder)));
-                    }
-                    Link(item, field.Name, panel);
-                }
-            }
             Link(controller, "itemPrefab", item);
             Link(controller, "curveController", (Component)dialog.GetType().GetField("curveController", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialog));
             Placeholders.SetField(controller, "poolName", "profile_curve");
             Placeholders.SetField(controller, "poolOption", new PoolOptions { MaximumSize = 32 });
-            Component equipment = dialog.GetComponentInChildren<PlayerProfileEquipment>(true);
-            Link(equipment, "equipmentHolderPrefab", Create(typeof(EquipmentHolder)));
         }
 
         private static T Toggle<T>(Component dialog, string name, string field, object value) where T : LeaderboardBaseToggle
