@@ -41,6 +41,20 @@ namespace Hope.Tests
             }
             Engine.PersistentDataPath = Device;
             StartServer(serverOptions);
+            UnityEngine.Application.logMessageReceivedThreaded += OnLog;
+        }
+
+        private readonly System.Collections.Generic.List<string> errors = new System.Collections.Generic.List<string>();
+
+        private void OnLog(string message, string stackTrace, UnityEngine.LogType type)
+        {
+            if (type != UnityEngine.LogType.Log && type != UnityEngine.LogType.Warning)
+            {
+                lock (errors)
+                {
+                    errors.Add(type + ": " + message + "\n" + stackTrace);
+                }
+            }
         }
 
         public string ServerLog { get; private set; } = "";
@@ -99,7 +113,8 @@ namespace Hope.Tests
                     return screen;
                 }
             }
-            throw new TimeoutException($"\"{text}\" not shown in {seconds} s. Screen:\n{UiConsole.Show()}\nServer:\n{ServerLog}");
+            throw new TimeoutException($"\"{text}\" not shown in {seconds} s. Screen:\n{UiConsole.Show()}\nServer:\n{ServerLog}\nErrors:\n" +
+                string.Join("\n", errors.GetRange(Math.Max(0, errors.Count - 5), Math.Min(5, errors.Count))));
         }
 
         public void Run(float seconds)
@@ -120,6 +135,7 @@ namespace Hope.Tests
 
         public void Dispose()
         {
+            UnityEngine.Application.logMessageReceivedThreaded -= OnLog;
             Engine.Reset();
             Singleton.ClearAllSingleton();
             Engine.ResourcesFolder = null;
