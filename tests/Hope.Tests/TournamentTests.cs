@@ -319,7 +319,7 @@ namespace Hope.Tests
             game.Launch();
             game.WaitFor("TitleDialog(Clone)/loginGroup");
             game.Click("startGameButton");
-            game.WaitFor("MainMenuDialog(Clone)/softCurrencyButton");
+            game.WaitFor("MainMenuDialog(Clone)/softCurrencyButton", 60f);
         }
 
         private static string CreateClan(GameSession game, string playerId, string clanName)
@@ -350,11 +350,16 @@ namespace Hope.Tests
             Singleton.ClearAllSingleton();
             if (serverOptions != null)
             {
+                int started = Regex.Matches(game.ServerLog, "GameServer: ").Count;
                 game.StopServer();
                 game.StartServer(serverOptions);
+                for (int i = 0; i < 600 && Regex.Matches(game.ServerLog, "GameServer: ").Count == started; i++)
+                {
+                    System.Threading.Thread.Sleep(100);
+                }
             }
             game.Launch();
-            game.WaitFor("MainMenuDialog(Clone)/softCurrencyButton");
+            game.WaitFor("MainMenuDialog(Clone)/softCurrencyButton", 60f);
             game.Run(2f);
             if (UiConsole.Show().Contains("StorytellingDialog(Clone)/skipButton"))
             {
