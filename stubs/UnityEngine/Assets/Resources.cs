@@ -13,7 +13,7 @@ namespace UnityEngine
 {
     public static class Resources
     {
-        private static readonly Dictionary<string, Object> Cache = new Dictionary<string, Object>();
+        internal static readonly Dictionary<string, Object> Cache = new Dictionary<string, Object>();
 
         public static Object Load(string path)
         {

@@ -170,7 +170,7 @@ namespace UnityEngine.Headless
             }
             if (depth < MaxDepth && Placeholders.IsSerializableClass(actual))
             {
-                object copy = Activator.CreateInstance(actual, true);
+                object copy = Placeholders.CreateSerializable(actual);
                 CopySerialized(value, copy, map, depth + 1);
                 return copy;
             }

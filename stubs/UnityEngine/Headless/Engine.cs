@@ -16,7 +16,7 @@
 //                                         OnEnable, OnDisable, OnDestroy and a per-frame OnEngineUpdate while active.
 // Folders and settings (set before the first frame; defaults in brackets):
 //   Engine.ResourcesFolder                Resources.Load root [src/Resources found walking up from the current
-//                                         directory, then from AppContext.BaseDirectory]
+//                                         directory, then from AppContext.BaseDirectory]; setting it forgets loads
 //   Engine.PersistentDataPath             Application.persistentDataPath, PlayerPrefs file [<temp>/hope-persistent]
 //   Engine.LoadPlayerSettings(string)     reads a JSON object {"version", "platform"} [PlayerSettings.json beside
 //                                         ResourcesFolder, i.e. src/PlayerSettings.json, when it exists]
@@ -123,7 +123,11 @@ namespace UnityEngine.Headless
         public static string ResourcesFolder
         {
             get { return resourcesFolder ?? (resourcesFolder = FindResourcesFolder()); }
-            set { resourcesFolder = value; }
+            set
+            {
+                resourcesFolder = value;
+                Resources.Cache.Clear();
+            }
         }
 
         public static string PersistentDataPath

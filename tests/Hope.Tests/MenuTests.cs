@@ -1,0 +1,109 @@
+using System;
+using System.Diagnostics;
+using System.Linq;
+using System.Text.RegularExpressions;
+using TaltaTix.Utilities;
+using UnityEngine.Headless;
+using Xunit;
+
+namespace Hope.Tests
+{
+    // Jobs M1 and M2: the main-menu hub (badges, each hub dialog and the way back) and switching the active preset,
+    // from the start against the server stand-in.
+    [Collection("Engine")]
+    public class MenuTests
+    {
+        private const string Menu = "MainMenuDialog(Clone)";
+        private const string Container = "DialogManager/dialogContainer/";
+
+        [Fact]
+        public void TheHubShowsThePlayerAndBadgesAndEachButtonOpensItsDialogWithAWayBack()
+        {
+            using (GameSession game = new GameSession())
+            {
+                StartNewPlayer(game);
+                string screen = game.WaitFor(Menu + "/playerProfilePanel/playerName  text \"Newcomer");
+                Assert.Contains(Menu + "/playerProfilePanel/currentLevel  text \"1\"", screen);
+                Assert.Contains(Menu + "/hardCurrencyButton/buttonText  text \"100\"", screen);
+                Assert.Contains(Menu + "/lootBoxButton/lootBoxUINotification/numText  text \"1\"", screen);
+                Assert.Contains(Menu + "/questButton/questUINotification/icon", screen);
+                Assert.DoesNotContain(Menu + "/shopButton/shopUINotification/icon", screen);
+
+                foreach ((string button, string dialog) in new[]
+                {
+                    ("newsButton", "NewsDialog"), ("settingsButton", "NewSettingDialog"), ("questButton", "QuestDialog"),
+                    ("achievementButton", "AchievementsDialog"), ("matchHistoryButton", "MatchHistoryDialog"),
+                    ("socialButton", "SocialNotConnectedDialog"), ("shopButton", "ShopDialog"),
+                })
+                {
+                    game.Click(Menu + "/" + button);
+                    game.WaitFor(Container + dialog + "(Clone)\n");
+                    game.Run(1f);
+                    game.Click(button == "settingsButton" ? "homeButton" : "backButton");
+                    WaitGone(game, Container + dialog + "(Clone)\n");
+                    game.WaitFor(Container + Menu + "\n");
+                }
+            }
+        }
+
+        [Fact]
+        public void ASwitchedWeaponTypeIsUploadedAndTheNextStartShowsIt()
+        {
+            using (GameSession game = new GameSession())
+            {
+                StartNewPlayer(game);
+                game.WaitFor("lsPresetToggle  toggle on");
+                game.Click("ssPresetToggle");
+                game.WaitFor("ssPresetToggle  toggle on");
+                Assert.Contains("lsPresetToggle  toggle off", UiConsole.Show());
+                WaitLog(game, "\"action\":\"upload_preset\",\"params\":{[^}]*\"preset_id\":\"4\"");
+
+                game.Click(Menu + "/profileButton");
+                WaitLog(game, "\"action\":\"mark_active_preset\",\"params\":{[^}]*\"preset_id\":\"4\"");
+
+                Engine.Reset();
+                Singleton.ClearAllSingleton();
+                game.Launch();
+                game.WaitFor("ssPresetToggle  toggle on");
+                Assert.Contains("lsPresetToggle  toggle off", UiConsole.Show());
+            }
+        }
+
+        // A new player reaches the menu; the first tutorial's story panel is skipped.
+        private static void StartNewPlayer(GameSession game)
+        {
+            game.Launch();
+            game.WaitFor("TitleDialog(Clone)/loginGroup");
+            game.Click("startGameButton");
+            game.WaitFor("StorytellingDialog(Clone)/skipButton");
+            game.Click("skipButton");
+            WaitGone(game, "StorytellingDialog(Clone)");
+        }
+
+        private static void WaitGone(GameSession game, string text, float seconds = 10f)
+        {
+            Stopwatch clock = Stopwatch.StartNew();
+            while (UiConsole.Show().Contains(text))
+            {
+                if (clock.Elapsed.TotalSeconds > seconds)
+                {
+                    throw new TimeoutException($"\"{text}\" still shown. Screen:\n{UiConsole.Show()}");
+                }
+                game.Run(0.1f);
+            }
+        }
+
+        private static void WaitLog(GameSession game, string pattern, float seconds = 10f)
+        {
+            Stopwatch clock = Stopwatch.StartNew();
+            while (!Regex.IsMatch(game.ServerLog, pattern))
+            {
+                if (clock.Elapsed.TotalSeconds > seconds)
+                {
+                    throw new TimeoutException($"no server line matches {pattern}. Server:\n{game.ServerLog}");
+                }
+                game.Run(0.1f);
+            }
+        }
+    }
+}
