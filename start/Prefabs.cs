@@ -7,6 +7,8 @@ using TaltaTix.Hope.UI.AchievementsManagement;
 using TaltaTix.Hope.UI.Clans;
 using TaltaTix.Hope.UI.Clans.Tournament;
 using TaltaTix.Hope.UI.Common;
+using TaltaTix.Hope;
+using TaltaTix.Hope.SettingsManagement;
 using TaltaTix.Hope.UserAuthentication;
 using TaltaTix.Hope.UI.Inventory;
 using TaltaTix.Hope.UI.Leaderboard;
@@ -45,6 +47,11 @@ namespace Hope.Start
             [typeof(SocialFriendsListDialog)] = new[] { typeof(TopBar) },
             [typeof(InventoryDialog)] = new[] { typeof(TopBar) },
             [typeof(TournamentDialog)] = new[] { typeof(TopBar) },
+            [typeof(NewSettingDialog)] = new[]
+            {
+                typeof(DebugInfoBottomPanel), typeof(ChangeLanguageButton), typeof(HelpButton), typeof(RateUsButton),
+                typeof(RedeemCodeButton), typeof(ContactUsButton), typeof(FAQButton), typeof(ButtonCredits),
+            },
         };
 
         // The shared prefab each PrefabPlaceholder field of a component places (its asset names it).
@@ -64,6 +71,7 @@ namespace Hope.Start
         private static readonly Dictionary<Type, Action<Component>> Built = new Dictionary<Type, Action<Component>>
         {
             [typeof(MainMenuDialog)] = MainMenuBadgesAndToggles,
+            [typeof(ToggleChangeGraphicQuality)] = QualityToggles,
         };
 
         public static Component Create(Type type)
@@ -133,6 +141,23 @@ namespace Hope.Start
                 toggles[i].group = group;
             }
             Placeholders.SetField(panel.GetComponent<PresetWeaponTypeTogglesPanel>(), "presetTypeToggles", toggles);
+        }
+
+        // One toggle per quality level (the dialog switches the others off itself).
+        private static void QualityToggles(Component owner)
+        {
+            FieldInfo field = owner.GetType().GetField("graphicQualitySettings", BindingFlags.Instance | BindingFlags.NonPublic);
+            GraphicSettings[] levels = (GraphicSettings[])Enum.GetValues(typeof(GraphicSettings));
+            Array settings = Array.CreateInstance(field.FieldType.GetElementType(), levels.Length);
+            for (int i = 0; i < levels.Length; i++)
+            {
+                Toggle toggle = (Toggle)Child(owner.transform, typeof(Toggle), char.ToLowerInvariant(levels[i].ToString()[0]) + levels[i].ToString().Substring(1) + "QualityToggle");
+                object setting = settings.GetValue(i);
+                Placeholders.SetField(setting, "GraphicSetting", levels[i]);
+                Placeholders.SetField(setting, "Toggle", toggle);
+                settings.SetValue(setting, i);
+            }
+            field.SetValue(owner, settings);
         }
 
         private static Component Child(Transform parent, Type type, string name)

@@ -2,7 +2,13 @@ using System;
 using System.Diagnostics;
 using System.Linq;
 using System.Text.RegularExpressions;
+using TaltaTix.Hope.SettingsManagement;
+using TaltaTix.Hope.UserAuthentication;
+using TaltaTix.Sound;
+using TaltaTix.Sound.Enum;
+using TaltaTix.UserAuthentication;
 using TaltaTix.Utilities;
+using UnityEngine;
 using UnityEngine.Headless;
 using Xunit;
 
@@ -66,6 +72,56 @@ namespace Hope.Tests
                 game.Launch();
                 game.WaitFor("ssPresetToggle  toggle on");
                 Assert.Contains("lsPresetToggle  toggle off", UiConsole.Show());
+            }
+        }
+
+        [Fact]
+        public void SettingsShowTheVersionKeepVolumesOpenLinksAndRestartAtTheConfirmedQuality()
+        {
+            using (GameSession game = new GameSession())
+            {
+                StartNewPlayer(game);
+                game.Click(Menu + "/settingsButton");
+                string screen = game.WaitFor("debugInfoBottomPanel/versionText  text \"Version 1.0.0");
+                Assert.Matches("debugInfoBottomPanel/playerIDText  text \"ID p[0-9]+\"", screen);
+                game.Run(1f);
+
+                UiConsole.Type("soundEffectsSlider", "0.3");
+                Assert.Equal(0.3f, Singleton<SoundManager>.Instance.GetVolume(SoundGroupID.Effect), 3);
+                game.Click("homeButton");
+                WaitGone(game, "NewSettingDialog(Clone)");
+                game.Click(Menu + "/settingsButton");
+                game.WaitFor("NewSettingDialog(Clone)/helpButton");
+                game.Run(1f);
+
+                GameConfig config = Singleton<GameAuthentication<PlayerData, GameData>>.Instance.GameData.GameConfig;
+                string log = "";
+                Application.LogCallback record = (message, stack, type) => log += message + "\n";
+                Application.logMessageReceivedThreaded += record;
+                game.Click("helpButton");
+                game.Click("termOfUseButton");
+                game.Click("rateUsButton");
+                Application.logMessageReceivedThreaded -= record;
+                Assert.Contains("Application.OpenURL: " + config.HelpURL + "\n", log);
+                Assert.Contains("Application.OpenURL: " + config.TermsURL + "\n", log);
+                Assert.Contains("Application.OpenURL: " + config.StoreAndroid + "\n", log);
+
+                game.Click("mediumQualityToggle");
+                game.Click("backButton");
+                game.WaitFor("CommonModalDialog(Clone)/yesButton");
+                game.Run(1f);
+                game.Click("yesButton");
+                game.WaitFor("TitleDialog(Clone)");
+                Assert.Equal(GraphicSettings.Medium, QualitySettingsManager.Instance.Settings);
+
+                Engine.Reset();
+                Singleton.ClearAllSingleton();
+                game.Launch();
+                game.WaitFor(Container + Menu + "\n");
+                game.Run(1f);
+                game.Click(Menu + "/settingsButton");
+                screen = game.WaitFor("mediumQualityToggle  toggle on");
+                Assert.Contains("soundEffectsSlider  slider 0.3 ", screen);
             }
         }
 

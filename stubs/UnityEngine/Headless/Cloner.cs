@@ -6,6 +6,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 
 namespace UnityEngine.Headless
 {
@@ -132,6 +133,12 @@ namespace UnityEngine.Headless
             }
         }
 
+        private static bool IsGameStruct(Type t)
+        {
+            return !t.IsPrimitive && !t.IsEnum && t.IsDefined(typeof(SerializableAttribute), false)
+                && !t.Assembly.GetName().Name.StartsWith("UnityEngine", StringComparison.Ordinal) && t.Assembly != typeof(object).Assembly;
+        }
+
         private static object CopyValue(object value, Type type, Dictionary<Object, Object> map, int depth)
         {
             if (value == null)
@@ -142,9 +149,16 @@ namespace UnityEngine.Headless
             {
                 return map.TryGetValue(obj, out Object mapped) ? mapped : obj;
             }
-            if (value is string || type.IsValueType)
+            if (value is string || type.IsValueType && !IsGameStruct(value.GetType()))
             {
                 return value;
+            }
+            if (value.GetType().IsValueType)
+            {
+                // A [Serializable] struct of the game is copied field by field: its references inside the tree remapped.
+                object copy = RuntimeHelpers.GetUninitializedObject(value.GetType());
+                CopySerialized(value, copy, map, depth + 1);
+                return copy;
             }
             if (value is Array array)
             {
