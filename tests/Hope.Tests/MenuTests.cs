@@ -125,6 +125,27 @@ namespace Hope.Tests
             }
         }
 
+        [Fact]
+        public void AChosenLanguageIsDownloadedAndTheTextsOnScreenChange()
+        {
+            using (GameSession game = new GameSession())
+            {
+                StartNewPlayer(game);
+                game.Click(Menu + "/settingsButton");
+                game.WaitFor("changeLanguageButton/buttonText  text \"English\"");
+                game.Run(1f);
+                game.Click("changeLanguageButton");
+                game.WaitFor("languageItemPrefab(Clone)[2]/langaugeText  text \"Thai\"");
+                game.Run(1f);
+                game.Click("languageItemPrefab(Clone)[2]");
+                game.Click("selectButton");
+                string screen = game.WaitFor("changeLanguageButton/buttonText  text \"ไทย\"");
+                Assert.Contains("NewSettingDialog(Clone)/prefabPlaceHolder/TopBar(Clone)/titleText  text \"การตั้งค่า\"", screen);
+                Assert.Contains("\"action\":\"get_localization\",\"params\":{\"apiVersion\":\"1\",\"cached_version\":\"0\",\"client_version\":\"1.0.0\",\"language_code\":\"th\"", game.ServerLog);
+                WaitGone(game, "LanguageChangeDialog(Clone)");
+            }
+        }
+
         // A new player reaches the menu; the first tutorial's story panel is skipped.
         private static void StartNewPlayer(GameSession game)
         {
