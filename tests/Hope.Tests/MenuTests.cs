@@ -146,6 +146,26 @@ namespace Hope.Tests
             }
         }
 
+        [Fact]
+        public void TheNewsPageThroughTheGameDataNewsWithTheirBannersAndANewsActionGoesToItsLocation()
+        {
+            using (GameSession game = new GameSession())
+            {
+                StartNewPlayer(game);
+                game.Click(Menu + "/newsButton");
+                game.WaitFor("NewsDialog(Clone)/header  text \"News n-001\"");
+                game.Run(1f);
+                game.Click("tabItemPrefab(Clone)[2]");
+                string screen = game.WaitFor("NewsDialog(Clone)/header  text \"News n-002\"");
+                Assert.Contains("tabItemPrefab(Clone)[2]/highlight", screen);
+                Assert.DoesNotContain("tabItemPrefab(Clone)[1]/highlight", screen);
+                WaitLog(game, "GET /files/news_n-002.png");
+
+                game.Click("NewsDialog(Clone)/newsButton");
+                game.WaitFor(Container + "ShopDialog(Clone)\n");
+            }
+        }
+
         // A new player reaches the menu; the first tutorial's story panel is skipped.
         private static void StartNewPlayer(GameSession game)
         {
