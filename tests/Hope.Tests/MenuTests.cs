@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.Linq;
 using System.Text.RegularExpressions;
 using TaltaTix.Hope.SettingsManagement;
+using TaltaTix.Hope.Sound;
 using TaltaTix.Hope.UserAuthentication;
 using TaltaTix.Sound;
 using TaltaTix.Sound.Enum;
@@ -163,6 +164,39 @@ namespace Hope.Tests
 
                 game.Click("NewsDialog(Clone)/newsButton");
                 game.WaitFor(Container + "ShopDialog(Clone)\n");
+            }
+        }
+
+        [Fact]
+        public void TheStoryPagesThroughItsPanelsAndTheCreditsCutsceneCanBeSkipped()
+        {
+            using (GameSession game = new GameSession())
+            {
+                game.Launch();
+                game.WaitFor("TitleDialog(Clone)/loginGroup");
+                game.Click("startGameButton");
+                game.WaitFor("panelLeft/description  text \"Welcome to the arena, fighter.\"");
+                game.Run(1f);
+                game.Click("nextButton");
+                game.WaitFor("panelLeft/description  text \"Quests bring you rewards.\"");
+                game.Click("nextButton");
+                string screen = game.WaitFor("panelRight/description  text \"Come to me for cards.\"");
+                Assert.Contains("panelRight/npcInfoName  text \"Weapon Master\"", screen);
+                Assert.DoesNotContain("panelLeft", screen);
+                game.Click("nextButton");
+                WaitGone(game, "StorytellingDialog(Clone)");
+
+                game.Click(Menu + "/settingsButton");
+                game.WaitFor("NewSettingDialog(Clone)/buttonCredits");
+                game.Run(1f);
+                game.Click("buttonCredits");
+                game.WaitFor("CutScenesPlayerDialog(Clone)/skipButton");
+                game.Run(1f);
+                game.Click("CutScenesPlayerDialog(Clone)/skipButton");
+                WaitGone(game, "CutScenesPlayerDialog(Clone)");
+                game.Run(2f);
+                AudioClip theme = Resources.Load<SoundReference>(SoundIDs.MainTheme.Path).Clip;
+                Assert.Contains(UnityEngine.Object.FindObjectsOfType<AudioSource>(), source => source.isPlaying && source.loop && source.clip == theme);
             }
         }
 
