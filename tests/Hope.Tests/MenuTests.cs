@@ -200,6 +200,34 @@ namespace Hope.Tests
             }
         }
 
+        [Fact]
+        public void AnEmptyRedeemCodeShowsItsFailureMessageAndContactUsOnlyLogs()
+        {
+            using (GameSession game = new GameSession())
+            {
+                StartNewPlayer(game);
+                game.Click(Menu + "/settingsButton");
+                game.WaitFor("contactUsButton/buttonText  text \"Contact us\"");
+                game.Run(1f);
+                string log = "";
+                Application.LogCallback record = (message, stack, type) => log += message + "\n";
+                Application.logMessageReceivedThreaded += record;
+                game.Click("contactUsButton");
+                Application.logMessageReceivedThreaded -= record;
+                Assert.Contains("ContactUS button clicked\n", log);
+
+                game.Click("redeemCodeButton");
+                game.WaitFor("RedeemCodeDialog(Clone)/headerText  text \"Redeem code\"");
+                game.Run(1f);
+                game.Click("redeemButton");
+                game.WaitFor("RedeemCodeResponseDialog(Clone)/redeemFailureDescriptionText  text \"Please enter a code.\"");
+                game.Run(1f);
+                game.Click("failureOkayButton");
+                WaitGone(game, "RedeemCodeResponseDialog(Clone)");
+                Assert.Contains(Container + "RedeemCodeDialog(Clone)\n", UiConsole.Show());
+            }
+        }
+
         // A new player reaches the menu; the first tutorial's story panel is skipped.
         private static void StartNewPlayer(GameSession game)
         {
