@@ -6,6 +6,7 @@ using System.Linq;
 using System.Reflection;
 using TaltaTix.Dialog;
 using TaltaTix.Hope;
+using TaltaTix.Hope.CinematicManagement;
 using TaltaTix.Hope.NotificationManagement;
 using TaltaTix.Hope.SettingsManagement;
 using TaltaTix.Hope.Tutorial;
@@ -31,6 +32,11 @@ namespace Hope.Start
                 MainCamera();
                 Engine.CreatePlaceholder<TaltaTix.Hope.MainMenu.MainMenu>();
             });
+            // The battle's cinematic scenes, loaded on top of it: each holds the timeline its tracker hands the cinematic manager.
+            foreach (CinematicScene cinematic in new[] { CinematicScene.Intro, CinematicScene.Outro })
+            {
+                Engine.RegisterScene(cinematic.Value, () => Engine.CreatePlaceholder<TimelineTracker>());
+            }
         }
 
         // Every scene holds its own camera tagged "MainCamera".

@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.Linq;
 using System.Text.RegularExpressions;
+using TaltaTix.Hope.CinematicManagement;
 using TaltaTix.Hope.SettingsManagement;
 using TaltaTix.Hope.Sound;
 using TaltaTix.Hope.UserAuthentication;
@@ -225,6 +226,26 @@ namespace Hope.Tests
                 game.Click("failureOkayButton");
                 WaitGone(game, "RedeemCodeResponseDialog(Clone)");
                 Assert.Contains(Container + "RedeemCodeDialog(Clone)\n", UiConsole.Show());
+            }
+        }
+
+        [Fact]
+        public void ABattleCinematicLoadsItsSceneAndEndsWithItsTimeline()
+        {
+            using (GameSession game = new GameSession())
+            {
+                StartNewPlayer(game);
+                Singleton<CinematicManager>.Instance.Play(CinematicScene.Intro);
+                Assert.True(Singleton<CinematicManager>.Instance.IsPlaying);
+                Stopwatch clock = Stopwatch.StartNew();
+                while (Singleton<CinematicManager>.Instance.IsPlaying && clock.Elapsed.TotalSeconds < 10)
+                {
+                    game.Run(0.1f);
+                }
+                Assert.False(Singleton<CinematicManager>.Instance.IsPlaying);
+                game.Run(1f);
+                Assert.Empty(UnityEngine.Object.FindObjectsOfType<TimelineTracker>());
+                WaitGone(game, "CinematicDialog(Clone)");
             }
         }
 
