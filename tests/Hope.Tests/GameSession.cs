@@ -6,6 +6,7 @@ using System.Net.Sockets;
 using System.Threading;
 using Hope.Start;
 using TaltaTix.Utilities;
+using UnityEngine;
 using UnityEngine.Headless;
 using UnityEngine.SceneManagement;
 
@@ -17,6 +18,7 @@ namespace Hope.Tests
     public sealed class GameSession : IDisposable
     {
         public static readonly string Root = FindRoot();
+        private static readonly string Persistent = Path.Combine(Path.GetTempPath(), "hope-persistent-" + Environment.ProcessId);
         private readonly string folder = Path.Combine(Path.GetTempPath(), "hope-session-" + Guid.NewGuid().ToString("N"));
         private readonly int httpPort = FreePort();
         private readonly int gamePort = FreePort();
@@ -33,7 +35,14 @@ namespace Hope.Tests
             Engine.Reset();
             Singleton.ClearAllSingleton();
             Engine.ResourcesFolder = resources;
-            Engine.PersistentDataPath = Path.Combine(folder, "persistent");
+            // The game keeps the persistent folder it first sees for the whole process (DirectoryWrapper), so every
+            // session uses the same one, emptied, its player prefs too.
+            if (Directory.Exists(Persistent))
+            {
+                Directory.Delete(Persistent, true);
+            }
+            Engine.PersistentDataPath = Persistent;
+            PlayerPrefs.DeleteAll();
             StartServer(serverOptions);
         }
 
