@@ -249,6 +249,26 @@ namespace Hope.Tests
             }
         }
 
+        [Fact]
+        public void ClaimingTheFreeLootBoxSchedulesTheLocalNotificationForTheNextOne()
+        {
+            using (GameSession game = new GameSession())
+            {
+                StartNewPlayer(game);
+                game.WaitFor(Menu + "/dailyRewardsButton/dailyRewardsUINotification/icon");
+                game.Run(1f);
+                string log = "";
+                Application.LogCallback record = (message, stack, type) => log += message + "\n";
+                Application.logMessageReceivedThreaded += record;
+                game.Click(Menu + "/dailyRewardsButton");
+                WaitLog(game, "\"action\":\"get_free_loot_box\"");
+                game.Run(1f);
+                Application.logMessageReceivedThreaded -= record;
+                Assert.Matches("Local notification scheduled for [0-9: -]+: local-notification/daily-rewards/free-lootbox/available/header - ", log);
+                Assert.DoesNotContain(Menu + "/dailyRewardsButton/dailyRewardsUINotification/icon", UiConsole.Show());
+            }
+        }
+
         // A new player reaches the menu; the first tutorial's story panel is skipped.
         private static void StartNewPlayer(GameSession game)
         {

@@ -7,7 +7,7 @@ namespace TaltaTix.Notification.Local
 {
     /// <summary>
     /// Keeps the scheduled local notifications and shows each one when its time comes
-    /// (on a headless host: a log line). Raises ApplicationPaused when the game goes to the background.
+    /// (on a headless host: a log line when scheduled and when shown). Raises ApplicationPaused when the game goes to the background.
     /// </summary>
     public class LocalNotificationService : MonoSingleton<LocalNotificationService>
     {
@@ -17,6 +17,7 @@ namespace TaltaTix.Notification.Local
 
         public void ScheduleByData(LocalNotificationData data)
         {
+            Debug.LogFormat("Local notification scheduled for {0:yyyy-MM-dd HH:mm:ss}: {1} - {2}", data.FireTime, data.Title, data.Message);
             scheduled.Add(data);
         }
 
