@@ -12,6 +12,7 @@ using TaltaTix.Hope.SettingsManagement;
 using TaltaTix.Hope.Tutorial;
 using TaltaTix.Hope.UI;
 using TaltaTix.Hope.UI.Common;
+using TaltaTix.Hope.UI.NotificationManagement;
 using TaltaTix.Sound.Config;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -63,13 +64,31 @@ namespace Hope.Start
             Keep(new GameObject("EventSystem").AddComponent<EventSystem>());
             Keep(Engine.CreatePlaceholder<LoadingOverlay>());
             Keep(Engine.CreatePlaceholder<TutorialManager>());
-            Keep(Engine.CreatePlaceholder<InGameNotificationManager>());
+            Keep(InGameNotifications());
 
             MainLoader loader = Engine.CreatePlaceholder<MainLoader>(false);
             Set(loader, "soundConfig", Resources.Load<SoundConfig>("SoundConfig"));
             Set(loader, "qualityRequirementSettings", Resources.Load<QualityRequirementSettings>("QualityRequirementSettings"));
             Set(loader, "preloadedLocalization", Resources.Load<TextAsset>("PreloadedLocalization"));
             loader.gameObject.SetActive(true);
+        }
+
+        // The in-game toast manager holds one item prefab per notification type.
+        private static InGameNotificationManager InGameNotifications()
+        {
+            InGameNotificationManager manager = Engine.CreatePlaceholder<InGameNotificationManager>(false);
+            (InGameNotificationType Type, Type Item)[] items =
+            {
+                (InGameNotificationType.Clan, typeof(ClanInGameNotificationItem)), (InGameNotificationType.Quest, typeof(QuestInGameNotificationItem)),
+                (InGameNotificationType.Achievement, typeof(AchievementInGameNotificationItem)),
+                (InGameNotificationType.Tournament, typeof(TournamentInGameNotificationItem)),
+            };
+            Set(manager, "inGameNotificationItemPrefabs", items.Select(item => new InGameNotificationManager.InGameNotificationItemPrefab
+            {
+                Type = item.Type, Item = (BaseInGameNotificationItem)Prefabs.Create(item.Item),
+            }).ToArray());
+            manager.gameObject.SetActive(true);
+            return manager;
         }
 
         // The Loader scene's rig lives on in every scene that follows, until a game restart.

@@ -1,8 +1,13 @@
 using System;
 using System.Diagnostics;
+using System.IO;
+using System.Net.Sockets;
 using System.Linq;
 using System.Text.RegularExpressions;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using TaltaTix.Hope.CinematicManagement;
+using TaltaTix.Hope.PlayerManagement;
 using TaltaTix.Hope.SettingsManagement;
 using TaltaTix.Hope.Sound;
 using TaltaTix.Hope.UserAuthentication;
@@ -266,6 +271,48 @@ namespace Hope.Tests
                 Application.logMessageReceivedThreaded -= record;
                 Assert.Matches("Local notification scheduled for [0-9: -]+: local-notification/daily-rewards/free-lootbox/available/header - ", log);
                 Assert.DoesNotContain(Menu + "/dailyRewardsButton/dailyRewardsUINotification/icon", UiConsole.Show());
+            }
+        }
+
+        [Fact]
+        public void ADeclinedClanRequestIsShownAsAToastOnTheMenuAndMarkedSeen()
+        {
+            using (GameSession game = new GameSession())
+            {
+                StartNewPlayer(game);
+                string player = CurrentPlayer.Profile.PlayerId;
+
+                // Another player founds a clan that takes requests, gets this player's request and declines it.
+                int port = int.Parse(Regex.Match(game.ServerLog, " game ([0-9]+),").Groups[1].Value);
+                using (TcpClient client = new TcpClient("127.0.0.1", port))
+                using (StreamReader reader = new StreamReader(client.GetStream()))
+                using (StreamWriter writer = new StreamWriter(client.GetStream()) { AutoFlush = true })
+                {
+                    Func<string, object, JObject> call = (action, args) =>
+                    {
+                        writer.WriteLine(new JObject { ["action"] = action, ["params"] = JObject.FromObject(args) }.ToString(Formatting.None));
+                        JObject reply;
+                        while ((string)(reply = JObject.Parse(reader.ReadLine()))["action"] != action)
+                        {
+                        }
+                        return reply;
+                    };
+                    reader.ReadLine();
+                    string leader = (string)call("register_user", new { region = "TH" })["result"]["user"]["player_id"];
+                    string clan = (string)call("create_clan", new
+                    {
+                        player_id = leader, clan_name = "Decliners", clan_description = "", clan_country = "TH", clan_type = "1",
+                        clan_badge = "{\"background_id\":1,\"frame_id\":1,\"icon_id\":1}", clan_pvp_rating_required = "0",
+                    })["result"]["clan"]["clan_id"];
+                    Assert.Equal("SENT", (string)call("clan_join_request", new { player_id = player, clan_id = clan })["result"]["status"]);
+                    call("decline_join_request", new { clan_member_id = leader, requester_id = player, clan_id = clan });
+                }
+
+                Engine.Reset();
+                Singleton.ClearAllSingleton();
+                game.Launch();
+                game.WaitFor("InGameNotificationManager/notificationCanvas/Clan/titleText  text \"Decliners\"");
+                WaitLog(game, "\"action\":\"mark_decline_seen\",\"params\":{\"apiVersion\":\"1\",\"clan_ids\":\"[^}]*\"player_id\":\"" + player + "\"");
             }
         }
 
