@@ -46,7 +46,7 @@ namespace Hope.Tests
                 {
                     ("newsButton", "NewsDialog"), ("settingsButton", "NewSettingDialog"), ("questButton", "QuestDialog"),
                     ("achievementButton", "AchievementsDialog"), ("matchHistoryButton", "MatchHistoryDialog"),
-                    ("socialButton", "SocialNotConnectedDialog"), ("shopButton", "ShopDialog"),
+                    ("socialButton", "SocialNotConnectedDialog"), ("shopButton", "ShopDialog"), ("inventoryButton", "InventoryDialog"),
                 })
                 {
                     game.Click(Menu + "/" + button);
