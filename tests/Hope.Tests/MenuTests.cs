@@ -164,6 +164,7 @@ namespace Hope.Tests
                 game.Run(1f);
                 game.Click("tabItemPrefab(Clone)[2]");
                 string screen = game.WaitFor("NewsDialog(Clone)/header  text \"News n-002\"");
+                Assert.Contains("NewsDialog(Clone)/newsButtonText  text \"Go to the shop\"", screen);
                 Assert.Contains("tabItemPrefab(Clone)[2]/highlight", screen);
                 Assert.DoesNotContain("tabItemPrefab(Clone)[1]/highlight", screen);
                 WaitLog(game, "GET /files/news_n-002.png");
@@ -269,7 +270,7 @@ namespace Hope.Tests
                 WaitLog(game, "\"action\":\"get_free_loot_box\"");
                 game.Run(1f);
                 Application.logMessageReceivedThreaded -= record;
-                Assert.Matches("Local notification scheduled for [0-9: -]+: local-notification/daily-rewards/free-lootbox/available/header - ", log);
+                Assert.Matches("Local notification scheduled for [0-9: -]+: Free loot box - Your free loot box is ready.\n", log);
                 Assert.DoesNotContain(Menu + "/dailyRewardsButton/dailyRewardsUINotification/icon", UiConsole.Show());
             }
         }
