@@ -126,6 +126,10 @@ namespace Hope.Tests
                 StopServer();
             }
             Directory.Delete(folder, true);
+            if (Directory.Exists(Persistent))
+            {
+                Directory.Delete(Persistent, true);
+            }
         }
 
         private static int FreePort()
