@@ -26,6 +26,13 @@ using TaltaTix.Hope.UI.Title;
 using TaltaTix.Hope.UserAuthentication;
 using TaltaTix.Pooling;
 using TaltaTix.UI.CardManagement;
+using TaltaTix.Hope.UI.AchievementsManagement;
+using TaltaTix.Hope.SettingsManagement;
+using TaltaTix.Hope.UI.LootBox;
+using TaltaTix.Hope.UI.News;
+using TaltaTix.Hope.UI.Settings;
+using TaltaTix.Hope.UI.Shop;
+using TaltaTix.Hope.UI.Social;
 using UnityEngine;
 using Object = UnityEngine.Object;
 using TaltaTix.Utilities;
@@ -51,6 +58,15 @@ namespace Hope.Start
             [typeof(TournamentDialog)] = new[] { typeof(BackButton) },
             [typeof(TournamentInfoDialog)] = new[] { typeof(BackButton) },
             [typeof(TournamentReceivedRewardDialog)] = new[] { typeof(BackButton) },
+            [typeof(AchievementsDialog)] = new[] { typeof(TopBar) },
+            [typeof(MatchHistoryDialog)] = new[] { typeof(TopBar) },
+            [typeof(SocialNotConnectedDialog)] = new[] { typeof(TopBar) },
+            [typeof(SocialFriendsListDialog)] = new[] { typeof(TopBar) },
+            [typeof(NewSettingDialog)] = new[]
+            {
+                typeof(DebugInfoBottomPanel), typeof(ChangeLanguageButton), typeof(HelpButton), typeof(RateUsButton),
+                typeof(RedeemCodeButton), typeof(ContactUsButton), typeof(FAQButton), typeof(ButtonCredits),
+            },
         };
 
         // The concrete component a dialog's field of an abstract type holds.
@@ -76,6 +92,10 @@ namespace Hope.Start
             [typeof(LeaderboardDialog)] = new[] { ("topbarPlaceholder", typeof(TopBar)) },
             [typeof(PlayerProfileDialog)] = new[] { ("curvePlaceholder", typeof(TaltaTix.Hope.UI.UICurve)) },
             [typeof(PVPRankInfoDialog)] = new[] { ("topBarPlaceholder", typeof(TopBar)) },
+            [typeof(LootBoxDialog)] = new[] { ("topBarPlaceholder", typeof(TopBar)) },
+            [typeof(ShopDialog)] = new[] { ("topBarPlaceHolder", typeof(TopBar)) },
+            [typeof(NewsDialog)] = new[] { ("topBarPlaceholder", typeof(TopBar)) },
+            [typeof(NewSettingDialog)] = new[] { ("prefabPlaceHolder", typeof(TopBar)) },
             [typeof(PVPRankCardRewardItem)] = new[] { ("prefabPlaceholder", typeof(CardHolder)) },
             [typeof(PVPRankEquipmentRewardItem)] = new[] { ("prefabPlaceholder", typeof(EquipmentHolder)) },
             [typeof(MatchHistoryPlayerInfo)] = new[] { ("clanBadgePlaceholder", typeof(ClanBadge)) },
@@ -143,6 +163,13 @@ namespace Hope.Start
             [typeof(TournamentFinalResultDialog)] = dialog => Refer(dialog, "renderController", "dialog"),
             [typeof(TournamentContributionDialog)] = dialog => Refer(dialog, "renderController", "dialog"),
             [typeof(TournamentClanFullRecordDialog)] = dialog => Refer(dialog, "renderController", "dialog"),
+        };
+
+        // What a component's asset holds beyond its blank fields, made in code.
+        private static readonly Dictionary<Type, Action<Component>> Built = new Dictionary<Type, Action<Component>>
+        {
+            [typeof(MainMenuDialog)] = MainMenuBadgesAndToggles,
+            [typeof(ToggleChangeGraphicQuality)] = QualityToggles,
         };
 
         // Fields holding a prefab asset of its own (made with its full contents, not as a shallow placeholder).
@@ -269,6 +296,10 @@ namespace Hope.Start
                 {
                     continue;
                 }
+                if (Built.TryGetValue(owner.GetType(), out Action<Component> build))
+                {
+                    build(owner);
+                }
                 foreach (string name in OwnPrefabs.TryGetValue(owner.GetType(), out string[] names) ? names : new string[0])
                 {
                     Link(owner, name, Create(FieldOf(owner, name).FieldType));
@@ -333,6 +364,60 @@ namespace Hope.Start
                 }
             }
             return prefab;
+        }
+
+        // The hub's badges, each on its button (a count up to 99, then "99+"), listed in the notification controller;
+        // and one preset tab per weapon type in the preset toggles panel, in one toggle group.
+        private static void MainMenuBadgesAndToggles(Component dialog)
+        {
+            (string Button, Type Badge)[] badges =
+            {
+                ("questButton", typeof(QuestUINotification)), ("shopButton", typeof(ShopUINotification)),
+                ("lootBoxButton", typeof(LootBoxUINotification)), ("dailyRewardsButton", typeof(DailyRewardsUINotification)),
+                ("achievementButton", typeof(AchievementUINotification)), ("newsButton", typeof(NewsUINotification)),
+                ("clanButton", typeof(ClanUINotification)), ("inventoryButton", typeof(InventoryUINotification)),
+            };
+            List<BaseUINotification> notifications = new List<BaseUINotification>();
+            foreach ((string button, Type badge) in badges)
+            {
+                BaseUINotification notification = (BaseUINotification)Child(dialog.transform.Find(button), badge, char.ToLowerInvariant(badge.Name[0]) + badge.Name.Substring(1));
+                Placeholders.SetField(notification, "maxCount", 99);
+                Placeholders.SetField(notification, "maxCountDisplayText", "99+");
+                notifications.Add(notification);
+            }
+            Component controller = dialog.transform.Find("notificationController").GetComponent<UINotificationController>();
+            Placeholders.SetField(controller, "notifications", notifications);
+
+            Transform panel = dialog.transform.Find("presetTypeTogglesPanel");
+            ToggleGroup group = panel.gameObject.AddComponent<ToggleGroup>();
+            WeaponType[] types = { WeaponType.LongSword, WeaponType.SwordAndShield, WeaponType.GreatWeapon };
+            TabPresetWeaponTypeToggle[] toggles = new TabPresetWeaponTypeToggle[types.Length];
+            for (int i = 0; i < types.Length; i++)
+            {
+                string name = char.ToLowerInvariant(types[i].Shorten[0]) + types[i].Shorten.Substring(1) + "PresetToggle";
+                toggles[i] = (TabPresetWeaponTypeToggle)Child(panel, typeof(TabPresetWeaponTypeToggle), name);
+                Placeholders.SetField(toggles[i], "weaponType", (SerializableWeaponType)types[i]);
+                Placeholders.SetField(toggles[i], "buttonIndex", i);
+                toggles[i].group = group;
+            }
+            Placeholders.SetField(panel.GetComponent<PresetWeaponTypeTogglesPanel>(), "presetTypeToggles", toggles);
+        }
+
+        // One toggle per quality level (the dialog switches the others off itself).
+        private static void QualityToggles(Component owner)
+        {
+            FieldInfo field = owner.GetType().GetField("graphicQualitySettings", BindingFlags.Instance | BindingFlags.NonPublic);
+            GraphicSettings[] levels = (GraphicSettings[])Enum.GetValues(typeof(GraphicSettings));
+            Array settings = Array.CreateInstance(field.FieldType.GetElementType(), levels.Length);
+            for (int i = 0; i < levels.Length; i++)
+            {
+                Toggle toggle = (Toggle)Child(owner, typeof(Toggle), char.ToLowerInvariant(levels[i].ToString()[0]) + levels[i].ToString().Substring(1) + "QualityToggle");
+                object setting = settings.GetValue(i);
+                Placeholders.SetField(setting, "GraphicSetting", levels[i]);
+                Placeholders.SetField(setting, "Toggle", toggle);
+                settings.SetValue(setting, i);
+            }
+            field.SetValue(owner, settings);
         }
 
         private static Component Child(Component parent, Type type, string name)

@@ -6,11 +6,13 @@ using System.Linq;
 using System.Reflection;
 using TaltaTix.Dialog;
 using TaltaTix.Hope;
+using TaltaTix.Hope.CinematicManagement;
 using TaltaTix.Hope.NotificationManagement;
 using TaltaTix.Hope.SettingsManagement;
 using TaltaTix.Hope.Tutorial;
 using TaltaTix.Hope.UI;
 using TaltaTix.Hope.UI.Common;
+using TaltaTix.Hope.UI.NotificationManagement;
 using TaltaTix.Sound.Config;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -31,6 +33,11 @@ namespace Hope.Start
                 MainCamera();
                 Engine.CreatePlaceholder<TaltaTix.Hope.MainMenu.MainMenu>();
             });
+            // The battle's cinematic scenes, loaded on top of it: each holds the timeline its tracker hands the cinematic manager.
+            foreach (CinematicScene cinematic in new[] { CinematicScene.Intro, CinematicScene.Outro })
+            {
+                Engine.RegisterScene(cinematic.Value, () => Engine.CreatePlaceholder<TimelineTracker>());
+            }
         }
 
         // Every scene holds its own camera tagged "MainCamera".
@@ -58,7 +65,7 @@ namespace Hope.Start
             Keep(new GameObject("EventSystem").AddComponent<EventSystem>());
             Keep(Engine.CreatePlaceholder<LoadingOverlay>());
             Keep(Engine.CreatePlaceholder<TutorialManager>());
-            Keep(Engine.CreatePlaceholder<InGameNotificationManager>());
+            Keep(InGameNotifications());
             Keep(Engine.CreatePlaceholder<TaltaTix.Hope.Utilities.GlobalCoroutineStarter>());
 
             MainLoader loader = Engine.CreatePlaceholder<MainLoader>(false);
@@ -66,6 +73,24 @@ namespace Hope.Start
             Set(loader, "qualityRequirementSettings", Resources.Load<QualityRequirementSettings>("QualityRequirementSettings"));
             Set(loader, "preloadedLocalization", Resources.Load<TextAsset>("PreloadedLocalization"));
             loader.gameObject.SetActive(true);
+        }
+
+        // The in-game toast manager holds one item prefab per notification type.
+        private static InGameNotificationManager InGameNotifications()
+        {
+            InGameNotificationManager manager = Engine.CreatePlaceholder<InGameNotificationManager>(false);
+            (InGameNotificationType Type, Type Item)[] items =
+            {
+                (InGameNotificationType.Clan, typeof(ClanInGameNotificationItem)), (InGameNotificationType.Quest, typeof(QuestInGameNotificationItem)),
+                (InGameNotificationType.Achievement, typeof(AchievementInGameNotificationItem)),
+                (InGameNotificationType.Tournament, typeof(TournamentInGameNotificationItem)),
+            };
+            Set(manager, "inGameNotificationItemPrefabs", items.Select(item => new InGameNotificationManager.InGameNotificationItemPrefab
+            {
+                Type = item.Type, Item = (BaseInGameNotificationItem)Prefabs.Create(item.Item),
+            }).ToArray());
+            manager.gameObject.SetActive(true);
+            return manager;
         }
 
         // The Loader scene's rig lives on in every scene that follows, until a game restart.

@@ -6,6 +6,7 @@ using System.Net.Sockets;
 using System.Threading;
 using Hope.Start;
 using TaltaTix.Utilities;
+using UnityEngine;
 using UnityEngine.Headless;
 using UnityEngine.SceneManagement;
 
@@ -40,6 +41,7 @@ namespace Hope.Tests
                 Directory.Delete(Device, true);
             }
             Engine.PersistentDataPath = Device;
+            UnityEngine.PlayerPrefs.DeleteAll();
             StartServer(serverOptions);
             UnityEngine.Application.logMessageReceivedThreaded += OnLog;
         }

@@ -1,0 +1,357 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Net.Sockets;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using TaltaTix.Hope.CinematicManagement;
+using TaltaTix.Hope.PlayerManagement;
+using TaltaTix.Hope.SettingsManagement;
+using TaltaTix.Hope.Sound;
+using TaltaTix.Hope.UserAuthentication;
+using TaltaTix.Sound;
+using TaltaTix.Sound.Enum;
+using TaltaTix.UserAuthentication;
+using TaltaTix.Utilities;
+using UnityEngine;
+using UnityEngine.Headless;
+using Xunit;
+
+namespace Hope.Tests
+{
+    // Jobs M1 and M2: the main-menu hub (badges, each hub dialog and the way back) and switching the active preset,
+    // from the start against the server stand-in.
+    [Collection("Engine")]
+    public class MenuTests
+    {
+        private const string Menu = "MainMenuDialog(Clone)";
+        private const string Container = "DialogManager/dialogContainer/";
+
+        [Fact]
+        public void TheHubShowsThePlayerAndBadgesAndEachButtonOpensItsDialogWithAWayBack()
+        {
+            using (GameSession game = new GameSession())
+            {
+                StartNewPlayer(game);
+                string screen = game.WaitFor(Menu + "/playerProfilePanel/playerName  text \"Newcomer");
+                Assert.Contains(Menu + "/playerProfilePanel/currentLevel  text \"1\"", screen);
+                Assert.Contains(Menu + "/hardCurrencyButton/buttonText  text \"100\"", screen);
+                Assert.Contains(Menu + "/lootBoxButton/lootBoxUINotification/numText  text \"1\"", screen);
+                Assert.Contains(Menu + "/questButton/questUINotification/icon", screen);
+                Assert.DoesNotContain(Menu + "/shopButton/shopUINotification/icon", screen);
+
+                foreach ((string button, string dialog) in new[]
+                {
+                    ("newsButton", "NewsDialog"), ("settingsButton", "NewSettingDialog"), ("questButton", "QuestDialog"),
+                    ("achievementButton", "AchievementsDialog"), ("matchHistoryButton", "MatchHistoryDialog"),
+                    ("socialButton", "SocialNotConnectedDialog"), ("shopButton", "ShopDialog"), ("inventoryButton", "InventoryDialog"),
+                })
+                {
+                    game.Click(Menu + "/" + button);
+                    game.WaitFor(Container + dialog + "(Clone)\n");
+                    game.Run(1f);
+                    game.Click(button == "settingsButton" ? "homeButton" : "backButton");
+                    WaitGone(game, Container + dialog + "(Clone)\n");
+                    game.WaitFor(Container + Menu + "\n");
+                }
+            }
+        }
+
+        [Fact]
+        public void ASwitchedWeaponTypeIsUploadedAndTheNextStartShowsIt()
+        {
+            using (GameSession game = new GameSession())
+            {
+                StartNewPlayer(game);
+                game.WaitFor("lsPresetToggle  toggle on");
+                game.Click("ssPresetToggle");
+                game.WaitFor("ssPresetToggle  toggle on");
+                Assert.Contains("lsPresetToggle  toggle off", UiConsole.Show());
+                WaitLog(game, "\"action\":\"upload_preset\",\"params\":{[^}]*\"preset_id\":\"4\"");
+
+                game.Click(Menu + "/profileButton");
+                WaitLog(game, "\"action\":\"mark_active_preset\",\"params\":{[^}]*\"preset_id\":\"4\"");
+
+                Engine.Reset();
+                Singleton.ClearAllSingleton();
+                game.Launch();
+                game.WaitFor("ssPresetToggle  toggle on");
+                Assert.Contains("lsPresetToggle  toggle off", UiConsole.Show());
+            }
+        }
+
+        [Fact]
+        public void SettingsShowTheVersionKeepVolumesOpenLinksAndRestartAtTheConfirmedQuality()
+        {
+            using (GameSession game = new GameSession())
+            {
+                StartNewPlayer(game);
+                game.Click(Menu + "/settingsButton");
+                string screen = game.WaitFor("debugInfoBottomPanel/versionText  text \"Version 1.0.0");
+                Assert.Matches("debugInfoBottomPanel/playerIDText  text \"ID p[0-9]+\"", screen);
+                game.Run(1f);
+
+                UiConsole.Type("soundEffectsSlider", "0.3");
+                Assert.Equal(0.3f, Singleton<SoundManager>.Instance.GetVolume(SoundGroupID.Effect), 3);
+                game.Click("homeButton");
+                WaitGone(game, "NewSettingDialog(Clone)");
+                game.Click(Menu + "/settingsButton");
+                game.WaitFor("NewSettingDialog(Clone)/helpButton");
+                game.Run(1f);
+
+                GameConfig config = Singleton<GameAuthentication<PlayerData, GameData>>.Instance.GameData.GameConfig;
+                string log = "";
+                Application.LogCallback record = (message, stack, type) => log += message + "\n";
+                Application.logMessageReceivedThreaded += record;
+                game.Click("helpButton");
+                game.Click("termOfUseButton");
+                game.Click("rateUsButton");
+                Application.logMessageReceivedThreaded -= record;
+                Assert.Contains("Application.OpenURL: " + config.HelpURL + "\n", log);
+                Assert.Contains("Application.OpenURL: " + config.TermsURL + "\n", log);
+                Assert.Contains("Application.OpenURL: " + config.StoreAndroid + "\n", log);
+
+                game.Click("mediumQualityToggle");
+                game.Click("backButton");
+                game.WaitFor("CommonModalDialog(Clone)/yesButton");
+                game.Run(1f);
+                game.Click("yesButton");
+                game.WaitFor("TitleDialog(Clone)");
+                Assert.Equal(GraphicSettings.Medium, QualitySettingsManager.Instance.Settings);
+
+                Engine.Reset();
+                Singleton.ClearAllSingleton();
+                game.Launch();
+                game.WaitFor(Container + Menu + "\n");
+                game.Run(1f);
+                game.Click(Menu + "/settingsButton");
+                screen = game.WaitFor("mediumQualityToggle  toggle on");
+                Assert.Contains("soundEffectsSlider  slider 0.3 ", screen);
+            }
+        }
+
+        [Fact]
+        public void AChosenLanguageIsDownloadedAndTheTextsOnScreenChange()
+        {
+            using (GameSession game = new GameSession())
+            {
+                StartNewPlayer(game);
+                game.Click(Menu + "/settingsButton");
+                game.WaitFor("changeLanguageButton/buttonText  text \"English\"");
+                game.Run(1f);
+                game.Click("changeLanguageButton");
+                game.WaitFor("languageItemPrefab(Clone)[2]/langaugeText  text \"Thai\"");
+                game.Run(1f);
+                game.Click("languageItemPrefab(Clone)[2]");
+                game.Click("selectButton");
+                string screen = game.WaitFor("changeLanguageButton/buttonText  text \"ไทย\"");
+                Assert.Contains("NewSettingDialog(Clone)/prefabPlaceHolder/TopBar(Clone)/titleText  text \"การตั้งค่า\"", screen);
+                Assert.Contains("\"action\":\"get_localization\",\"params\":{\"apiVersion\":\"1\",\"cached_version\":\"0\",\"client_version\":\"1.0.0\",\"language_code\":\"th\"", game.ServerLog);
+                WaitGone(game, "LanguageChangeDialog(Clone)");
+            }
+        }
+
+        [Fact]
+        public void TheNewsPageThroughTheGameDataNewsWithTheirBannersAndANewsActionGoesToItsLocation()
+        {
+            using (GameSession game = new GameSession())
+            {
+                StartNewPlayer(game);
+                game.Click(Menu + "/newsButton");
+                game.WaitFor("NewsDialog(Clone)/header  text \"News n-001\"");
+                game.Run(1f);
+                game.Click("tabItemPrefab(Clone)[2]");
+                string screen = game.WaitFor("NewsDialog(Clone)/header  text \"News n-002\"");
+                Assert.Contains("NewsDialog(Clone)/newsButtonText  text \"Go to the shop\"", screen);
+                Assert.Contains("tabItemPrefab(Clone)[2]/highlight", screen);
+                Assert.DoesNotContain("tabItemPrefab(Clone)[1]/highlight", screen);
+                WaitLog(game, "GET /files/news_n-002.png");
+
+                game.Click("NewsDialog(Clone)/newsButton");
+                game.WaitFor(Container + "ShopDialog(Clone)\n");
+            }
+        }
+
+        [Fact]
+        public void TheStoryPagesThroughItsPanelsAndTheCreditsCutsceneCanBeSkipped()
+        {
+            using (GameSession game = new GameSession())
+            {
+                game.Launch();
+                game.WaitFor("TitleDialog(Clone)/loginGroup");
+                game.Click("startGameButton");
+                game.WaitFor("panelLeft/description  text \"Welcome to the arena, fighter.\"");
+                game.Run(1f);
+                game.Click("nextButton");
+                game.WaitFor("panelLeft/description  text \"Quests bring you rewards.\"");
+                game.Click("nextButton");
+                string screen = game.WaitFor("panelRight/description  text \"Come to me for cards.\"");
+                Assert.Contains("panelRight/npcInfoName  text \"Weapon Master\"", screen);
+                Assert.DoesNotContain("panelLeft", screen);
+                game.Click("nextButton");
+                WaitGone(game, "StorytellingDialog(Clone)");
+
+                game.Click(Menu + "/settingsButton");
+                game.WaitFor("NewSettingDialog(Clone)/buttonCredits");
+                game.Run(1f);
+                game.Click("buttonCredits");
+                game.WaitFor("CutScenesPlayerDialog(Clone)/skipButton");
+                game.Run(1f);
+                game.Click("CutScenesPlayerDialog(Clone)/skipButton");
+                WaitGone(game, "CutScenesPlayerDialog(Clone)");
+                game.Run(2f);
+                AudioClip theme = Resources.Load<SoundReference>(SoundIDs.MainTheme.Path).Clip;
+                Assert.Contains(UnityEngine.Object.FindObjectsOfType<AudioSource>(), source => source.isPlaying && source.loop && source.clip == theme);
+            }
+        }
+
+        [Fact]
+        public void AnEmptyRedeemCodeShowsItsFailureMessageAndContactUsOnlyLogs()
+        {
+            using (GameSession game = new GameSession())
+            {
+                StartNewPlayer(game);
+                game.Click(Menu + "/settingsButton");
+                game.WaitFor("contactUsButton/buttonText  text \"Contact us\"");
+                game.Run(1f);
+                string log = "";
+                Application.LogCallback record = (message, stack, type) => log += message + "\n";
+                Application.logMessageReceivedThreaded += record;
+                game.Click("contactUsButton");
+                Application.logMessageReceivedThreaded -= record;
+                Assert.Contains("ContactUS button clicked\n", log);
+
+                game.Click("redeemCodeButton");
+                game.WaitFor("RedeemCodeDialog(Clone)/headerText  text \"Redeem code\"");
+                game.Run(1f);
+                game.Click("redeemButton");
+                game.WaitFor("RedeemCodeResponseDialog(Clone)/redeemFailureDescriptionText  text \"Please enter a code.\"");
+                game.Run(1f);
+                game.Click("failureOkayButton");
+                WaitGone(game, "RedeemCodeResponseDialog(Clone)");
+                Assert.Contains(Container + "RedeemCodeDialog(Clone)\n", UiConsole.Show());
+            }
+        }
+
+        [Fact]
+        public void ABattleCinematicLoadsItsSceneAndEndsWithItsTimeline()
+        {
+            using (GameSession game = new GameSession())
+            {
+                StartNewPlayer(game);
+                Singleton<CinematicManager>.Instance.Play(CinematicScene.Intro);
+                Assert.True(Singleton<CinematicManager>.Instance.IsPlaying);
+                Stopwatch clock = Stopwatch.StartNew();
+                while (Singleton<CinematicManager>.Instance.IsPlaying && clock.Elapsed.TotalSeconds < 10)
+                {
+                    game.Run(0.1f);
+                }
+                Assert.False(Singleton<CinematicManager>.Instance.IsPlaying);
+                game.Run(1f);
+                Assert.Empty(UnityEngine.Object.FindObjectsOfType<TimelineTracker>());
+                WaitGone(game, "CinematicDialog(Clone)");
+            }
+        }
+
+        [Fact]
+        public void ClaimingTheFreeLootBoxSchedulesTheLocalNotificationForTheNextOne()
+        {
+            using (GameSession game = new GameSession())
+            {
+                StartNewPlayer(game);
+                game.WaitFor(Menu + "/dailyRewardsButton/dailyRewardsUINotification/icon");
+                game.Run(1f);
+                string log = "";
+                Application.LogCallback record = (message, stack, type) => log += message + "\n";
+                Application.logMessageReceivedThreaded += record;
+                game.Click(Menu + "/dailyRewardsButton");
+                WaitLog(game, "\"action\":\"get_free_loot_box\"");
+                game.Run(1f);
+                Application.logMessageReceivedThreaded -= record;
+                Assert.Matches("Local notification scheduled for [0-9: -]+: Free loot box - Your free loot box is ready.\n", log);
+                Assert.DoesNotContain(Menu + "/dailyRewardsButton/dailyRewardsUINotification/icon", UiConsole.Show());
+            }
+        }
+
+        [Fact]
+        public void ADeclinedClanRequestIsShownAsAToastOnTheMenuAndMarkedSeen()
+        {
+            using (GameSession game = new GameSession())
+            {
+                StartNewPlayer(game);
+                string player = CurrentPlayer.Profile.PlayerId;
+
+                // Another player founds a clan that takes requests, gets this player's request and declines it.
+                int port = int.Parse(Regex.Match(game.ServerLog, " game ([0-9]+),").Groups[1].Value);
+                using (TcpClient client = new TcpClient("127.0.0.1", port))
+                using (StreamReader reader = new StreamReader(client.GetStream()))
+                using (StreamWriter writer = new StreamWriter(client.GetStream()) { AutoFlush = true })
+                {
+                    Func<string, object, JObject> call = (action, args) =>
+                    {
+                        writer.WriteLine(new JObject { ["action"] = action, ["params"] = JObject.FromObject(args) }.ToString(Formatting.None));
+                        JObject reply;
+                        while ((string)(reply = JObject.Parse(reader.ReadLine()))["action"] != action)
+                        {
+                        }
+                        return reply;
+                    };
+                    reader.ReadLine();
+                    string leader = (string)call("register_user", new { region = "TH" })["result"]["user"]["player_id"];
+                    string clan = (string)call("create_clan", new
+                    {
+                        player_id = leader, clan_name = "Decliners", clan_description = "", clan_country = "TH", clan_type = "1",
+                        clan_badge = "{\"background_id\":1,\"frame_id\":1,\"icon_id\":1}", clan_pvp_rating_required = "0",
+                    })["result"]["clan"]["clan_id"];
+                    Assert.Equal("SENT", (string)call("clan_join_request", new { player_id = player, clan_id = clan })["result"]["status"]);
+                    call("decline_join_request", new { clan_member_id = leader, requester_id = player, clan_id = clan });
+                }
+
+                Engine.Reset();
+                Singleton.ClearAllSingleton();
+                game.Launch();
+                game.WaitFor("InGameNotificationManager/notificationCanvas/Clan/titleText  text \"Decliners\"");
+                WaitLog(game, "\"action\":\"mark_decline_seen\",\"params\":{\"apiVersion\":\"1\",\"clan_ids\":\"[^}]*\"player_id\":\"" + player + "\"");
+            }
+        }
+
+        // A new player reaches the menu; the first tutorial's story panel is skipped.
+        private static void StartNewPlayer(GameSession game)
+        {
+            game.Launch();
+            game.WaitFor("TitleDialog(Clone)/loginGroup");
+            game.Click("startGameButton");
+            game.WaitFor("StorytellingDialog(Clone)/skipButton");
+            game.Click("skipButton");
+            WaitGone(game, "StorytellingDialog(Clone)");
+        }
+
+        private static void WaitGone(GameSession game, string text, float seconds = 10f)
+        {
+            Stopwatch clock = Stopwatch.StartNew();
+            while (UiConsole.Show().Contains(text))
+            {
+                if (clock.Elapsed.TotalSeconds > seconds)
+                {
+                    throw new TimeoutException($"\"{text}\" still shown. Screen:\n{UiConsole.Show()}");
+                }
+                game.Run(0.1f);
+            }
+        }
+
+        private static void WaitLog(GameSession game, string pattern, float seconds = 10f)
+        {
+            Stopwatch clock = Stopwatch.StartNew();
+            while (!Regex.IsMatch(game.ServerLog, pattern))
+            {
+                if (clock.Elapsed.TotalSeconds > seconds)
+                {
+                    throw new TimeoutException($"no server line matches {pattern}. Server:\n{game.ServerLog}");
+                }
+                game.Run(0.1f);
+            }
+        }
+    }
+}
