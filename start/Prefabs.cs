@@ -45,6 +45,7 @@ namespace Hope.Start
                 typeof(SettingsButton),
             },
             [typeof(InventoryDialog)] = new[] { typeof(BackButton) },
+            [typeof(EquipmentDialog)] = new[] { typeof(BackButton) },
             [typeof(PlayerProfileDialog)] = new[] { typeof(BackButton) },
         };
 
@@ -120,6 +121,7 @@ namespace Hope.Start
             [typeof(TournamentFinalResultDialog)] = dialog => Refer(dialog, "renderController", "dialog"),
             [typeof(TournamentContributionDialog)] = dialog => Refer(dialog, "renderController", "dialog"),
             [typeof(TournamentClanFullRecordDialog)] = dialog => Refer(dialog, "renderController", "dialog"),
+            [typeof(EquipmentDialog)] = EquipmentTabs,
         };
 
         // Fields holding a prefab asset of its own (made with its full contents, not as a shallow placeholder).
@@ -160,7 +162,16 @@ namespace Hope.Start
                 Placeholders.SetField(target, "itemPrefab", item);
                 Placeholders.SetField(target, "columns", 4);
                 Placeholders.SetField(target, "poolName", nameof(CardRenderController));
-                ScreenSized(target, "scrollRect");
+                Placeholders.SetField(target, "poolOption", LongRent());
+                ScrollView(target);
+            },
+            [typeof(EquipmentGridRenderer)] = target =>
+            {
+                Placeholders.SetField(target, "itemPrefab", Pool(typeof(EquipmentHolder), typeof(EquipmentHolder).Assembly.GetType("TaltaTix.Hope.UI.Common.EquipmentHolderPoolObject")));
+                Placeholders.SetField(target, "columns", 4);
+                Placeholders.SetField(target, "poolName", nameof(EquipmentGridRenderer));
+                Placeholders.SetField(target, "poolOption", LongRent());
+                ScrollView(target);
             },
         };
 
@@ -195,14 +206,14 @@ namespace Hope.Start
                 Placeholders.SetField(target, "itemPrefab", Pool(item));
                 Placeholders.SetField(target, "itemPerRow", 4);
                 Placeholders.SetField(target, "poolName", target.GetType().Name);
+                Placeholders.SetField(target, "poolOption", LongRent());
             };
         }
 
-        // A scroll view as big as the reference screen, so that rows are in view.
-        private static void ScreenSized(Object target, string field)
+        // A list's items stay rented while the list shows them.
+        private static PoolOptions LongRent()
         {
-            Component view = (Component)target.GetType().BaseType.BaseType.BaseType.GetField(field, AllFields).GetValue(target);
-            ((RectTransform)view.transform).sizeDelta = new Vector2(1920f, 1080f);
+            return new PoolOptions { MaximumSize = 64, ForceReturn = false };
         }
 
         private static PoolObject Pool(Type type, Type pool = null)
@@ -303,6 +314,17 @@ namespace Hope.Start
                 }
             }
             return prefab;
+        }
+
+        // One slot tab per equipment slot type.
+        private static void EquipmentTabs(Component dialog)
+        {
+            Placeholders.SetField(dialog, "equipmentTabToggles", Enum.GetValues(typeof(EquipmentSlotType)).Cast<EquipmentSlotType>().Select(slot =>
+            {
+                Component tab = Child(dialog, typeof(EquipmentTabToggle), char.ToLowerInvariant(slot.ToString()[0]) + slot.ToString().Substring(1) + "Tab");
+                Placeholders.SetField(tab, "slotType", slot);
+                return (EquipmentTabToggle)tab;
+            }).ToArray());
         }
 
         private static Component Child(Component parent, Type type, string name)

@@ -1,6 +1,7 @@
 using System.Linq;
 using System.Text.RegularExpressions;
 using TaltaTix.Hope.PlayerManagement;
+using TaltaTix.Hope.UserAuthentication;
 using Xunit;
 
 namespace Hope.Tests
@@ -126,6 +127,39 @@ namespace Hope.Tests
                 game.WaitFor("CommonModalDialog(Clone)");
                 Assert.DoesNotContain("ls-08", Sent(game, "upgrade_card"));
                 Assert.Equal(1, CurrentPlayer.CardManager.Inventory.GetCards().First(card => card.GameDataID == "ls-08").Level);
+            }
+        }
+
+        private const string Grid = "EquipmentDialog(Clone)/gridRenderer/scrollRect/EquipmentGridRenderer";
+
+        // The helmet tab of the gear from the inventory's helmet slot, then the info of its n-th item (rarest first).
+        private static string OpenHelmet(GameSession game, int item)
+        {
+            game.Click("inventoryButton");
+            game.WaitFor(Inventory + "/staminaAverageText");
+            game.Click(Inventory + "/avatarEquipmentLeftColumn/equipmentHolderPrefab(Clone)[1]");
+            game.WaitFor(Grid + "[3]");
+            game.Click(Grid + $"[{item}]");
+            return game.WaitFor("EquipmentInfoDialog(Clone)/statValueText");
+        }
+
+        [Fact]
+        public void EquippingAHelmetChangesThePresetsGearAndStatsAndIsUploaded()
+        {
+            using (GameSession game = AtMainMenu())
+            {
+                OpenHelmet(game, 2);
+                PlayerEquipment helmet = CurrentPlayer.Data.Equipments.First(e => e.GameDataID == "ar-helmet-02");
+                game.Click("EquipmentInfoDialog(Clone)/equipButton");
+                string screen = game.WaitFor("EquipmentDialog(Clone)/statsPanel/defStat/statValueText  text \"40\"");
+                Assert.Same(helmet, CurrentPlayer.EquipmentManager.GetEquipmentPreset(1).GetEquipmentBySlot(EquipmentSlotType.Helmet));
+
+                game.Run(1f);
+                game.Click("EquipmentDialog(Clone)/backButton");
+                game.WaitFor(Inventory + "/statsPanel/defStat/statValueText  text \"40\"");
+                game.Run(1f);
+                Assert.Contains(helmet.EquipmentDbId, Sent(game, "upload_preset"));
+                Assert.Contains(helmet.EquipmentDbId, Sent(game, "mark_equipment_seen"));
             }
         }
     }
