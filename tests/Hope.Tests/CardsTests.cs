@@ -162,5 +162,36 @@ namespace Hope.Tests
                 Assert.Contains(helmet.EquipmentDbId, Sent(game, "mark_equipment_seen"));
             }
         }
+
+        [Fact]
+        public void ALockedItemCannotBeSoldAndAnUnlockedOneSellsForItsValue()
+        {
+            using (GameSession game = AtMainMenu())
+            {
+                OpenHelmet(game, 3);
+                PlayerEquipment spare = CurrentPlayer.Data.Equipments.Last(e => e.GameDataID == "ar-helmet-01");
+                game.Click("EquipmentInfoDialog(Clone)/lockButton");
+                game.WaitFor("EquipmentInfoDialog(Clone)/sellButtonDisabled  button");
+                game.Click("EquipmentInfoDialog(Clone)/sellButtonDisabled");
+                game.WaitFor("CommonModalDialog(Clone)/messageText  text \"equipment-info/sell-not-allowed/message-locked\"");
+                game.Run(1f);
+                Assert.Contains(spare.EquipmentDbId, Sent(game, "set_equipment_lock"));
+                Assert.True(spare.IsLocked);
+                game.Click("CommonModalDialog(Clone)/yesButton");
+                game.Run(1f);
+
+                game.Click("EquipmentInfoDialog(Clone)/lockButton");
+                game.WaitFor("EquipmentInfoDialog(Clone)/sellButton  button");
+                game.Click("EquipmentInfoDialog(Clone)/sellButton");
+                game.WaitFor("CommonModalDialog(Clone)/currencyAmount  text \"10\"");
+                Assert.Null(Sent(game, "sell_equipment"));
+                game.Click("CommonModalDialog(Clone)/yesButton");
+                game.WaitFor("MainMenuDialog");
+                game.Run(2f);
+                Assert.Contains(spare.EquipmentDbId, Sent(game, "sell_equipment"));
+                Assert.DoesNotContain(spare, CurrentPlayer.Data.Equipments);
+                Assert.Equal(1010, CurrentPlayer.Profile.SoftCurrency);
+            }
+        }
     }
 }
