@@ -193,5 +193,29 @@ namespace Hope.Tests
                 Assert.Equal(1010, CurrentPlayer.Profile.SoftCurrency);
             }
         }
+
+        [Fact]
+        public void EnhancingTheWornHelmetConsumesSparesForPowerAndShowsTheBlacksmithsLevelUp()
+        {
+            using (GameSession game = AtMainMenu())
+            {
+                const string Selection = "EnhanceEquipmentDialog(Clone)/selectionPanel/";
+                OpenHelmet(game, 1);
+                PlayerEquipment worn = CurrentPlayer.EquipmentManager.GetEquipmentPreset(1).GetEquipmentBySlot(EquipmentSlotType.Helmet);
+                game.Click("EquipmentInfoDialog(Clone)/enhanceButton");
+                game.WaitFor(Selection + "targetEquipmentData/power  text \"0 / 10\"");
+                game.Click(Selection + "equipmentEnhanceItemContents/equipmentHolderPrefab(Clone)[1]");
+                game.Click(Selection + "equipmentEnhanceItemContents/equipmentHolderPrefab(Clone)[2]");
+                game.WaitFor(Selection + "targetEquipmentData/power  text \"10 / 10\"");
+                int before = CurrentPlayer.Data.Equipments.Count;
+                game.Click(Selection + "enhanceButton");
+                game.WaitFor("EnhanceEquipmentDialog(Clone)/successPanel/levelValue  text \"2\"");
+                Assert.Contains(worn.EquipmentDbId, Sent(game, "upgrade_equipment"));
+                Assert.Equal(before - 1, CurrentPlayer.Data.Equipments.Count);
+                Assert.Equal(990, CurrentPlayer.Profile.SoftCurrency);
+                game.Click("EnhanceEquipmentDialog(Clone)/successPanel/okButton");
+                game.WaitFor("NpcLevelUpDialog(Clone)/okButton");
+            }
+        }
     }
 }
