@@ -217,5 +217,21 @@ namespace Hope.Tests
                 game.WaitFor("NpcLevelUpDialog(Clone)/okButton");
             }
         }
+
+        [Fact]
+        public void ACardsDetailsShowItsNameTypeRarityStaminaAndTheDescriptionForItsLevel()
+        {
+            using (GameSession game = AtMainMenu())
+            {
+                OpenDeckCard(game, "amountProgressText  text \"3/2\"");
+                string screen = game.WaitFor("ls-01/cardDescriptionText");
+                var card = CurrentPlayer.CardManager.Inventory.GetCards().First(c => c.GameDataID == "ls-01");
+                Assert.Equal("Strike (Long Sword)", Text(screen, "ls-01/cardNameText"));
+                Assert.Equal(card.GetGameData().GetDescriptionAtLevel(card.Level), Text(screen, "ls-01/cardDescriptionText"));
+                Assert.Equal("2", Text(screen, "ls-01/cardHolderContainer/cardHolderPrefab(Clone)/staminaText"));
+                Assert.Equal("3/2", Text(screen, "ls-01/cardHolderContainer/cardHolderPrefab(Clone)/amountProgressText"));
+                Assert.Contains("ls-01/upgradeButton  button", screen);
+            }
+        }
     }
 }
