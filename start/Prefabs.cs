@@ -143,7 +143,7 @@ namespace Hope.Start
         private static readonly HashSet<Type> Nested = new HashSet<Type>
         {
             typeof(InventoryDialog), typeof(CardInventoryDialog), typeof(CardInfoDialog), typeof(CardEquipDialog), typeof(CardUpgradeDialog),
-            typeof(EquipmentDialog), typeof(EquipmentInfoDialog), typeof(EnhanceEquipmentDialog), typeof(CardHolder), typeof(EquipmentHolder),
+            typeof(EquipmentDialog), typeof(EquipmentInfoDialog), typeof(EnhanceEquipmentDialog), typeof(EmoteInventoryDialog), typeof(CardHolder), typeof(EquipmentHolder),
         };
 
         private const BindingFlags AllFields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;

@@ -233,5 +233,34 @@ namespace Hope.Tests
                 Assert.Contains("ls-01/upgradeButton  button", screen);
             }
         }
+
+        [Fact]
+        public void EmotesAreSetActiveOrInactiveFromTheInventoryAndPreviewed()
+        {
+            using (GameSession game = AtMainMenu())
+            {
+                const string Row = "EmoteInventoryDialog(Clone)/renderController/scrollRect/emote_inventory_row/";
+                game.Click("inventoryButton");
+                game.WaitFor(Inventory + "/staminaAverageText");
+                game.Click(Inventory + "/showEmote");
+                game.WaitFor(Row + "emoteIconUI[2]/emoteNameText  text \"emote/emote-bow\"");
+
+                // The only active emote stays active.
+                game.Click(Row + "emoteIconUI[1]/activeButton");
+                game.Run(0.5f);
+                Assert.Null(Sent(game, "set_emote_deactivate"));
+
+                game.Click(Row + "emoteIconUI[2]/activeButton");
+                game.WaitFor(Row + "emoteIconUI[2]/activeText  text \"inventory/emote-dialog/emote-active\"");
+                Assert.Contains("emote-bow", Sent(game, "set_emote_active"));
+                game.Click(Row + "emoteIconUI[1]/activeButton");
+                game.WaitFor(Row + "emoteIconUI[1]/activeText  text \"inventory/emote-dialog/emote-inactive\"");
+                Assert.Contains("emote-wave", Sent(game, "set_emote_deactivate"));
+                Assert.Equal(new[] { "emote-bow" }, CurrentPlayer.EmoteManager.Inventory.CurrentActivatedEmotes().Select(e => e.GameDataID));
+
+                game.Click(Row + "emoteIconUI[2]/previewButton");
+                game.WaitFor("EmotePreviewDialog(Clone)");
+            }
+        }
     }
 }
