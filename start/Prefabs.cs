@@ -17,9 +17,11 @@ using TaltaTix.Hope.UI.Equipment;
 using TaltaTix.Hope.UI.Inventory;
 using TaltaTix.Hope.UI.Leaderboard;
 using TaltaTix.Hope.UI.MainMenu;
+using TaltaTix.Hope.UI.MatchHistory;
 using TaltaTix.Hope.UI.Npc;
 using TaltaTix.Hope.UI.PlayerProfile;
 using TaltaTix.Hope.UI.QuestManagement;
+using TaltaTix.Hope.UI.Rank;
 using TaltaTix.Hope.UI.Title;
 using TaltaTix.Hope.UserAuthentication;
 using TaltaTix.Pooling;
@@ -47,6 +49,9 @@ namespace Hope.Start
             [typeof(InventoryDialog)] = new[] { typeof(BackButton) },
             [typeof(EquipmentDialog)] = new[] { typeof(BackButton) },
             [typeof(PlayerProfileDialog)] = new[] { typeof(BackButton) },
+            [typeof(TournamentDialog)] = new[] { typeof(BackButton) },
+            [typeof(TournamentInfoDialog)] = new[] { typeof(BackButton) },
+            [typeof(TournamentReceivedRewardDialog)] = new[] { typeof(BackButton) },
         };
 
         // The concrete component a dialog's field of an abstract type holds.
@@ -71,6 +76,11 @@ namespace Hope.Start
             [typeof(EnhanceEquipmentDialogSuccess)] = new[] { ("equipmentHolderPlaceholder", typeof(EquipmentHolder)) },
             [typeof(LeaderboardDialog)] = new[] { ("topbarPlaceholder", typeof(TopBar)) },
             [typeof(PlayerProfileDialog)] = new[] { ("curvePlaceholder", typeof(TaltaTix.Hope.UI.UICurve)) },
+            [typeof(PVPRankInfoDialog)] = new[] { ("topBarPlaceholder", typeof(TopBar)) },
+            [typeof(PVPRankCardRewardItem)] = new[] { ("prefabPlaceholder", typeof(CardHolder)) },
+            [typeof(PVPRankEquipmentRewardItem)] = new[] { ("prefabPlaceholder", typeof(EquipmentHolder)) },
+            [typeof(MatchHistoryPlayerInfo)] = new[] { ("clanBadgePlaceholder", typeof(ClanBadge)) },
+            [typeof(MatchHistoryOpponentInfo)] = new[] { ("clanBadgePlaceholder", typeof(ClanBadge)) },
             [typeof(QuestDialog)] = new[] { ("prefabPlaceholder", typeof(TopBar)), ("npcPanelPlaceholder", typeof(NpcPanel)) },
             [typeof(ClanCreationDialog)] = new[] { ("clanBadgePlaceholder", typeof(ClanBadge)), ("topbarPrefabPlaceholder", typeof(TopBar)) },
             [typeof(ClanEditDialog)] = new[] { ("clanBadgePlaceholder", typeof(ClanBadge)), ("topbarPrefabPlaceholder", typeof(TopBar)) },
@@ -99,6 +109,10 @@ namespace Hope.Start
         private static readonly Dictionary<Type, (string Field, object Value)[]> Values = new Dictionary<Type, (string, object)[]>
         {
             [typeof(QuestProgressBarController)] = new[] { ("progressTextFormat", (object)"{0}/{1}") },
+            [typeof(PVPRankIconPanel)] = new[]
+            {
+                ("moveToNearestMaxDelta", (object)40f), ("moveToTargetMaxDelta", 40f), ("minDistance", 1f), ("nextRankDuration", 0.5f),
+            },
         };
 
         private static readonly Dictionary<Type, Type> Carries = new Dictionary<Type, Type>
@@ -116,7 +130,16 @@ namespace Hope.Start
             [typeof(ClanDialog)] = ClanTabs,
             [typeof(LeaderboardDialog)] = LeaderboardParts,
             [typeof(PlayerProfileDialog)] = ProfileParts,
+            [typeof(MatchHistoryDialog)] = dialog => Link(dialog.GetComponentInChildren<MatchHistoryRenderController>(true), "replayDialog", dialog),
             [typeof(TournamentDialog)] = TournamentTabs,
+            [typeof(TournamentSummary)] = summary => Tabs(summary, "contentData", "SubTab", "tabName", new (object, Type)[]
+            {
+                (TournamentSummary.SummaryTab.Results, typeof(SummaryResult)), (TournamentSummary.SummaryTab.Rewards, typeof(SummaryReward)),
+                (TournamentSummary.SummaryTab.MVP, typeof(SummaryMVP)),
+            }),
+            [typeof(SummaryResult)] = summary => Refer(summary, "renderController", "dialog"),
+            [typeof(SummaryReward)] = summary => Refer(summary, "renderController", "dialog"),
+            [typeof(SummaryMVP)] = summary => Refer(summary, "renderController", "dialog"),
             [typeof(TournamentLeaderboard)] = leaderboard => Refer(leaderboard, "renderController", "dialog"),
             [typeof(TournamentFinalResultDialog)] = dialog => Refer(dialog, "renderController", "dialog"),
             [typeof(TournamentContributionDialog)] = dialog => Refer(dialog, "renderController", "dialog"),
@@ -137,6 +160,15 @@ namespace Hope.Start
             [typeof(TournamentFinalResultDialog)] = new[] { "contentPrefab" },
             [typeof(TournamentContributionDialog)] = new[] { "contentPrefab" },
             [typeof(TournamentClanFullRecordDialog)] = new[] { "resultRowPrefab" },
+            [typeof(PlayerProfileCurveItem)] = new[] { "prefabClanAndRating", "prefabPlayerData", "prefabCardsTitle", "prefabCards", "prefabStatsTitle", "prefabStatsLine" },
+            [typeof(PlayerProfileCurveItemCards)] = new[] { "cardHolderPrefab" },
+            [typeof(PlayerProfileEquipment)] = new[] { "equipmentHolderPrefab" },
+            [typeof(PVPRankInfoDialog)] = new[] { "infoPanelPrefab" },
+            [typeof(PVPRankIconPanel)] = new[] { "pvpRankInfoItemPrefab" },
+            [typeof(PVPRankCardRewardContainer)] = new[] { "rewardItemPrefab" },
+            [typeof(PVPRankEquipmentRewardContainer)] = new[] { "rewardItemPrefab" },
+            [typeof(MatchHistoryDialog)] = new[] { "historyItemPrefab" },
+            [typeof(MatchHistoryDetailPopup)] = new[] { "cardHolderPrefab" },
         };
 
         // Dialogs whose prefabs nest shared prefabs (card and equipment holders) deeper than the placeholder depth.
@@ -144,6 +176,7 @@ namespace Hope.Start
         {
             typeof(InventoryDialog), typeof(CardInventoryDialog), typeof(CardInfoDialog), typeof(CardEquipDialog), typeof(CardUpgradeDialog),
             typeof(EquipmentDialog), typeof(EquipmentInfoDialog), typeof(EnhanceEquipmentDialog), typeof(EmoteInventoryDialog), typeof(CardHolder), typeof(EquipmentHolder),
+            typeof(MatchHistoryDialog),
         };
 
         private const BindingFlags AllFields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
@@ -250,9 +283,7 @@ namespace Hope.Start
                 }
                 foreach (string name in OwnPrefabs.TryGetValue(owner.GetType(), out string[] names) ? names : new string[0])
                 {
-                    FieldInfo field = owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-                    UnityEngine.Object.DestroyImmediate(((Component)field.GetValue(owner)).gameObject);
-                    field.SetValue(owner, Create(field.FieldType));
+                    Link(owner, name, Create(FieldOf(owner, name).FieldType));
                 }
                 if (Placed.TryGetValue(owner.GetType(), out (string Field, Type Holds)[] placed))
                 {
@@ -382,16 +413,22 @@ namespace Hope.Start
         // A serialized reference that the asset points at another part of the same prefab: the blank placeholder goes.
         private static void Link(object owner, string field, Component part)
         {
+            FieldInfo info = FieldOf(owner, field);
+            if (info.GetValue(owner) is Component blank && blank != null && blank != part)
+            {
+                UnityEngine.Object.DestroyImmediate(blank.gameObject);
+            }
+            info.SetValue(owner, part);
+        }
+
+        private static FieldInfo FieldOf(object owner, string field)
+        {
             FieldInfo info = null;
             for (Type t = owner.GetType(); info == null; t = t.BaseType)
             {
                 info = t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
             }
-            if (info.GetValue(owner) is Component blank && blank != part)
-            {
-                UnityEngine.Object.DestroyImmediate(blank.gameObject);
-            }
-            info.SetValue(owner, part);
+            return info;
         }
 
         // The list's row renderer draws into the dialog's panel, whose rows are LeaderboardItemUI; one toggle per tab
@@ -414,7 +451,7 @@ namespace Hope.Start
         }
 
         // The profile's curve of panels: one pooled row (a HorizontalLayoutGroup) per panel, each panel made from the
-        // item's own prefabs; the equipment slots are EquipmentHolder prefabs.
+        // item's own prefabs.
         private static void ProfileParts(Component dialog)
         {
             PlayerProfileCurveItemController controller = dialog.GetComponentInChildren<PlayerProfileCurveItemController>(true);
@@ -422,24 +459,10 @@ namespace Hope.Start
             row.gameObject.AddComponent<HorizontalLayoutGroup>();
             Link(controller, "rowPrefab", row);
             Component item = Create(typeof(PlayerProfileCurveItem));
-            foreach (FieldInfo field in item.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic))
-            {
-                if (field.Name.StartsWith("prefab", StringComparison.Ordinal))
-                {
-                    Component panel = Create(field.FieldType);
-                    if (panel is PlayerProfileCurveItemCards)
-                    {
-                        Link(panel, "cardHolderPrefab", Create(typeof(CardHolder)));
-                    }
-                    Link(item, field.Name, panel);
-                }
-            }
             Link(controller, "itemPrefab", item);
             Link(controller, "curveController", (Component)dialog.GetType().GetField("curveController", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialog));
             Placeholders.SetField(controller, "poolName", "profile_curve");
             Placeholders.SetField(controller, "poolOption", new PoolOptions { MaximumSize = 32 });
-            Component equipment = dialog.GetComponentInChildren<PlayerProfileEquipment>(true);
-            Link(equipment, "equipmentHolderPrefab", Create(typeof(EquipmentHolder)));
         }
 
         private static T Toggle<T>(Component dialog, string name, string field, object value) where T : LeaderboardBaseToggle
@@ -460,39 +483,51 @@ namespace Hope.Start
         {
             object part = owner.GetType().GetField(holder, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
             FieldInfo reference = part.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic);
-            UnityEngine.Object.DestroyImmediate(((Component)reference.GetValue(part)).gameObject);
+            if (reference.GetValue(part) is Component blank && blank != null)
+            {
+                UnityEngine.Object.DestroyImmediate(blank.gameObject);
+            }
             reference.SetValue(part, owner);
         }
 
-        // One tab per content class, in tab order: its toggle a child of the dialog, its content that class's prefab;
-        // the banner's RemoteSprite draws into the dialog's background image.
+        // The dialog's tabs, and the banner's RemoteSprite drawing into the dialog's background image.
         private static void TournamentTabs(Component dialog)
         {
-            FieldInfo field = dialog.GetType().GetField("tabData", BindingFlags.Instance | BindingFlags.NonPublic);
-            Type entry = field.FieldType.GetElementType();
-            BaseTournamentContent[] contents = typeof(BaseTournamentContent).Assembly.GetTypes()
-                .Where(t => typeof(BaseTournamentContent).IsAssignableFrom(t) && !t.IsAbstract)
-                .Select(t => (BaseTournamentContent)Create(t)).OrderBy(c => c.GetTabType()).ToArray();
-            Array tabs = Array.CreateInstance(entry, contents.Length);
-            for (int i = 0; i < contents.Length; i++)
+            Tabs(dialog, "tabData", "Tab", "tabType", new (object, Type)[]
             {
-                TournamentTabType tabType = contents[i].GetTabType();
-                GameObject child = new GameObject(char.ToLowerInvariant(tabType.ToString()[0]) + tabType.ToString().Substring(1) + "Tab");
-                child.SetActive(false);
-                child.transform.SetParent(dialog.transform, false);
-                TournamentTab toggle = child.AddComponent<TournamentTab>();
-                Placeholders.Fill(toggle);
-                Placeholders.SetField(toggle, "tabType", tabType);
-                child.SetActive(true);
-                object tab = Activator.CreateInstance(entry, true);
-                Placeholders.SetField(tab, "TabType", tabType);
-                Placeholders.SetField(tab, "tabToggle", toggle);
-                Placeholders.SetField(tab, "contentPrefab", contents[i]);
-                tabs.SetValue(tab, i);
-            }
-            field.SetValue(dialog, tabs);
+                (TournamentTabType.Overview, typeof(TournamentOverview)), (TournamentTabType.Rewards, typeof(TournamentRewards)),
+                (TournamentTabType.Rules, typeof(TournamentRules)), (TournamentTabType.Summary, typeof(TournamentSummary)),
+                (TournamentTabType.Leaderboard, typeof(TournamentLeaderboard)),
+            });
             object banner = dialog.GetType().GetField("backgroundRemoteSprite", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialog);
             Placeholders.SetField(banner, "target", dialog.GetType().GetField("backgroundImage", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialog));
+        }
+
+        // A serialized array of tab entries (tab, toggle, content prefab, in that field order): per tab a toggle child
+        // named after it that knows its tab (in its field toggleTab), and the prefab of the tab's content.
+        private static void Tabs(Component owner, string array, string suffix, string toggleTab, (object Tab, Type Content)[] tabs)
+        {
+            FieldInfo field = owner.GetType().GetField(array, BindingFlags.Instance | BindingFlags.NonPublic);
+            Type entry = field.FieldType.GetElementType();
+            FieldInfo[] parts = entry.GetFields();
+            Array entries = Array.CreateInstance(entry, tabs.Length);
+            for (int i = 0; i < tabs.Length; i++)
+            {
+                string name = tabs[i].Tab.ToString();
+                GameObject child = new GameObject(char.ToLowerInvariant(name[0]) + name.Substring(1) + suffix);
+                child.SetActive(false);
+                child.transform.SetParent(owner.transform, false);
+                Component toggle = child.AddComponent(parts[1].FieldType);
+                Placeholders.Fill(toggle);
+                Placeholders.SetField(toggle, toggleTab, tabs[i].Tab);
+                child.SetActive(true);
+                object tab = Activator.CreateInstance(entry, true);
+                parts[0].SetValue(tab, tabs[i].Tab);
+                parts[1].SetValue(tab, toggle);
+                parts[2].SetValue(tab, Create(tabs[i].Content));
+                entries.SetValue(tab, i);
+            }
+            field.SetValue(owner, entries);
         }
 
         private static void ClanTabs(Component dialog)

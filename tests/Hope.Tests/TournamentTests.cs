@@ -1,9 +1,24 @@
+using System;
 using System.IO;
+using System.Linq;
 using System.Net.Sockets;
+using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Text.RegularExpressions;
+using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using TaltaTix.Backend;
+using TaltaTix.Hope.Battle;
+using TaltaTix.Hope.Clans.Tournament;
+using TaltaTix.Hope.MainGameplay;
+using TaltaTix.Hope.MainGameplay.Controller;
+using TaltaTix.Hope.MainGameplay.PlayerBattleStates;
+using TaltaTix.Hope.MainGameplay.Tournament;
+using TaltaTix.Hope.MainGameplay.Tournament.ScoringHandlers;
+using TaltaTix.Hope.UserAuthentication;
 using TaltaTix.Hope.PlayerManagement;
 using TaltaTix.Utilities;
+using UnityEngine;
 using UnityEngine.Headless;
 using Xunit;
 
@@ -64,6 +79,241 @@ namespace Hope.Tests
             }
         }
 
+        // The battle button starts the tournament battle flow (matchmaking); the battle itself is the battle flow's, so
+        // its end is the request its result state sends: a win with 4 rule points gives the clan 4 + battle_win_reward 3.
+        [Fact]
+        public void T3TheBattleButtonStartsMatchmakingAndAWonBattlesPointsReachTheClan()
+        {
+            using (GameSession game = new GameSession())
+            {
+                string mine = StartInClan(game, "Blades");
+                Register(game, null, "Shields");
+                Register(game, CurrentPlayer.Profile.PlayerId, mine);
+                Relaunch(game, "--today_offset -1");
+                OpenTournament(game);
+                Assert.StartsWith("clicked", game.Click("TournamentOverviewStarted(Clone)/battleButton"));
+                game.WaitFor("MatchmakingDialog(Clone)");
+
+                Relaunch(game, null);
+                bool ended = false;
+                BackendService.Instance.SendRequest(new EndTournamentMatchRequest(new EndTournamentMatchRequest.Params
+                {
+                    PlayerId = CurrentPlayer.Profile.PlayerId, MatchResult = (int)BattleWinState.Win, RoomId = "room",
+                    Result = new BattleResult { RoundsWins = 2 }, PointEarned = 4
+                }, response => ended = response.IsSuccess));
+                game.Run(1f);
+                Assert.True(ended);
+                OpenTournament(game);
+                game.WaitFor("TournamentOverviewStarted(Clone)/battleContent/playerClanScore  text \"7\"");
+                game.Click("contributionButton");
+                game.WaitFor("/player_score_row_item/tournamentScoreText  text \"7\"");
+            }
+        }
+
+        [Fact]
+        public void T4TheStandingsListTheRegisteredClansAndARowOpensItsClan()
+        {
+            using (GameSession game = new GameSession())
+            {
+                string mine = StartInClan(game, "Blades");
+                string other = Register(game, null, "Shields");
+                Register(game, CurrentPlayer.Profile.PlayerId, mine);
+                Relaunch(game, "--today_offset -1");
+                OpenTournament(game);
+                game.Click("leaderboardTab");
+                string screen = game.WaitFor("/clanNameText  text \"Shields\"");
+                game.WaitFor("/clanNameText  text \"Blades\"");
+                string row = screen.Split('\n').First(line => line.Contains("/clanNameText  text \"Shields\"")).Trim();
+                Assert.StartsWith("clicked", game.Click(row.Substring(0, row.IndexOf("/clanNameText")) + "/infoButton"));
+                game.Run(1f);
+                Assert.Contains("\"action\":\"get_clan_info\",\"params\":{\"apiVersion\":\"1\",\"clan_id\":\"" + other + "\"", game.ServerLog);
+            }
+        }
+
+        [Fact]
+        public void T5TheContributionsAndTheSummaryShowTheClansMembersAndRounds()
+        {
+            using (GameSession game = new GameSession())
+            {
+                string mine = StartInClan(game, "Blades");
+                Register(game, null, "Shields");
+                Register(game, CurrentPlayer.Profile.PlayerId, mine);
+                Relaunch(game, "--today_offset -1");
+                OpenTournament(game);
+                game.Click("contributionButton");
+                game.WaitFor("TournamentContributionDialog(Clone)/enemyClanName  text \"Shields\"");
+                game.WaitFor("/player_score_row_item/playerNameText  text \"" + CurrentPlayer.Profile.Name + "\"");
+                game.Click("TournamentContributionDialog(Clone)/closeButton");
+
+                game.Click("summaryTab");
+                game.WaitFor("SummaryResult(Clone)/renderController/scrollRect/summary_result_row[3]/roundNumber  text \"3\"");
+                game.Click("mVPSubTab");
+                game.WaitFor("TournamentSummary(Clone)/contentParent/SummaryMVP(Clone)");
+            }
+        }
+
+        [Fact]
+        public void T6RoundAndFinalResultsShowAndTheirRewardsAreReceivedOnce()
+        {
+            using (GameSession game = new GameSession())
+            {
+                string mine = StartInClan(game, "Blades");
+                Register(game, null, "Shields");
+                Register(game, CurrentPlayer.Profile.PlayerId, mine);
+                Relaunch(game, "--today_offset -2");
+                OpenTournament(game);
+                game.WaitFor("TournamentRoundEndedResult(Clone)/roundText  text \"tournament/round 1/3\"");
+                game.Click("TournamentRoundEndedResult(Clone)/okButton");
+                game.WaitFor("TournamentReceivedRewardDialog(Clone)/titleText  text \"tournament/received-reward-dialog/round-end-title\"");
+                game.Click("TournamentReceivedRewardDialog(Clone)/backButton");
+                Assert.Equal(100, CurrentPlayer.Profile.SoftCurrency);
+
+                Relaunch(game, null);
+                OpenTournament(game);
+                game.Run(1f);
+                Assert.DoesNotContain("TournamentRoundEndedResult(Clone)", UiConsole.Show());
+                Assert.Contains("\"round_reward\":null,\"end_reward\":null", game.ServerLog);
+
+                Relaunch(game, "--today_offset -4");
+                OpenTournament(game);
+                game.WaitFor("TournamentRoundEndedResult(Clone)/roundText  text \"tournament/round 3/3\"");
+                game.Click("TournamentRoundEndedResult(Clone)/okButton");
+                game.WaitFor("TournamentReceivedRewardDialog(Clone)/titleText  text \"tournament/received-reward-dialog/round-end-title\"");
+                game.Click("TournamentReceivedRewardDialog(Clone)/backButton");
+                game.WaitFor("TournamentFinalResultDialog(Clone)/tournamentName  text \"First Tournament\"");
+                game.Click("TournamentFinalResultDialog(Clone)/okayButton");
+                game.WaitFor("TournamentEndedMvpResult(Clone)");
+                game.Click("TournamentEndedMvpResult(Clone)/okButton");
+                game.WaitFor("TournamentReceivedRewardDialog(Clone)/titleText  text \"tournament/received-reward-dialog/tournament-end-title\"");
+                game.Click("TournamentReceivedRewardDialog(Clone)/backButton");
+            }
+        }
+
+        // The phase and round follow from the server's clock and the tournament's dates: registration window, start,
+        // rounds of round_duration hours whose last tournament_processing_time minutes (1 here) are processing, end.
+        [Fact]
+        public void ThePhaseAndRoundFollowFromTheServerTime()
+        {
+            using (GameSession game = new GameSession())
+            {
+                StartAsGuest(game);
+                DateTime now = BackendService.Instance.ServerDateTime;
+                Assert.Equal(TournamentPhase.WaitingRegistration, Tournament(now.AddHours(1), now.AddHours(2), now.AddHours(3)).GetTournamentPhase());
+                Assert.Equal(TournamentPhase.Registration, Tournament(now.AddHours(-1), now.AddHours(2), now.AddHours(3)).GetTournamentPhase());
+                Assert.Equal(TournamentPhase.WaitingTournament, Tournament(now.AddHours(-2), now.AddHours(-1), now.AddHours(3)).GetTournamentPhase());
+
+                TournamentDataLiveOps first = Tournament(now.AddHours(-3), now.AddHours(-2), now.AddHours(-1));
+                Assert.Equal(TournamentPhase.RoundBattle, first.GetTournamentPhase());
+                Assert.Equal(1, first.GetCurrentRound());
+                Assert.InRange(first.GetPhaseTimeRemaining(TournamentPhase.RoundBattle).TotalMinutes, 22 * 60 + 58, 22 * 60 + 59);
+
+                TournamentDataLiveOps processing = Tournament(now.AddDays(-3), now.AddDays(-2), now.AddHours(-24).AddSeconds(20));
+                Assert.Equal(TournamentPhase.RoundProcessing, processing.GetTournamentPhase());
+                Assert.Equal(1, processing.GetCurrentRound());
+
+                TournamentDataLiveOps second = Tournament(now.AddDays(-3), now.AddDays(-2), now.AddHours(-25));
+                Assert.Equal(TournamentPhase.RoundBattle, second.GetTournamentPhase());
+                Assert.Equal(2, second.GetCurrentRound());
+
+                TournamentDataLiveOps ended = Tournament(now.AddDays(-5), now.AddDays(-4), now.AddHours(-73));
+                Assert.Equal(TournamentPhase.TournamentEnd, ended.GetTournamentPhase());
+                Assert.Equal(3, ended.GetCurrentRound());
+            }
+        }
+
+        // Three rounds of 24 hours.
+        private static TournamentDataLiveOps Tournament(DateTime registrationStart, DateTime registrationEnd, DateTime start)
+        {
+            return JsonConvert.DeserializeObject<TournamentDataLiveOps>(new JObject
+            {
+                ["tournament_id"] = "t", ["registration_start_date"] = registrationStart, ["registration_end_date"] = registrationEnd,
+                ["tournament_start_date"] = start, ["round_amount"] = 3, ["round_duration"] = 24.0
+            }.ToString());
+        }
+
+        // A handler rewards its rule's score to its own player for the event its rule names, and nothing once cleaned up.
+        [Fact]
+        public void ScoringHandlersRewardTheRulesScoreForTheirEventOnly()
+        {
+            Engine.Reset();
+            PlayerController me = Fighter("me");
+            PlayerController other = Fighter("other");
+            Set(me, "otherPlayerController", other);
+            Set(other, "otherPlayerController", me);
+            int mine = 0;
+
+            BaseScoringHandler parry = ScoringRuleType.FromString("successful_parry").CreateScoringHandler(Rule(4), me);
+            parry.ScoreRewarded += (player, score) => mine += player == me ? score : 1000;
+            Raise(me.PlayerBattleState.DefenseState, "DefenseSuccess", CardDefenseCategory.Parry);
+            Raise(me.PlayerBattleState.DefenseState, "DefenseSuccess", CardDefenseCategory.Block);
+            Assert.Equal(4, mine);
+
+            BaseScoringHandler hit = ScoringRuleType.FromString("attack_hit").CreateScoringHandler(Rule(2), me);
+            hit.ScoreRewarded += (player, score) => mine += player == me ? score : 1000;
+            Raise(other.PlayerBattleState, "GotHit", Hit(BattleHitInfo.BlockResultType.NotBlocked));
+            Raise(other.PlayerBattleState, "GotHit", Hit(BattleHitInfo.BlockResultType.Blocked));
+            Raise(me.PlayerBattleState, "GotHit", Hit(BattleHitInfo.BlockResultType.NotBlocked));
+            Assert.Equal(6, mine);
+
+            parry.CleanUp();
+            hit.CleanUp();
+            Raise(me.PlayerBattleState.DefenseState, "DefenseSuccess", CardDefenseCategory.Parry);
+            Raise(other.PlayerBattleState, "GotHit", Hit(BattleHitInfo.BlockResultType.NotBlocked));
+            Assert.Equal(6, mine);
+            Engine.Reset();
+        }
+
+        private static TournamentRuleLiveops Rule(int score)
+        {
+            return JsonConvert.DeserializeObject<TournamentRuleLiveops>("{\"liveops_id\":\"l\",\"rule_id\":\"r\",\"score_given\":" + score + ",\"param1\":\"\"}");
+        }
+
+        // A fighter with only its battle states (their defense state), as the battle's events reach the handlers.
+        private static PlayerController Fighter(string name)
+        {
+            PlayerController player = new GameObject(name).AddComponent<PlayerController>();
+            PlayerBattleStateController states = (PlayerBattleStateController)RuntimeHelpers.GetUninitializedObject(typeof(PlayerBattleStateController));
+            Set(states, "DefenseState", RuntimeHelpers.GetUninitializedObject(typeof(PlayerStateDefense)));
+            Set(player, "PlayerBattleState", states);
+            return player;
+        }
+
+        private static BattleHitInfo Hit(BattleHitInfo.BlockResultType blockResult)
+        {
+            BattleHitInfo hit = (BattleHitInfo)RuntimeHelpers.GetUninitializedObject(typeof(BattleHitInfo));
+            hit.SetBlockResult(blockResult);
+            return hit;
+        }
+
+        private static FieldInfo Field(object target, string name)
+        {
+            const BindingFlags all = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+            return target.GetType().GetField(name, all) ?? target.GetType().GetField("<" + name + ">k__BackingField", all);
+        }
+
+        private static void Set(object target, string name, object value)
+        {
+            Field(target, name).SetValue(target, value);
+        }
+
+        private static void Raise(object source, string name, object argument)
+        {
+            ((Delegate)Field(source, name).GetValue(source))?.DynamicInvoke(argument);
+        }
+
+        // Registers the clan for the tournament; without a player, a new player's new clan of that name.
+        private static string Register(GameSession game, string playerId, string clan)
+        {
+            if (playerId == null)
+            {
+                playerId = (string)Send(game, "register_user", new JObject { ["region"] = "US" })["result"]["user"]["player_id"];
+                clan = CreateClan(game, playerId, clan);
+            }
+            JObject reply = Send(game, "register_tournament", new JObject { ["player_id"] = playerId, ["clan_id"] = clan, ["tournament_id"] = "t-001" });
+            Assert.True(reply["result"] != null, reply.ToString());
+            return clan;
+        }
+
         private static void StartAsGuest(GameSession game)
         {
             game.Launch();
@@ -77,7 +327,7 @@ namespace Hope.Tests
             JObject reply = Send(game, "create_clan", new JObject
             {
                 ["player_id"] = playerId, ["clan_name"] = clanName, ["clan_description"] = "",
-                ["clan_badge"] = "{\"badge_crest\":\"c1\",\"badge_color\":\"r\"}", ["clan_country"] = "US",
+                ["clan_badge"] = "{\"badge_crest\":\"crest-01\",\"badge_color\":\"color-01\"}", ["clan_country"] = "US",
                 ["clan_pvp_rating_required"] = "0", ["clan_type"] = "0"
             });
             Assert.True(reply["result"]?["clan"] != null, reply.ToString());
@@ -85,11 +335,12 @@ namespace Hope.Tests
         }
 
         // A new guest who then founds a clan (a raw request, as the clan dialog would send it) and comes back in.
-        private static void StartInClan(GameSession game, string clanName)
+        private static string StartInClan(GameSession game, string clanName)
         {
             StartAsGuest(game);
-            CreateClan(game, CurrentPlayer.Profile.PlayerId, clanName);
+            string clan = CreateClan(game, CurrentPlayer.Profile.PlayerId, clanName);
             Relaunch(game, null);
+            return clan;
         }
 
         // The game again from the start; with options, on a restarted server.
@@ -115,6 +366,11 @@ namespace Hope.Tests
         {
             Assert.StartsWith("clicked", game.Click("tournamentButton"));
             game.WaitFor(Dialog + "/overviewTab  toggle on");
+            game.Run(1f);
+            if (UiConsole.Show().Contains("text \"tournament/special-rules-popup-title\""))
+            {
+                game.Click("CommonModalDialog(Clone)/yesButton");
+            }
         }
 
         // One request on a connection of its own to the server's game port, and its reply.
