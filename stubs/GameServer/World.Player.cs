@@ -481,10 +481,14 @@ namespace GameServer
         {
             JObject player = Player(args);
             JObject user = User(player);
-            long current = Cfg("initial_inventory_slot") + Table("inventory_slots").Take((int)(long)user["inventory_level"] - 1).Sum(s => (long)s["added_slot"]);
-            JObject next = Table("inventory_slots").FirstOrDefault(s => (long)s["inventory_slot"] == current) as JObject
-                ?? throw new GameError(BadRequest, "inventory is at its largest");
-            Spend(player, "hard_currency", (long)next["hard_currency_upgrade_price"]);
+            // The inventory level indexes the slot table, as the client reads it: its row holds the size and the price of the next.
+            JArray slots = Table("inventory_slots");
+            int level = (int)(long)user["inventory_level"];
+            if (level >= slots.Count - 1)
+            {
+                throw new GameError(BadRequest, "inventory is at its largest");
+            }
+            Spend(player, "hard_currency", (long)slots[level]["hard_currency_upgrade_price"]);
             user["inventory_level"] = (long)user["inventory_level"] + 1;
             return new JObject { ["user"] = user.DeepClone() };
         }

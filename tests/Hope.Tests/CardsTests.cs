@@ -262,5 +262,43 @@ namespace Hope.Tests
                 game.WaitFor("EmotePreviewDialog(Clone)");
             }
         }
+
+        // The slot upgrade the loot box and weapon shop dialogs offer when the gear inventory is full.
+        [Fact]
+        public void ExpandingTheGearInventorySpendsHardCurrencyForMoreSlots()
+        {
+            using (GameSession game = AtMainMenu())
+            {
+                int capacity = CurrentPlayer.EquipmentManager.GetInventoryCapacity();
+                var slots = CurrentPlayer.EquipmentManager.GetInventorySlotsData();
+                bool? success = null;
+                CurrentPlayer.EquipmentManager.UpgradeInventorySlotRequest(response => success = response.IsSuccess);
+                for (int i = 0; i < 100 && success == null; i++)
+                {
+                    game.Run(0.1f);
+                }
+                Assert.True(success);
+                Assert.NotNull(Sent(game, "upgrade_inventory_slots"));
+                Assert.Equal(capacity + slots.AddedSlot, CurrentPlayer.EquipmentManager.GetInventoryCapacity());
+                Assert.Equal(100 - slots.HardCurrencyUpgradePrice, CurrentPlayer.Profile.HardCurrency);
+                game.WaitFor($"MainMenuDialog(Clone)/hardCurrencyButton/buttonText  text \"{100 - slots.HardCurrencyUpgradePrice}\"");
+            }
+        }
+
+        [Fact]
+        public void APresetIsValidWithFullGearAndACompatibleDeckAndTheStatsComeFromItsGear()
+        {
+            using (GameSession game = AtMainMenu())
+            {
+                Assert.True(CurrentPlayer.PresetManager.IsPresetValid(1));
+                Assert.False(CurrentPlayer.PresetManager.IsPresetValid(2));
+                game.Click("inventoryButton");
+                string screen = game.WaitFor(Inventory + "/statsPanel/defStat/statValueText");
+                int armour = CurrentPlayer.EquipmentManager.GetEquipmentPreset(1).GetPlayerEquipments().Where(e => e.GetSlotType() != EquipmentSlotType.Weapon).Sum(e => e.Stats);
+                int weapon = CurrentPlayer.EquipmentManager.GetEquipmentPreset(1).GetEquipmentBySlot(EquipmentSlotType.Weapon).Stats;
+                Assert.Equal(armour.ToString(), Text(screen, Inventory + "/statsPanel/defStat/statValueText"));
+                Assert.Equal(weapon.ToString(), Text(screen, Inventory + "/statsPanel/atkStat/statValueText"));
+            }
+        }
     }
 }
