@@ -1,6 +1,7 @@
 using System.Linq;
 using System.Text.RegularExpressions;
 using TaltaTix.Hope.PlayerManagement;
+using TaltaTix.Hope.UserAuthentication;
 using Xunit;
 
 namespace Hope.Tests
@@ -126,6 +127,177 @@ namespace Hope.Tests
                 game.WaitFor("CommonModalDialog(Clone)");
                 Assert.DoesNotContain("ls-08", Sent(game, "upgrade_card"));
                 Assert.Equal(1, CurrentPlayer.CardManager.Inventory.GetCards().First(card => card.GameDataID == "ls-08").Level);
+            }
+        }
+
+        private const string Grid = "EquipmentDialog(Clone)/gridRenderer/scrollRect/EquipmentGridRenderer";
+
+        // The helmet tab of the gear from the inventory's helmet slot, then the info of its n-th item (rarest first).
+        private static string OpenHelmet(GameSession game, int item)
+        {
+            game.Click("inventoryButton");
+            game.WaitFor(Inventory + "/staminaAverageText");
+            game.Click(Inventory + "/avatarEquipmentLeftColumn/equipmentHolderPrefab(Clone)[1]");
+            game.WaitFor(Grid + "[3]");
+            game.Click(Grid + $"[{item}]");
+            return game.WaitFor("EquipmentInfoDialog(Clone)/statValueText");
+        }
+
+        [Fact]
+        public void EquippingAHelmetChangesThePresetsGearAndStatsAndIsUploaded()
+        {
+            using (GameSession game = AtMainMenu())
+            {
+                OpenHelmet(game, 2);
+                PlayerEquipment helmet = CurrentPlayer.Data.Equipments.First(e => e.GameDataID == "ar-helmet-02");
+                game.Click("EquipmentInfoDialog(Clone)/equipButton");
+                string screen = game.WaitFor("EquipmentDialog(Clone)/statsPanel/defStat/statValueText  text \"40\"");
+                Assert.Same(helmet, CurrentPlayer.EquipmentManager.GetEquipmentPreset(1).GetEquipmentBySlot(EquipmentSlotType.Helmet));
+
+                game.Run(1f);
+                game.Click("EquipmentDialog(Clone)/backButton");
+                game.WaitFor(Inventory + "/statsPanel/defStat/statValueText  text \"40\"");
+                game.Run(1f);
+                Assert.Contains(helmet.EquipmentDbId, Sent(game, "upload_preset"));
+                Assert.Contains(helmet.EquipmentDbId, Sent(game, "mark_equipment_seen"));
+            }
+        }
+
+        [Fact]
+        public void ALockedItemCannotBeSoldAndAnUnlockedOneSellsForItsValue()
+        {
+            using (GameSession game = AtMainMenu())
+            {
+                OpenHelmet(game, 3);
+                PlayerEquipment spare = CurrentPlayer.Data.Equipments.Last(e => e.GameDataID == "ar-helmet-01");
+                game.Click("EquipmentInfoDialog(Clone)/lockButton");
+                game.WaitFor("EquipmentInfoDialog(Clone)/sellButtonDisabled  button");
+                game.Click("EquipmentInfoDialog(Clone)/sellButtonDisabled");
+                game.WaitFor("CommonModalDialog(Clone)/messageText  text \"equipment-info/sell-not-allowed/message-locked\"");
+                game.Run(1f);
+                Assert.Contains(spare.EquipmentDbId, Sent(game, "set_equipment_lock"));
+                Assert.True(spare.IsLocked);
+                game.Click("CommonModalDialog(Clone)/yesButton");
+                game.Run(1f);
+
+                game.Click("EquipmentInfoDialog(Clone)/lockButton");
+                game.WaitFor("EquipmentInfoDialog(Clone)/sellButton  button");
+                game.Click("EquipmentInfoDialog(Clone)/sellButton");
+                game.WaitFor("CommonModalDialog(Clone)/currencyAmount  text \"10\"");
+                Assert.Null(Sent(game, "sell_equipment"));
+                game.Click("CommonModalDialog(Clone)/yesButton");
+                game.WaitFor("MainMenuDialog");
+                game.Run(2f);
+                Assert.Contains(spare.EquipmentDbId, Sent(game, "sell_equipment"));
+                Assert.DoesNotContain(spare, CurrentPlayer.Data.Equipments);
+                Assert.Equal(1010, CurrentPlayer.Profile.SoftCurrency);
+            }
+        }
+
+        [Fact]
+        public void EnhancingTheWornHelmetConsumesSparesForPowerAndShowsTheBlacksmithsLevelUp()
+        {
+            using (GameSession game = AtMainMenu())
+            {
+                const string Selection = "EnhanceEquipmentDialog(Clone)/selectionPanel/";
+                OpenHelmet(game, 1);
+                PlayerEquipment worn = CurrentPlayer.EquipmentManager.GetEquipmentPreset(1).GetEquipmentBySlot(EquipmentSlotType.Helmet);
+                game.Click("EquipmentInfoDialog(Clone)/enhanceButton");
+                game.WaitFor(Selection + "targetEquipmentData/power  text \"0 / 10\"");
+                game.Click(Selection + "equipmentEnhanceItemContents/equipmentHolderPrefab(Clone)[1]");
+                game.Click(Selection + "equipmentEnhanceItemContents/equipmentHolderPrefab(Clone)[2]");
+                game.WaitFor(Selection + "targetEquipmentData/power  text \"10 / 10\"");
+                int before = CurrentPlayer.Data.Equipments.Count;
+                game.Click(Selection + "enhanceButton");
+                game.WaitFor("EnhanceEquipmentDialog(Clone)/successPanel/levelValue  text \"2\"");
+                Assert.Contains(worn.EquipmentDbId, Sent(game, "upgrade_equipment"));
+                Assert.Equal(before - 1, CurrentPlayer.Data.Equipments.Count);
+                Assert.Equal(990, CurrentPlayer.Profile.SoftCurrency);
+                game.Click("EnhanceEquipmentDialog(Clone)/successPanel/okButton");
+                game.WaitFor("NpcLevelUpDialog(Clone)/okButton");
+            }
+        }
+
+        [Fact]
+        public void ACardsDetailsShowItsNameTypeRarityStaminaAndTheDescriptionForItsLevel()
+        {
+            using (GameSession game = AtMainMenu())
+            {
+                OpenDeckCard(game, "amountProgressText  text \"3/2\"");
+                string screen = game.WaitFor("ls-01/cardDescriptionText");
+                var card = CurrentPlayer.CardManager.Inventory.GetCards().First(c => c.GameDataID == "ls-01");
+                Assert.Equal("Strike (Long Sword)", Text(screen, "ls-01/cardNameText"));
+                Assert.Equal(card.GetGameData().GetDescriptionAtLevel(card.Level), Text(screen, "ls-01/cardDescriptionText"));
+                Assert.Equal("2", Text(screen, "ls-01/cardHolderContainer/cardHolderPrefab(Clone)/staminaText"));
+                Assert.Equal("3/2", Text(screen, "ls-01/cardHolderContainer/cardHolderPrefab(Clone)/amountProgressText"));
+                Assert.Contains("ls-01/upgradeButton  button", screen);
+            }
+        }
+
+        [Fact]
+        public void EmotesAreSetActiveOrInactiveFromTheInventoryAndPreviewed()
+        {
+            using (GameSession game = AtMainMenu())
+            {
+                const string Row = "EmoteInventoryDialog(Clone)/renderController/scrollRect/emote_inventory_row/";
+                game.Click("inventoryButton");
+                game.WaitFor(Inventory + "/staminaAverageText");
+                game.Click(Inventory + "/showEmote");
+                game.WaitFor(Row + "emoteIconUI[2]/emoteNameText  text \"emote/emote-bow\"");
+
+                // The only active emote stays active.
+                game.Click(Row + "emoteIconUI[1]/activeButton");
+                game.Run(0.5f);
+                Assert.Null(Sent(game, "set_emote_deactivate"));
+
+                game.Click(Row + "emoteIconUI[2]/activeButton");
+                game.WaitFor(Row + "emoteIconUI[2]/activeText  text \"inventory/emote-dialog/emote-active\"");
+                Assert.Contains("emote-bow", Sent(game, "set_emote_active"));
+                game.Click(Row + "emoteIconUI[1]/activeButton");
+                game.WaitFor(Row + "emoteIconUI[1]/activeText  text \"inventory/emote-dialog/emote-inactive\"");
+                Assert.Contains("emote-wave", Sent(game, "set_emote_deactivate"));
+                Assert.Equal(new[] { "emote-bow" }, CurrentPlayer.EmoteManager.Inventory.CurrentActivatedEmotes().Select(e => e.GameDataID));
+
+                game.Click(Row + "emoteIconUI[2]/previewButton");
+                game.WaitFor("EmotePreviewDialog(Clone)");
+            }
+        }
+
+        // The slot upgrade the loot box and weapon shop dialogs offer when the gear inventory is full.
+        [Fact]
+        public void ExpandingTheGearInventorySpendsHardCurrencyForMoreSlots()
+        {
+            using (GameSession game = AtMainMenu())
+            {
+                int capacity = CurrentPlayer.EquipmentManager.GetInventoryCapacity();
+                var slots = CurrentPlayer.EquipmentManager.GetInventorySlotsData();
+                bool? success = null;
+                CurrentPlayer.EquipmentManager.UpgradeInventorySlotRequest(response => success = response.IsSuccess);
+                for (int i = 0; i < 100 && success == null; i++)
+                {
+                    game.Run(0.1f);
+                }
+                Assert.True(success);
+                Assert.NotNull(Sent(game, "upgrade_inventory_slots"));
+                Assert.Equal(capacity + slots.AddedSlot, CurrentPlayer.EquipmentManager.GetInventoryCapacity());
+                Assert.Equal(100 - slots.HardCurrencyUpgradePrice, CurrentPlayer.Profile.HardCurrency);
+                game.WaitFor($"MainMenuDialog(Clone)/hardCurrencyButton/buttonText  text \"{100 - slots.HardCurrencyUpgradePrice}\"");
+            }
+        }
+
+        [Fact]
+        public void APresetIsValidWithFullGearAndACompatibleDeckAndTheStatsComeFromItsGear()
+        {
+            using (GameSession game = AtMainMenu())
+            {
+                Assert.True(CurrentPlayer.PresetManager.IsPresetValid(1));
+                Assert.False(CurrentPlayer.PresetManager.IsPresetValid(2));
+                game.Click("inventoryButton");
+                string screen = game.WaitFor(Inventory + "/statsPanel/defStat/statValueText");
+                int armour = CurrentPlayer.EquipmentManager.GetEquipmentPreset(1).GetPlayerEquipments().Where(e => e.GetSlotType() != EquipmentSlotType.Weapon).Sum(e => e.Stats);
+                int weapon = CurrentPlayer.EquipmentManager.GetEquipmentPreset(1).GetEquipmentBySlot(EquipmentSlotType.Weapon).Stats;
+                Assert.Equal(armour.ToString(), Text(screen, Inventory + "/statsPanel/defStat/statValueText"));
+                Assert.Equal(weapon.ToString(), Text(screen, Inventory + "/statsPanel/atkStat/statValueText"));
             }
         }
     }
