@@ -30,6 +30,7 @@ namespace Hope.Start
             {
                 MainCamera();
                 Engine.CreatePlaceholder<TaltaTix.Hope.MainMenu.MainMenu>();
+                LootBoxOpeningCamera();
             });
         }
 
@@ -39,6 +40,15 @@ namespace Hope.Start
             GameObject camera = new GameObject("Main Camera");
             camera.tag = "MainCamera";
             camera.AddComponent<Camera>();
+        }
+
+        // The loot box stage's camera, whose animation plays as a box opens.
+        private static void LootBoxOpeningCamera()
+        {
+            GameObject camera = new GameObject("LootBoxOpeningCam");
+            camera.tag = "LootBoxOpeningCam";
+            camera.AddComponent<Camera>().enabled = false;
+            camera.AddComponent<Animator>();
         }
 
         private static void BuildLoader()
@@ -58,6 +68,7 @@ namespace Hope.Start
             Keep(Engine.CreatePlaceholder<LoadingOverlay>());
             Keep(Engine.CreatePlaceholder<TutorialManager>());
             Keep(Engine.CreatePlaceholder<InGameNotificationManager>());
+            Keep(Engine.CreatePlaceholder<TaltaTix.Hope.Utilities.GlobalCoroutineStarter>());
 
             MainLoader loader = Engine.CreatePlaceholder<MainLoader>(false);
             Set(loader, "soundConfig", Resources.Load<SoundConfig>("SoundConfig"));

@@ -142,9 +142,15 @@ namespace UnityEngine.Headless
             {
                 return map.TryGetValue(obj, out Object mapped) ? mapped : obj;
             }
-            if (value is string || type.IsValueType)
+            if (value is string || type.IsValueType && !IsGameStruct(value.GetType()))
             {
                 return value;
+            }
+            if (value.GetType().IsValueType)
+            {
+                object copy = Activator.CreateInstance(value.GetType());
+                CopySerialized(value, copy, map, depth + 1);
+                return copy;
             }
             if (value is Array array)
             {
@@ -175,6 +181,13 @@ namespace UnityEngine.Headless
                 return copy;
             }
             return depth < MaxDepth ? value : null;
+        }
+
+        // A [Serializable] struct of the game's own is copied field by field, so that its references are remapped too.
+        private static bool IsGameStruct(Type t)
+        {
+            return !t.IsPrimitive && !t.IsEnum && t.IsDefined(typeof(SerializableAttribute), false)
+                && t.Assembly != typeof(object).Assembly && t.Assembly != typeof(Object).Assembly;
         }
     }
 }
