@@ -18,6 +18,8 @@ namespace Hope.Tests
     {
         public static readonly string Root = FindRoot();
         private readonly string folder = Path.Combine(Path.GetTempPath(), "hope-session-" + Guid.NewGuid().ToString("N"));
+        // One device folder per test process: the game keeps Application.persistentDataPath in statics once read.
+        private static readonly string Device = Path.Combine(Path.GetTempPath(), "hope-device-" + Environment.ProcessId);
         private readonly int httpPort = FreePort();
         private readonly int gamePort = FreePort();
         private readonly int chatPort = FreePort();
@@ -33,7 +35,11 @@ namespace Hope.Tests
             Engine.Reset();
             Singleton.ClearAllSingleton();
             Engine.ResourcesFolder = resources;
-            Engine.PersistentDataPath = Path.Combine(folder, "persistent");
+            if (Directory.Exists(Device))
+            {
+                Directory.Delete(Device, true);
+            }
+            Engine.PersistentDataPath = Device;
             StartServer(serverOptions);
         }
 
@@ -117,6 +123,10 @@ namespace Hope.Tests
                 StopServer();
             }
             Directory.Delete(folder, true);
+            if (Directory.Exists(Device))
+            {
+                Directory.Delete(Device, true);
+            }
         }
 
         private static int FreePort()

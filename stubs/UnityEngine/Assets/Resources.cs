@@ -102,6 +102,12 @@ namespace UnityEngine
             }
         }
 
+        // Another Resources folder holds other assets.
+        internal static void ClearCache()
+        {
+            Cache.Clear();
+        }
+
         public static AsyncOperation UnloadUnusedAssets()
         {
             AsyncOperation op = new AsyncOperation();
