@@ -48,6 +48,10 @@ namespace Hope.Start
             [typeof(PVPRankEquipmentRewardItem)] = new[] { ("prefabPlaceholder", typeof(EquipmentHolder)) },
             [typeof(LootBoxDialog)] = new[] { ("topBarPlaceholder", typeof(TopBar)) },
             [typeof(RewardItem)] = new[] { ("cardPrefabHolder", typeof(CardHolder)), ("equipmentPrefabHolder", typeof(EquipmentHolder)) },
+            [typeof(ShopDialog)] = new[]
+            {
+                ("topBarPlaceHolder", typeof(TopBar)), ("curvePlaceholder", typeof(TaltaTix.Hope.UI.UICurve)), ("npcPanelPlaceholder", typeof(NpcPanel)),
+            },
         };
 
         // Serialized fields that the asset points at prefabs of their own (rows, items, panels it instantiates).
@@ -62,6 +66,7 @@ namespace Hope.Start
             [typeof(PVPRankEquipmentRewardContainer)] = new[] { "rewardItemPrefab" },
             [typeof(LootBoxRewardDialog)] = new[] { "rewardItemPrefab" },
             [typeof(ShopPromotionRewardPopup)] = new[] { "rewardItemPrefab" },
+            [typeof(ShopCardPopup)] = new[] { "cardHolderPrefab" },
         };
 
         private static readonly Dictionary<Type, Type> Carries = new Dictionary<Type, Type>
@@ -94,6 +99,8 @@ namespace Hope.Start
         {
             [typeof(LeaderboardDialog)] = LeaderboardParts,
             [typeof(PlayerProfileDialog)] = ProfileParts,
+            [typeof(ShopDialog)] = ShopParts,
+            [typeof(BankShopPanel)] = BankParts,
         };
 
         // What a component's asset holds beyond its blank fields, made in code.
@@ -242,7 +249,7 @@ namespace Hope.Start
             Link(controller, "itemPrefab", item);
             Link(controller, "curveController", (Component)dialog.GetType().GetField("curveController", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialog));
             Placeholders.SetField(controller, "poolName", "profile_curve");
-            Placeholders.SetField(controller, "poolOption", new PoolOptions { MaximumSize = 32 });
+            Placeholders.SetField(controller, "poolOption", new PoolOptions { MaximumSize = 32, ForceReturn = false });
         }
 
         private static T Toggle<T>(Component dialog, string name, string field, object value) where T : LeaderboardBaseToggle
@@ -256,6 +263,72 @@ namespace Hope.Start
             Placeholders.SetField(toggle, field, value);
             child.SetActive(true);
             return toggle;
+        }
+
+        // The shop's tabs: per panel type a toggle in the tab group and the panel's own prefab.
+        private static void ShopParts(Component dialog)
+        {
+            ToggleGroup group = (ToggleGroup)Field(dialog, "tabPanel").GetValue(dialog);
+            Type entry = Field(dialog, "panelsData").FieldType.GetElementType();
+            (ShopPanelType Type, Type Panel)[] tabs =
+            {
+                (ShopPanelType.Promotion, typeof(PromotionShopPanel)), (ShopPanelType.Skill, typeof(SkillShopPanel)),
+                (ShopPanelType.Weapon, typeof(WeaponShopPanel)), (ShopPanelType.Bank, typeof(BankShopPanel)),
+                (ShopPanelType.Emotes, typeof(EmoteShopPanel)), (ShopPanelType.Character, typeof(CharacterShopPanel)),
+            };
+            Array panels = Array.CreateInstance(entry, tabs.Length);
+            for (int i = 0; i < tabs.Length; i++)
+            {
+                GameObject child = new GameObject(tabs[i].Type.ToString().ToLowerInvariant() + "Tab");
+                child.SetActive(false);
+                child.transform.SetParent(group.transform, false);
+                ShopTabToggle toggle = child.AddComponent<ShopTabToggle>();
+                Placeholders.Fill(toggle);
+                Placeholders.SetField(toggle, "type", tabs[i].Type);
+                toggle.group = group;
+                child.SetActive(true);
+                object panel = Activator.CreateInstance(entry, true);
+                entry.GetField("type").SetValue(panel, tabs[i].Type);
+                entry.GetField("toggle").SetValue(panel, toggle);
+                entry.GetField("panelPrefab").SetValue(panel, Create(tabs[i].Panel));
+                panels.SetValue(panel, i);
+            }
+            Field(dialog, "panelsData").SetValue(dialog, panels);
+        }
+
+        // The bank's two lists of currency items on the panel's curve, each under its header row.
+        private static void BankParts(Component panel)
+        {
+            Component curve = Curve(panel);
+            ((GameObject)Field(panel, "softCurrencyHeaderRow").GetValue(panel)).AddComponent<HorizontalLayoutGroup>();
+            ((GameObject)Field(panel, "hardCurrencyHeaderRow").GetValue(panel)).AddComponent<HorizontalLayoutGroup>();
+            CurveItems(panel, "bankSoftCurrencyShopCurveItemController", typeof(ShopSoftCurrencyItem), "bank_soft", curve);
+            CurveItems(panel, "bankHardCurrencyShopCurveItemController", typeof(ShopHardCurrencyItem), "bank_hard", curve);
+        }
+
+        // A panel whose rows bend along the shop's curve carries the curve's layout controller.
+        private static Component Curve(Component panel)
+        {
+            Component curve = panel.gameObject.AddComponent<CurveHorizontalLayoutController>();
+            Placeholders.Fill(curve);
+            return curve;
+        }
+
+        // A curve list: pooled rows (horizontal layout groups) of items made from the item's own prefab.
+        private static void CurveItems(Component panel, string field, Type item, string pool, Component curve)
+        {
+            Component controller = (Component)Field(panel, field).GetValue(panel);
+            Component row = Engine.CreatePrefab(typeof(PoolObject));
+            row.gameObject.AddComponent<HorizontalLayoutGroup>();
+            Link(controller, "rowPrefab", row);
+            Component prefab = Create(item);
+            PoolObject pooled = prefab.gameObject.AddComponent<PoolObject>();
+            Placeholders.Fill(pooled);
+            Link(controller, "itemPrefab", pooled);
+            Link(controller, "curveController", curve);
+            Placeholders.SetField(controller, "itemPerRow", 3);
+            Placeholders.SetField(controller, "poolName", pool);
+            Placeholders.SetField(controller, "poolOption", new PoolOptions { MaximumSize = 32, ForceReturn = false });
         }
 
         // The loot box model: a mesh for the box, and for each symbol a mesh and its glow, all with their materials.

@@ -1,3 +1,4 @@
+using System.Text.RegularExpressions;
 using TaltaTix.Hope.LootBox;
 using TaltaTix.Hope.PlayerManagement;
 using Xunit;
@@ -36,6 +37,76 @@ namespace Hope.Tests
                 Assert.Equal(equipment + 1, CurrentPlayer.Data.Equipments.Count);
                 Assert.Contains("EquipmentHolder(Clone)", screen);
                 Assert.Contains("CardHolder(Clone)", screen);
+
+                game.Click("LootBoxRewardDialog(Clone)/buyMoreButton");
+                game.WaitFor("ShopDialog(Clone)/tabPanel/promotionTab  toggle on");
+            }
+        }
+
+        [Fact]
+        public void EveryShopTabOpensAndTheCurrencyButtonsOpenTheBank()
+        {
+            using (GameSession game = new GameSession())
+            {
+                EnterMenu(game);
+                game.Click("MainMenuDialog(Clone)/hardCurrencyButton");
+                game.WaitFor("ShopDialog(Clone)/tabPanel/bankTab  toggle on");
+                foreach ((string tab, string panel) in new[]
+                {
+                    ("promotion", "Promotion"), ("skill", "Skill"), ("weapon", "Weapon"), ("emotes", "Emote"), ("character", "Character"), ("bank", "Bank"),
+                })
+                {
+                    game.Click(tab + "Tab");
+                    game.WaitFor("ShopDialog(Clone)/tabPanel/" + tab + "Tab  toggle on");
+                    game.WaitFor("ShopDialog(Clone)/contentPanel/" + panel + "ShopPanel(Clone)\n");
+                }
+            }
+        }
+
+        [Fact]
+        public void ADailyOfferCardIsBoughtForTheSoftCurrencyTheServerReports()
+        {
+            using (GameSession game = new GameSession())
+            {
+                EnterMenu(game);
+                game.Click("shopButton");
+                game.WaitFor("ShopDialog(Clone)/tabPanel/skillTab");
+                game.Click("skillTab");
+                string screen = game.WaitFor("dailyOfferPanel/");
+                string card = Regex.Match(screen, @"dailyOfferPanel/([\w-]+)/buyButton/buyButton").Groups[1].Value;
+                long soft = CurrentPlayer.Profile.SoftCurrency;
+                game.Click("dailyOfferPanel/" + card + "/buyButton/buyButton");
+                game.Click("confirmationPopupPrefab(Clone)/yesButton");
+                game.WaitFor("cardPopupPrefab(Clone)/titleText  text \"shop/skill-shop-panel/");
+
+                Assert.Contains("\"action\":\"purchase_card\"", game.ServerLog);
+                Assert.True(CurrentPlayer.Profile.SoftCurrency < soft);
+                Assert.NotNull(CurrentPlayer.CardManager.Inventory.GetCard(card));
+            }
+        }
+
+        [Fact]
+        public void HardCurrencyBuysSoftCurrencyUntilTooLittleShowsNotEnoughAndSendsNothing()
+        {
+            using (GameSession game = new GameSession())
+            {
+                EnterMenu(game);
+                game.Click("MainMenuDialog(Clone)/hardCurrencyButton");
+                for (int i = 0; i < 2; i++)
+                {
+                    game.WaitFor("bank_soft_item[2]/buyButton/priceText  text \"50\"");
+                    game.Click("bank_soft_item[2]/buyButton/buyButton");
+                    game.Click("confirmationPopupPrefab(Clone)/yesButton");
+                    game.WaitFor("receivePopup(Clone)/amountText  text \"x3000\"");
+                    game.Click("receivePopup(Clone)/button");
+                }
+                Assert.Equal(0, CurrentPlayer.Profile.HardCurrency);
+                Assert.Equal(7000, CurrentPlayer.Profile.SoftCurrency);
+
+                game.Click("bank_soft_item[1]/buyButton/buyButton");
+                game.Click("confirmationPopupPrefab(Clone)/yesButton");
+                game.WaitFor("CommonModalDialog(Clone)/yesButton");
+                Assert.Equal(2, Regex.Matches(game.ServerLog, "-> \\{\"action\":\"exchange_currency\"").Count);
             }
         }
     }
