@@ -36,8 +36,8 @@ namespace GameServer
             actions["set_equipment_lock"] = SetEquipmentLock;
             actions["open_loot_box"] = OpenLootBox;
             actions["get_free_loot_box"] = GetFreeLootBox;
-            actions["purchase_loot_box_weapon_master"] = (s, a) => PurchaseLootBox(a, "weapon_master");
-            actions["purchase_loot_box_blacksmith"] = (s, a) => PurchaseLootBox(a, "blacksmith");
+            actions["purchase_loot_box_weapon_master"] = (s, a) => PurchaseLootBox(a, "weapon_master_sale");
+            actions["purchase_loot_box_blacksmith"] = (s, a) => PurchaseLootBox(a, "blacksmith_sale");
             actions["claim_quest"] = ClaimQuest;
             actions["reroll_quest"] = RerollQuest;
             actions["fast_forward_quest"] = FastForwardQuest;

@@ -109,5 +109,32 @@ namespace Hope.Tests
                 Assert.Equal(2, Regex.Matches(game.ServerLog, "-> \\{\"action\":\"exchange_currency\"").Count);
             }
         }
+
+        [Fact]
+        public void ANpcLootBoxIsBoughtThenOpensFromTheReceivedDialogAndOpenNextTakesTheNextBox()
+        {
+            using (GameSession game = new GameSession())
+            {
+                EnterMenu(game);
+                game.Click("shopButton");
+                game.WaitFor("ShopDialog(Clone)/tabPanel/skillTab");
+                game.Click("skillTab");
+                game.WaitFor("shopLootBoxItem(Clone)[1]/buyButton/priceText  text \"20\"");
+                game.Click("shopLootBoxItem(Clone)[1]/buyButton/buyButton");
+                game.Click("confirmationPopupPrefab(Clone)/yesButton");
+                game.WaitFor("ReceivedLootBoxDialog(Clone)/amountText  text \"x1\"");
+                Assert.Contains("\"action\":\"purchase_loot_box_weapon_master\"", game.ServerLog);
+                Assert.Equal(80, CurrentPlayer.Profile.HardCurrency);
+                Assert.Equal(2, LootBoxManager.Instance.PlayerLootBoxes.Count);
+
+                game.Click("ReceivedLootBoxDialog(Clone)/openNowButton");
+                game.WaitFor("LootBoxRewardDialog(Clone)/nextButton");
+                Assert.Single(LootBoxManager.Instance.PlayerLootBoxes);
+                game.Click("LootBoxRewardDialog(Clone)/nextButton");
+                game.WaitFor("LootBoxRewardDialog(Clone)/buyMoreButton");
+                Assert.Empty(LootBoxManager.Instance.PlayerLootBoxes);
+                Assert.Equal(2, Regex.Matches(game.ServerLog, "-> \\{\"action\":\"open_loot_box\"").Count);
+            }
+        }
     }
 }
