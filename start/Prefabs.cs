@@ -48,6 +48,8 @@ namespace Hope.Start
             [typeof(PVPRankEquipmentRewardItem)] = new[] { ("prefabPlaceholder", typeof(EquipmentHolder)) },
             [typeof(LootBoxDialog)] = new[] { ("topBarPlaceholder", typeof(TopBar)) },
             [typeof(RewardItem)] = new[] { ("cardPrefabHolder", typeof(CardHolder)), ("equipmentPrefabHolder", typeof(EquipmentHolder)) },
+            [typeof(ShopEquipmentItemUI)] = new[] { ("equipmentPrefabHolder", typeof(EquipmentHolder)) },
+            [typeof(ShopReceivedEquipmentPopup)] = new[] { ("equipmentHolderPlaceholder", typeof(EquipmentHolder)) },
             [typeof(ShopDialog)] = new[]
             {
                 ("topBarPlaceHolder", typeof(TopBar)), ("curvePlaceholder", typeof(TaltaTix.Hope.UI.UICurve)), ("npcPanelPlaceholder", typeof(NpcPanel)),
@@ -67,6 +69,7 @@ namespace Hope.Start
             [typeof(LootBoxRewardDialog)] = new[] { "rewardItemPrefab" },
             [typeof(ShopPromotionRewardPopup)] = new[] { "rewardItemPrefab" },
             [typeof(ShopCardPopup)] = new[] { "cardHolderPrefab" },
+            [typeof(WeaponShopPanel)] = new[] { "shopEquipmentItemPrefab", "receivedEquipmentPopupPrefab" },
         };
 
         private static readonly Dictionary<Type, Type> Carries = new Dictionary<Type, Type>

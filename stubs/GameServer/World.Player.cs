@@ -174,7 +174,7 @@ namespace GameServer
             foreach (string key in new[] { "perk_1_uncommon", "perk_2_rare", "perk_3_legendary" }.Take(perkCount))
             {
                 string perkId = (string)data[key];
-                if (!string.IsNullOrEmpty(perkId))
+                if (!string.IsNullOrEmpty(perkId) && perkId != "0")
                 {
                     JObject perk = Row("equipment_perks", "id", perkId);
                     double v = (double)perk["min_value"] + random.NextDouble() * ((double)perk["max_value"] - (double)perk["min_value"]);

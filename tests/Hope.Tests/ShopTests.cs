@@ -136,5 +136,28 @@ namespace Hope.Tests
                 Assert.Equal(2, Regex.Matches(game.ServerLog, "-> \\{\"action\":\"open_loot_box\"").Count);
             }
         }
+
+        [Fact]
+        public void GearIsBoughtFromTheBlacksmithForItsPriceAndIsInTheInventory()
+        {
+            using (GameSession game = new GameSession())
+            {
+                EnterMenu(game);
+                game.Click("shopButton");
+                game.WaitFor("ShopDialog(Clone)/tabPanel/weaponTab");
+                game.Click("weaponTab");
+                string screen = game.WaitFor("ShopEquipmentItemUI(Clone)[1]/buyButton/priceText");
+                long price = long.Parse(Regex.Match(screen, @"ShopEquipmentItemUI\(Clone\)\[1\]/buyButton/priceText  text ""(\d+)""").Groups[1].Value);
+                long soft = CurrentPlayer.Profile.SoftCurrency;
+                int equipment = CurrentPlayer.Data.Equipments.Count;
+                game.Click("ShopEquipmentItemUI(Clone)[1]/buyButton/buyButton");
+                game.Click("confirmationPopupPrefab(Clone)/yesButton");
+                game.WaitFor("ShopReceivedEquipmentPopup(Clone)/closeButton");
+
+                Assert.Contains("\"action\":\"purchase_equipment\"", game.ServerLog);
+                Assert.Equal(soft - price, CurrentPlayer.Profile.SoftCurrency);
+                Assert.Equal(equipment + 1, CurrentPlayer.Data.Equipments.Count);
+            }
+        }
     }
 }
