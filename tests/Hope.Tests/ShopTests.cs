@@ -159,5 +159,41 @@ namespace Hope.Tests
                 Assert.Equal(equipment + 1, CurrentPlayer.Data.Equipments.Count);
             }
         }
+
+        [Fact]
+        public void TheLootBoxInfoShowsTheRarityChancesAndCountsFromGameData()
+        {
+            using (GameSession game = new GameSession())
+            {
+                EnterMenu(game);
+                game.Click("lootBoxButton");
+                game.WaitFor("LootBoxDialog(Clone)/infoButton");
+                game.Click("LootBoxDialog(Clone)/infoButton");
+                string screen = game.WaitFor("LootBoxInfoDialog(Clone)/closeButton");
+
+                Assert.Contains("LootBoxInfoDialog(Clone)/titleText  text \"Lb Quest\"", screen);
+                Assert.Contains("itemPrefab(Clone)[1]/rarityText  text \"common/misc/rarity-rare\"", screen);
+                Assert.Contains("itemPrefab(Clone)[1]/descriptionText  text \"1-2\"", screen);
+                Assert.Contains("itemPrefab(Clone)[3]/commonRateText  text \"70\"", screen);
+                Assert.Contains("itemPrefab(Clone)[3]/legendaryRateText  text \"2\"", screen);
+            }
+        }
+
+        [Fact]
+        public void BuyingGemsWithRealMoneyIsAnsweredUnpaidShowsThePurchaseErrorAndGrantsNothing()
+        {
+            using (GameSession game = new GameSession())
+            {
+                EnterMenu(game);
+                game.Click("MainMenuDialog(Clone)/hardCurrencyButton");
+                game.WaitFor("bank_hard_item/itemMessage  text \"x100\"");
+                long hard = CurrentPlayer.Profile.HardCurrency;
+                game.Click("bank_hard_item/buyButton/buyButton");
+                game.WaitFor("IAPResponseDialog(Clone)/popupContent/purchaseErrorPrefab(Clone)/closeButton");
+
+                Assert.Equal(hard, CurrentPlayer.Profile.HardCurrency);
+                Assert.DoesNotContain("\"action\":\"buy_product\"", game.ServerLog);
+            }
+        }
     }
 }
