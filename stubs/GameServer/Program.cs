@@ -25,6 +25,7 @@ namespace GameServer
         public string ClientVersion = "";
         public bool Maintenance;
         public int Seed = 1;
+        public string PackageName = "com.taltatix.hope";
 
         // Reads the settings file (JSON, snake_case keys) and then "--key value" pairs that override it.
         // Relative paths are taken from the folder of the settings file.
@@ -76,6 +77,7 @@ namespace GameServer
                     case "client_version": s.ClientVersion = v; break;
                     case "maintenance": s.Maintenance = v == "1" || v.Equals("true", StringComparison.OrdinalIgnoreCase); break;
                     case "seed": s.Seed = int.Parse(v); break;
+                    case "package_name": s.PackageName = v; break;
                     case "settings": break;
                     default: Console.WriteLine("unknown setting ignored: " + kv.Key); break;
                 }

@@ -45,7 +45,7 @@ namespace GameServer
             actions["save_tutorial_checkpoint"] = SaveTutorialCheckpoint;
             actions["change_character_appearance"] = ChangeAppearance;
             actions["get_profile_stats"] = GetProfileStats;
-            actions["buy_product"] = (s, a) => { Player(a); throw new GameError(InvalidReceipt, "receipt not validated: no store"); };
+            actions["buy_product"] = BuyProduct;
             actions["check_social_account"] = CheckSocialAccount;
             actions["link_account"] = LinkAccount;
             actions["unlink_account"] = UnlinkAccount;

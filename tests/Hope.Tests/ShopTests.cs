@@ -1,6 +1,7 @@
 using System.Text.RegularExpressions;
 using TaltaTix.Hope.LootBox;
 using TaltaTix.Hope.PlayerManagement;
+using UnityEngine.Purchasing;
 using Xunit;
 
 namespace Hope.Tests
@@ -193,6 +194,36 @@ namespace Hope.Tests
 
                 Assert.Equal(hard, CurrentPlayer.Profile.HardCurrency);
                 Assert.DoesNotContain("\"action\":\"buy_product\"", game.ServerLog);
+            }
+        }
+
+        [Fact]
+        public void OnlyATestMakesTheBillingAnswerPaidThenBuyProductCarriesTheReceiptAndTheServerGrantsTheGems()
+        {
+            using (GameSession game = new GameSession())
+            {
+                try
+                {
+                    EnterMenu(game);
+                    game.Click("MainMenuDialog(Clone)/hardCurrencyButton");
+                    game.WaitFor("bank_hard_item/itemMessage  text \"x100\"");
+                    long hard = CurrentPlayer.Profile.HardCurrency;
+                    TestBillingSwitch.AnswerPaid = true;
+                    TestBillingSwitch.PackageName = "com.taltatix.hope";
+                    game.Click("bank_hard_item/buyButton/buyButton");
+                    for (int i = 0; i < 100 && !game.ServerLog.Contains("<- {\"action\":\"buy_product\""); i++)
+                    {
+                        game.Run(0.2f);
+                    }
+                    Assert.Contains("\"package_name\":\"com.taltatix.hope\",\"passwd\"", game.ServerLog);
+                    Assert.Contains("\"product_id\":\"com.hope.gems.small\",\"purchase_token\":\"test-token.TEST.", game.ServerLog);
+                    Assert.Matches("<- \\{\"action\":\"buy_product\",\"server_time\":\\d+,\"result\":\\{\"user\":\\{[^}]*\"hard_currency\":" + (hard + 100) + ",", game.ServerLog);
+                }
+                finally
+                {
+                    TestBillingSwitch.AnswerPaid = false;
+                    TestBillingSwitch.PackageName = string.Empty;
+                }
             }
         }
     }
