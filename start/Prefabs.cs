@@ -33,6 +33,8 @@ using TaltaTix.Hope.UI.News;
 using TaltaTix.Hope.UI.Settings;
 using TaltaTix.Hope.UI.Shop;
 using TaltaTix.Hope.UI.Social;
+using System.Collections;
+using TaltaTix.Hope.LootBox;
 using UnityEngine;
 using Object = UnityEngine.Object;
 using TaltaTix.Utilities;
@@ -94,7 +96,13 @@ namespace Hope.Start
             [typeof(PlayerProfileDialog)] = new[] { ("curvePlaceholder", typeof(TaltaTix.Hope.UI.UICurve)) },
             [typeof(PVPRankInfoDialog)] = new[] { ("topBarPlaceholder", typeof(TopBar)) },
             [typeof(LootBoxDialog)] = new[] { ("topBarPlaceholder", typeof(TopBar)) },
-            [typeof(ShopDialog)] = new[] { ("topBarPlaceHolder", typeof(TopBar)) },
+            [typeof(ShopDialog)] = new[]
+            {
+                ("topBarPlaceHolder", typeof(TopBar)), ("curvePlaceholder", typeof(TaltaTix.Hope.UI.UICurve)), ("npcPanelPlaceholder", typeof(NpcPanel)),
+            },
+            [typeof(RewardItem)] = new[] { ("cardPrefabHolder", typeof(CardHolder)), ("equipmentPrefabHolder", typeof(EquipmentHolder)) },
+            [typeof(ShopEquipmentItemUI)] = new[] { ("equipmentPrefabHolder", typeof(EquipmentHolder)) },
+            [typeof(ShopReceivedEquipmentPopup)] = new[] { ("equipmentHolderPlaceholder", typeof(EquipmentHolder)) },
             [typeof(NewsDialog)] = new[] { ("topBarPlaceholder", typeof(TopBar)) },
             [typeof(NewSettingDialog)] = new[] { ("prefabPlaceHolder", typeof(TopBar)) },
             [typeof(PVPRankCardRewardItem)] = new[] { ("prefabPlaceholder", typeof(CardHolder)) },
@@ -150,6 +158,8 @@ namespace Hope.Start
             [typeof(ClanDialog)] = ClanTabs,
             [typeof(LeaderboardDialog)] = LeaderboardParts,
             [typeof(PlayerProfileDialog)] = ProfileParts,
+            [typeof(ShopDialog)] = ShopParts,
+            [typeof(BankShopPanel)] = BankParts,
             [typeof(MatchHistoryDialog)] = dialog => Link(dialog.GetComponentInChildren<MatchHistoryRenderController>(true), "replayDialog", dialog),
             [typeof(TournamentDialog)] = TournamentTabs,
             [typeof(TournamentSummary)] = summary => Tabs(summary, "contentData", "SubTab", "tabName", new (object, Type)[]
@@ -172,6 +182,7 @@ namespace Hope.Start
         {
             [typeof(MainMenuDialog)] = MainMenuBadgesAndToggles,
             [typeof(ToggleChangeGraphicQuality)] = QualityToggles,
+            [typeof(LootBoxItem)] = LootBoxModel,
         };
 
         // Fields holding a prefab asset of its own (made with its full contents, not as a shallow placeholder).
@@ -196,6 +207,10 @@ namespace Hope.Start
             [typeof(PVPRankEquipmentRewardContainer)] = new[] { "rewardItemPrefab" },
             [typeof(MatchHistoryDialog)] = new[] { "historyItemPrefab" },
             [typeof(MatchHistoryDetailPopup)] = new[] { "cardHolderPrefab" },
+            [typeof(LootBoxRewardDialog)] = new[] { "rewardItemPrefab" },
+            [typeof(ShopPromotionRewardPopup)] = new[] { "rewardItemPrefab" },
+            [typeof(ShopCardPopup)] = new[] { "cardHolderPrefab" },
+            [typeof(WeaponShopPanel)] = new[] { "shopEquipmentItemPrefab", "receivedEquipmentPopupPrefab" },
         };
 
         // Dialogs whose prefabs nest shared prefabs (card and equipment holders) deeper than the placeholder depth.
@@ -547,7 +562,7 @@ namespace Hope.Start
             Link(controller, "itemPrefab", item);
             Link(controller, "curveController", (Component)dialog.GetType().GetField("curveController", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialog));
             Placeholders.SetField(controller, "poolName", "profile_curve");
-            Placeholders.SetField(controller, "poolOption", new PoolOptions { MaximumSize = 32 });
+            Placeholders.SetField(controller, "poolOption", new PoolOptions { MaximumSize = 32, ForceReturn = false });
         }
 
         private static T Toggle<T>(Component dialog, string name, string field, object value) where T : LeaderboardBaseToggle
@@ -651,6 +666,140 @@ namespace Hope.Start
                 }
             }
             throw new ArgumentException(owner.GetType().Name + " has no field " + name);
+        }
+    
+        // The shop's tabs: per panel type a toggle in the tab group and the panel's own prefab.
+        private static void ShopParts(Component dialog)
+        {
+            ToggleGroup group = (ToggleGroup)FieldOf(dialog, "tabPanel").GetValue(dialog);
+            Type entry = FieldOf(dialog, "panelsData").FieldType.GetElementType();
+            (ShopPanelType Type, Type Panel)[] tabs =
+            {
+                (ShopPanelType.Promotion, typeof(PromotionShopPanel)), (ShopPanelType.Skill, typeof(SkillShopPanel)),
+                (ShopPanelType.Weapon, typeof(WeaponShopPanel)), (ShopPanelType.Bank, typeof(BankShopPanel)),
+                (ShopPanelType.Emotes, typeof(EmoteShopPanel)), (ShopPanelType.Character, typeof(CharacterShopPanel)),
+            };
+            Array panels = Array.CreateInstance(entry, tabs.Length);
+            for (int i = 0; i < tabs.Length; i++)
+            {
+                GameObject child = new GameObject(tabs[i].Type.ToString().ToLowerInvariant() + "Tab");
+                child.SetActive(false);
+                child.transform.SetParent(group.transform, false);
+                ShopTabToggle toggle = child.AddComponent<ShopTabToggle>();
+                Placeholders.Fill(toggle);
+                Placeholders.SetField(toggle, "type", tabs[i].Type);
+                toggle.group = group;
+                child.SetActive(true);
+                object panel = Activator.CreateInstance(entry, true);
+                entry.GetField("type").SetValue(panel, tabs[i].Type);
+                entry.GetField("toggle").SetValue(panel, toggle);
+                entry.GetField("panelPrefab").SetValue(panel, Create(tabs[i].Panel));
+                panels.SetValue(panel, i);
+            }
+            FieldOf(dialog, "panelsData").SetValue(dialog, panels);
+        }
+
+        // The bank's two lists of currency items on the panel's curve, each under its header row.
+        private static void BankParts(Component panel)
+        {
+            Component curve = Curve(panel);
+            ((GameObject)FieldOf(panel, "softCurrencyHeaderRow").GetValue(panel)).AddComponent<HorizontalLayoutGroup>();
+            ((GameObject)FieldOf(panel, "hardCurrencyHeaderRow").GetValue(panel)).AddComponent<HorizontalLayoutGroup>();
+            CurveItems(panel, "bankSoftCurrencyShopCurveItemController", typeof(ShopSoftCurrencyItem), "bank_soft", curve);
+            CurveItems(panel, "bankHardCurrencyShopCurveItemController", typeof(ShopHardCurrencyItem), "bank_hard", curve);
+        }
+
+        // A panel whose rows bend along the shop's curve carries the curve's layout controller.
+        private static Component Curve(Component panel)
+        {
+            Component curve = panel.gameObject.AddComponent<CurveHorizontalLayoutController>();
+            Placeholders.Fill(curve);
+            return curve;
+        }
+
+        // A curve list: pooled rows (horizontal layout groups) of items made from the item's own prefab.
+        private static void CurveItems(Component panel, string field, Type item, string pool, Component curve)
+        {
+            Component controller = (Component)FieldOf(panel, field).GetValue(panel);
+            Component row = Engine.CreatePrefab(typeof(PoolObject));
+            row.gameObject.AddComponent<HorizontalLayoutGroup>();
+            Link(controller, "rowPrefab", row);
+            Component prefab = Create(item);
+            PoolObject pooled = prefab.gameObject.AddComponent<PoolObject>();
+            Placeholders.Fill(pooled);
+            Link(controller, "itemPrefab", pooled);
+            Link(controller, "curveController", curve);
+            Placeholders.SetField(controller, "itemPerRow", 3);
+            Placeholders.SetField(controller, "poolName", pool);
+            Placeholders.SetField(controller, "poolOption", new PoolOptions { MaximumSize = 32, ForceReturn = false });
+        }
+
+        // The loot box model: a mesh for the box, and for each symbol a mesh and its glow, all with their materials.
+        private static void LootBoxModel(Component item)
+        {
+            FieldInfo symbols = typeof(LootBoxItem).GetField("LootBoxSymbols", BindingFlags.Instance | BindingFlags.NonPublic);
+            Type entry = symbols.FieldType.GetGenericArguments()[0];
+            IList list = (IList)symbols.GetValue(item);
+            foreach (object symbol in Enum.GetValues(typeof(GameDataLootbox.LootBoxSymbol)))
+            {
+                object value = Activator.CreateInstance(entry);
+                entry.GetField("Symbol").SetValue(value, symbol);
+                entry.GetField("SymbolTransform").SetValue(value, Mesh(item.transform, symbol + "Symbol"));
+                entry.GetField("FXSymbolTransform").SetValue(value, Mesh(item.transform, symbol + "FXSymbol"));
+                list.Add(value);
+            }
+            Transform box = (Transform)typeof(LootBoxItem).GetField("LootBoxTransform", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(item);
+            Mesh(box);
+            Animator animator = (Animator)typeof(LootBoxItem).GetField("animator", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(item);
+            LootBoxAnimationEvent receiver = (LootBoxAnimationEvent)typeof(LootBoxItem).GetField("animationEvent", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(item);
+            animator.gameObject.AddComponent<ClipEndEvent>().Init(animator, "LootBox_OpenB", receiver, nameof(LootBoxAnimationEvent.OnAnimationFinished));
+        }
+
+        private static Transform Mesh(Transform parent, string name)
+        {
+            GameObject mesh = new GameObject(name);
+            mesh.transform.SetParent(parent, false);
+            mesh.SetActive(false);
+            return Mesh(mesh.transform);
+        }
+
+        private static Transform Mesh(Transform mesh)
+        {
+            mesh.gameObject.AddComponent<MeshRenderer>().material = new Material(Shader.Find("Standard"));
+            return mesh;
+        }
+    }
+
+    // An animation clip's event as the clip asset holds it: when the animator's state ends, the named method of the
+    // receiver is called, as Unity calls an event's function on the animated object.
+    public class ClipEndEvent : MonoBehaviour
+    {
+        [SerializeField] private Animator animator;
+        [SerializeField] private string state;
+        [SerializeField] private MonoBehaviour receiver;
+        [SerializeField] private string function;
+        private bool fired;
+
+        public void Init(Animator animator, string state, MonoBehaviour receiver, string function)
+        {
+            this.animator = animator;
+            this.state = state;
+            this.receiver = receiver;
+            this.function = function;
+        }
+
+        private void Update()
+        {
+            AnimatorStateInfo info = animator.GetCurrentAnimatorStateInfo(0);
+            if (!info.IsName(state))
+            {
+                fired = false;
+            }
+            else if (!fired && info.normalizedTime >= 1f)
+            {
+                fired = true;
+                ((Action)Delegate.CreateDelegate(typeof(Action), receiver, function))();
+            }
         }
     }
 }

@@ -32,6 +32,7 @@ namespace Hope.Start
             {
                 MainCamera();
                 Engine.CreatePlaceholder<TaltaTix.Hope.MainMenu.MainMenu>();
+                LootBoxOpeningCamera();
             });
             // The battle's cinematic scenes, loaded on top of it: each holds the timeline its tracker hands the cinematic manager.
             foreach (CinematicScene cinematic in new[] { CinematicScene.Intro, CinematicScene.Outro })
@@ -46,6 +47,15 @@ namespace Hope.Start
             GameObject camera = new GameObject("Main Camera");
             camera.tag = "MainCamera";
             camera.AddComponent<Camera>();
+        }
+
+        // The loot box stage's camera, whose animation plays as a box opens.
+        private static void LootBoxOpeningCamera()
+        {
+            GameObject camera = new GameObject("LootBoxOpeningCam");
+            camera.tag = "LootBoxOpeningCam";
+            camera.AddComponent<Camera>().enabled = false;
+            camera.AddComponent<Animator>();
         }
 
         private static void BuildLoader()

@@ -27,6 +27,7 @@ namespace GameServer
         public string Country = "TH";
         public int Seed = 1;
         public int TodayOffset;
+        public string PackageName = "com.taltatix.hope";
 
         // Reads the settings file (JSON, snake_case keys) and then "--key value" pairs that override it.
         // Relative paths are taken from the folder of the settings file.
@@ -80,6 +81,7 @@ namespace GameServer
                     case "seed": s.Seed = int.Parse(v); break;
                     case "country": s.Country = v; break;
                     case "today_offset": s.TodayOffset = int.Parse(v); break;
+                    case "package_name": s.PackageName = v; break;
                     case "settings": break;
                     default: Console.WriteLine("unknown setting ignored: " + kv.Key); break;
                 }

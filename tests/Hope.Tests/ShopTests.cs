@@ -1,0 +1,230 @@
+using System.Text.RegularExpressions;
+using TaltaTix.Hope.LootBox;
+using TaltaTix.Hope.PlayerManagement;
+using UnityEngine.Purchasing;
+using Xunit;
+
+namespace Hope.Tests
+{
+    // Jobs L1..L3 and S1..S9: loot boxes, the shop and in-app purchases, from the start against the server stand-in.
+    [Collection("Engine")]
+    public class ShopTests
+    {
+        // A new guest in the main menu, past the storytelling dialog the first visit opens.
+        private static void EnterMenu(GameSession game)
+        {
+            game.Launch();
+            game.WaitFor("TitleDialog(Clone)/loginGroup");
+            game.Click("startGameButton");
+            game.WaitFor("StorytellingDialog(Clone)/skipButton");
+            game.Click("skipButton");
+            game.WaitFor("MainMenuDialog(Clone)/lootBoxButton");
+        }
+
+        [Fact]
+        public void AnOwnedLootBoxOpensAndItsRewardsAreInTheInventory()
+        {
+            using (GameSession game = new GameSession())
+            {
+                EnterMenu(game);
+                game.Click("lootBoxButton");
+                game.WaitFor("LootBoxDialog(Clone)/currentSelectIndex  text \"1/1\"");
+                int equipment = CurrentPlayer.Data.Equipments.Count;
+                game.Click("openNowButton");
+                string screen = game.WaitFor("LootBoxRewardDialog(Clone)/doneButton");
+
+                Assert.Contains("\"action\":\"open_loot_box\"", game.ServerLog);
+                Assert.Empty(LootBoxManager.Instance.PlayerLootBoxes);
+                Assert.Equal(equipment + 1, CurrentPlayer.Data.Equipments.Count);
+                Assert.Contains("EquipmentHolder(Clone)", screen);
+                Assert.Contains("CardHolder(Clone)", screen);
+
+                game.Click("LootBoxRewardDialog(Clone)/buyMoreButton");
+                game.WaitFor("ShopDialog(Clone)/tabPanel/promotionTab  toggle on");
+            }
+        }
+
+        [Fact]
+        public void EveryShopTabOpensAndTheCurrencyButtonsOpenTheBank()
+        {
+            using (GameSession game = new GameSession())
+            {
+                EnterMenu(game);
+                game.Click("MainMenuDialog(Clone)/hardCurrencyButton");
+                game.WaitFor("ShopDialog(Clone)/tabPanel/bankTab  toggle on");
+                foreach ((string tab, string panel) in new[]
+                {
+                    ("promotion", "Promotion"), ("skill", "Skill"), ("weapon", "Weapon"), ("emotes", "Emote"), ("character", "Character"), ("bank", "Bank"),
+                })
+                {
+                    game.Click(tab + "Tab");
+                    game.WaitFor("ShopDialog(Clone)/tabPanel/" + tab + "Tab  toggle on");
+                    game.WaitFor("ShopDialog(Clone)/contentPanel/" + panel + "ShopPanel(Clone)\n");
+                }
+            }
+        }
+
+        [Fact]
+        public void ADailyOfferCardIsBoughtForTheSoftCurrencyTheServerReports()
+        {
+            using (GameSession game = new GameSession())
+            {
+                EnterMenu(game);
+                game.Click("shopButton");
+                game.WaitFor("ShopDialog(Clone)/tabPanel/skillTab");
+                game.Click("skillTab");
+                string screen = game.WaitFor("dailyOfferPanel/");
+                string card = Regex.Match(screen, @"dailyOfferPanel/([\w-]+)/buyButton/buyButton").Groups[1].Value;
+                long soft = CurrentPlayer.Profile.SoftCurrency;
+                game.Click("dailyOfferPanel/" + card + "/buyButton/buyButton");
+                game.Click("confirmationPopupPrefab(Clone)/yesButton");
+                game.WaitFor("cardPopupPrefab(Clone)/titleText  text \"shop/skill-shop-panel/");
+
+                Assert.Contains("\"action\":\"purchase_card\"", game.ServerLog);
+                Assert.True(CurrentPlayer.Profile.SoftCurrency < soft);
+                Assert.NotNull(CurrentPlayer.CardManager.Inventory.GetCard(card));
+            }
+        }
+
+        [Fact]
+        public void HardCurrencyBuysSoftCurrencyUntilTooLittleShowsNotEnoughAndSendsNothing()
+        {
+            using (GameSession game = new GameSession())
+            {
+                EnterMenu(game);
+                game.Click("MainMenuDialog(Clone)/hardCurrencyButton");
+                for (int i = 0; i < 2; i++)
+                {
+                    game.WaitFor("bank_soft_item[2]/buyButton/priceText  text \"50\"");
+                    game.Click("bank_soft_item[2]/buyButton/buyButton");
+                    game.Click("confirmationPopupPrefab(Clone)/yesButton");
+                    game.WaitFor("receivePopup(Clone)/amountText  text \"x3000\"");
+                    game.Click("receivePopup(Clone)/button");
+                }
+                Assert.Equal(0, CurrentPlayer.Profile.HardCurrency);
+                Assert.Equal(7000, CurrentPlayer.Profile.SoftCurrency);
+
+                game.Click("bank_soft_item[1]/buyButton/buyButton");
+                game.Click("confirmationPopupPrefab(Clone)/yesButton");
+                game.WaitFor("CommonModalDialog(Clone)/yesButton");
+                Assert.Equal(2, Regex.Matches(game.ServerLog, "-> \\{\"action\":\"exchange_currency\"").Count);
+            }
+        }
+
+        [Fact]
+        public void ANpcLootBoxIsBoughtThenOpensFromTheReceivedDialogAndOpenNextTakesTheNextBox()
+        {
+            using (GameSession game = new GameSession())
+            {
+                EnterMenu(game);
+                game.Click("shopButton");
+                game.WaitFor("ShopDialog(Clone)/tabPanel/skillTab");
+                game.Click("skillTab");
+                game.WaitFor("shopLootBoxItem(Clone)[1]/buyButton/priceText  text \"20\"");
+                game.Click("shopLootBoxItem(Clone)[1]/buyButton/buyButton");
+                game.Click("confirmationPopupPrefab(Clone)/yesButton");
+                game.WaitFor("ReceivedLootBoxDialog(Clone)/amountText  text \"x1\"");
+                Assert.Contains("\"action\":\"purchase_loot_box_weapon_master\"", game.ServerLog);
+                Assert.Equal(80, CurrentPlayer.Profile.HardCurrency);
+                Assert.Equal(2, LootBoxManager.Instance.PlayerLootBoxes.Count);
+
+                game.Click("ReceivedLootBoxDialog(Clone)/openNowButton");
+                game.WaitFor("LootBoxRewardDialog(Clone)/nextButton");
+                Assert.Single(LootBoxManager.Instance.PlayerLootBoxes);
+                game.Click("LootBoxRewardDialog(Clone)/nextButton");
+                game.WaitFor("LootBoxRewardDialog(Clone)/buyMoreButton");
+                Assert.Empty(LootBoxManager.Instance.PlayerLootBoxes);
+                Assert.Equal(2, Regex.Matches(game.ServerLog, "-> \\{\"action\":\"open_loot_box\"").Count);
+            }
+        }
+
+        [Fact]
+        public void GearIsBoughtFromTheBlacksmithForItsPriceAndIsInTheInventory()
+        {
+            using (GameSession game = new GameSession())
+            {
+                EnterMenu(game);
+                game.Click("shopButton");
+                game.WaitFor("ShopDialog(Clone)/tabPanel/weaponTab");
+                game.Click("weaponTab");
+                string screen = game.WaitFor("ShopEquipmentItemUI(Clone)[1]/buyButton/priceText");
+                long price = long.Parse(Regex.Match(screen, @"ShopEquipmentItemUI\(Clone\)\[1\]/buyButton/priceText  text ""(\d+)""").Groups[1].Value);
+                long soft = CurrentPlayer.Profile.SoftCurrency;
+                int equipment = CurrentPlayer.Data.Equipments.Count;
+                game.Click("ShopEquipmentItemUI(Clone)[1]/buyButton/buyButton");
+                game.Click("confirmationPopupPrefab(Clone)/yesButton");
+                game.WaitFor("ShopReceivedEquipmentPopup(Clone)/closeButton");
+
+                Assert.Contains("\"action\":\"purchase_equipment\"", game.ServerLog);
+                Assert.Equal(soft - price, CurrentPlayer.Profile.SoftCurrency);
+                Assert.Equal(equipment + 1, CurrentPlayer.Data.Equipments.Count);
+            }
+        }
+
+        [Fact]
+        public void TheLootBoxInfoShowsTheRarityChancesAndCountsFromGameData()
+        {
+            using (GameSession game = new GameSession())
+            {
+                EnterMenu(game);
+                game.Click("lootBoxButton");
+                game.WaitFor("LootBoxDialog(Clone)/infoButton");
+                game.Click("LootBoxDialog(Clone)/infoButton");
+                string screen = game.WaitFor("LootBoxInfoDialog(Clone)/closeButton");
+
+                Assert.Contains("LootBoxInfoDialog(Clone)/titleText  text \"Lb Quest\"", screen);
+                Assert.Contains("itemPrefab(Clone)[1]/rarityText  text \"common/misc/rarity-rare\"", screen);
+                Assert.Contains("itemPrefab(Clone)[1]/descriptionText  text \"1-2\"", screen);
+                Assert.Contains("itemPrefab(Clone)[3]/commonRateText  text \"70\"", screen);
+                Assert.Contains("itemPrefab(Clone)[3]/legendaryRateText  text \"2\"", screen);
+            }
+        }
+
+        [Fact]
+        public void BuyingGemsWithRealMoneyIsAnsweredUnpaidShowsThePurchaseErrorAndGrantsNothing()
+        {
+            using (GameSession game = new GameSession())
+            {
+                EnterMenu(game);
+                game.Click("MainMenuDialog(Clone)/hardCurrencyButton");
+                game.WaitFor("bank_hard_item/itemMessage  text \"x100\"");
+                long hard = CurrentPlayer.Profile.HardCurrency;
+                game.Click("bank_hard_item/buyButton/buyButton");
+                game.WaitFor("IAPResponseDialog(Clone)/popupContent/purchaseErrorPrefab(Clone)/closeButton");
+
+                Assert.Equal(hard, CurrentPlayer.Profile.HardCurrency);
+                Assert.DoesNotContain("\"action\":\"buy_product\"", game.ServerLog);
+            }
+        }
+
+        [Fact]
+        public void OnlyATestMakesTheBillingAnswerPaidThenBuyProductCarriesTheReceiptAndTheServerGrantsTheGems()
+        {
+            using (GameSession game = new GameSession())
+            {
+                try
+                {
+                    EnterMenu(game);
+                    game.Click("MainMenuDialog(Clone)/hardCurrencyButton");
+                    game.WaitFor("bank_hard_item/itemMessage  text \"x100\"");
+                    long hard = CurrentPlayer.Profile.HardCurrency;
+                    TestBillingSwitch.AnswerPaid = true;
+                    TestBillingSwitch.PackageName = "com.taltatix.hope";
+                    game.Click("bank_hard_item/buyButton/buyButton");
+                    for (int i = 0; i < 100 && !game.ServerLog.Contains("<- {\"action\":\"buy_product\""); i++)
+                    {
+                        game.Run(0.2f);
+                    }
+                    Assert.Contains("\"package_name\":\"com.taltatix.hope\",\"passwd\"", game.ServerLog);
+                    Assert.Contains("\"product_id\":\"com.hope.gems.small\",\"purchase_token\":\"test-token.TEST.", game.ServerLog);
+                    Assert.Matches("<- \\{\"action\":\"buy_product\",\"server_time\":\\d+,\"result\":\\{\"user\":\\{[^}]*\"hard_currency\":" + (hard + 100) + ",", game.ServerLog);
+                }
+                finally
+                {
+                    TestBillingSwitch.AnswerPaid = false;
+                    TestBillingSwitch.PackageName = string.Empty;
+                }
+            }
+        }
+    }
+}
