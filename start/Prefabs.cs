@@ -379,6 +379,12 @@ namespace Hope.Start
             Placeholders.Fill(Field(donations, "donationRequestRenderController"));
             Placeholders.SetField(donations, "clanMemberElementHeight", 100f);
             ScrollView(Field(donations, "donationRequestRenderController"));
+            ChatMessagesContainer chat = dialog.GetComponentInChildren<ChatMessagesContainer>(true);
+            ((RectTransform)Field(chat, "viewport")).SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, 1000f);
+            foreach (string item in new[] { "infoMessagePrefab", "statusMessagePrefab", "requestMessagePrefab" })
+            {
+                ((RectTransform)((Component)Field(chat, item)).transform).SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, 60f);
+            }
         }
 
         // A list's scroll view has the height its asset gives it, room for a screenful of rows.

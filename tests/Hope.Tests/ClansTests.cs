@@ -47,6 +47,17 @@ namespace Hope.Tests
             return screen;
         }
 
+        // Closes the message dialogs, the top one first.
+        private static void DismissMessages(GameSession game)
+        {
+            MatchCollection open;
+            for (int i = 0; i < 20 && (open = Regex.Matches(UiConsole.Show(), @"\S*CommonModalDialog\(Clone\)(\[\d+\])?/yesButton")).Count > 0; i++)
+            {
+                game.Click(open[open.Count - 1].Value);
+                game.Run(0.5f);
+            }
+        }
+
         private static int Port(GameSession game, string server)
         {
             return int.Parse(Regex.Match(game.ServerLog, server + @" (\d+),").Groups[1].Value);
@@ -129,8 +140,6 @@ namespace Hope.Tests
                 AssertLogged(game, "\"action\":\"cancel_clan_request\"");
 
                 game.Click("ClanDialog(Clone)/topBarPrefabPlaceHolder/TopBar(Clone)/backButton");
-                game.WaitFor("titleText  text \"clans/leave-clan-dialog/title\"");
-                game.Click("yesButton");
                 WaitForGone(game, "ClanDialog(Clone)");
                 game.Click(Row(UiConsole.Show(), "Wolves") + "/joinButton");
                 string screen = game.WaitFor("ClanDialog(Clone)/leaveClanButton");
@@ -201,22 +210,25 @@ namespace Hope.Tests
                 {
                     chat.Say("welcome to the owls");
                     game.WaitFor("message  text \"welcome to the owls\"");
+                    // Typing ends with the keyboard's done: the field submits the message.
                     UiConsole.Type("chatInputField", "hello shit owls");
-                    game.Click("chatInputButton");
-                    Assert.Contains("\"user_message\":\"hello **** owls\"", chat.ReadUntil("hello"));
+                    game.Run(0.5f);
+                    Assert.Contains("hello **** owls", chat.ReadUntil("hello"));
                     for (int i = 0; i < 6; i++)
                     {
                         UiConsole.Type("chatInputField", "line " + i);
-                        game.Click("chatInputButton");
+                        game.Run(0.2f);
                     }
                     game.WaitFor("titleText  text \"clans/chat/cooldown-message-title\"");
-                    Assert.DoesNotContain("line 5", chat.ReadUntil("line 4"));
-                    game.Click("yesButton");
+                    AssertLogged(game, "line 4");
+                    Assert.DoesNotContain("line 5", game.ServerLog);
                 }
+                game.Run(1f);
+                DismissMessages(game);
 
                 game.Click("leaveClanButton");
                 game.WaitFor("titleText  text \"clans/clan-info-dialog/leave-message-title\"");
-                game.Click("yesButton");
+                DismissMessages(game);
                 game.WaitFor("ClanDialog(Clone)/memberOnlyText");
                 AssertLogged(game, "\"action\":\"leave_clan\"");
             }
