@@ -12,6 +12,7 @@ using TaltaTix.Hope.UI.Clans.Donation;
 using TaltaTix.Hope.UI.Clans.Tournament;
 using TaltaTix.Hope.UI.Clans.Tournament.Overview;
 using TaltaTix.Hope.UI.Common;
+using TaltaTix.Hope.UI.Common.QuickMenu;
 using TaltaTix.Hope.UI.Inventory;
 using TaltaTix.Hope.UI.Leaderboard;
 using TaltaTix.Hope.UI.MainMenu;
@@ -93,6 +94,12 @@ namespace Hope.Start
         private static readonly Dictionary<Type, Action<Component>> Wiring = new Dictionary<Type, Action<Component>>
         {
             [typeof(ClanDialog)] = ClanTabs,
+            [typeof(ClanMemberRequestDialog)] = dialog =>
+            {
+                Refer(dialog, "requestElementRendererController", "dialog");
+                Placeholders.SetField(dialog, "clanMemberRequestElementHeight", 100f);
+                ScrollView(Field(dialog, "requestElementRendererController"));
+            },
             [typeof(LeaderboardDialog)] = LeaderboardParts,
             [typeof(PlayerProfileDialog)] = ProfileParts,
             [typeof(TournamentDialog)] = TournamentTabs,
@@ -134,6 +141,22 @@ namespace Hope.Start
                     AuraConfig = ScriptableObject.CreateInstance<CardUIAuraConfig>(),
                 }).ToArray());
                 Placeholders.SetField(asset, "cardTypeIcons", WeaponType.Members.Select(w => new CardUIConfig.CardTypeIcon { WeaponType = w }).ToArray());
+            },
+            [typeof(QuickMenuPopupConfig)] = asset =>
+            {
+                Placeholders.SetField(asset, "dialogtailConfigs", Enum.GetValues(typeof(Alignment)).Cast<Alignment>().Select(a =>
+                {
+                    DialogTailConfig row = new DialogTailConfig();
+                    Placeholders.SetField(row, "alignment", a);
+                    return row;
+                }).ToArray());
+                Placeholders.SetField(asset, "buttonConfigs", Enum.GetValues(typeof(ButtonType)).Cast<ButtonType>().Select(t =>
+                {
+                    ButtonConfig row = new ButtonConfig();
+                    Placeholders.SetField(row, "type", t);
+                    Placeholders.SetField(row, "isInteractable", t != ButtonType.Disabled);
+                    return row;
+                }).ToArray());
             },
             [typeof(EquipmentUIConfig)] = asset => Placeholders.SetField(asset, "equipmentUIConfigs", Rarity.Members.Select(r => new EquipmentUIConfig.UIConfig
             {
@@ -367,7 +390,12 @@ namespace Hope.Start
         {
             ClanMemberTab members = dialog.GetComponentInChildren<ClanMemberTab>(true);
             Placeholders.Fill(Field(members, "displayTypeButton"));
-            Placeholders.SetField(members, "itemPrefab", Create(typeof(ClanMemberUIElement)));
+            Component row = Create(typeof(ClanMemberUIElement));
+            foreach (QuickMenuButton button in row.GetComponentsInChildren<QuickMenuButton>())
+            {
+                Placeholders.Fill(button);
+            }
+            Placeholders.SetField(members, "itemPrefab", row);
             Placeholders.SetField(Field(members, "renderController"), "clanMemberTab", members);
             Placeholders.Fill(Field(members, "renderController"));
             Placeholders.SetField(members, "contentHeight", 100f);

@@ -526,7 +526,8 @@ namespace GameServer
             JObject clan = ClanOf(requester);
             JObject by = Member(clan, (string)User(requester)["player_id"]);
             JObject member = Member(clan, (string)User(target)["player_id"]);
-            int newRole = Array.IndexOf(roles, Arg(args, "new_role"));
+            // The client sends the role's number; its name is read as well.
+            int newRole = int.TryParse(Arg(args, "new_role"), out int number) && number >= 0 && number < roles.Length ? number : Array.IndexOf(roles, Arg(args, "new_role"));
             int oldRole = RoleOf(member);
             if (newRole < 0 || RoleOf(by) >= oldRole || (newRole <= RoleOf(by) && RoleOf(by) != 0))
             {
