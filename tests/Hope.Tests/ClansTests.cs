@@ -234,6 +234,54 @@ namespace Hope.Tests
             }
         }
 
+        [Fact]
+        public void K9AcceptAJoinRequestK10PromoteAndKickByTheRoleRules()
+        {
+            using (GameSession game = new GameSession())
+            using (Peer requester = new Peer(Port(game, "game")))
+            {
+                StartAsGuest(game);
+                game.Click("clanButton");
+                game.WaitFor("ClansSearchDialog(Clone)/panelMessage");
+                game.Click("buttonCreate");
+                game.WaitFor("ClanCreationDialog(Clone)/mainButtonText");
+                UiConsole.Type("ClanCreationDialog(Clone)/clanName", "Hawks");
+                UiConsole.Type("ClanCreationDialog(Clone)/clanDescription", "We fly");
+                game.Click("clanType/switchRight");
+                game.Click("mainButton");
+                game.WaitFor("ClanDialog(Clone)/clanName  text \"Hawks\"");
+                string clanId = Regex.Match(game.ServerLog, @"""clan_id"":""(c\d+)"",""clan_name"":""Hawks""").Groups[1].Value;
+                AssertLogged(game, "roomAdd " + clanId);
+                game.Run(1f);
+
+                Assert.Equal("SENT", (string)requester.Send("clan_join_request", new JObject { ["clan_id"] = clanId })["status"]);
+                game.WaitFor("tabController/clanMemberNotification");
+                game.Click("memberToggle");
+                string row = "scrollRect/Newcomer " + requester.PlayerId;
+                game.WaitFor(row + "/playerNameText");
+                game.Click(row + "/acceptButton");
+                game.WaitFor("clan_member_item[2]/playerName  text \"Newcomer " + requester.PlayerId + "\"");
+                AssertLogged(game, "\"action\":\"accept_clan_request\"");
+                game.Click("ClanMemberRequestDialog(Clone)/closeButton");
+
+                game.Click("clan_member_item[2]/editButton");
+                string menu = game.WaitFor("buttonPrefab(Clone)[1]/buttonText  text \"clans/edit-member-popup/promote-button\"");
+                Assert.Contains("buttonPrefab(Clone)[2]  button (not interactable)", menu);
+                game.Click("buttonLayoutGroup/buttonPrefab(Clone)[1]");
+                game.WaitFor("titleText  text \"clans/edit-member-popup/promote-confirm-title\"");
+                DismissMessages(game);
+                game.WaitFor("clan_member_item[2]/playerRole  text \"clans/common/role/elder\"");
+
+                game.Click("clan_member_item[2]/editButton");
+                game.WaitFor("buttonPrefab(Clone)[3]/buttonText  text \"clans/edit-member-popup/kick-button\"");
+                game.Click("buttonLayoutGroup/buttonPrefab(Clone)[3]");
+                game.Run(1f);
+                DismissMessages(game);
+                WaitForGone(game, "clan_member_item[2]");
+                AssertLogged(game, "\"action\":\"kick_clan_member\"");
+            }
+        }
+
         // A second player as raw lines to the server stand-in's game port.
         private sealed class Peer : IDisposable
         {
