@@ -402,6 +402,12 @@ namespace Hope.Start
             ScrollView(Field(members, "renderController"));
             CardDonationTab donations = dialog.GetComponentInChildren<CardDonationTab>(true);
             Placeholders.Fill(Field(donations, "playerDonationRequestElement"));
+            // The request button sits in the element's request-available panel.
+            GameObject request = new GameObject("donationRequestButton");
+            request.SetActive(false);
+            request.transform.SetParent(((GameObject)Field(Field(donations, "playerDonationRequestElement"), "requestAvailablePanel")).transform, false);
+            Placeholders.Fill(request.AddComponent<DonationRequestButton>());
+            request.SetActive(true);
             Placeholders.SetField(donations, "clanMemberDonationRequestElementPrefab", Create(typeof(ClanMemberDonationRequestElement)));
             Placeholders.SetField(Field(donations, "donationRequestRenderController"), "cardDonationTab", donations);
             Placeholders.Fill(Field(donations, "donationRequestRenderController"));

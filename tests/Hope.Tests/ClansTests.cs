@@ -235,7 +235,7 @@ namespace Hope.Tests
         }
 
         [Fact]
-        public void K9AcceptAJoinRequestK10PromoteAndKickByTheRoleRules()
+        public void K9AcceptAJoinRequestK10PromoteAndKickByTheRoleRulesK6EditTheClan()
         {
             using (GameSession game = new GameSession())
             using (Peer requester = new Peer(Port(game, "game")))
@@ -279,6 +279,13 @@ namespace Hope.Tests
                 DismissMessages(game);
                 WaitForGone(game, "clan_member_item[2]");
                 AssertLogged(game, "\"action\":\"kick_clan_member\"");
+
+                game.Click("editClanButton");
+                game.WaitFor("ClanEditDialog(Clone)/mainButton");
+                UiConsole.Type("ClanEditDialog(Clone)/clanDescription", "We fly high");
+                game.Click("ClanEditDialog(Clone)/mainButton");
+                game.WaitFor("ClanDialog(Clone)/clanDescription  text \"We fly high\"");
+                AssertLogged(game, "\"action\":\"edit_clan\"");
             }
         }
 
