@@ -149,7 +149,7 @@ namespace Hope.Tests
         }
 
         [Fact]
-        public void K5CreateAClanAfterTheEmptyAndBadWordChecks()
+        public void K5CreateAClanAfterTheEmptyAndBadWordChecksK15SendAndCancelASparringRequest()
         {
             using (GameSession game = new GameSession())
             {
@@ -181,6 +181,13 @@ namespace Hope.Tests
                 Assert.Contains("locationValueText  text \"TH\"", screen);
                 Assert.Contains("ClanDialog(Clone)/editClanButton", screen);
                 game.WaitFor("softCurrencyButton/buttonText  text \"0\"");
+
+                game.Click("friendlyMatchPanel/requestButton");
+                game.WaitFor("friendlyMatchPanel/waitingInfoText  text \"clans/friendly-sparring/waiting-message\"");
+                AssertLogged(game, "\"request_status\":\"SENT\"");
+                game.Click("friendlyMatchPanel/cancelButton");
+                game.WaitFor("friendlyMatchPanel/requestAvailablePanel");
+                AssertLogged(game, "\"cancelled\":1");
             }
         }
 
