@@ -13,6 +13,7 @@ using TaltaTix.Hope.UI.Clans.Donation;
 using TaltaTix.Hope.UI.Clans.Tournament;
 using TaltaTix.Hope.UI.Clans.Tournament.Overview;
 using TaltaTix.Hope.UI.Common;
+using TaltaTix.Hope.UI.Common.QuickMenu;
 using TaltaTix.Hope.UI.Equipment;
 using TaltaTix.Hope.UI.Inventory;
 using TaltaTix.Hope.UI.Leaderboard;
@@ -156,6 +157,12 @@ namespace Hope.Start
         private static readonly Dictionary<Type, Action<Component>> Wiring = new Dictionary<Type, Action<Component>>
         {
             [typeof(ClanDialog)] = ClanTabs,
+            [typeof(ClanMemberRequestDialog)] = dialog =>
+            {
+                Refer(dialog, "requestElementRendererController", "dialog");
+                Placeholders.SetField(dialog, "clanMemberRequestElementHeight", 100f);
+                ScrollView(Field(dialog, "requestElementRendererController"));
+            },
             [typeof(LeaderboardDialog)] = LeaderboardParts,
             [typeof(PlayerProfileDialog)] = ProfileParts,
             [typeof(ShopDialog)] = ShopParts,
@@ -228,6 +235,22 @@ namespace Hope.Start
         {
             [typeof(CardUIConfig)] = RowPer("cardUIConfigs", "CardRarity", Rarity.Members) + RowPer("cardTypeIcons", "WeaponType", WeaponType.Members),
             [typeof(EquipmentUIConfig)] = RowPer("equipmentUIConfigs", "EquipmentRarity", Rarity.Members),
+            [typeof(QuickMenuPopupConfig)] = asset =>
+            {
+                Placeholders.SetField(asset, "dialogtailConfigs", Enum.GetValues(typeof(Alignment)).Cast<Alignment>().Select(a =>
+                {
+                    DialogTailConfig row = new DialogTailConfig();
+                    Placeholders.SetField(row, "alignment", a);
+                    return row;
+                }).ToArray());
+                Placeholders.SetField(asset, "buttonConfigs", Enum.GetValues(typeof(ButtonType)).Cast<ButtonType>().Select(t =>
+                {
+                    ButtonConfig row = new ButtonConfig();
+                    Placeholders.SetField(row, "type", t);
+                    Placeholders.SetField(row, "isInteractable", t != ButtonType.Disabled);
+                    return row;
+                }).ToArray());
+            },
             [typeof(InventoryPresetInfoPanel)] = RowPer("presetInfoData", "weaponType", WeaponType.Members),
             [typeof(CardHolderCurveItemController)] = Pooled(typeof(CardHolder)),
             [typeof(CardRenderController)] = target =>
@@ -634,18 +657,35 @@ namespace Hope.Start
         {
             ClanMemberTab members = dialog.GetComponentInChildren<ClanMemberTab>(true);
             Placeholders.Fill(Field(members, "displayTypeButton"));
-            Placeholders.SetField(members, "itemPrefab", Create(typeof(ClanMemberUIElement)));
+            Component row = Create(typeof(ClanMemberUIElement));
+            foreach (QuickMenuButton button in row.GetComponentsInChildren<QuickMenuButton>())
+            {
+                Placeholders.Fill(button);
+            }
+            Placeholders.SetField(members, "itemPrefab", row);
             Placeholders.SetField(Field(members, "renderController"), "clanMemberTab", members);
             Placeholders.Fill(Field(members, "renderController"));
             Placeholders.SetField(members, "contentHeight", 100f);
             ScrollView(Field(members, "renderController"));
             CardDonationTab donations = dialog.GetComponentInChildren<CardDonationTab>(true);
             Placeholders.Fill(Field(donations, "playerDonationRequestElement"));
+            // The request button sits in the element's request-available panel.
+            GameObject request = new GameObject("donationRequestButton");
+            request.SetActive(false);
+            request.transform.SetParent(((GameObject)Field(Field(donations, "playerDonationRequestElement"), "requestAvailablePanel")).transform, false);
+            Placeholders.Fill(request.AddComponent<DonationRequestButton>());
+            request.SetActive(true);
             Placeholders.SetField(donations, "clanMemberDonationRequestElementPrefab", Create(typeof(ClanMemberDonationRequestElement)));
             Placeholders.SetField(Field(donations, "donationRequestRenderController"), "cardDonationTab", donations);
             Placeholders.Fill(Field(donations, "donationRequestRenderController"));
             Placeholders.SetField(donations, "clanMemberElementHeight", 100f);
             ScrollView(Field(donations, "donationRequestRenderController"));
+            ChatMessagesContainer chat = dialog.GetComponentInChildren<ChatMessagesContainer>(true);
+            ((RectTransform)Field(chat, "viewport")).SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, 1000f);
+            foreach (string item in new[] { "infoMessagePrefab", "statusMessagePrefab", "requestMessagePrefab" })
+            {
+                ((RectTransform)((Component)Field(chat, item)).transform).SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, 60f);
+            }
         }
 
         // A list's scroll view has the height its asset gives it, room for a screenful of rows.

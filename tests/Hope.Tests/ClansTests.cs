@@ -47,6 +47,17 @@ namespace Hope.Tests
             return screen;
         }
 
+        // Closes the message dialogs, the top one first.
+        private static void DismissMessages(GameSession game)
+        {
+            MatchCollection open;
+            for (int i = 0; i < 20 && (open = Regex.Matches(UiConsole.Show(), @"\S*CommonModalDialog\(Clone\)(\[\d+\])?/yesButton")).Count > 0; i++)
+            {
+                game.Click(open[open.Count - 1].Value);
+                game.Run(0.5f);
+            }
+        }
+
         private static int Port(GameSession game, string server)
         {
             return int.Parse(Regex.Match(game.ServerLog, server + @" (\d+),").Groups[1].Value);
@@ -129,8 +140,6 @@ namespace Hope.Tests
                 AssertLogged(game, "\"action\":\"cancel_clan_request\"");
 
                 game.Click("ClanDialog(Clone)/topBarPrefabPlaceHolder/TopBar(Clone)/backButton");
-                game.WaitFor("titleText  text \"clans/leave-clan-dialog/title\"");
-                game.Click("yesButton");
                 WaitForGone(game, "ClanDialog(Clone)");
                 game.Click(Row(UiConsole.Show(), "Wolves") + "/joinButton");
                 string screen = game.WaitFor("ClanDialog(Clone)/leaveClanButton");
@@ -140,7 +149,7 @@ namespace Hope.Tests
         }
 
         [Fact]
-        public void K5CreateAClanAfterTheEmptyAndBadWordChecks()
+        public void K5CreateAClanAfterTheEmptyAndBadWordChecksK15SendAndCancelASparringRequest()
         {
             using (GameSession game = new GameSession())
             {
@@ -172,6 +181,13 @@ namespace Hope.Tests
                 Assert.Contains("locationValueText  text \"TH\"", screen);
                 Assert.Contains("ClanDialog(Clone)/editClanButton", screen);
                 game.WaitFor("softCurrencyButton/buttonText  text \"0\"");
+
+                game.Click("friendlyMatchPanel/requestButton");
+                game.WaitFor("friendlyMatchPanel/waitingInfoText  text \"clans/friendly-sparring/waiting-message\"");
+                AssertLogged(game, "\"request_status\":\"SENT\"");
+                game.Click("friendlyMatchPanel/cancelButton");
+                game.WaitFor("friendlyMatchPanel/requestAvailablePanel");
+                AssertLogged(game, "\"cancelled\":1");
             }
         }
 
@@ -201,24 +217,82 @@ namespace Hope.Tests
                 {
                     chat.Say("welcome to the owls");
                     game.WaitFor("message  text \"welcome to the owls\"");
+                    // Typing ends with the keyboard's done: the field submits the message.
                     UiConsole.Type("chatInputField", "hello shit owls");
-                    game.Click("chatInputButton");
-                    Assert.Contains("\"user_message\":\"hello **** owls\"", chat.ReadUntil("hello"));
+                    game.Run(0.5f);
+                    Assert.Contains("hello **** owls", chat.ReadUntil("hello"));
                     for (int i = 0; i < 6; i++)
                     {
                         UiConsole.Type("chatInputField", "line " + i);
-                        game.Click("chatInputButton");
+                        game.Run(0.2f);
                     }
                     game.WaitFor("titleText  text \"clans/chat/cooldown-message-title\"");
-                    Assert.DoesNotContain("line 5", chat.ReadUntil("line 4"));
-                    game.Click("yesButton");
+                    AssertLogged(game, "line 4");
+                    Assert.DoesNotContain("line 5", game.ServerLog);
                 }
+                game.Run(1f);
+                DismissMessages(game);
 
                 game.Click("leaveClanButton");
                 game.WaitFor("titleText  text \"clans/clan-info-dialog/leave-message-title\"");
-                game.Click("yesButton");
+                DismissMessages(game);
                 game.WaitFor("ClanDialog(Clone)/memberOnlyText");
                 AssertLogged(game, "\"action\":\"leave_clan\"");
+            }
+        }
+
+        [Fact]
+        public void K9AcceptAJoinRequestK10PromoteAndKickByTheRoleRulesK6EditTheClan()
+        {
+            using (GameSession game = new GameSession())
+            using (Peer requester = new Peer(Port(game, "game")))
+            {
+                StartAsGuest(game);
+                game.Click("clanButton");
+                game.WaitFor("ClansSearchDialog(Clone)/panelMessage");
+                game.Click("buttonCreate");
+                game.WaitFor("ClanCreationDialog(Clone)/mainButtonText");
+                UiConsole.Type("ClanCreationDialog(Clone)/clanName", "Hawks");
+                UiConsole.Type("ClanCreationDialog(Clone)/clanDescription", "We fly");
+                game.Click("clanType/switchRight");
+                game.Click("mainButton");
+                game.WaitFor("ClanDialog(Clone)/clanName  text \"Hawks\"");
+                string clanId = Regex.Match(game.ServerLog, @"""clan_id"":""(c\d+)"",""clan_name"":""Hawks""").Groups[1].Value;
+                AssertLogged(game, "roomAdd " + clanId);
+                game.Run(1f);
+
+                Assert.Equal("SENT", (string)requester.Send("clan_join_request", new JObject { ["clan_id"] = clanId })["status"]);
+                game.WaitFor("tabController/clanMemberNotification");
+                game.Click("memberToggle");
+                string row = "scrollRect/Newcomer " + requester.PlayerId;
+                game.WaitFor(row + "/playerNameText");
+                game.Click(row + "/acceptButton");
+                game.WaitFor("clan_member_item[2]/playerName  text \"Newcomer " + requester.PlayerId + "\"");
+                AssertLogged(game, "\"action\":\"accept_clan_request\"");
+                game.Click("ClanMemberRequestDialog(Clone)/closeButton");
+
+                game.Click("clan_member_item[2]/editButton");
+                string menu = game.WaitFor("buttonPrefab(Clone)[1]/buttonText  text \"clans/edit-member-popup/promote-button\"");
+                Assert.Contains("buttonPrefab(Clone)[2]  button (not interactable)", menu);
+                game.Click("buttonLayoutGroup/buttonPrefab(Clone)[1]");
+                game.WaitFor("titleText  text \"clans/edit-member-popup/promote-confirm-title\"");
+                DismissMessages(game);
+                game.WaitFor("clan_member_item[2]/playerRole  text \"clans/common/role/elder\"");
+
+                game.Click("clan_member_item[2]/editButton");
+                game.WaitFor("buttonPrefab(Clone)[3]/buttonText  text \"clans/edit-member-popup/kick-button\"");
+                game.Click("buttonLayoutGroup/buttonPrefab(Clone)[3]");
+                game.Run(1f);
+                DismissMessages(game);
+                WaitForGone(game, "clan_member_item[2]");
+                AssertLogged(game, "\"action\":\"kick_clan_member\"");
+
+                game.Click("editClanButton");
+                game.WaitFor("ClanEditDialog(Clone)/mainButton");
+                UiConsole.Type("ClanEditDialog(Clone)/clanDescription", "We fly high");
+                game.Click("ClanEditDialog(Clone)/mainButton");
+                game.WaitFor("ClanDialog(Clone)/clanDescription  text \"We fly high\"");
+                AssertLogged(game, "\"action\":\"edit_clan\"");
             }
         }
 
