@@ -22,6 +22,12 @@ namespace Hope.Start
             },
         };
 
+        // Prefabs whose contents a table of child types can't say: the start fills them in code.
+        private static readonly Dictionary<Type, Action<Component>> Builders = new Dictionary<Type, Action<Component>>
+        {
+            [typeof(TaltaTix.Hope.UI.BattleFlow.Battle.BattleDialog)] = Battle.FillBattleDialog,
+        };
+
         public static Component Create(Type type)
         {
             Component prefab = Engine.CreatePrefab(type);
@@ -35,6 +41,10 @@ namespace Hope.Start
                     Placeholders.Fill(child.AddComponent(content));
                     child.SetActive(true);
                 }
+            }
+            if (Builders.TryGetValue(type, out Action<Component> build))
+            {
+                build(prefab);
             }
             return prefab;
         }

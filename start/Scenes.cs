@@ -26,6 +26,7 @@ namespace Hope.Start
         public static void Register()
         {
             Engine.RegisterScene(Loader, BuildLoader);
+            Battle.Register();
             Engine.RegisterScene(MainMenu, () =>
             {
                 MainCamera();
@@ -58,6 +59,10 @@ namespace Hope.Start
             Keep(Engine.CreatePlaceholder<LoadingOverlay>());
             Keep(Engine.CreatePlaceholder<TutorialManager>());
             Keep(Engine.CreatePlaceholder<InGameNotificationManager>());
+            foreach (Component battle in Battle.BuildRig())
+            {
+                Keep(battle);
+            }
 
             MainLoader loader = Engine.CreatePlaceholder<MainLoader>(false);
             Set(loader, "soundConfig", Resources.Load<SoundConfig>("SoundConfig"));

@@ -1,7 +1,8 @@
 // Stand-in for Unity's Resources: headless, reads the Resources folder chosen by UnityEngine.Headless.Engine
 // (default src/Resources). A ScriptableObject comes from <path>.json (fields by their serialized names, see
-// Headless.SerializedJson), a TextAsset from any <path>.<ext> file (.txt, .json, .bytes ...), art (Sprite, Texture,
-// AudioClip, Material ...) is a blank placeholder; data that is not there gives null, as in Unity. Loads are cached
+// Headless.SerializedJson; an abstract type's asset names its class in "m_Script", as Unity's asset files do), a TextAsset from any <path>.<ext> file (.txt, .json, .bytes ...), art (Sprite, Texture,
+// AudioClip, Material ...) is a blank placeholder; a prefab (GameObject or its component) is the one the host
+// built in code and registered under its path; data that is not there gives null, as in Unity. Loads are cached
 // until UnloadAsset.
 using System;
 using System.Collections.Generic;
@@ -14,6 +15,7 @@ namespace UnityEngine
     public static class Resources
     {
         private static readonly Dictionary<string, Object> Cache = new Dictionary<string, Object>();
+        internal static readonly Dictionary<string, GameObject> Prefabs = new Dictionary<string, GameObject>();
 
         public static Object Load(string path)
         {
@@ -70,7 +72,8 @@ namespace UnityEngine
             if (typeof(ScriptableObject).IsAssignableFrom(type))
             {
                 string json = FindFile(path, ".json");
-                if (json == null || type.IsAbstract)
+                type = json != null && type.IsAbstract ? ScriptClass(type, File.ReadAllText(json)) : type;
+                if (json == null || type == null)
                 {
                     return null;
                 }
@@ -89,9 +92,20 @@ namespace UnityEngine
             }
             if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
             {
-                return null;
+                Prefabs.TryGetValue(path, out GameObject prefab);
+                return type == typeof(GameObject) || prefab == null ? prefab : prefab.GetComponent(type);
             }
             return Placeholders.CreateAsset(type, name);
+        }
+
+        private static Type ScriptClass(Type baseType, string json)
+        {
+            using (System.Text.Json.JsonDocument doc = System.Text.Json.JsonDocument.Parse(json))
+            {
+                string name = doc.RootElement.TryGetProperty("m_Script", out System.Text.Json.JsonElement script) ? script.GetString() : null;
+                return AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => a.GetTypes())
+                    .FirstOrDefault(t => t.Name == name && !t.IsAbstract && baseType.IsAssignableFrom(t));
+            }
         }
 
         public static void UnloadAsset(Object assetToUnload)

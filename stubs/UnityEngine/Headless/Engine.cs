@@ -1243,6 +1243,12 @@ namespace UnityEngine.Headless
             return component;
         }
 
+        // A prefab that the game loads with Resources.Load(path), built by the host in code.
+        public static void RegisterPrefab(string path, GameObject prefab)
+        {
+            Resources.Prefabs[path] = prefab;
+        }
+
         public static T CreatePrefab<T>() where T : Component
         {
             return (T)CreatePrefab(typeof(T));

@@ -1,4 +1,5 @@
-// Makes character avatars: a GameObject with an Animator and an AvatarController, dressed in the given equipment.
+// Makes character avatars from the avatar prefab (Animator, AvatarController, AnimationController with the move
+// states of each weapon set, FX, transform and sound), dressed in the given equipment.
 using System.Collections.Generic;
 using System.Linq;
 using TaltaTix.Hope.UserAuthentication;
@@ -9,6 +10,8 @@ namespace TaltaTix.Hope.Avatar
 {
     public class AvatarManager : Singleton<AvatarManager>
     {
+        public const string AvatarPrefabPath = "Avatar/Avatar";
+
         public AvatarController Create(string gender, PlayerEquipment[] equipments, AvatarOptions options)
         {
             return Create(gender, equipments, equipments.Select(equipment => equipment.GetGameData()), options);
@@ -29,9 +32,9 @@ namespace TaltaTix.Hope.Avatar
 
         private AvatarController Create(string gender, IEnumerable<PlayerEquipment> playerEquipments, IEnumerable<GameDataEquipment> equipments, AvatarOptions options)
         {
-            var avatarObject = new GameObject("Avatar_" + gender);
-            avatarObject.AddComponent<Animator>();
-            var avatar = avatarObject.AddComponent<AvatarController>();
+            var avatarObject = Object.Instantiate(Resources.Load<GameObject>(AvatarPrefabPath));
+            avatarObject.name = "Avatar_" + gender;
+            var avatar = avatarObject.GetComponent<AvatarController>();
             avatar.Init(gender, playerEquipments);
 
             foreach (GameDataEquipment equipment in equipments)

@@ -64,6 +64,7 @@ namespace TaltaTix.Hope.UserAuthentication
             Slot = slot;
             GameDataID = gameDataId;
             Stats = stats;
+            PerkFPs = new Dictionary<string, FP>();
         }
 
         public void SetIsLocked(bool isLocked, bool saved = true)

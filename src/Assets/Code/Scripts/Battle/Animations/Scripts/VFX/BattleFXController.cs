@@ -67,7 +67,7 @@ namespace TaltaTix.Hope.Battle
         {
             fx.LoadFX(animation);
 
-            if (parameters.Direction != HitDirection.None && (animation == AnimationState.GetHit || parameters.IsBlocking))
+            if (parameters != null && parameters.Direction != HitDirection.None && (animation == AnimationState.GetHit || parameters.IsBlocking))
             {
                 fx.PlayHitFX(parameters, GetHitLookEffect());
             }
