@@ -212,7 +212,7 @@ namespace Hope.Start
         {
             if (AnimationModifiers.AttackingStates.Contains(state))
             {
-                yield return new AnimationEvent { EventType = AnimationEventType.HitStart, Time = HitTime, IsLastHit = true };
+                yield return new AnimationEvent { EventType = AnimationEventType.HitStart, Time = HitTime, IsLastHit = true, Range = AttackRange };
                 yield return new AnimationEvent { EventType = AnimationEventType.HitEnd, Time = HitTime + DefenceTime };
             }
             switch (state)

@@ -20,6 +20,7 @@ namespace Hope.Start
                 typeof(RankingButton), typeof(MatchHistoryButton), typeof(SocialButton), typeof(ProfileButton), typeof(NewsButton),
                 typeof(SettingsButton),
             },
+            [typeof(TaltaTix.Hope.UI.BattleFlow.MatchmakingDialog)] = new[] { typeof(CancelMatchmakingButton) },
         };
 
         // Prefabs whose contents a table of child types can't say: the start fills them in code.

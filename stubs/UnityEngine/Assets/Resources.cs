@@ -108,6 +108,12 @@ namespace UnityEngine
             }
         }
 
+        // Another Resources folder holds other assets.
+        internal static void ClearCache()
+        {
+            Cache.Clear();
+        }
+
         public static void UnloadAsset(Object assetToUnload)
         {
             foreach (string key in Cache.Where(p => ReferenceEquals(p.Value, assetToUnload)).Select(p => p.Key).ToArray())

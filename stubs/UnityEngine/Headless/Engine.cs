@@ -123,7 +123,11 @@ namespace UnityEngine.Headless
         public static string ResourcesFolder
         {
             get { return resourcesFolder ?? (resourcesFolder = FindResourcesFolder()); }
-            set { resourcesFolder = value; }
+            set
+            {
+                resourcesFolder = value;
+                Resources.ClearCache();
+            }
         }
 
         public static string PersistentDataPath
