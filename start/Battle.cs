@@ -105,6 +105,15 @@ namespace Hope.Start
             }
         }
 
+        // The result's score and rewards count up to their values.
+        public static void FillBattleResultDialog(Component dialog)
+        {
+            foreach (Transform child in dialog.transform.Cast<Transform>().Where(child => child.name == "score" || child.name == "rewardsValue"))
+            {
+                Placeholders.Fill(child.gameObject.AddComponent<TaltaTix.Hope.UI.BattleFlow.Result.SlidingNumber>());
+            }
+        }
+
         private static GameObject PlayerPrefab()
         {
             PlayerController player = Engine.CreatePrefab<PlayerController>();

@@ -27,6 +27,7 @@ namespace Hope.Start
         private static readonly Dictionary<Type, Action<Component>> Builders = new Dictionary<Type, Action<Component>>
         {
             [typeof(TaltaTix.Hope.UI.BattleFlow.Battle.BattleDialog)] = Battle.FillBattleDialog,
+            [typeof(TaltaTix.Hope.UI.BattleFlow.Result.BattleResultDialog)] = Battle.FillBattleResultDialog,
         };
 
         public static Component Create(Type type)

@@ -92,9 +92,11 @@ namespace Hope.Tests
                 Assert.True(aiCards > 0);
                 Assert.True(playerHits > 0);
 
-                // The match ends: the result goes to the server and its dialog shows it.
+                // The match ends: the result goes to the server, its dialog shows it and leads back to the menu.
                 game.WaitFor("BattleResultDialog(Clone)/resultNextButton", 300f);
                 Assert.Contains("\"action\":\"end_tutorial_pvp_match\"", game.ServerLog);
+                game.Click("resultNextButton");
+                WaitUntil(game, screen => screen.Contains("MainMenuDialog(Clone)/battleButton") && !screen.Contains("BattleDialog"), 60f);
             }
         }
 
@@ -112,6 +114,8 @@ namespace Hope.Tests
                 game.WaitFor("MatchmakingDialog(Clone)/cancelMatchmakingButton");
                 Assert.Contains("\"action\":\"enqueue_pvp_match\"", game.ServerLog);
 
+                // Matchmaking can be cancelled once the server has queued the player.
+                game.Run(1f);
                 game.Click("cancelMatchmakingButton");
                 WaitUntil(game, screen => !screen.Contains("MatchmakingDialog") && screen.Contains("MainMenuDialog(Clone)/battleButton"), 10f);
                 Assert.Contains("\"action\":\"dequeue_pvp_match\"", game.ServerLog);
