@@ -62,6 +62,7 @@ namespace Hope.Start
             [typeof(TournamentDialog)] = new[] { typeof(BackButton) },
             [typeof(TournamentInfoDialog)] = new[] { typeof(BackButton) },
             [typeof(TournamentReceivedRewardDialog)] = new[] { typeof(BackButton) },
+            [typeof(TaltaTix.Hope.UI.BattleFlow.MatchmakingDialog)] = new[] { typeof(CancelMatchmakingButton) },
             [typeof(AchievementsDialog)] = new[] { typeof(TopBar) },
             [typeof(MatchHistoryDialog)] = new[] { typeof(TopBar) },
             [typeof(SocialNotConnectedDialog)] = new[] { typeof(TopBar) },
@@ -157,6 +158,8 @@ namespace Hope.Start
         private static readonly Dictionary<Type, Action<Component>> Wiring = new Dictionary<Type, Action<Component>>
         {
             [typeof(ClanDialog)] = ClanTabs,
+            [typeof(TaltaTix.Hope.UI.BattleFlow.Battle.BattleDialog)] = Battle.FillBattleDialog,
+            [typeof(TaltaTix.Hope.UI.BattleFlow.Result.BattleResultDialog)] = Battle.FillBattleResultDialog,
             [typeof(ClanMemberRequestDialog)] = dialog =>
             {
                 Refer(dialog, "requestElementRendererController", "dialog");

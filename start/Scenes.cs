@@ -28,6 +28,7 @@ namespace Hope.Start
         public static void Register()
         {
             Engine.RegisterScene(Loader, BuildLoader);
+            Battle.Register();
             Engine.RegisterScene(MainMenu, () =>
             {
                 MainCamera();
@@ -77,6 +78,10 @@ namespace Hope.Start
             Keep(Engine.CreatePlaceholder<TutorialManager>());
             Keep(InGameNotifications());
             Keep(Engine.CreatePlaceholder<TaltaTix.Hope.Utilities.GlobalCoroutineStarter>());
+            foreach (Component battle in Battle.BuildRig())
+            {
+                Keep(battle);
+            }
 
             MainLoader loader = Engine.CreatePlaceholder<MainLoader>(false);
             Set(loader, "soundConfig", Resources.Load<SoundConfig>("SoundConfig"));
