@@ -17,6 +17,9 @@ namespace Hope.Tests
     public sealed class GameSession : IDisposable
     {
         public static readonly string Root = FindRoot();
+        // The game keeps the first persistent data path of the process (Unity's never changes): every session uses
+        // this one, emptied, as a fresh device.
+        private static readonly string Persistent = Path.Combine(Path.GetTempPath(), "hope-persistent-" + Environment.ProcessId);
         private readonly string folder = Path.Combine(Path.GetTempPath(), "hope-session-" + Guid.NewGuid().ToString("N"));
         private readonly int httpPort = FreePort();
         private readonly int gamePort = FreePort();
@@ -33,7 +36,11 @@ namespace Hope.Tests
             Engine.Reset();
             Singleton.ClearAllSingleton();
             Engine.ResourcesFolder = resources;
-            Engine.PersistentDataPath = Path.Combine(folder, "persistent");
+            if (Directory.Exists(Persistent))
+            {
+                Directory.Delete(Persistent, true);
+            }
+            Engine.PersistentDataPath = Persistent;
             StartServer(serverOptions);
         }
 
