@@ -199,5 +199,24 @@ namespace Hope.Tests
             }
             Directory.Delete(saves, true);
         }
+    
+        [Fact]
+        public void TheAchievementsListTheirProgressAndACompletedOneShowsItsReward()
+        {
+            string saves = Saves();
+            using (GameSession game = new GameSession("--save_dir " + saves))
+            {
+                NewPlayerAtMenu(game);
+                game.Click("achievementButton");
+                game.WaitFor("achievement_item[3]/achievementProgress  text \"0/20\"");
+
+                ChangePlayer(game, saves, player => player["achievements"][0]["achievement_progress"] = 10);
+                game.Click("achievementButton");
+                game.WaitFor("achievement_item[1]/achievementProgress  text \"10/10\"");
+                game.Click("achievement_item[1]/claimButton");
+                game.WaitFor("AchievementRewardDialog(Clone)/hardCurrency  text \"5\"");
+            }
+            Directory.Delete(saves, true);
+        }
     }
 }
