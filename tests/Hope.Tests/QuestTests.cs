@@ -218,5 +218,23 @@ namespace Hope.Tests
             }
             Directory.Delete(saves, true);
         }
+    
+        [Fact]
+        public void ProceedTakesTheQuestToItsPlace()
+        {
+            string saves = Saves();
+            using (GameSession game = new GameSession("--save_dir " + saves))
+            {
+                NewPlayerAtMenu(game);
+                ChangePlayer(game, saves, player => Quest(player, "q-win-3")["quest_game_data_id"] = "q-upgrade");
+                game.Click("questButton");
+                string slot = "QuestDialog(Clone)/questElementContainer/Slot: 02 | QuestDBID: q-upgrade";
+                game.WaitFor(slot + "/mainButton/buttonText  text \"common/buttons/proceed\"");
+                game.Run(3f);
+                game.Click(slot + "/mainButton");
+                game.WaitFor("DialogManager/dialogContainer/InventoryDialog(Clone)");
+            }
+            Directory.Delete(saves, true);
+        }
     }
 }
