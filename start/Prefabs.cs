@@ -53,6 +53,7 @@ namespace Hope.Start
                 foreach (Type content in contents)
                 {
                     GameObject child = new GameObject(char.ToLowerInvariant(content.Name[0]) + content.Name.Substring(1));
+                    child.AddComponent<RectTransform>();
                     child.SetActive(false);
                     child.transform.SetParent(prefab.transform, false);
                     Placeholders.Fill(child.AddComponent(content));

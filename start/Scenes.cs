@@ -56,7 +56,9 @@ namespace Hope.Start
             Keep(dialogManager);
             Keep(new GameObject("EventSystem").AddComponent<EventSystem>());
             Keep(Engine.CreatePlaceholder<LoadingOverlay>());
-            Keep(Engine.CreatePlaceholder<TutorialManager>());
+            TutorialManager tutorialManager = Engine.CreatePlaceholder<TutorialManager>();
+            Placeholders.SetField(Get(tutorialManager, "uiHandler"), "uiPanel", Engine.CreatePrefab<TaltaTix.Hope.UI.Tutorial.TutorialPanel>().transform);
+            Keep(tutorialManager);
             Keep(Engine.CreatePlaceholder<InGameNotificationManager>());
 
             MainLoader loader = Engine.CreatePlaceholder<MainLoader>(false);
@@ -70,6 +72,11 @@ namespace Hope.Start
         private static void Keep(Component component)
         {
             UnityEngine.Object.DontDestroyOnLoad(component.gameObject);
+        }
+
+        private static object Get(object target, string field)
+        {
+            return target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
         }
 
         private static void Set(object target, string field, object value)
