@@ -3,6 +3,8 @@ using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Newtonsoft.Json.Linq;
+using TaltaTix.Backend;
+using TaltaTix.Hope.CardManagement.Requests;
 using TaltaTix.Utilities;
 using UnityEngine.Headless;
 using Xunit;
@@ -233,6 +235,39 @@ namespace Hope.Tests
                 game.Run(3f);
                 game.Click(slot + "/mainButton");
                 game.WaitFor("DialogManager/dialogContainer/InventoryDialog(Clone)");
+            }
+            Directory.Delete(saves, true);
+        }
+    
+        [Fact]
+        public void TheProgressionEventsUpdateTheQuests()
+        {
+            string saves = Saves();
+            string card = null;
+            using (GameSession game = new GameSession("--save_dir " + saves))
+            {
+                NewPlayerAtMenu(game);
+                ChangePlayer(game, saves, player =>
+                {
+                    Quest(player, "q-win-3")["quest_game_data_id"] = "q-upgrade";
+                    player["cards"][0]["amount"] = 50;
+                    card = (string)player["cards"][0]["card_code"];
+                });
+                game.Click("questButton");
+                string slot = "QuestDialog(Clone)/questElementContainer/Slot: 02 | QuestDBID: q-upgrade";
+                game.WaitFor(slot + "/progressBarController/progressText  text \"0/1\"");
+                game.Run(3f);
+
+                // The inventory's upgrade sends this request; the server pushes QUEST_PROGRESSION and COMPLETED_QUEST.
+                MonoSingleton<BackendService>.Instance.SendRequest(new UpgradeCard(new UpgradeCard.Params { PlayerID = "p1", CardID = card }, null));
+                WaitForReply(game, "upgrade_card");
+                game.Run(1f);
+                Assert.Contains("COMPLETED_QUEST", game.ServerLog);
+                game.Click("QuestDialog(Clone)/prefabPlaceholder/TopBar(Clone)/backButton");
+                game.Run(2f);
+                game.Click("questButton");
+                game.WaitFor(slot + "/progressBarController/progressText  text \"1/1\"");
+                game.WaitFor(slot + "/mainButton/buttonText  text \"common/buttons/claim\"");
             }
             Directory.Delete(saves, true);
         }
