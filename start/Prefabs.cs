@@ -2,11 +2,32 @@
 // prefab assets, so the start adds them as blank children when it makes each dialog's prefab.
 using System;
 using System.Collections.Generic;
+using TaltaTix.Hope;
+using TaltaTix.Hope.Leaderboard;
+using System.Linq;
 using System.Reflection;
+using TaltaTix.Hope.UI;
+using TaltaTix.Hope.UI.CardManagement;
+using TaltaTix.Hope.UI.Clans;
+using TaltaTix.Hope.UI.Clans.Donation;
+using TaltaTix.Hope.UI.Clans.Tournament;
+using TaltaTix.Hope.UI.Clans.Tournament.Overview;
 using TaltaTix.Hope.UI.Common;
+using TaltaTix.Hope.UI.Equipment;
+using TaltaTix.Hope.UI.Inventory;
+using TaltaTix.Hope.UI.Leaderboard;
 using TaltaTix.Hope.UI.MainMenu;
+using TaltaTix.Hope.UI.MatchHistory;
+using TaltaTix.Hope.UI.Npc;
+using TaltaTix.Hope.UI.PlayerProfile;
 using TaltaTix.Hope.UI.QuestManagement;
+using TaltaTix.Hope.UI.Rank;
+using TaltaTix.Hope.UI.Title;
+using TaltaTix.Hope.UserAuthentication;
+using TaltaTix.Pooling;
+using TaltaTix.UI.CardManagement;
 using UnityEngine;
+using Object = UnityEngine.Object;
 using TaltaTix.Utilities;
 using UnityEngine.Headless;
 using UnityEngine.UI;
@@ -17,6 +38,7 @@ namespace Hope.Start
     {
         private static readonly Dictionary<Type, Type[]> Contents = new Dictionary<Type, Type[]>
         {
+            [typeof(TitleDialog)] = new[] { typeof(DebugInfoBottomPanel) },
             [typeof(MainMenuDialog)] = new[]
             {
                 typeof(PlayerProfilePanel), typeof(PVPInfoPanel), typeof(SoftCurrencyButton), typeof(HardCurrencyButton),
@@ -24,18 +46,72 @@ namespace Hope.Start
                 typeof(RankingButton), typeof(MatchHistoryButton), typeof(SocialButton), typeof(ProfileButton), typeof(NewsButton),
                 typeof(SettingsButton),
             },
+            [typeof(InventoryDialog)] = new[] { typeof(BackButton) },
+            [typeof(PlayerProfileDialog)] = new[] { typeof(BackButton) },
+            [typeof(TournamentDialog)] = new[] { typeof(BackButton) },
+            [typeof(TournamentInfoDialog)] = new[] { typeof(BackButton) },
+            [typeof(TournamentReceivedRewardDialog)] = new[] { typeof(BackButton) },
+        };
+
+        // The concrete component a dialog's field of an abstract type holds.
+        private static readonly Dictionary<Type, (string Field, Type Concrete)[]> Concrete = new Dictionary<Type, (string, Type)[]>
+        {
+            [typeof(CardInventoryDialog)] = new[] { ("cardToBeFoundPanel", typeof(UndiscoveredCardsPanel)), ("lockedPanel", typeof(LockedCardsPanel)) },
         };
 
         // The shared prefab each PrefabPlaceholder field of a component places (its asset names it).
         private static readonly Dictionary<Type, (string Field, Type Holds)[]> Placed = new Dictionary<Type, (string, Type)[]>
         {
+            [typeof(InventoryDialogPerksItem)] = new[] { ("equipmentPlaceholder", typeof(EquipmentHolder)) },
+            [typeof(CardInventoryDialog)] = new[] { ("curvePlaceholder", typeof(UICurve)), ("topBarPlaceholder", typeof(TopBar)) },
+            [typeof(CardInfoDialog)] = new[] { ("topBarPlaceholder", typeof(TopBar)) },
+            [typeof(CardUpgradeDialog)] = new[] { ("npcPanelPlaceholder", typeof(NpcPanel)) },
+            [typeof(CardUpgradeSuccessPopup)] = new[] { ("cardHolderPlaceholder", typeof(CardHolder)) },
+            [typeof(NpcLevelUpDialog)] = new[] { ("npcPanelPlaceholder", typeof(NpcPanel)) },
+            [typeof(EquipmentDialog)] = new[] { ("curvePlaceholder", typeof(UICurve)) },
+            [typeof(EquipmentInfoDialog)] = new[] { ("equipmentPrefabPlaceholder", typeof(EquipmentHolder)) },
+            [typeof(EnhanceEquipmentDialog)] = new[] { ("npcPlaceholder", typeof(NpcPanel)) },
+            [typeof(EnhanceEquipmentDialogSelection)] = new[] { ("equipmentHolderPlaceholder", typeof(EquipmentHolder)) },
+            [typeof(EnhanceEquipmentDialogSuccess)] = new[] { ("equipmentHolderPlaceholder", typeof(EquipmentHolder)) },
+            [typeof(LeaderboardDialog)] = new[] { ("topbarPlaceholder", typeof(TopBar)) },
+            [typeof(PlayerProfileDialog)] = new[] { ("curvePlaceholder", typeof(TaltaTix.Hope.UI.UICurve)) },
+            [typeof(PVPRankInfoDialog)] = new[] { ("topBarPlaceholder", typeof(TopBar)) },
+            [typeof(PVPRankCardRewardItem)] = new[] { ("prefabPlaceholder", typeof(CardHolder)) },
+            [typeof(PVPRankEquipmentRewardItem)] = new[] { ("prefabPlaceholder", typeof(EquipmentHolder)) },
+            [typeof(MatchHistoryPlayerInfo)] = new[] { ("clanBadgePlaceholder", typeof(ClanBadge)) },
+            [typeof(MatchHistoryOpponentInfo)] = new[] { ("clanBadgePlaceholder", typeof(ClanBadge)) },
             [typeof(QuestDialog)] = new[] { ("prefabPlaceholder", typeof(TopBar)), ("npcPanelPlaceholder", typeof(NpcPanel)) },
+            [typeof(ClanCreationDialog)] = new[] { ("clanBadgePlaceholder", typeof(ClanBadge)), ("topbarPrefabPlaceholder", typeof(TopBar)) },
+            [typeof(ClanEditDialog)] = new[] { ("clanBadgePlaceholder", typeof(ClanBadge)), ("topbarPrefabPlaceholder", typeof(TopBar)) },
+            [typeof(ClanDialog)] = new[] { ("clanBadgePlaceholder", typeof(ClanBadge)), ("topBarPrefabPlaceHolder", typeof(TopBar)) },
+            [typeof(ClanBadgePanel)] = new[] { ("badgePlaceholder", typeof(ClanBadge)) },
+            [typeof(PlayerDonationRequestElement)] = new[] { ("prefabPlaceholder", typeof(CardHolder)) },
+            [typeof(ClanMemberDonationRequestElement)] = new[] { ("prefabPlaceholder", typeof(CardHolder)) },
+            [typeof(DetailRewardRow)] = new[] { ("battleWinStatePlaceholder", typeof(BattleWinStateHolder)) },
+            [typeof(TournamentClanLeaderboardRowItem)] = new[] { ("clanBadgePlaceholder", typeof(ClanBadge)) },
+            [typeof(TournamentClanResultRowItem)] = new[] { ("clanBadgePlaceholder", typeof(ClanBadge)) },
+            [typeof(TournamentClanFullRecordDialog)] = new[] { ("clanBadgePlaceholder", typeof(ClanBadge)) },
+            [typeof(TournamentOverviewResult)] = new[] { ("resultRowPlaceHolder", typeof(TournamentClanResultRowItem)) },
+            [typeof(TournamentOverviewStarted)] = new[] { ("npcPlaceholder", typeof(NpcPanel)) },
+            [typeof(TournamentOverviewStartedBattle)] = new[] { ("playerClanBadgePlaceholder", typeof(ClanBadge)), ("opponentClanBadgePlaceholder", typeof(ClanBadge)) },
+            [typeof(SummaryMVP)] = new[] { ("rowEndedPlaceholder", typeof(SummaryMVPEndedRow)) },
+            [typeof(SummaryReward)] = new[] { ("rowEndedPlaceholder", typeof(SummaryRewardEndedRow)) },
+            [typeof(TournamentEndedMvpResult)] = new[] { ("clanBadgePlaceholder", typeof(ClanBadge)), ("clanMemberFramePlaceholder", typeof(ClanMemberFrame)) },
+            [typeof(TournamentRoundEndedResult)] = new[]
+            {
+                ("battleResultHolder", typeof(BattleWinStateHolder)), ("mvpPanelHolder", typeof(SummaryMVPEndedRow)),
+                ("playerClanBadgeHolder", typeof(ClanBadge)), ("opponentClanBadgeHolder", typeof(ClanBadge)),
+            },
         };
 
         // The values a component's asset gives its serialized fields, and the components its object carries besides.
         private static readonly Dictionary<Type, (string Field, object Value)[]> Values = new Dictionary<Type, (string, object)[]>
         {
             [typeof(QuestProgressBarController)] = new[] { ("progressTextFormat", (object)"{0}/{1}") },
+            [typeof(PVPRankIconPanel)] = new[]
+            {
+                ("moveToNearestMaxDelta", (object)40f), ("moveToTargetMaxDelta", 40f), ("minDistance", 1f), ("nextRankDuration", 0.5f),
+            },
         };
 
         private static readonly Dictionary<Type, Type> Carries = new Dictionary<Type, Type>
@@ -43,7 +119,128 @@ namespace Hope.Start
             [typeof(QuestLootBoxInfoButton)] = typeof(Image),
             [typeof(TaltaTix.Hope.UI.QuestMainButton)] = typeof(Image),
             [typeof(QuestRerollButton)] = typeof(Image),
+            [typeof(LeaderboardPanel)] = typeof(ScrollRect),
         };
+
+        // Dialogs whose asset wires its nested parts: list rows made from their own prefabs, renderers pointing back at
+        // their tab, and parts nested deeper than the placeholders reach.
+        private static readonly Dictionary<Type, Action<Component>> Wiring = new Dictionary<Type, Action<Component>>
+        {
+            [typeof(ClanDialog)] = ClanTabs,
+            [typeof(LeaderboardDialog)] = LeaderboardParts,
+            [typeof(PlayerProfileDialog)] = ProfileParts,
+            [typeof(MatchHistoryDialog)] = dialog => Link(dialog.GetComponentInChildren<MatchHistoryRenderController>(true), "replayDialog", dialog),
+            [typeof(TournamentDialog)] = TournamentTabs,
+            [typeof(TournamentSummary)] = summary => Tabs(summary, "contentData", "SubTab", "tabName", new (object, Type)[]
+            {
+                (TournamentSummary.SummaryTab.Results, typeof(SummaryResult)), (TournamentSummary.SummaryTab.Rewards, typeof(SummaryReward)),
+                (TournamentSummary.SummaryTab.MVP, typeof(SummaryMVP)),
+            }),
+            [typeof(SummaryResult)] = summary => Refer(summary, "renderController", "dialog"),
+            [typeof(SummaryReward)] = summary => Refer(summary, "renderController", "dialog"),
+            [typeof(SummaryMVP)] = summary => Refer(summary, "renderController", "dialog"),
+            [typeof(TournamentLeaderboard)] = leaderboard => Refer(leaderboard, "renderController", "dialog"),
+            [typeof(TournamentFinalResultDialog)] = dialog => Refer(dialog, "renderController", "dialog"),
+            [typeof(TournamentContributionDialog)] = dialog => Refer(dialog, "renderController", "dialog"),
+            [typeof(TournamentClanFullRecordDialog)] = dialog => Refer(dialog, "renderController", "dialog"),
+        };
+
+        // Fields holding a prefab asset of its own (made with its full contents, not as a shallow placeholder).
+        private static readonly Dictionary<Type, string[]> OwnPrefabs = new Dictionary<Type, string[]>
+        {
+            [typeof(TournamentOverview)] = new[] { "registrationContentPrefab", "resultContentPrefab", "startedContentPrefab" },
+            [typeof(TournamentRewardDrawer)] = new[] { "rewardItemPrefab" },
+            [typeof(TournamentLeaderboard)] = new[] { "rowPrefab" },
+            [typeof(TournamentRewards)] = new[] { "rewardRowPrefab" },
+            [typeof(TournamentRules)] = new[] { "topicObjectPrefab" },
+            [typeof(SummaryResult)] = new[] { "resultRowPrefab" },
+            [typeof(SummaryReward)] = new[] { "rowPrefab" },
+            [typeof(TournamentFinalResultDialog)] = new[] { "contentPrefab" },
+            [typeof(TournamentContributionDialog)] = new[] { "contentPrefab" },
+            [typeof(TournamentClanFullRecordDialog)] = new[] { "resultRowPrefab" },
+            [typeof(PlayerProfileCurveItem)] = new[] { "prefabClanAndRating", "prefabPlayerData", "prefabCardsTitle", "prefabCards", "prefabStatsTitle", "prefabStatsLine" },
+            [typeof(PlayerProfileCurveItemCards)] = new[] { "cardHolderPrefab" },
+            [typeof(PlayerProfileEquipment)] = new[] { "equipmentHolderPrefab" },
+            [typeof(PVPRankInfoDialog)] = new[] { "infoPanelPrefab" },
+            [typeof(PVPRankIconPanel)] = new[] { "pvpRankInfoItemPrefab" },
+            [typeof(PVPRankCardRewardContainer)] = new[] { "rewardItemPrefab" },
+            [typeof(PVPRankEquipmentRewardContainer)] = new[] { "rewardItemPrefab" },
+            [typeof(MatchHistoryDialog)] = new[] { "historyItemPrefab" },
+            [typeof(MatchHistoryDetailPopup)] = new[] { "cardHolderPrefab" },
+        };
+
+        // Dialogs whose prefabs nest shared prefabs (card and equipment holders) deeper than the placeholder depth.
+        private static readonly HashSet<Type> Nested = new HashSet<Type>
+        {
+            typeof(InventoryDialog), typeof(CardInventoryDialog), typeof(CardInfoDialog), typeof(CardEquipDialog), typeof(CardUpgradeDialog),
+            typeof(EquipmentDialog), typeof(EquipmentInfoDialog), typeof(CardHolder), typeof(EquipmentHolder), typeof(MatchHistoryDialog),
+        };
+
+        private const BindingFlags AllFields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+
+        // What config assets and components hold in their assets: rows per rarity or weapon type, pooled row and item prefabs.
+        private static readonly Dictionary<Type, Action<Object>> Rows = new Dictionary<Type, Action<Object>>
+        {
+            [typeof(CardUIConfig)] = RowPer("cardUIConfigs", "CardRarity", Rarity.Members) + RowPer("cardTypeIcons", "WeaponType", WeaponType.Members),
+            [typeof(EquipmentUIConfig)] = RowPer("equipmentUIConfigs", "EquipmentRarity", Rarity.Members),
+            [typeof(InventoryPresetInfoPanel)] = RowPer("presetInfoData", "weaponType", WeaponType.Members),
+            [typeof(CardHolderCurveItemController)] = Pooled(typeof(CardHolder)),
+            [typeof(CardRenderController)] = target =>
+            {
+                PoolObject item = Pool(typeof(CardHolder), typeof(CardHolderPoolObject));
+                Placeholders.SetField(item, "cardHolder", item.GetComponent<CardHolder>());
+                Placeholders.SetField(target, "itemPrefab", item);
+                Placeholders.SetField(target, "columns", 4);
+                Placeholders.SetField(target, "poolName", nameof(CardRenderController));
+                ScreenSized(target, "scrollRect");
+            },
+        };
+
+        private static readonly HashSet<Object> Filled = new HashSet<Object>();
+
+        // An array field with one row per key (the row's key field is a Serializable* holder of the key).
+        private static Action<Object> RowPer(string field, string keyField, IEnumerable<TAStringEnum> keys)
+        {
+            return target =>
+            {
+                Type element = target.GetType().GetField(field, AllFields).FieldType.GetElementType();
+                FieldInfo key = element.GetField(keyField, AllFields);
+                Array rows = Array.CreateInstance(element, keys.Count());
+                int i = 0;
+                foreach (TAStringEnum member in keys)
+                {
+                    object row = Activator.CreateInstance(element, true);
+                    key.SetValue(row, Activator.CreateInstance(key.FieldType, member));
+                    Placeholders.Fill(row);
+                    rows.SetValue(row, i++);
+                }
+                Placeholders.SetField(target, field, rows);
+            };
+        }
+
+        // A curve item controller's pooled row (a horizontal layout group) and item prefabs, four items a row.
+        private static Action<Object> Pooled(Type item)
+        {
+            return target =>
+            {
+                Placeholders.SetField(target, "rowPrefab", Pool(typeof(HorizontalLayoutGroup)));
+                Placeholders.SetField(target, "itemPrefab", Pool(item));
+                Placeholders.SetField(target, "itemPerRow", 4);
+                Placeholders.SetField(target, "poolName", target.GetType().Name);
+            };
+        }
+
+        // A scroll view as big as the reference screen, so that rows are in view.
+        private static void ScreenSized(Object target, string field)
+        {
+            Component view = (Component)target.GetType().BaseType.BaseType.BaseType.GetField(field, AllFields).GetValue(target);
+            ((RectTransform)view.transform).sizeDelta = new Vector2(1920f, 1080f);
+        }
+
+        private static PoolObject Pool(Type type, Type pool = null)
+        {
+            return (PoolObject)Create(type).gameObject.AddComponent(pool ?? typeof(PoolObject));
+        }
 
         public static Component Create(Type type)
         {
@@ -60,15 +257,40 @@ namespace Hope.Start
                     child.SetActive(true);
                 }
             }
+            if (Concrete.TryGetValue(type, out (string Field, Type Concrete)[] concrete))
+            {
+                foreach ((string field, Type held) in concrete)
+                {
+                    Placeholders.SetField(prefab, field, Child(prefab, held, field));
+                }
+            }
             foreach (Component owner in prefab.GetComponentsInChildren<Component>())
             {
+                if (owner == null)
+                {
+                    continue;
+                }
+                foreach (string name in OwnPrefabs.TryGetValue(owner.GetType(), out string[] names) ? names : new string[0])
+                {
+                    Link(owner, name, Create(FieldOf(owner, name).FieldType));
+                }
                 if (Placed.TryGetValue(owner.GetType(), out (string Field, Type Holds)[] placed))
                 {
                     foreach ((string field, Type holds) in placed)
                     {
-                        object placeholder = owner.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(owner);
-                        Placeholders.SetField(placeholder, "prefab", Engine.CreatePrefab(holds).gameObject);
+                        if (Field(owner, field) == null)
+                        {
+                            Placeholders.Fill(owner);
+                        }
+                        Placeholders.SetField(Field(owner, field), "prefab", Create(holds).gameObject);
                     }
+                }
+                if (owner is TaltaTix.UI.TAToggle toggle && toggle.targetGraphic == null)
+                {
+                    // A tab toggle's asset gives it a highlight image of its own.
+                    GameObject highlight = new GameObject("highlight");
+                    highlight.transform.SetParent(toggle.transform, false);
+                    toggle.targetGraphic = highlight.AddComponent<Image>();
                 }
                 if (Values.TryGetValue(owner.GetType(), out (string Field, object Value)[] values))
                 {
@@ -82,7 +304,246 @@ namespace Hope.Start
                     owner.gameObject.AddComponent(carried);
                 }
             }
+            if (Wiring.TryGetValue(type, out Action<Component> wire))
+            {
+                wire(prefab);
+            }
+            // Links first, then one level deeper, so that the deeper blanks link to their holders too.
+            for (int pass = Nested.Contains(type) ? 3 : 0; ; pass--)
+            {
+                Component[] components = prefab.GetComponentsInChildren<Component>();
+                foreach (Component component in components)
+                {
+                    Complete(component, false);
+                }
+                if (pass == 0)
+                {
+                    break;
+                }
+                foreach (Component component in components)
+                {
+                    Placeholders.Fill(component, 1);
+                }
+            }
+            foreach (Component component in prefab.GetComponentsInChildren<Component>())
+            {
+                Complete(component, true);
+                if (Rows.TryGetValue(component.GetType(), out Action<Object> fill))
+                {
+                    fill(component);
+                }
+            }
             return prefab;
+        }
+
+        private static Component Child(Component parent, Type type, string name)
+        {
+            GameObject child = new GameObject(name);
+            child.AddComponent<RectTransform>();
+            child.SetActive(false);
+            child.transform.SetParent(parent.transform, false);
+            Component component = child.AddComponent(type);
+            Placeholders.Fill(component);
+            child.SetActive(true);
+            return component;
+        }
+
+        // Past the placeholder depth a child's reference to the component that holds it stays null: in the asset it
+        // is that ancestor (a card holder's progress bar names its card holder). Config assets get their per-rarity rows.
+        private static void Complete(Component component, bool assets)
+        {
+            if (component == null)
+            {
+                return;
+            }
+            for (Type type = component.GetType(); type != typeof(MonoBehaviour) && type != null; type = type.BaseType)
+            {
+                foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (!field.IsPublic && !field.IsDefined(typeof(SerializeField), true))
+                    {
+                        continue;
+                    }
+                    Object value = field.GetValue(component) as Object;
+                    if (assets && value is ScriptableObject asset && Rows.TryGetValue(asset.GetType(), out Action<Object> fill) && Filled.Add(asset))
+                    {
+                        fill(asset);
+                    }
+                    // A blank made for it below the component gives way to the holder.
+                    Component blank = value is Component made && made.transform.parent == component.transform ? made : null;
+                    for (Transform parent = component.transform.parent; !assets && (value == null || blank != null) && typeof(MonoBehaviour).IsAssignableFrom(field.FieldType) && parent != null; parent = parent.parent)
+                    {
+                        Component holder = parent.gameObject.GetComponent(field.FieldType);
+                        if (holder != null)
+                        {
+                            field.SetValue(component, holder);
+                            if (blank != null)
+                            {
+                                Object.DestroyImmediate(blank.gameObject);
+                            }
+                            break;
+                        }
+                    }
+                }
+            }
+        }
+
+        // A serialized reference that the asset points at another part of the same prefab: the blank placeholder goes.
+        private static void Link(object owner, string field, Component part)
+        {
+            FieldInfo info = FieldOf(owner, field);
+            if (info.GetValue(owner) is Component blank && blank != null && blank != part)
+            {
+                UnityEngine.Object.DestroyImmediate(blank.gameObject);
+            }
+            info.SetValue(owner, part);
+        }
+
+        private static FieldInfo FieldOf(object owner, string field)
+        {
+            FieldInfo info = null;
+            for (Type t = owner.GetType(); info == null; t = t.BaseType)
+            {
+                info = t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
+            }
+            return info;
+        }
+
+        // The list's row renderer draws into the dialog's panel, whose rows are LeaderboardItemUI; one toggle per tab
+        // (PvP, Tournament) and per data type (Player, Clan).
+        private static void LeaderboardParts(Component dialog)
+        {
+            LeaderboardPanel panel = dialog.GetComponentInChildren<LeaderboardPanel>(true);
+            Link(panel.GetComponentInChildren<LeaderboardRenderController>(true), "leaderboardPanel", panel);
+            Link(panel, "itemPrefab", Create(typeof(LeaderboardItemUI)));
+            List<LeaderboardBaseToggle> toggles = new List<LeaderboardBaseToggle>();
+            foreach (LeaderboardTabType tab in Enum.GetValues(typeof(LeaderboardTabType)))
+            {
+                toggles.Add(Toggle<TabTypeToggle>(dialog, tab.ToString().ToLowerInvariant() + "Tab", "tabType", tab));
+            }
+            foreach (LeaderboardDataType data in Enum.GetValues(typeof(LeaderboardDataType)))
+            {
+                toggles.Add(Toggle<DataTypeToggle>(dialog, data.ToString().ToLowerInvariant() + "Toggle", "dataType", data));
+            }
+            dialog.GetType().GetField("tabToggles", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(dialog, toggles.ToArray());
+        }
+
+        // The profile's curve of panels: one pooled row (a HorizontalLayoutGroup) per panel, each panel made from the
+        // item's own prefabs.
+        private static void ProfileParts(Component dialog)
+        {
+            PlayerProfileCurveItemController controller = dialog.GetComponentInChildren<PlayerProfileCurveItemController>(true);
+            Component row = Engine.CreatePrefab(typeof(PoolObject));
+            row.gameObject.AddComponent<HorizontalLayoutGroup>();
+            Link(controller, "rowPrefab", row);
+            Component item = Create(typeof(PlayerProfileCurveItem));
+            Link(controller, "itemPrefab", item);
+            Link(controller, "curveController", (Component)dialog.GetType().GetField("curveController", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialog));
+            Placeholders.SetField(controller, "poolName", "profile_curve");
+            Placeholders.SetField(controller, "poolOption", new PoolOptions { MaximumSize = 32 });
+        }
+
+        private static T Toggle<T>(Component dialog, string name, string field, object value) where T : LeaderboardBaseToggle
+        {
+            GameObject child = new GameObject(name);
+            child.SetActive(false);
+            child.transform.SetParent(dialog.transform, false);
+            T toggle = child.AddComponent<T>();
+            Placeholders.SetField(toggle, "dialog", dialog);
+            Placeholders.Fill(toggle);
+            Placeholders.SetField(toggle, field, value);
+            child.SetActive(true);
+            return toggle;
+        }
+
+        // The component that a part of it (in the field holder) refers back to.
+        private static void Refer(Component owner, string holder, string field)
+        {
+            object part = owner.GetType().GetField(holder, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
+            FieldInfo reference = part.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic);
+            if (reference.GetValue(part) is Component blank && blank != null)
+            {
+                UnityEngine.Object.DestroyImmediate(blank.gameObject);
+            }
+            reference.SetValue(part, owner);
+        }
+
+        // The dialog's tabs, and the banner's RemoteSprite drawing into the dialog's background image.
+        private static void TournamentTabs(Component dialog)
+        {
+            Tabs(dialog, "tabData", "Tab", "tabType", new (object, Type)[]
+            {
+                (TournamentTabType.Overview, typeof(TournamentOverview)), (TournamentTabType.Rewards, typeof(TournamentRewards)),
+                (TournamentTabType.Rules, typeof(TournamentRules)), (TournamentTabType.Summary, typeof(TournamentSummary)),
+                (TournamentTabType.Leaderboard, typeof(TournamentLeaderboard)),
+            });
+            object banner = dialog.GetType().GetField("backgroundRemoteSprite", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialog);
+            Placeholders.SetField(banner, "target", dialog.GetType().GetField("backgroundImage", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialog));
+        }
+
+        // A serialized array of tab entries (tab, toggle, content prefab, in that field order): per tab a toggle child
+        // named after it that knows its tab (in its field toggleTab), and the prefab of the tab's content.
+        private static void Tabs(Component owner, string array, string suffix, string toggleTab, (object Tab, Type Content)[] tabs)
+        {
+            FieldInfo field = owner.GetType().GetField(array, BindingFlags.Instance | BindingFlags.NonPublic);
+            Type entry = field.FieldType.GetElementType();
+            FieldInfo[] parts = entry.GetFields();
+            Array entries = Array.CreateInstance(entry, tabs.Length);
+            for (int i = 0; i < tabs.Length; i++)
+            {
+                string name = tabs[i].Tab.ToString();
+                GameObject child = new GameObject(char.ToLowerInvariant(name[0]) + name.Substring(1) + suffix);
+                child.SetActive(false);
+                child.transform.SetParent(owner.transform, false);
+                Component toggle = child.AddComponent(parts[1].FieldType);
+                Placeholders.Fill(toggle);
+                Placeholders.SetField(toggle, toggleTab, tabs[i].Tab);
+                child.SetActive(true);
+                object tab = Activator.CreateInstance(entry, true);
+                parts[0].SetValue(tab, tabs[i].Tab);
+                parts[1].SetValue(tab, toggle);
+                parts[2].SetValue(tab, Create(tabs[i].Content));
+                entries.SetValue(tab, i);
+            }
+            field.SetValue(owner, entries);
+        }
+
+        private static void ClanTabs(Component dialog)
+        {
+            ClanMemberTab members = dialog.GetComponentInChildren<ClanMemberTab>(true);
+            Placeholders.Fill(Field(members, "displayTypeButton"));
+            Placeholders.SetField(members, "itemPrefab", Create(typeof(ClanMemberUIElement)));
+            Placeholders.SetField(Field(members, "renderController"), "clanMemberTab", members);
+            Placeholders.Fill(Field(members, "renderController"));
+            Placeholders.SetField(members, "contentHeight", 100f);
+            ScrollView(Field(members, "renderController"));
+            CardDonationTab donations = dialog.GetComponentInChildren<CardDonationTab>(true);
+            Placeholders.Fill(Field(donations, "playerDonationRequestElement"));
+            Placeholders.SetField(donations, "clanMemberDonationRequestElementPrefab", Create(typeof(ClanMemberDonationRequestElement)));
+            Placeholders.SetField(Field(donations, "donationRequestRenderController"), "cardDonationTab", donations);
+            Placeholders.Fill(Field(donations, "donationRequestRenderController"));
+            Placeholders.SetField(donations, "clanMemberElementHeight", 100f);
+            ScrollView(Field(donations, "donationRequestRenderController"));
+        }
+
+        // A list's scroll view has the height its asset gives it, room for a screenful of rows.
+        private static void ScrollView(object renderer)
+        {
+            ScrollRect view = (ScrollRect)Field(renderer, "scrollRect");
+            ((RectTransform)view.transform).SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, 1000f);
+        }
+
+        private static object Field(object owner, string name)
+        {
+            for (Type t = owner.GetType(); t != null; t = t.BaseType)
+            {
+                FieldInfo field = t.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
+                if (field != null)
+                {
+                    return field.GetValue(owner);
+                }
+            }
+            throw new ArgumentException(owner.GetType().Name + " has no field " + name);
         }
     }
 }

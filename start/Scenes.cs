@@ -50,6 +50,7 @@ namespace Hope.Start
                 .Select(type => (BaseDialog)Prefabs.Create(type)).ToArray());
 
             DialogManager dialogManager = Engine.CreatePlaceholder<DialogManager>(false);
+            dialogManager.gameObject.AddComponent<Canvas>();
             Set(dialogManager, "dialogFactory", factory);
             Placeholders.Fill(dialogManager.gameObject.AddComponent<DialogReferenceHolder>());
             dialogManager.gameObject.SetActive(true);
@@ -60,6 +61,7 @@ namespace Hope.Start
             Placeholders.SetField(Get(tutorialManager, "uiHandler"), "uiPanel", Engine.CreatePrefab<TaltaTix.Hope.UI.Tutorial.TutorialPanel>().transform);
             Keep(tutorialManager);
             Keep(Engine.CreatePlaceholder<InGameNotificationManager>());
+            Keep(Engine.CreatePlaceholder<TaltaTix.Hope.Utilities.GlobalCoroutineStarter>());
 
             MainLoader loader = Engine.CreatePlaceholder<MainLoader>(false);
             Set(loader, "soundConfig", Resources.Load<SoundConfig>("SoundConfig"));

@@ -174,7 +174,7 @@ namespace GameServer
             foreach (string key in new[] { "perk_1_uncommon", "perk_2_rare", "perk_3_legendary" }.Take(perkCount))
             {
                 string perkId = (string)data[key];
-                if (!string.IsNullOrEmpty(perkId))
+                if (!string.IsNullOrEmpty(perkId) && perkId != "0")
                 {
                     JObject perk = Row("equipment_perks", "id", perkId);
                     double v = (double)perk["min_value"] + random.NextDouble() * ((double)perk["max_value"] - (double)perk["min_value"]);
@@ -859,9 +859,14 @@ namespace GameServer
         private JToken GetProfileStats(GameSession session, JObject args)
         {
             JObject player = Player(args);
+            var user = (JObject)User(player).DeepClone();
+            if (string.IsNullOrEmpty((string)user["clan_id"]))
+            {
+                user["clan_id"] = null; // a profile without a clan names none (the client looks its clan up otherwise)
+            }
             return new JObject
             {
-                ["user"] = User(player).DeepClone(),
+                ["user"] = user,
                 ["stats"] = player["player_stats"]["stats"].DeepClone(),
                 ["equipment_preset"] = player["presets"].DeepClone(),
                 ["card_preset"] = player["card_presets"].DeepClone()

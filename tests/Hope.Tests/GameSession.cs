@@ -17,10 +17,9 @@ namespace Hope.Tests
     public sealed class GameSession : IDisposable
     {
         public static readonly string Root = FindRoot();
-        // The game keeps the first persistent data path of the process (Unity's never changes): every session uses
-        // this one, emptied, as a fresh device.
-        private static readonly string Persistent = Path.Combine(Path.GetTempPath(), "hope-persistent-" + Environment.ProcessId);
         private readonly string folder = Path.Combine(Path.GetTempPath(), "hope-session-" + Guid.NewGuid().ToString("N"));
+        // One device folder per test process: the game keeps Application.persistentDataPath in statics once read.
+        private static readonly string Device = Path.Combine(Path.GetTempPath(), "hope-device-" + Environment.ProcessId);
         private readonly int httpPort = FreePort();
         private readonly int gamePort = FreePort();
         private readonly int chatPort = FreePort();
@@ -36,15 +35,20 @@ namespace Hope.Tests
             Engine.Reset();
             Singleton.ClearAllSingleton();
             Engine.ResourcesFolder = resources;
-            if (Directory.Exists(Persistent))
+            if (Directory.Exists(Device))
             {
-                Directory.Delete(Persistent, true);
+                Directory.Delete(Device, true);
             }
-            Engine.PersistentDataPath = Persistent;
+            Engine.PersistentDataPath = Device;
             StartServer(serverOptions);
         }
 
         public string ServerLog { get; private set; } = "";
+
+        public int GamePort
+        {
+            get { return gamePort; }
+        }
 
         public void StartServer(string options = "")
         {
@@ -124,6 +128,10 @@ namespace Hope.Tests
                 StopServer();
             }
             Directory.Delete(folder, true);
+            if (Directory.Exists(Device))
+            {
+                Directory.Delete(Device, true);
+            }
         }
 
         private static int FreePort()

@@ -1,0 +1,279 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net.Sockets;
+using System.Text.RegularExpressions;
+using Facebook.Unity;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using TaltaTix.Hope.UserAuthentication;
+using TaltaTix.UserAuthentication;
+using TaltaTix.Utilities;
+using UnityEngine.Headless;
+using Xunit;
+
+namespace Hope.Tests
+{
+    // Jobs R1..R6, P1, P2, A3, A4: leaderboards, ranks, match history, profiles and Facebook, from the start against
+    // the server stand-in.
+    [Collection("Engine")]
+    public class SocialTests
+    {
+        private const string Row = "LeaderboardDialog(Clone)/contentPanel/renderController/scrollRect/leaderboard_item/";
+
+        // A new guest past the opening story, on the main menu.
+        private static void ReachMenu(GameSession game)
+        {
+            game.Launch();
+            game.WaitFor("TitleDialog(Clone)/loginGroup");
+            game.Click("startGameButton");
+            game.WaitFor("StorytellingDialog(Clone)/skipButton");
+            game.Click("skipButton");
+            WaitForReply(game, "save_tutorial_checkpoint");
+            game.Run(1f);
+            game.WaitFor("MainMenuDialog(Clone)/playerProfilePanel/playerName  text \"Newcomer");
+        }
+
+        // The next start on this device registers another guest.
+        private static void ReachMenuAsAnotherPlayer(GameSession game)
+        {
+            Engine.Reset();
+            Singleton.ClearAllSingleton();
+            Directory.Delete(Engine.PersistentDataPath, true);
+            ReachMenu(game);
+        }
+
+        private static string PlayerName(string screen)
+        {
+            string line = screen.Split('\n').First(l => l.Contains("MainMenuDialog(Clone)/playerProfilePanel/playerName  text"));
+            return line.Substring(line.IndexOf('"')).Trim('"');
+        }
+
+        // The path of the object holding the text, to click its siblings.
+        private static string PathOf(string screen, string text)
+        {
+            string line = screen.Split('\n').First(l => l.Contains(text));
+            line = line.Trim();
+            return line.Substring(0, line.LastIndexOf('/', line.IndexOf("  ")) + 1);
+        }
+
+        // Runs the loop until the server has answered the action.
+        private static void WaitForReply(GameSession game, string action, float seconds = 20f)
+        {
+            Stopwatch clock = Stopwatch.StartNew();
+            while (!game.ServerLog.Contains("<- {\"action\":\"" + action + "\"") && clock.Elapsed.TotalSeconds < seconds)
+            {
+                game.Run(0.1f);
+            }
+            Assert.True(game.ServerLog.Contains("<- {\"action\":\"" + action + "\""), game.ServerLog + UiConsole.Show());
+            game.Run(0.5f);
+        }
+
+        [Fact]
+        public void TheLeaderboardsListPlayersAndClansPerTabWithTheOwnRow()
+        {
+            using (GameSession game = new GameSession())
+            {
+                ReachMenu(game);
+                game.Click("rankingButton");
+                WaitForReply(game, "get_global_leaderboard");
+                string screen = game.WaitFor(Row + "playerName  text \"Newcomer p1\"");
+                Assert.Contains(Row + "pvpScore  text \"0\"", screen);
+                Assert.Contains("\"initial_position\":\"0\",", game.ServerLog);
+
+                game.Click("tournamentTab");
+                WaitForReply(game, "get_seasonal_player_score_leaderboard");
+                game.WaitFor(Row + "pvpScore  text \"0\"");
+                game.Click("clanToggle");
+                WaitForReply(game, "get_seasonal_clan_score_leaderboard");
+                game.Click("pvpTab");
+                game.Click("clanToggle");
+                WaitForReply(game, "get_clan_strength_leaderboard");
+                Assert.Contains("LeaderboardDialog(Clone)/clanToggle  toggle on", UiConsole.Show());
+            }
+        }
+    
+        [Fact]
+        public void AProfileShowsItsPlayersLevelRatingDeckAndStatsOwnOrFromALeaderboardRow()
+        {
+            using (GameSession game = new GameSession())
+            {
+                ReachMenu(game);
+                string first = PlayerName(UiConsole.Show());
+                ReachMenuAsAnotherPlayer(game);
+                string second = PlayerName(UiConsole.Show());
+                Assert.NotEqual(first, second);
+
+                game.Click("MainMenuDialog(Clone)/profileButton");
+                string screen = game.WaitFor("PlayerProfileCurveItemPlayerData(Clone)/playerName  text \"" + second + "\"");
+                Assert.Contains("PlayerProfileCurveItemClanAndRating(Clone)/ratingValue  text \"0\"", screen);
+                Assert.Contains("CardHolder(Clone)[1]/staminaText", screen);
+                screen = game.WaitFor("stats-average-stamina");
+                Assert.Contains(PathOf(screen, "stats-cards-found") + "value  text \"8\"", screen);
+
+                game.Click("PlayerProfileDialog(Clone)/backButton");
+                game.Run(1f);
+                game.Click("rankingButton");
+                screen = game.WaitFor(Row + "playerName  text \"" + first + "\"");
+                game.Click(PathOf(screen, "playerName  text \"" + first + "\"") + "profileButton");
+                game.WaitFor("PlayerProfileCurveItemPlayerData(Clone)/playerName  text \"" + first + "\"");
+                Assert.Contains("\"action\":\"get_profile_stats\",\"params\":{\"apiVersion\":\"1\",\"client_version\":\"1.0.0\",\"passwd\"", game.ServerLog);
+            }
+        }
+    
+        [Fact]
+        public void TheRankLadderShowsEachRankWithItsRatingAndRewardsAndARatingFallsInItsRank()
+        {
+            using (GameSession game = new GameSession())
+            {
+                ReachMenu(game);
+                game.Click("rankPanelButton");
+                string screen = game.WaitFor("PVPRankIconItem(Clone)[2]/rankRequired  text \"100\"");
+                Assert.Contains("PVPRankIconItem(Clone)[1]/rankName  text \"rank/1\"", screen);
+                Assert.Contains("PVPRankRewardInfoPanel(Clone)/rewardAmount  text \"10\"", screen);
+                Assert.Contains("PVPRankCardRewardItem(Clone)/prefabPlaceholder/CardHolder(Clone)/staminaText", screen);
+                game.Click("PVPRankIconItem(Clone)[2]");
+                game.WaitFor("PVPRankRewardInfoPanel(Clone)/rewardAmount  text \"20\"");
+
+                GameData data = Singleton<GameAuthentication<PlayerData, GameData>>.Instance.GameData;
+                Assert.Equal(1, data.GetPVPRankByRating(0).Rank);
+                Assert.Equal(1, data.GetPVPRankByRating(99).Rank);
+                Assert.Equal(2, data.GetPVPRankByRating(100).Rank);
+                Assert.Equal(2, data.GetPVPRankByRating(5000).Rank);
+            }
+        }
+    
+        // The other side of a played PvP match, as two more clients of the server stand-in: a new opponent and the
+        // game's player each enqueue, play two rounds and end the match; the game's player wins.
+        private static string PlayMatchAgainstANewOpponent(GameSession game, string playerId)
+        {
+            int port = int.Parse(Regex.Match(game.ServerLog, @" game (\d+),").Groups[1].Value);
+            using (Client mine = new Client(port))
+            using (Client theirs = new Client(port))
+            {
+                string opponent = (string)theirs.Call("register_user", new JObject { ["region"] = "US" })["user"]["player_id"];
+                theirs.Call("enqueue_pvp_match", new JObject { ["player_id"] = opponent });
+                mine.Call("enqueue_pvp_match", new JObject { ["player_id"] = playerId });
+                string room = (string)mine.Next("START_MATCH")["event"]["room_id"];
+                foreach ((Client client, string id, string win) in new[] { (mine, playerId, "1"), (theirs, opponent, "0") })
+                {
+                    for (int round = 1; round <= 2; round++)
+                    {
+                        client.Call("upload_replay", new JObject
+                        {
+                            ["player_id"] = id, ["room_id"] = room, ["round"] = round.ToString(), ["round_win"] = win, ["replay"] = "{}"
+                        });
+                    }
+                    client.Call("end_pvp_match", new JObject { ["player_id"] = id, ["room_id"] = room, ["match_res"] = win });
+                }
+                return opponent;
+            }
+        }
+
+        private sealed class Client : IDisposable
+        {
+            private readonly TcpClient tcp;
+            private readonly StreamReader reader;
+
+            public Client(int port)
+            {
+                tcp = new TcpClient("127.0.0.1", port);
+                reader = new StreamReader(tcp.GetStream());
+                reader.ReadLine();
+            }
+
+            public JToken Call(string action, JObject args)
+            {
+                byte[] line = System.Text.Encoding.ASCII.GetBytes(new JObject { ["action"] = action, ["params"] = args }.ToString(Formatting.None) + "\r\n");
+                tcp.GetStream().Write(line, 0, line.Length);
+                JObject reply = Next(action);
+                Assert.Null(reply["error"]);
+                return reply["result"];
+            }
+
+            public JObject Next(string action)
+            {
+                JObject message;
+                do
+                {
+                    message = JObject.Parse(reader.ReadLine());
+                }
+                while ((string)message["action"] != action);
+                return message;
+            }
+
+            public void Dispose()
+            {
+                tcp.Dispose();
+            }
+        }
+
+        [Fact]
+        public void TheMatchHistoryListsAPlayedMatchWithItsDecksAndOpensTheOpponentsProfile()
+        {
+            using (GameSession game = new GameSession())
+            {
+                ReachMenu(game);
+                string name = PlayerName(UiConsole.Show());
+                string opponent = PlayMatchAgainstANewOpponent(game, name.Substring(name.LastIndexOf(' ') + 1));
+
+                game.Click("matchHistoryButton");
+                string element = "MatchHistoryDialog(Clone)/renderController/scrollRect/replay_element/";
+                string screen = game.WaitFor(element + "resultPanel/opponentInfo/userName  text \"Newcomer " + opponent + "\"");
+                Assert.Contains(element + "resultPanel/playerInfo/userName  text \"" + name + "\"", screen);
+                Assert.Contains(element + "resultPanel/playerInfo/winCount  text \"2\"", screen);
+                Assert.Contains(element + "resultPanel/battleWinStateHolder/resultText  text \"replay/result/win-text\"", screen);
+
+                game.Click(element + "deckButton");
+                screen = game.WaitFor("MatchHistoryDialog(Clone)/detailPopup/gridLeft/CardHolder(Clone)[1]/staminaText");
+                Assert.Contains("MatchHistoryDialog(Clone)/detailPopup/gridRight/CardHolder(Clone)[1]/staminaText", screen);
+                game.Click("MatchHistoryDialog(Clone)/detailPopup/opponentInfoButton");
+                game.WaitFor("PlayerProfileCurveItemPlayerData(Clone)/playerName  text \"Newcomer " + opponent + "\"");
+            }
+        }
+    
+        // From the title screen, signed in with the Facebook stand-in's test user; past the opening story if there is one.
+        private static string LogInWithFacebook(GameSession game)
+        {
+            game.Launch();
+            game.WaitFor("TitleDialog(Clone)/loginGroup");
+            game.Click("socialLoginButton");
+            string screen = game.WaitFor("MainMenuDialog(Clone)/playerProfilePanel/playerName  text \"Newcomer");
+            if (screen.Contains("StorytellingDialog(Clone)/skipButton"))
+            {
+                game.Click("skipButton");
+                WaitForReply(game, "save_tutorial_checkpoint");
+                game.Run(1f);
+            }
+            return PlayerName(UiConsole.Show());
+        }
+
+        [Fact]
+        public void FacebookLoginRegistersAnUnknownUserAndFindsTheirAccountOnAnotherDevice()
+        {
+            FB.LogOut();
+            try
+            {
+                using (GameSession game = new GameSession())
+                {
+                    string name = LogInWithFacebook(game);
+                    Assert.Contains("\"error\":{\"error_code\":4005", game.ServerLog);
+                    Assert.Matches("register_user\",\"params\":\\{[^}]*\"facebook_id\":\"100000000000001\"", game.ServerLog);
+
+                    Engine.Reset();
+                    Singleton.ClearAllSingleton();
+                    Directory.Delete(Engine.PersistentDataPath, true);
+                    FB.LogOut();
+                    Assert.Equal(name, LogInWithFacebook(game));
+                    Assert.Equal(2, Regex.Matches(game.ServerLog, "-> \\{\"action\":\"get_user\",\"params\":\\{[^}]*\"facebook_id\"").Count);
+                    Assert.Single(Regex.Matches(game.ServerLog, "-> \\{\"action\":\"register_user\""));
+                }
+            }
+            finally
+            {
+                FB.LogOut();
+            }
+        }
+    }
+}
