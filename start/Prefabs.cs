@@ -12,6 +12,8 @@ using TaltaTix.Hope.UI.MainMenu;
 using TaltaTix.Hope.UI.MatchHistory;
 using TaltaTix.Hope.UI.PlayerProfile;
 using TaltaTix.Hope.UI.Rank;
+using TaltaTix.Hope.UI.Settings;
+using TaltaTix.Hope.UI.Social;
 using TaltaTix.Hope.UserAuthentication;
 using TaltaTix.Pooling;
 using UnityEngine;
@@ -33,6 +35,8 @@ namespace Hope.Start
                 typeof(SettingsButton),
             },
             [typeof(PlayerProfileDialog)] = new[] { typeof(BackButton) },
+            [typeof(NewSettingDialog)] = new[] { typeof(LoginWithFacebookButton) },
+            [typeof(LoginWithFacebookDialog)] = new[] { typeof(BackButton) },
         };
 
         // The shared prefab each PrefabPlaceholder field of a component places (its asset names it).
@@ -106,6 +110,7 @@ namespace Hope.Start
         {
             [typeof(LeaderboardDialog)] = LeaderboardParts,
             [typeof(PlayerProfileDialog)] = ProfileParts,
+            [typeof(LoginWithFacebookDialog)] = dialog => Placeholders.SetField(dialog.GetComponentInChildren<SocialConnectButton>(true), "autoLinkAccount", true),
             [typeof(MatchHistoryDialog)] = dialog => Link(dialog.GetComponentInChildren<MatchHistoryRenderController>(true), "replayDialog", dialog),
         };
 

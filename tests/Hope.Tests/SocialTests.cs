@@ -58,15 +58,16 @@ namespace Hope.Tests
             return line.Substring(0, line.LastIndexOf('/', line.IndexOf("  ")) + 1);
         }
 
-        // Runs the loop until the server has answered the action.
-        private static void WaitForReply(GameSession game, string action, float seconds = 20f)
+        // Runs the loop until the server has answered the action (that many times).
+        private static void WaitForReply(GameSession game, string action, int count = 1, float seconds = 20f)
         {
             Stopwatch clock = Stopwatch.StartNew();
-            while (!game.ServerLog.Contains("<- {\"action\":\"" + action + "\"") && clock.Elapsed.TotalSeconds < seconds)
+            string reply = "<- {\"action\":\"" + action + "\"";
+            while (Regex.Matches(game.ServerLog, Regex.Escape(reply)).Count < count && clock.Elapsed.TotalSeconds < seconds)
             {
                 game.Run(0.1f);
             }
-            Assert.True(game.ServerLog.Contains("<- {\"action\":\"" + action + "\""), game.ServerLog + UiConsole.Show());
+            Assert.True(Regex.Matches(game.ServerLog, Regex.Escape(reply)).Count >= count, game.ServerLog + UiConsole.Show());
             game.Run(0.5f);
         }
 
@@ -268,6 +269,60 @@ namespace Hope.Tests
                     Assert.Equal(name, LogInWithFacebook(game));
                     Assert.Equal(2, Regex.Matches(game.ServerLog, "-> \\{\"action\":\"get_user\",\"params\":\\{[^}]*\"facebook_id\"").Count);
                     Assert.Single(Regex.Matches(game.ServerLog, "-> \\{\"action\":\"register_user\""));
+                }
+            }
+            finally
+            {
+                FB.LogOut();
+            }
+        }
+    
+        private static void OpenFacebookSettings(GameSession game)
+        {
+            game.Click("settingsButton");
+            game.WaitFor("NewSettingDialog(Clone)/loginWithFacebookButton  button");
+            game.Run(1f);
+            game.Click("loginWithFacebookButton");
+            game.WaitFor("LoginWithFacebookDialog(Clone)/connectToFacebookButton  button");
+        }
+
+        [Fact]
+        public void AGuestLinksAndUnlinksFacebookAndLinkingAnIdOfAnotherAccountAsksToSwitch()
+        {
+            FB.LogOut();
+            try
+            {
+                using (GameSession game = new GameSession())
+                {
+                    ReachMenu(game);
+                    OpenFacebookSettings(game);
+                    Assert.Contains("connectToFacebookButtonText  text \"common/social/facebook-link-button\"", UiConsole.Show());
+                    game.Click("connectToFacebookButton");
+                    WaitForReply(game, "link_account");
+                    game.WaitFor("loginWithFacebookButton/buttonText  text \"settings/dialog/button/facebook-logout\"");
+                    Assert.Contains("\"result\":{\"player_id\":null}", game.ServerLog);
+
+                    game.Click("loginWithFacebookButton");
+                    game.WaitFor("connectToFacebookButtonText  text \"common/social/facebook-unlink-button\"");
+                    game.Click("connectToFacebookButton");
+                    game.WaitFor("CommonModalDialog(Clone)/titleText  text \"social/connect-button/unlink-account-title\"");
+                    game.Click("CommonModalDialog(Clone)/yesButton");
+                    WaitForReply(game, "unlink_account");
+                    game.WaitFor("loginWithFacebookButton/buttonText  text \"settings/dialog/button/facebook-login\"");
+                    Assert.False(FB.IsLoggedIn);
+
+                    game.Click("loginWithFacebookButton");
+                    game.WaitFor("LoginWithFacebookDialog(Clone)/connectToFacebookButton  button");
+                    game.Click("connectToFacebookButton");
+                    WaitForReply(game, "link_account", 2);
+                    FB.LogOut();
+                    ReachMenuAsAnotherPlayer(game);
+                    OpenFacebookSettings(game);
+                    game.Click("connectToFacebookButton");
+                    game.WaitFor("CommonModalDialog(Clone)/titleText  text \"social/connect-button/account-already-link-title\"");
+                    game.Click("CommonModalDialog(Clone)/noButton");
+                    game.WaitFor("LoginWithFacebookDialog(Clone)/connectToFacebookButton  button\n");
+                    Assert.Equal(2, Regex.Matches(game.ServerLog, "<- \\{\"action\":\"link_account\"").Count);
                 }
             }
             finally
