@@ -109,6 +109,7 @@ namespace Hope.Start
         private static readonly Dictionary<Type, Action<Component>> Wiring = new Dictionary<Type, Action<Component>>
         {
             [typeof(LeaderboardDialog)] = LeaderboardParts,
+            [typeof(SocialFriendsListDialog)] = LeaderboardPanelParts,
             [typeof(PlayerProfileDialog)] = ProfileParts,
             [typeof(LoginWithFacebookDialog)] = dialog => Placeholders.SetField(dialog.GetComponentInChildren<SocialConnectButton>(true), "autoLinkAccount", true),
             [typeof(MatchHistoryDialog)] = dialog => Link(dialog.GetComponentInChildren<MatchHistoryRenderController>(true), "replayDialog", dialog),
@@ -239,9 +240,7 @@ namespace Hope.Start
         // (PvP, Tournament) and per data type (Player, Clan).
         private static void LeaderboardParts(Component dialog)
         {
-            LeaderboardPanel panel = dialog.GetComponentInChildren<LeaderboardPanel>(true);
-            Link(panel.GetComponentInChildren<LeaderboardRenderController>(true), "leaderboardPanel", panel);
-            Link(panel, "itemPrefab", Create(typeof(LeaderboardItemUI)));
+            LeaderboardPanelParts(dialog);
             List<LeaderboardBaseToggle> toggles = new List<LeaderboardBaseToggle>();
             foreach (LeaderboardTabType tab in Enum.GetValues(typeof(LeaderboardTabType)))
             {
@@ -267,6 +266,13 @@ namespace Hope.Start
             Link(controller, "curveController", (Component)dialog.GetType().GetField("curveController", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialog));
             Placeholders.SetField(controller, "poolName", "profile_curve");
             Placeholders.SetField(controller, "poolOption", new PoolOptions { MaximumSize = 32 });
+        }
+
+        private static void LeaderboardPanelParts(Component dialog)
+        {
+            LeaderboardPanel panel = dialog.GetComponentInChildren<LeaderboardPanel>(true);
+            Link(panel.GetComponentInChildren<LeaderboardRenderController>(true), "leaderboardPanel", panel);
+            Link(panel, "itemPrefab", Create(typeof(LeaderboardItemUI)));
         }
 
         private static T Toggle<T>(Component dialog, string name, string field, object value) where T : LeaderboardBaseToggle

@@ -330,5 +330,35 @@ namespace Hope.Tests
                 FB.LogOut();
             }
         }
+    
+        [Fact]
+        public void TheFriendsLeaderboardRanksTheFacebookFriendsWhoPlayAfterTheNotConnectedDialogConnects()
+        {
+            FB.LogOut();
+            try
+            {
+                using (GameSession game = new GameSession())
+                {
+                    ReachMenu(game);
+                    int port = int.Parse(Regex.Match(game.ServerLog, @" game (\d+),").Groups[1].Value);
+                    using (Client friend = new Client(port))
+                    {
+                        friend.Call("register_user", new JObject { ["region"] = "US", ["facebook_id"] = "100000000000002" });
+                    }
+                    game.Click("socialButton");
+                    game.WaitFor("SocialNotConnectedDialog(Clone)/description  text \"social/not-connected-dialog/message-connect\"");
+                    game.Click("SocialNotConnectedDialog(Clone)/connectToFacebookButton");
+                    WaitForReply(game, "get_friend_leaderboard");
+                    string rows = "SocialFriendsListDialog(Clone)/leaderboardPanel/renderController/scrollRect/leaderboard_item";
+                    string screen = game.WaitFor(rows + "[2]/playerName");
+                    Assert.Contains("\"friend_ids\":\"[\\\"100000000000002\\\",\\\"100000000000003\\\"]\"", game.ServerLog);
+                    Assert.Equal(2, Regex.Matches(screen, Regex.Escape(rows) + @"(\[\d\])?/playerName  text ""Newcomer p\d+""").Count);
+                }
+            }
+            finally
+            {
+                FB.LogOut();
+            }
+        }
     }
 }
