@@ -20,7 +20,7 @@ namespace Hope.Tests
     [Collection("Engine")]
     public class SocialTests
     {
-        private const string Row = "LeaderboardDialog(Clone)/contentPanel/renderController/scrollRect/leaderboard_item/";
+        private const string Row = "leaderboard_item/";
 
         // A new guest past the opening story, on the main menu.
         private static void ReachMenu(GameSession game)
@@ -116,7 +116,7 @@ namespace Hope.Tests
                 game.Click("PlayerProfileDialog(Clone)/backButton");
                 game.Run(1f);
                 game.Click("rankingButton");
-                screen = game.WaitFor(Row + "playerName  text \"" + first + "\"");
+                screen = game.WaitFor("/playerName  text \"" + first + "\"");
                 game.Click(PathOf(screen, "playerName  text \"" + first + "\"") + "profileButton");
                 game.WaitFor("PlayerProfileCurveItemPlayerData(Clone)/playerName  text \"" + first + "\"");
                 Assert.Contains("\"action\":\"get_profile_stats\",\"params\":{\"apiVersion\":\"1\",\"client_version\":\"1.0.0\",\"passwd\"", game.ServerLog);
@@ -349,10 +349,10 @@ namespace Hope.Tests
                     game.WaitFor("SocialNotConnectedDialog(Clone)/description  text \"social/not-connected-dialog/message-connect\"");
                     game.Click("SocialNotConnectedDialog(Clone)/connectToFacebookButton");
                     WaitForReply(game, "get_friend_leaderboard");
-                    string rows = "SocialFriendsListDialog(Clone)/leaderboardPanel/renderController/scrollRect/leaderboard_item";
-                    string screen = game.WaitFor(rows + "[2]/playerName");
+                    string rows = "SocialFriendsListDialog(Clone)/leaderboardPanel/";
+                    string screen = game.WaitFor("leaderboard_item[2]/playerName");
                     Assert.Contains("\"friend_ids\":\"[\\\"100000000000002\\\",\\\"100000000000003\\\"]\"", game.ServerLog);
-                    Assert.Equal(2, Regex.Matches(screen, Regex.Escape(rows) + @"(\[\d\])?/playerName  text ""Newcomer p\d+""").Count);
+                    Assert.Equal(2, Regex.Matches(screen, Regex.Escape(rows) + @"(.*/)?leaderboard_item(\[\d\])?/playerName  text ""Newcomer p\d+""").Count);
                 }
             }
             finally

@@ -15,6 +15,11 @@ namespace UnityEngine
     {
         private static readonly Dictionary<string, Object> Cache = new Dictionary<string, Object>();
 
+        internal static void ClearCache()
+        {
+            Cache.Clear();
+        }
+
         public static Object Load(string path)
         {
             return Load(path, typeof(Object));
@@ -31,7 +36,7 @@ namespace UnityEngine
             {
                 return null;
             }
-            string key = systemTypeInstance.FullName + "|" + path;
+            string key = Engine.ResourcesFolder + "|" + systemTypeInstance.FullName + "|" + path;
             if (Cache.TryGetValue(key, out Object cached) && !Object.IsNull(cached))
             {
                 return cached;
@@ -100,12 +105,6 @@ namespace UnityEngine
             {
                 Cache.Remove(key);
             }
-        }
-
-        // Another Resources folder holds other assets.
-        internal static void ClearCache()
-        {
-            Cache.Clear();
         }
 
         public static AsyncOperation UnloadUnusedAssets()

@@ -1,0 +1,203 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Newtonsoft.Json.Linq;
+using TaltaTix.Utilities;
+using UnityEngine.Headless;
+using Xunit;
+
+namespace Hope.Tests
+{
+    // Jobs Q1..Q8 (quests, daily free loot box, achievements) from the start against the server stand-in.
+    [Collection("Engine")]
+    public class QuestTests
+    {
+        private const string Slot2 = "QuestDialog(Clone)/questElementContainer/Slot: 02 | QuestDBID: q-win-3";
+
+        // A new guest at the main menu, the quest tutorial's storytelling skipped.
+        private static void NewPlayerAtMenu(GameSession game)
+        {
+            game.Launch();
+            game.WaitFor("TitleDialog(Clone)/loginGroup");
+            game.Click("startGameButton");
+            game.WaitFor("StorytellingDialog(Clone)/skipButton");
+            game.Click("skipButton");
+            game.WaitFor("MainMenuDialog(Clone)/questButton");
+        }
+
+        // Stops the server, changes the saved player as the game would have over time, starts it and the game again.
+        private static void ChangePlayer(GameSession game, string saves, Action<JObject> change)
+        {
+            game.StopServer();
+            string file = Path.Combine(saves, "players.json");
+            JObject save = JObject.Parse(File.ReadAllText(file));
+            change((JObject)((JObject)save["players"]).Properties().Single().Value);
+            File.WriteAllText(file, save.ToString());
+            game.StartServer("--save_dir " + saves);
+            Engine.Reset();
+            Singleton.ClearAllSingleton();
+            game.Launch();
+            game.WaitFor("MainMenuDialog(Clone)/questButton");
+        }
+
+        // Runs the game until the server has answered the action (its reply line carries server_time).
+        private static void WaitForReply(GameSession game, string action)
+        {
+            for (int i = 0; i < 100 && !game.ServerLog.Contains("\"action\":\"" + action + "\",\"server_time\""); i++)
+            {
+                game.Run(0.2f);
+            }
+            Assert.Contains("\"action\":\"" + action + "\",\"server_time\"", game.ServerLog);
+        }
+
+        private static JObject Quest(JObject player, string id)
+        {
+            return (JObject)player["quests"].First(q => (string)q["quest_game_data_id"] == id);
+        }
+
+        // The quest searches for 90 minutes more: two started hours at 10 hard currency each.
+        private static void Searching(JObject quest)
+        {
+            quest["start_timestamp"] = DateTime.UtcNow.ToString("yyyy-MM-dd'T'HH:mm:ss'Z'");
+            quest["end_timestamp"] = DateTime.UtcNow.AddMinutes(90).ToString("yyyy-MM-dd'T'HH:mm:ss'Z'");
+        }
+
+        private static string Saves()
+        {
+            return Path.Combine(Path.GetTempPath(), "hope-quests-" + Guid.NewGuid().ToString("N"));
+        }
+
+        [Fact]
+        public void TheQuestDialogListsTheQuestsWithProgressAndMarksThemSeen()
+        {
+            using (GameSession game = new GameSession())
+            {
+                NewPlayerAtMenu(game);
+                game.Click("questButton");
+                game.WaitFor(Slot2 + "/mainContainerController/descriptionText  text \"Reach 3 to finish.\"");
+                game.WaitFor(Slot2 + "/progressBarController/progressText  text \"0/3\"");
+                Assert.Contains("\"action\":\"mark_quest_seen\"", game.ServerLog);
+            }
+        }
+
+        [Fact]
+        public void ACompletedQuestIsClaimedForXpWithALevelUp()
+        {
+            string saves = Saves();
+            using (GameSession game = new GameSession("--save_dir " + saves))
+            {
+                NewPlayerAtMenu(game);
+                ChangePlayer(game, saves, player =>
+                {
+                    Quest(player, "q-win-3")["quest_type_progress"] = 3;
+                    player["user"]["xp"] = 50;
+                });
+                game.Click("questButton");
+                game.WaitFor(Slot2 + "/mainButton/buttonText  text \"common/buttons/claim\"");
+                game.Run(3f);
+                game.Click(Slot2 + "/mainButton");
+                game.WaitFor("QuestClaimXPRewardDialog(Clone)/level  text \"2\"");
+                Assert.Contains("\"action\":\"claim_quest\"", game.ServerLog);
+            }
+            Directory.Delete(saves, true);
+        }
+    
+        [Fact]
+        public void TheDailyFreeLootBoxIsClaimedOnceAndCoolsDownAcrossRestarts()
+        {
+            using (GameSession game = new GameSession())
+            {
+                NewPlayerAtMenu(game);
+                game.WaitFor("dailyRewardsButton/activeIcon");
+                game.Click("dailyRewardsButton");
+                WaitForReply(game, "get_free_loot_box");
+                Assert.DoesNotContain("\"error\"", game.ServerLog.Substring(game.ServerLog.LastIndexOf("get_free_loot_box")));
+                game.WaitFor("dailyRewardsButton  button (not interactable)");
+
+                Engine.Reset();
+                Singleton.ClearAllSingleton();
+                game.Launch();
+                game.WaitFor("MainMenuDialog(Clone)/dailyRewardsButton/inactiveIcon");
+            }
+        }
+    
+        [Fact]
+        public void AQuestIsRerolledOnceThenTheCooldownMessageShows()
+        {
+            using (GameSession game = new GameSession())
+            {
+                NewPlayerAtMenu(game);
+                game.Click("questButton");
+                game.WaitFor(Slot2 + "/rerollButton");
+                game.Run(3f);
+                game.Click(Slot2 + "/rerollButton");
+                game.WaitFor("CommonModalDialog(Clone)/messageText  text \"quest/quest-reroll-dialog/confirmation-possible-message\"");
+                game.Click("yesButton");
+                WaitForReply(game, "reroll_quest");
+                game.Run(3f);
+                string screen = UiConsole.Show();
+                Assert.DoesNotContain("QuestDBID: q-win-3", screen);
+                string slot = Regex.Match(screen, @"Slot: 02 \| QuestDBID: [^/\n]+/rerollButton").Value;
+                Assert.NotEmpty(slot);
+                game.Click(slot);
+                game.WaitFor("CommonModalDialog(Clone)/messageText  text \"quest/quest-reroll-dialog/confirmation-impossible-message\"");
+            }
+        }
+    
+        [Fact]
+        public void ASearchingQuestIsFinishedNowForHardCurrency()
+        {
+            string saves = Saves();
+            using (GameSession game = new GameSession("--save_dir " + saves))
+            {
+                NewPlayerAtMenu(game);
+                ChangePlayer(game, saves, player => Searching(Quest(player, "q-win-3")));
+                game.Click("questButton");
+                game.WaitFor(Slot2 + "/mainButton/buttonText  text \"20\"");
+                game.Run(3f);
+                game.Click(Slot2 + "/mainButton");
+                game.WaitFor("CommonModalDialog(Clone)/messageText  text \"quest/quest-fast-forward-dialog/limit-message: <color=#78becd>0/3</color>");
+                game.Click("yesButton");
+                WaitForReply(game, "fast_forward_quest");
+                game.WaitFor(Slot2 + "/mainButton/buttonText  text \"common/buttons/proceed\"");
+                game.WaitFor("MainMenuDialog(Clone)/hardCurrencyButton/buttonText  text \"80\"");
+            }
+            Directory.Delete(saves, true);
+        }
+
+        [Fact]
+        public void FinishingASearchNeedsTheCurrencyAndADailyUseLeft()
+        {
+            string saves = Saves();
+            using (GameSession game = new GameSession("--save_dir " + saves))
+            {
+                NewPlayerAtMenu(game);
+                ChangePlayer(game, saves, player =>
+                {
+                    Searching(Quest(player, "q-win-3"));
+                    player["user"]["hard_currency"] = 10;
+                });
+                game.Click("questButton");
+                game.WaitFor(Slot2 + "/mainButton/buttonText  text \"20\"");
+                game.Run(3f);
+                game.Click(Slot2 + "/mainButton");
+                game.Click("yesButton");
+                game.WaitFor("CommonModalDialog(Clone)/titleText  text \"common/dialog-helper/currency-not-enough/title\"");
+                Assert.DoesNotContain("\"action\":\"fast_forward_quest\"", game.ServerLog);
+
+                ChangePlayer(game, saves, player =>
+                {
+                    player["user"]["fast_forward_limit"] = 3;
+                    player["_server"] = new JObject { ["fast_forward_ts"] = DateTime.UtcNow.ToString("yyyy-MM-dd'T'HH:mm:ss'Z'") };
+                });
+                game.Click("questButton");
+                game.WaitFor(Slot2 + "/mainButton/buttonText  text \"common/buttons/maxed\"");
+                game.Run(3f);
+                game.Click(Slot2 + "/mainButton");
+                game.WaitFor("CommonModalDialog(Clone)/messageText  text \"quest/quest-fast-forward-dialog/reached-limit-message\"");
+            }
+            Directory.Delete(saves, true);
+        }
+    }
+}
