@@ -5,6 +5,7 @@ using System.Linq;
 using System.Net.Sockets;
 using System.Text.RegularExpressions;
 using Facebook.Unity;
+using TaltaTix.Hope.Battle;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using TaltaTix.Hope.UserAuthentication;
@@ -231,6 +232,13 @@ namespace Hope.Tests
                 Assert.Contains("MatchHistoryDialog(Clone)/detailPopup/gridRight/CardHolder(Clone)[1]/staminaText", screen);
                 game.Click("MatchHistoryDialog(Clone)/detailPopup/opponentInfoButton");
                 game.WaitFor("PlayerProfileCurveItemPlayerData(Clone)/playerName  text \"Newcomer " + opponent + "\"");
+
+                // R5 up to the battle scene: watching asks for the match's recorded rounds and hands them to the replay flow.
+                game.Click("PlayerProfileDialog(Clone)/backButton");
+                game.Run(1f);
+                game.Click(element + "watchButton");
+                WaitForReply(game, "get_match_replay");
+                Assert.NotEmpty(Singleton<ReplayManager>.Instance.MatchReplayData.Replay);
             }
         }
     
