@@ -23,6 +23,8 @@ using TaltaTix.Hope.UI.Npc;
 using TaltaTix.Hope.UI.PlayerProfile;
 using TaltaTix.Hope.UI.QuestManagement;
 using TaltaTix.Hope.UI.Rank;
+using TaltaTix.Hope.UI.Settings;
+using TaltaTix.Hope.UI.Social;
 using TaltaTix.Hope.UI.Title;
 using TaltaTix.Hope.UserAuthentication;
 using TaltaTix.Pooling;
@@ -59,6 +61,8 @@ namespace Hope.Start
             [typeof(InventoryDialog)] = new[] { typeof(BackButton) },
             [typeof(EquipmentDialog)] = new[] { typeof(BackButton) },
             [typeof(PlayerProfileDialog)] = new[] { typeof(BackButton) },
+            [typeof(NewSettingDialog)] = new[] { typeof(LoginWithFacebookButton) },
+            [typeof(LoginWithFacebookDialog)] = new[] { typeof(BackButton) },
             [typeof(TournamentDialog)] = new[] { typeof(BackButton) },
             [typeof(TournamentInfoDialog)] = new[] { typeof(BackButton) },
             [typeof(TournamentReceivedRewardDialog)] = new[] { typeof(BackButton) },
@@ -167,10 +171,16 @@ namespace Hope.Start
                 ScrollView(Field(dialog, "requestElementRendererController"));
             },
             [typeof(LeaderboardDialog)] = LeaderboardParts,
+            [typeof(SocialFriendsListDialog)] = LeaderboardPanelParts,
+            [typeof(LoginWithFacebookDialog)] = dialog => Placeholders.SetField(dialog.GetComponentInChildren<SocialConnectButton>(true), "autoLinkAccount", true),
             [typeof(PlayerProfileDialog)] = ProfileParts,
             [typeof(ShopDialog)] = ShopParts,
             [typeof(BankShopPanel)] = BankParts,
-            [typeof(MatchHistoryDialog)] = dialog => Link(dialog.GetComponentInChildren<MatchHistoryRenderController>(true), "replayDialog", dialog),
+            [typeof(MatchHistoryDialog)] = dialog =>
+            {
+                Link(dialog.GetComponentInChildren<MatchHistoryRenderController>(true), "replayDialog", dialog);
+                InView(dialog.GetComponentInChildren<MatchHistoryRenderController>(true));
+            },
             [typeof(TournamentDialog)] = TournamentTabs,
             [typeof(TournamentSummary)] = summary => Tabs(summary, "contentData", "SubTab", "tabName", new (object, Type)[]
             {
@@ -562,9 +572,7 @@ namespace Hope.Start
         // (PvP, Tournament) and per data type (Player, Clan).
         private static void LeaderboardParts(Component dialog)
         {
-            LeaderboardPanel panel = dialog.GetComponentInChildren<LeaderboardPanel>(true);
-            Link(panel.GetComponentInChildren<LeaderboardRenderController>(true), "leaderboardPanel", panel);
-            Link(panel, "itemPrefab", Create(typeof(LeaderboardItemUI)));
+            LeaderboardPanelParts(dialog);
             List<LeaderboardBaseToggle> toggles = new List<LeaderboardBaseToggle>();
             foreach (LeaderboardTabType tab in Enum.GetValues(typeof(LeaderboardTabType)))
             {
@@ -590,6 +598,21 @@ namespace Hope.Start
             Link(controller, "curveController", (Component)dialog.GetType().GetField("curveController", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialog));
             Placeholders.SetField(controller, "poolName", "profile_curve");
             Placeholders.SetField(controller, "poolOption", new PoolOptions { MaximumSize = 32, ForceReturn = false });
+        }
+
+        private static void LeaderboardPanelParts(Component dialog)
+        {
+            LeaderboardPanel panel = dialog.GetComponentInChildren<LeaderboardPanel>(true);
+            LeaderboardRenderController renderer = panel.GetComponentInChildren<LeaderboardRenderController>(true);
+            Link(renderer, "leaderboardPanel", panel);
+            Link(panel, "itemPrefab", Create(typeof(LeaderboardItemUI)));
+            InView(renderer);
+        }
+
+        // A row renderer's scroll view as big as the reference screen, so that rows are in view.
+        private static void InView(Component renderer)
+        {
+            ((RectTransform)((Component)FieldOf(renderer, "scrollRect").GetValue(renderer)).transform).sizeDelta = new Vector2(1920f, 1080f);
         }
 
         private static T Toggle<T>(Component dialog, string name, string field, object value) where T : LeaderboardBaseToggle

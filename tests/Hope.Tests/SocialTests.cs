@@ -5,6 +5,7 @@ using System.Linq;
 using System.Net.Sockets;
 using System.Text.RegularExpressions;
 using Facebook.Unity;
+using TaltaTix.Hope.Battle;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using TaltaTix.Hope.UserAuthentication;
@@ -20,7 +21,7 @@ namespace Hope.Tests
     [Collection("Engine")]
     public class SocialTests
     {
-        private const string Row = "LeaderboardDialog(Clone)/contentPanel/renderController/scrollRect/leaderboard_item/";
+        private const string Row = "leaderboard_item/";
 
         // A new guest past the opening story, on the main menu.
         private static void ReachMenu(GameSession game)
@@ -58,15 +59,16 @@ namespace Hope.Tests
             return line.Substring(0, line.LastIndexOf('/', line.IndexOf("  ")) + 1);
         }
 
-        // Runs the loop until the server has answered the action.
-        private static void WaitForReply(GameSession game, string action, float seconds = 20f)
+        // Runs the loop until the server has answered the action (that many times).
+        private static void WaitForReply(GameSession game, string action, int count = 1, float seconds = 20f)
         {
             Stopwatch clock = Stopwatch.StartNew();
-            while (!game.ServerLog.Contains("<- {\"action\":\"" + action + "\"") && clock.Elapsed.TotalSeconds < seconds)
+            string reply = "<- {\"action\":\"" + action + "\"";
+            while (Regex.Matches(game.ServerLog, Regex.Escape(reply)).Count < count && clock.Elapsed.TotalSeconds < seconds)
             {
                 game.Run(0.1f);
             }
-            Assert.True(game.ServerLog.Contains("<- {\"action\":\"" + action + "\""), game.ServerLog + UiConsole.Show());
+            Assert.True(Regex.Matches(game.ServerLog, Regex.Escape(reply)).Count >= count, game.ServerLog + UiConsole.Show());
             game.Run(0.5f);
         }
 
@@ -115,7 +117,7 @@ namespace Hope.Tests
                 game.Click("PlayerProfileDialog(Clone)/backButton");
                 game.Run(1f);
                 game.Click("rankingButton");
-                screen = game.WaitFor(Row + "playerName  text \"" + first + "\"");
+                screen = game.WaitFor("/playerName  text \"" + first + "\"");
                 game.Click(PathOf(screen, "playerName  text \"" + first + "\"") + "profileButton");
                 game.WaitFor("PlayerProfileCurveItemPlayerData(Clone)/playerName  text \"" + first + "\"");
                 Assert.Contains("\"action\":\"get_profile_stats\",\"params\":{\"apiVersion\":\"1\",\"client_version\":\"1.0.0\",\"passwd\"", game.ServerLog);
@@ -230,6 +232,13 @@ namespace Hope.Tests
                 Assert.Contains("MatchHistoryDialog(Clone)/detailPopup/gridRight/CardHolder(Clone)[1]/staminaText", screen);
                 game.Click("MatchHistoryDialog(Clone)/detailPopup/opponentInfoButton");
                 game.WaitFor("PlayerProfileCurveItemPlayerData(Clone)/playerName  text \"Newcomer " + opponent + "\"");
+
+                // R5 up to the battle scene: watching asks for the match's recorded rounds and hands them to the replay flow.
+                game.Click("PlayerProfileDialog(Clone)/backButton");
+                game.Run(1f);
+                game.Click(element + "watchButton");
+                WaitForReply(game, "get_match_replay");
+                Assert.NotEmpty(Singleton<ReplayManager>.Instance.MatchReplayData.Replay);
             }
         }
     
@@ -268,6 +277,90 @@ namespace Hope.Tests
                     Assert.Equal(name, LogInWithFacebook(game));
                     Assert.Equal(2, Regex.Matches(game.ServerLog, "-> \\{\"action\":\"get_user\",\"params\":\\{[^}]*\"facebook_id\"").Count);
                     Assert.Single(Regex.Matches(game.ServerLog, "-> \\{\"action\":\"register_user\""));
+                }
+            }
+            finally
+            {
+                FB.LogOut();
+            }
+        }
+    
+        private static void OpenFacebookSettings(GameSession game)
+        {
+            game.Click("settingsButton");
+            game.WaitFor("NewSettingDialog(Clone)/loginWithFacebookButton  button");
+            game.Run(1f);
+            game.Click("loginWithFacebookButton");
+            game.WaitFor("LoginWithFacebookDialog(Clone)/connectToFacebookButton  button");
+        }
+
+        [Fact]
+        public void AGuestLinksAndUnlinksFacebookAndLinkingAnIdOfAnotherAccountAsksToSwitch()
+        {
+            FB.LogOut();
+            try
+            {
+                using (GameSession game = new GameSession())
+                {
+                    ReachMenu(game);
+                    OpenFacebookSettings(game);
+                    Assert.Contains("connectToFacebookButtonText  text \"common/social/facebook-link-button\"", UiConsole.Show());
+                    game.Click("connectToFacebookButton");
+                    WaitForReply(game, "link_account");
+                    game.WaitFor("loginWithFacebookButton/buttonText  text \"settings/dialog/button/facebook-logout\"");
+                    Assert.Contains("\"result\":{\"player_id\":null}", game.ServerLog);
+
+                    game.Click("loginWithFacebookButton");
+                    game.WaitFor("connectToFacebookButtonText  text \"common/social/facebook-unlink-button\"");
+                    game.Click("connectToFacebookButton");
+                    game.WaitFor("CommonModalDialog(Clone)/titleText  text \"social/connect-button/unlink-account-title\"");
+                    game.Click("CommonModalDialog(Clone)/yesButton");
+                    WaitForReply(game, "unlink_account");
+                    game.WaitFor("loginWithFacebookButton/buttonText  text \"settings/dialog/button/facebook-login\"");
+                    Assert.False(FB.IsLoggedIn);
+
+                    game.Click("loginWithFacebookButton");
+                    game.WaitFor("LoginWithFacebookDialog(Clone)/connectToFacebookButton  button");
+                    game.Click("connectToFacebookButton");
+                    WaitForReply(game, "link_account", 2);
+                    FB.LogOut();
+                    ReachMenuAsAnotherPlayer(game);
+                    OpenFacebookSettings(game);
+                    game.Click("connectToFacebookButton");
+                    game.WaitFor("CommonModalDialog(Clone)/titleText  text \"social/connect-button/account-already-link-title\"");
+                    game.Click("CommonModalDialog(Clone)/noButton");
+                    game.WaitFor("LoginWithFacebookDialog(Clone)/connectToFacebookButton  button\n");
+                    Assert.Equal(2, Regex.Matches(game.ServerLog, "<- \\{\"action\":\"link_account\"").Count);
+                }
+            }
+            finally
+            {
+                FB.LogOut();
+            }
+        }
+    
+        [Fact]
+        public void TheFriendsLeaderboardRanksTheFacebookFriendsWhoPlayAfterTheNotConnectedDialogConnects()
+        {
+            FB.LogOut();
+            try
+            {
+                using (GameSession game = new GameSession())
+                {
+                    ReachMenu(game);
+                    int port = int.Parse(Regex.Match(game.ServerLog, @" game (\d+),").Groups[1].Value);
+                    using (Client friend = new Client(port))
+                    {
+                        friend.Call("register_user", new JObject { ["region"] = "US", ["facebook_id"] = "100000000000002" });
+                    }
+                    game.Click("socialButton");
+                    game.WaitFor("SocialNotConnectedDialog(Clone)/description  text \"social/not-connected-dialog/message-connect\"");
+                    game.Click("SocialNotConnectedDialog(Clone)/connectToFacebookButton");
+                    WaitForReply(game, "get_friend_leaderboard");
+                    string rows = "SocialFriendsListDialog(Clone)/leaderboardPanel/";
+                    string screen = game.WaitFor("leaderboard_item[2]/playerName");
+                    Assert.Contains("\"friend_ids\":\"[\\\"100000000000002\\\",\\\"100000000000003\\\"]\"", game.ServerLog);
+                    Assert.Equal(2, Regex.Matches(screen, Regex.Escape(rows) + @"(.*/)?leaderboard_item(\[\d\])?/playerName  text ""Newcomer p\d+""").Count);
                 }
             }
             finally
