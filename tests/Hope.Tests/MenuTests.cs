@@ -39,17 +39,17 @@ namespace Hope.Tests
                 Assert.Contains(Menu + "/playerProfilePanel/currentLevel  text \"1\"", screen);
                 Assert.Contains(Menu + "/hardCurrencyButton/buttonText  text \"100\"", screen);
                 Assert.Contains(Menu + "/lootBoxButton/lootBoxUINotification/numText  text \"1\"", screen);
-                Assert.Contains(Menu + "/questButton/questUINotification/icon", screen);
+                Assert.Contains("/questButton/questUINotification/icon", screen); // the quest tutorial highlights the quest button
                 Assert.DoesNotContain(Menu + "/shopButton/shopUINotification/icon", screen);
 
                 foreach ((string button, string dialog) in new[]
                 {
-                    ("newsButton", "NewsDialog"), ("settingsButton", "NewSettingDialog"), ("questButton", "QuestDialog"),
+                    ("newsButton", "NewsDialog"), ("settingsButton", "NewSettingDialog"),
                     ("achievementButton", "AchievementsDialog"), ("matchHistoryButton", "MatchHistoryDialog"),
                     ("socialButton", "SocialNotConnectedDialog"), ("shopButton", "ShopDialog"), ("inventoryButton", "InventoryDialog"),
                 })
                 {
-                    game.Click(Menu + "/" + button);
+                    game.Click(button);
                     game.WaitFor(Container + dialog + "(Clone)\n");
                     game.Run(1f);
                     game.Click(button == "settingsButton" ? "homeButton" : "backButton");
