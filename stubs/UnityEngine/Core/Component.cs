@@ -12,6 +12,7 @@ namespace UnityEngine
         internal GameObject gameObjectValue;
         internal bool awakeCalled;
         internal bool enableCalled;
+        internal System.Collections.Generic.LinkedListNode<Component> registryNode;
         internal bool startCalled;
 
         public GameObject gameObject

@@ -12,6 +12,7 @@ namespace UnityEngine
         internal readonly List<Component> components = new List<Component>();
         internal bool activeSelfValue = true;
         internal bool isPrefabAsset;
+        internal System.Collections.Generic.LinkedListNode<GameObject> registryNode;
         internal int sceneHandle;
         private Transform transformValue;
 

@@ -75,8 +75,8 @@ namespace UnityEngine.Headless
         internal const int PrefabSceneHandle = -2;
         internal const int KeptSceneHandle = -1;
 
-        private static readonly List<GameObject> gameObjects = new List<GameObject>();
-        private static readonly List<Component> components = new List<Component>();
+        private static readonly LinkedList<GameObject> gameObjects = new LinkedList<GameObject>();
+        private static readonly LinkedList<Component> components = new LinkedList<Component>();
         private static readonly List<Coroutine> coroutines = new List<Coroutine>();
         private static readonly List<InvokeEntry> invokes = new List<InvokeEntry>();
         private static readonly List<Object> pendingDestroys = new List<Object>();
@@ -241,7 +241,7 @@ namespace UnityEngine.Headless
 
         internal static void RegisterGameObject(GameObject go)
         {
-            gameObjects.Add(go);
+            go.registryNode = gameObjects.AddLast(go);
         }
 
         internal static IEnumerable<GameObject> LiveGameObjects()
@@ -392,7 +392,7 @@ namespace UnityEngine.Headless
             }
             Component component = (Component)Activator.CreateInstance(type, true);
             go.AttachComponent(component);
-            components.Add(component);
+            component.registryNode = components.AddLast(component);
             RefreshComponent(component);
             return component;
         }
@@ -400,7 +400,7 @@ namespace UnityEngine.Headless
         internal static void AttachWithoutLifecycle(GameObject go, Component component)
         {
             go.AttachComponent(component);
-            components.Add(component);
+            component.registryNode = components.AddLast(component);
         }
 
         internal static void RefreshHierarchy(GameObject go)
@@ -653,7 +653,11 @@ namespace UnityEngine.Headless
                     ForgetComponent(c);
                 }
                 g.destroyed = true;
-                gameObjects.Remove(g);
+                if (g.registryNode != null)
+                {
+                    gameObjects.Remove(g.registryNode);
+                    g.registryNode = null;
+                }
             }
         }
 
@@ -697,7 +701,11 @@ namespace UnityEngine.Headless
         private static void ForgetComponent(Component c)
         {
             c.destroyed = true;
-            components.Remove(c);
+            if (c.registryNode != null)
+            {
+                components.Remove(c.registryNode);
+                c.registryNode = null;
+            }
             if (c is MonoBehaviour mb)
             {
                 StopAllCoroutines(mb);
