@@ -16,7 +16,12 @@ namespace Hope.Tests
                 game.Launch();
                 game.WaitFor("TitleDialog(Clone)/loginGroup");
                 game.Click("startGameButton");
-                game.WaitFor("StorytellingDialog(Clone)/panelLeft/description  text \"tutorial/storytelling/story-alysha-tutorial-dialog-start\"");
+                game.WaitFor("StorytellingDialog(Clone)/panelLeft/description  text \"Welcome to the arena, fighter.\"");
+                game.Run(1f);
+                game.Click("nextButton");
+                game.WaitFor("panelLeft/description  text \"Quests bring you rewards.\"");
+                game.Click("nextButton");
+                game.WaitFor("panelRight/description  text \"Come to me for cards.\"");
                 game.Click("nextButton");
                 game.WaitFor("MainMenuDialog(Clone)/TutorialPanel(Clone)/questButton");
                 game.Click("TutorialPanel(Clone)/questButton");
@@ -30,7 +35,7 @@ namespace Hope.Tests
                 game.Launch();
                 game.WaitFor("MainMenuDialog(Clone)/questButton");
                 game.Run(3f);
-                Assert.DoesNotContain("story-alysha-tutorial-dialog-start", UiConsole.Show());
+                Assert.DoesNotContain("Welcome to the arena", UiConsole.Show());
                 game.Click("questButton");
                 game.WaitFor("description  text \"tutorial/storytelling/story-alysha-quest-screen\"");
             }
