@@ -61,7 +61,6 @@ namespace Hope.Start
             [typeof(InventoryDialog)] = new[] { typeof(BackButton) },
             [typeof(EquipmentDialog)] = new[] { typeof(BackButton) },
             [typeof(PlayerProfileDialog)] = new[] { typeof(BackButton) },
-            [typeof(NewSettingDialog)] = new[] { typeof(LoginWithFacebookButton) },
             [typeof(LoginWithFacebookDialog)] = new[] { typeof(BackButton) },
             [typeof(TournamentDialog)] = new[] { typeof(BackButton) },
             [typeof(TournamentInfoDialog)] = new[] { typeof(BackButton) },
@@ -74,7 +73,7 @@ namespace Hope.Start
             [typeof(NewSettingDialog)] = new[]
             {
                 typeof(DebugInfoBottomPanel), typeof(ChangeLanguageButton), typeof(HelpButton), typeof(RateUsButton),
-                typeof(RedeemCodeButton), typeof(ContactUsButton), typeof(FAQButton), typeof(ButtonCredits),
+                typeof(RedeemCodeButton), typeof(ContactUsButton), typeof(FAQButton), typeof(ButtonCredits), typeof(LoginWithFacebookButton),
             },
         };
 

@@ -30,6 +30,7 @@ namespace Hope.Tests
             game.WaitFor("TitleDialog(Clone)/loginGroup");
             game.Click("startGameButton");
             game.WaitFor("StorytellingDialog(Clone)/skipButton");
+            game.Run(1f);
             game.Click("skipButton");
             WaitForReply(game, "save_tutorial_checkpoint");
             game.Run(1f);
