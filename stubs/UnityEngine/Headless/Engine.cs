@@ -237,6 +237,7 @@ namespace UnityEngine.Headless
             activeScene = null;
             quitRequested = false;
             Quitting = false;
+            Time.timeScale = 1f;
         }
 
         internal static void RegisterGameObject(GameObject go)
