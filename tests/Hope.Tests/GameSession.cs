@@ -35,6 +35,7 @@ namespace Hope.Tests
             File.WriteAllText(config, File.ReadAllText(config).Replace("127.0.0.1:8080", "127.0.0.1:" + httpPort));
             Engine.Reset();
             Singleton.ClearAllSingleton();
+            Facebook.Unity.FB.LogOut();
             Engine.ResourcesFolder = resources;
             if (Directory.Exists(Device))
             {
