@@ -37,8 +37,10 @@ namespace GameServer
         {
             JObject player = Player(args);
             string id = (string)User(player)["player_id"];
+            string tournament = kind == "tournament" ? TournamentOfMatch(player) : null;
             LeaveQueue(session);
-            var opponent = queue.FirstOrDefault(q => q.Queue == kind && q.PlayerId != id && !q.Session.Closed);
+            var opponent = queue.FirstOrDefault(q => q.Queue == kind && q.PlayerId != id && !q.Session.Closed
+                && (tournament == null || TournamentOpponents(player, players[q.PlayerId])));
             if (opponent.Session == null)
             {
                 queue.Add((session, id, kind));
@@ -46,7 +48,6 @@ namespace GameServer
             }
             queue.Remove(opponent);
             string room = Guid.NewGuid().ToString();
-            string tournament = kind == "tournament" ? (string)Table("tournament_data_liveops").FirstOrDefault()?["tournament_id"] : null;
             string eventName = kind == "tournament" ? "START_TOURNAMENT_MATCH" : "START_MATCH";
             var data = new JObject { [id] = MatchData(player), [opponent.PlayerId] = MatchData(players[opponent.PlayerId]) };
             OpenRoom(room, id, opponent.PlayerId, kind == "tournament");

@@ -302,6 +302,36 @@ namespace GameServer
             return new JObject { ["current_tournament_score_leaderboard"] = new JArray(rows.Skip(Math.Max(0, from - 1)).Take(Math.Max(0, to - from + 1))) };
         }
 
+        // A tournament match needs the player's clan in a tournament whose round runs, and battles left in the round
+        // for the player (max_player_battle) and the clan (max_clan_battle); returns the tournament's id.
+        private string TournamentOfMatch(JObject player)
+        {
+            JObject clan = ClanOf(player);
+            string id = (string)clan["tournament_id"] ?? throw new GameError(BadRequest, "clan is not in a tournament");
+            JObject data = TournamentData(id);
+            int round = CurrentRound(data);
+            if (round < 1 || round > (long)data["round_amount"])
+            {
+                throw new GameError(BadRequest, "no tournament round is running");
+            }
+            JObject score = RoundScore(TournamentState(id), round, (string)clan["clan_id"]);
+            long mine = (long?)score["members"][(string)User(player)["player_id"]]?["battles"] ?? 0;
+            if (mine >= (long)data["max_player_battle"] || (long)score["win"] + (long)score["lose"] + (long)score["draw"] >= (long)data["max_clan_battle"])
+            {
+                throw new GameError(BadRequest, "no tournament battles left in this round");
+            }
+            return id;
+        }
+
+        // Players of the clans that meet in the running round fight each other.
+        private bool TournamentOpponents(JObject player, JObject other)
+        {
+            JObject clan = ClanOf(player);
+            string id = (string)clan["tournament_id"];
+            string otherClan = (string)User(other)["clan_id"];
+            return id != null && Opponent(TournamentState(id), (string)clan["clan_id"], CurrentRound(TournamentData(id))) == otherClan && otherClan != null;
+        }
+
         private JToken EndTournamentMatch(GameSession session, JObject args)
         {
             JObject player = Player(args);
@@ -314,6 +344,15 @@ namespace GameServer
             {
                 throw new GameError(BadRequest, "no tournament round is running");
             }
+            string playerId = (string)User(player)["player_id"];
+            rooms.TryGetValue(Arg(args, "room_id"), out var match);
+            JArray ended = match?["ended"] as JArray ?? new JArray();
+            if (match == null || (int)match["tournament"] != 1 || !match["players"].Any(p => (string)p == playerId) || ended.Any(p => (string)p == playerId))
+            {
+                throw new GameError(BadRequest, "no tournament match of this player to end in room " + args["room_id"]);
+            }
+            ended.Add(playerId);
+            match["ended"] = ended;
             int result = int.Parse(Arg(args, "match_res"));
             long points = long.TryParse((string)args["points_earned"], out long p) ? p : 0;
             long battlePoints = (long)data[result == 1 ? "battle_win_reward" : result == 0 ? "battle_lose_reward" : "battle_draw_reward"];
@@ -326,7 +365,6 @@ namespace GameServer
             string key = result == 1 ? "win" : result == 0 ? "lose" : "draw";
             score[key] = (long)score[key] + 1;
             var byMember = (JObject)score["members"];
-            string playerId = (string)User(player)["player_id"];
             if (!(byMember[playerId] is JObject mine))
             {
                 mine = new JObject { ["score"] = 0, ["battles"] = 0 };

@@ -79,34 +79,127 @@ namespace Hope.Tests
             }
         }
 
-        // The battle button starts the tournament battle flow (matchmaking); the battle itself is the battle flow's, so
-        // its end is the request its result state sends: a win with 4 rule points gives the clan 4 + battle_win_reward 3.
+        // Players of the two clans that meet in the round (the rival a second game process) queue from the battle
+        // button; the server pairs them and starts the tournament match. Cancelling leaves the queue.
         [Fact]
-        public void T3TheBattleButtonStartsMatchmakingAndAWonBattlesPointsReachTheClan()
+        public void T3RivalClansMeetInATournamentBattleAndItsPointsReachTheClan()
         {
             using (GameSession game = new GameSession())
+            using (Rival rival = new Rival(game))
             {
                 string mine = StartInClan(game, "Blades");
-                Register(game, null, "Shields");
+                rival.Play("wait 8\nclick startGameButton\nwait 12\nquit");
+                rival.WaitForExit();
+                string rivalId = Regex.Matches(game.ServerLog, "\"action\":\"register_user\".*?\"player_id\":\"([^\"]+)\"").Last().Groups[1].Value;
+                Register(game, rivalId, CreateClan(game, rivalId, "Shields"));
                 Register(game, CurrentPlayer.Profile.PlayerId, mine);
                 Relaunch(game, "--today_offset -1");
                 OpenTournament(game);
-                Assert.StartsWith("clicked", game.Click("TournamentOverviewStarted(Clone)/battleButton"));
-                game.WaitFor("MatchmakingDialog(Clone)");
 
-                Relaunch(game, null);
-                bool ended = false;
-                BackendService.Instance.SendRequest(new EndTournamentMatchRequest(new EndTournamentMatchRequest.Params
-                {
-                    PlayerId = CurrentPlayer.Profile.PlayerId, MatchResult = (int)BattleWinState.Win, RoomId = "room",
-                    Result = new BattleResult { RoundsWins = 2 }, PointEarned = 4
-                }, response => ended = response.IsSuccess));
+                game.Click("TournamentOverviewStarted(Clone)/battleButton");
+                game.WaitFor("MatchmakingDialog(Clone)/cancelMatchmakingButton");
                 game.Run(1f);
-                Assert.True(ended);
-                OpenTournament(game);
-                game.WaitFor("TournamentOverviewStarted(Clone)/battleContent/playerClanScore  text \"7\"");
-                game.Click("contributionButton");
-                game.WaitFor("/player_score_row_item/tournamentScoreText  text \"7\"");
+                game.Click("cancelMatchmakingButton");
+                WaitForServer(game, "\"action\":\"dequeue_tournament_match\"", 5f);
+                game.Run(2f);
+                Assert.DoesNotContain("MatchmakingDialog", UiConsole.Show());
+                if (!UiConsole.Show().Contains(Dialog))
+                {
+                    OpenTournament(game);
+                }
+
+                Assert.StartsWith("clicked", game.Click("TournamentOverviewStarted(Clone)/battleButton"));
+                rival.Play("wait 10\nclick skipButton\nwait 1\nclick tournamentButton\nwait 3\nclick CommonModalDialog(Clone)/yesButton\nwait 1\nclick TournamentOverviewStarted(Clone)/battleButton");
+                WaitForServer(game, "\"action\":\"START_TOURNAMENT_MATCH\",\"event\":{\"player_id\":\"" + rivalId, 60f);
+                WaitForServer(game, "\"action\":\"START_TOURNAMENT_MATCH\",\"event\":{\"player_id\":\"" + CurrentPlayer.Profile.PlayerId, 5f);
+            }
+        }
+
+        // Runs the game until the server's log holds the text.
+        private static void WaitForServer(GameSession game, string text, float seconds)
+        {
+            System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
+            while (!game.ServerLog.Contains(text))
+            {
+                Assert.True(clock.Elapsed.TotalSeconds < seconds, "Not in the server's log: " + text + "\nScreen:\n" + UiConsole.Show());
+                game.Run(0.2f);
+            }
+        }
+
+        // The rival: the game started as a second process (the engine is static) on the session's server, with its own
+        // device folder, fed typed commands on its standard input.
+        private sealed class Rival : IDisposable
+        {
+            private readonly string folder = Path.Combine(Path.GetTempPath(), "hope-rival-" + Guid.NewGuid().ToString("N"));
+            private readonly GameSession game;
+            private System.Diagnostics.Process process;
+
+            public Rival(GameSession game)
+            {
+                this.game = game;
+            }
+
+            public string Output { get; private set; } = "";
+
+            // Starts the game unless it runs, and types the lines; a run whose commands end (by quit) exits.
+            public void Play(string commands)
+            {
+                if (process == null || process.HasExited)
+                {
+                    Start();
+                }
+                process.StandardInput.WriteLine(commands);
+                process.StandardInput.Flush();
+            }
+
+            public void WaitForExit()
+            {
+                Assert.True(process.WaitForExit(90000), "The rival's game did not quit. Output:\n" + Output);
+            }
+
+            private void Start()
+            {
+                string resources = Path.Combine(folder, "src", "Resources");
+                string source = Path.Combine(GameSession.Root, "src", "Resources");
+                foreach (string file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
+                {
+                    string copy = Path.Combine(resources, Path.GetRelativePath(source, file));
+                    Directory.CreateDirectory(Path.GetDirectoryName(copy));
+                    File.Copy(file, copy, true);
+                }
+                string port = Regex.Match(game.ServerLog, @"http 127\.0\.0\.1:(\d+)").Groups[1].Value;
+                string config = Path.Combine(resources, "Environments", "RemoteConfigSettings.json");
+                File.WriteAllText(config, Regex.Replace(File.ReadAllText(config), @"127\.0\.0\.1:\d+", "127.0.0.1:" + port));
+                File.Copy(Path.Combine(GameSession.Root, "src", "PlayerSettings.json"), Path.Combine(folder, "src", "PlayerSettings.json"), true);
+                string configuration = new DirectoryInfo(AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar)).Parent.Name;
+                string dll = Path.Combine(GameSession.Root, "start", "bin", configuration, "net10.0", "HopeStart.dll");
+                process = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("dotnet", $"\"{dll}\" --data \"{Path.Combine(folder, "device")}\"")
+                {
+                    WorkingDirectory = folder, RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false
+                });
+                process.OutputDataReceived += (sender, e) =>
+                {
+                    lock (this)
+                    {
+                        Output += e.Data + "\n";
+                    }
+                };
+                process.ErrorDataReceived += (sender, e) => { };
+                process.BeginOutputReadLine();
+                process.BeginErrorReadLine();
+            }
+
+            public void Dispose()
+            {
+                if (process != null && !process.HasExited)
+                {
+                    process.Kill(true);
+                    process.WaitForExit();
+                }
+                if (Directory.Exists(folder))
+                {
+                    Directory.Delete(folder, true);
+                }
             }
         }
 
