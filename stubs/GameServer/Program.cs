@@ -1,4 +1,4 @@
-// Stand-in for the game's own servers (remote-config HTTP, game TCP, chat TCP) on 127.0.0.1:
+// Stand-in for the game's own servers (remote-config HTTP, game TCP, chat TCP, Photon relay) on 127.0.0.1:
 // settings from a JSON file and the command line, one thread per connection, prints every line.
 using System;
 using System.Collections.Generic;
@@ -165,7 +165,8 @@ namespace GameServer
             new HttpServer(settings).Start();
             new LineServer("game", settings.Host, settings.GamePort, settings.ClientVersion, () => new GameSession(world)).Start();
             new LineServer("chat", settings.Host, settings.ChatPort, settings.ClientVersion, () => new ChatSession(world)).Start();
-            Console.WriteLine($"GameServer: client version {settings.ClientVersion}, http {settings.Host}:{settings.HttpPort}, game {settings.GamePort}, chat {settings.ChatPort}, data {settings.DataDir}, saves {settings.SaveDir}");
+            new Relay(settings.Host, settings.PhotonPort).Start();
+            Console.WriteLine($"GameServer: client version {settings.ClientVersion}, http {settings.Host}:{settings.HttpPort}, game {settings.GamePort}, chat {settings.ChatPort}, photon {settings.PhotonPort}, data {settings.DataDir}, saves {settings.SaveDir}");
             Thread.Sleep(Timeout.Infinite);
         }
 

@@ -49,6 +49,11 @@ public static class PhotonNetwork
 
     public static PhotonPlayer player { get; } = new PhotonPlayer(-1);
 
+    public static PhotonPlayer[] playerList
+    {
+        get { return room != null ? room.players.Values.OrderBy(p => p.ID).ToArray() : new PhotonPlayer[0]; }
+    }
+
     public static bool offlineMode
     {
         get { return offline; }

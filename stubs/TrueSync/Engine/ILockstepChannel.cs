@@ -1,6 +1,6 @@
-// Seam of the TrueSync replacement (no Photon reference here): who plays, and how each tick's input travels
-// between machines. The network side implements it (e.g. over PhotonNetwork.RaiseEvent) and hands what it
-// receives to TrueSyncManager.ReceiveInput. Without a channel the driver runs on one machine.
+// Seam of the TrueSync replacement: who plays, and how each tick's input travels between machines. The network
+// side implements it (PhotonLockstepChannel, over PhotonNetwork.RaiseEvent) and hands what it receives to
+// TrueSyncManager.ReceiveInput. Without a channel the driver runs on one machine.
 using System.Collections.Generic;
 
 namespace TrueSync
@@ -11,6 +11,11 @@ namespace TrueSync
 
         IList<int> PlayerIds { get; }
 
+        // True once every player's driver listens; until then the channel keeps announcing this one.
+        bool AllPlayersReady();
+
         void SendInput(int tick, byte[] input);
+
+        void Close();
     }
 }

@@ -1,8 +1,9 @@
 // Replacement for Photon TrueSync's TrueSyncManager: a plain lockstep driver. On Start it spawns the player
 // prefabs once per player (owner set); then each FixedUpdate it gathers the local player's input for the tick
-// syncWindow ticks ahead (OnSyncedInput, sent through Channel when two machines play) and, once every player's
+// syncWindow ticks ahead (OnSyncedInput, sent through the channel when two machines play) and, once every player's
 // input for the current tick is there, runs OnSyncedUpdate on every TrueSyncBehaviour and advances Time by
-// the locked time step. Without a Channel (one machine, Photon offline mode) player 1 plays alone, undelayed.
+// the locked time step. The channel is the Photon room's when online (ticks start once every player's driver
+// listens); offline there is none and player 1 plays alone, undelayed.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -22,6 +23,7 @@ namespace TrueSync
         private readonly Dictionary<int, Dictionary<int, InputData>> inputsByTick = new Dictionary<int, Dictionary<int, InputData>>();
         private readonly HashSet<TrueSyncBehaviour> startedBehaviours = new HashSet<TrueSyncBehaviour>();
         private List<TSPlayerInfo> players = new List<TSPlayerInfo>();
+        private ILockstepChannel channel;
         private int localPlayerId = OfflinePlayerId;
         private int startFrame;
         private bool running;
@@ -29,9 +31,6 @@ namespace TrueSync
         private int tick;
         private int nextInputTick;
         private FP time = FP.Zero;
-
-        // Set by the network side before the battle scene creates the manager; null runs one machine locally.
-        public static ILockstepChannel Channel { get; set; }
 
         public static FP Time
         {
@@ -55,12 +54,13 @@ namespace TrueSync
         private void Awake()
         {
             instance = this;
+            channel = PhotonLockstepChannel.Open();
         }
 
         private void Start()
         {
-            IEnumerable<int> ids = Channel != null ? Channel.PlayerIds : new[] { OfflinePlayerId };
-            localPlayerId = Channel != null ? Channel.LocalPlayerId : OfflinePlayerId;
+            IEnumerable<int> ids = channel != null ? channel.PlayerIds : new[] { OfflinePlayerId };
+            localPlayerId = channel != null ? channel.LocalPlayerId : OfflinePlayerId;
             players = ids.OrderBy(id => id).Select(id => new TSPlayerInfo(id)).ToList();
             startFrame = UnityEngine.Time.frameCount;
             UnityEngine.Time.fixedDeltaTime = (float)customConfig.lockedTimeStep;
@@ -86,11 +86,16 @@ namespace TrueSync
                 return;
             }
 
+            if (!running && channel != null && !channel.AllPlayersReady())
+            {
+                return;
+            }
+
             if (!running)
             {
                 // The window is read when the first tick runs: the battle sets it after creating the manager.
                 running = true;
-                inputDelay = Channel != null ? customConfig.syncWindow : 0;
+                inputDelay = channel != null ? customConfig.syncWindow : 0;
                 nextInputTick = inputDelay;
             }
 
@@ -116,6 +121,8 @@ namespace TrueSync
                 instance = null;
             }
 
+            channel?.Close();
+
             TrueSyncInput.Writing = null;
             TrueSyncInput.Reading = null;
         }
@@ -135,7 +142,7 @@ namespace TrueSync
             TrueSyncInput.Writing = null;
 
             InputsOf(nextInputTick)[localPlayerId] = input;
-            Channel?.SendInput(nextInputTick, input.ToBytes());
+            channel?.SendInput(nextInputTick, input.ToBytes());
             nextInputTick++;
         }
 
