@@ -48,6 +48,7 @@ namespace Hope.Start
                 camera.tag = "MainCamera";
                 camera.AddComponent<Camera>();
                 camera.AddComponent<Animator>();
+                Placeholders.Fill(camera.AddComponent<CameraAnimatorContainer>());
             });
         }
 

@@ -1,6 +1,8 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Text;
 using System.Text.RegularExpressions;
 using Newtonsoft.Json.Linq;
 using TaltaTix.Hope.MainGameplay.Manager;
@@ -9,12 +11,16 @@ using Xunit;
 
 namespace Hope.Tests
 {
-    // Battle jobs from the start against the server stand-in: B6 a battle against the AI, B2 cancel matchmaking.
+    // Battle jobs from the start against the server stand-in: B6 a battle against the AI, B2 cancel matchmaking,
+    // B1/B3/B4/B5 ranked PvP between two starts (the second one a child process fed typed commands), B7 a lost opponent.
     [Collection("Engine")]
     public class BattleTests
     {
         private const string Cards = "BattleDialog(Clone)/PlayerCardPanel/cardHolderPrefab(Clone)";
         private const string PlayerStamina = "BattleDialog(Clone)/playerPanel/staminaValue  text \"";
+        private const string OpponentStamina = "BattleDialog(Clone)/opponentPanel/staminaValue  text \"";
+        private const string PlayerName = "BattleDialog(Clone)/playerPanel/playerName  text \"";
+        private const string OpponentName = "BattleDialog(Clone)/opponentPanel/playerName  text \"";
 
         // The server's new players start as veterans of every tutorial whose long sword has only the given cards.
         private static string ServerData(string folder, int cards)
@@ -52,10 +58,44 @@ namespace Hope.Tests
             return screen;
         }
 
-        private static int Stamina(string screen)
+        private static int Stamina(string screen, string panel = PlayerStamina)
         {
-            int start = screen.IndexOf(PlayerStamina, StringComparison.Ordinal) + PlayerStamina.Length;
-            return int.Parse(screen.Substring(start, screen.IndexOf('"', start) - start));
+            return int.Parse(Text(screen, panel));
+        }
+
+        private static string Text(string screen, string label)
+        {
+            int start = screen.IndexOf(label, StringComparison.Ordinal);
+            Assert.True(start >= 0, label + " not shown. Screen:\n" + screen);
+            start += label.Length;
+            return screen.Substring(start, screen.IndexOf('"', start) - start);
+        }
+
+        // Clicks one card of the hand that can be played now, if any.
+        private static void PlayACard(GameSession game)
+        {
+            Match playable = Regex.Match(UiConsole.Show(), Regex.Escape(Cards) + @"\[(\d)\]  button\n");
+            if (playable.Success)
+            {
+                game.Click(Cards + "[" + playable.Groups[1].Value + "]");
+            }
+        }
+
+        // Two veterans with full decks at the main menu, matched for ranked PvP until both see the battle.
+        private static void MatchBoth(GameSession game, SecondPlayer opponent)
+        {
+            game.Launch();
+            game.WaitFor("TitleDialog(Clone)/loginGroup");
+            game.Click("startGameButton");
+            game.WaitFor("MainMenuDialog(Clone)/battleButton");
+            opponent.WaitFor(game, "TitleDialog(Clone)/loginGroup", 60f);
+            opponent.Type("click startGameButton");
+            opponent.WaitFor(game, "MainMenuDialog(Clone)/battleButton", 60f);
+
+            game.Click("battleButton");
+            opponent.Type("click battleButton");
+            game.WaitFor("BattleDialog(Clone)/timerPanel/timerText", 90f);
+            opponent.WaitFor(game, "BattleDialog(Clone)/timerPanel/timerText", 60f);
         }
 
         [Fact]
@@ -119,6 +159,175 @@ namespace Hope.Tests
                 game.Click("cancelMatchmakingButton");
                 WaitUntil(game, screen => !screen.Contains("MatchmakingDialog") && screen.Contains("MainMenuDialog(Clone)/battleButton"), 10f);
                 Assert.Contains("\"action\":\"dequeue_pvp_match\"", game.ServerLog);
+            }
+        }
+        [Fact]
+        public void TwoPlayersWithFullDecksFightRankedPvPRoundByRoundUntilTheResultAndRewards()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "hope-battle-" + Guid.NewGuid().ToString("N"));
+            using (GameSession game = new GameSession($"--data_dir \"{ServerData(folder, 8)}\""))
+            using (SecondPlayer opponent = new SecondPlayer(Path.Combine(folder, "second")))
+            {
+                // B1: both are matched into one room and see each other's name.
+                MatchBoth(game, opponent);
+                Assert.Equal(2, Regex.Matches(game.ServerLog, "<- \\{\"action\":\"START_MATCH\"").Count);
+                string screen = UiConsole.Show();
+                string other = opponent.Show(game);
+                Assert.Equal(Text(screen, PlayerName), Text(other, OpponentName));
+                Assert.Equal(Text(other, PlayerName), Text(screen, OpponentName));
+
+                // B3: each one's cards reach the other's simulation, the hits change health, the rounds end.
+                int opponentCards = 0;
+                int playerHits = 0;
+                MainGameplayManager.Instance.EnemyController.CardUseStarted += card => opponentCards++;
+                MainGameplayManager.Instance.MyController.BattleController.HPChanged += transaction => playerHits++;
+                int lowestStaminaSeenByOpponent = int.MaxValue;
+                bool roundResult = false;
+                DateTime end = DateTime.UtcNow.AddSeconds(400);
+                for (int turn = 0; !screen.Contains("BattleResultDialog(Clone)/resultNextButton"); turn++)
+                {
+                    Assert.True(DateTime.UtcNow < end, "The match did not end. Screen:\n" + screen);
+                    PlayACard(game);
+                    opponent.Type($"click {Cards}[{turn % 4 + 1}]");
+                    other = opponent.Show(game);
+                    if (other.Contains(OpponentStamina))
+                    {
+                        lowestStaminaSeenByOpponent = Math.Min(lowestStaminaSeenByOpponent, Stamina(other, OpponentStamina));
+                    }
+                    screen = UiConsole.Show();
+                    roundResult |= screen.Contains("RoundResultDialog(Clone)/header");
+                }
+                Assert.True(opponentCards > 0);
+                Assert.True(playerHits > 0);
+                Assert.True(lowestStaminaSeenByOpponent < 10);
+                Assert.True(roundResult);
+
+                // B4, B5: both send the result and each round's replay; the winner gains rating and the rank's win reward,
+                // which its menu shows (a new player has 1,000).
+                opponent.WaitFor(game, "BattleResultDialog(Clone)/resultNextButton", 60f);
+                Assert.Equal(2, Regex.Matches(game.ServerLog, "-> \\{\"action\":\"end_pvp_match\"").Count);
+                Assert.True(Regex.Matches(game.ServerLog, "-> \\{\"action\":\"upload_replay\"").Count >= 4);
+                Assert.Contains("\"rewards\":{\"soft_currency\":10,\"pvp_rating\":20", game.ServerLog);
+                game.Click("resultNextButton");
+                opponent.Type("click resultNextButton");
+                screen = WaitUntil(game, shown => shown.Contains("MainMenuDialog(Clone)/battleButton") && !shown.Contains("BattleDialog"), 60f);
+                other = opponent.WaitFor(game, "MainMenuDialog(Clone)/softCurrencyButton", 60f);
+                Assert.Contains("softCurrencyButton/buttonText  text \"1,010\"", screen + other);
+            }
+        }
+
+        [Fact]
+        public void WhenTheOpponentStopsMidBattleThePlayerIsToldAndReturnsToTheMenu()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "hope-battle-" + Guid.NewGuid().ToString("N"));
+            using (GameSession game = new GameSession($"--data_dir \"{ServerData(folder, 8)}\""))
+            using (SecondPlayer opponent = new SecondPlayer(Path.Combine(folder, "second")))
+            {
+                MatchBoth(game, opponent);
+                opponent.Stop();
+
+                // B7: the reconnect state ends the battle, the result goes to the server, the message leads to the menu.
+                game.WaitFor("Your opponent was disconnected.", 30f);
+                Assert.Contains("-> {\"action\":\"end_pvp_match\"", game.ServerLog);
+                game.Click("CommonModalDialog(Clone)/yesButton");
+                WaitUntil(game, shown => shown.Contains("MainMenuDialog(Clone)/battleButton") && !shown.Contains("BattleDialog"), 60f);
+            }
+        }
+
+        // The second player: the start run as a child process against the session's server, fed typed commands; its
+        // screen is what "show" prints (an unknown command then prints the command list, which ends the screen).
+        private sealed class SecondPlayer : IDisposable
+        {
+            private readonly Process process;
+            private readonly StringBuilder output = new StringBuilder();
+
+            public SecondPlayer(string folder)
+            {
+                // The start finds src/Resources under its working folder: a copy of the session's, pointing at its server.
+                string resources = Path.Combine(folder, "src", "Resources");
+                foreach (string file in Directory.GetFiles(Engine.ResourcesFolder, "*", SearchOption.AllDirectories))
+                {
+                    string copy = Path.Combine(resources, Path.GetRelativePath(Engine.ResourcesFolder, file));
+                    Directory.CreateDirectory(Path.GetDirectoryName(copy));
+                    File.Copy(file, copy);
+                }
+                File.Copy(Path.Combine(Path.GetDirectoryName(Engine.ResourcesFolder), "PlayerSettings.json"), Path.Combine(folder, "src", "PlayerSettings.json"));
+                string start = Path.Combine(AppContext.BaseDirectory, "HopeStart.dll");
+                process = Process.Start(new ProcessStartInfo("dotnet", $"\"{start}\" --data \"{Path.Combine(folder, "play")}\"")
+                {
+                    WorkingDirectory = folder, RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false
+                });
+                process.OutputDataReceived += (sender, e) =>
+                {
+                    lock (output)
+                    {
+                        output.Append(e.Data).Append('\n');
+                    }
+                };
+                process.ErrorDataReceived += (sender, e) => { };
+                process.BeginOutputReadLine();
+                process.BeginErrorReadLine();
+            }
+
+            public void Type(string command)
+            {
+                process.StandardInput.WriteLine(command);
+                process.StandardInput.Flush();
+            }
+
+            // The screen now, while the session's game keeps running (the battle steps in lockstep with it).
+            public string Show(GameSession game)
+            {
+                int from;
+                lock (output)
+                {
+                    from = output.Length;
+                }
+                Type("show");
+                Type("?");
+                DateTime end = DateTime.UtcNow.AddSeconds(30);
+                while (true)
+                {
+                    Assert.False(process.HasExited, "The second player's start has stopped");
+                    Assert.True(DateTime.UtcNow < end, "The second player's start does not answer");
+                    game.Run(0.2f);
+                    lock (output)
+                    {
+                        string text = output.ToString(from, output.Length - from);
+                        int stop = text.IndexOf("commands: ", StringComparison.Ordinal);
+                        if (stop >= 0)
+                        {
+                            return text.Substring(0, stop);
+                        }
+                    }
+                }
+            }
+
+            public string WaitFor(GameSession game, string text, float seconds)
+            {
+                DateTime end = DateTime.UtcNow.AddSeconds(seconds);
+                string screen = Show(game);
+                while (!screen.Contains(text))
+                {
+                    Assert.True(DateTime.UtcNow < end, $"\"{text}\" not shown to the second player. Screen:\n" + screen);
+                    screen = Show(game);
+                }
+                return screen;
+            }
+
+            public void Stop()
+            {
+                if (!process.HasExited)
+                {
+                    process.Kill(true);
+                    process.WaitForExit();
+                }
+            }
+
+            public void Dispose()
+            {
+                Stop();
+                process.Dispose();
             }
         }
     }
