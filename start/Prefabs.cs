@@ -131,6 +131,7 @@ namespace Hope.Start
             [typeof(SummaryMVP)] = new[] { ("rowEndedPlaceholder", typeof(SummaryMVPEndedRow)) },
             [typeof(SummaryReward)] = new[] { ("rowEndedPlaceholder", typeof(SummaryRewardEndedRow)) },
             [typeof(TournamentEndedMvpResult)] = new[] { ("clanBadgePlaceholder", typeof(ClanBadge)), ("clanMemberFramePlaceholder", typeof(ClanMemberFrame)) },
+            [typeof(TaltaTix.Hope.UI.BattleFlow.Result.BattleResultDialog)] = new[] { ("clanBadgePlaceholder", typeof(ClanBadge)) },
             [typeof(TournamentRoundEndedResult)] = new[]
             {
                 ("battleResultHolder", typeof(BattleWinStateHolder)), ("mvpPanelHolder", typeof(SummaryMVPEndedRow)),

@@ -1,9 +1,11 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Runtime.CompilerServices;
+using System.Text;
 using System.Text.RegularExpressions;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -31,6 +33,7 @@ namespace Hope.Tests
     {
         private const string Dialog = "TournamentDialog(Clone)";
         private const string Overview = Dialog + "/contentParent/TournamentOverview(Clone)/contentPanel/";
+        private const string Cards = "BattleDialog(Clone)/PlayerCardPanel/cardHolderPrefab(Clone)";
 
         [Fact]
         public void T1TheOverviewShowsRegistrationAndAfterTheEndTheResult()
@@ -79,20 +82,26 @@ namespace Hope.Tests
             }
         }
 
-        // Players of the two clans that meet in the round (the rival a second game process) queue from the battle
-        // button; the server pairs them and starts the tournament match. Cancelling leaves the queue.
+        // Players of the two clans that meet in the round (the rival a second start) queue from the battle button; the
+        // server pairs them and starts the tournament match, cancelling leaves the queue. The battle shows the player's
+        // live tournament score; its end gives the player the rules' points plus the battle's, which the result's clan
+        // panel adds to the clan's and the tournament dialog, opened again, shows.
         [Fact]
-        public void T3RivalClansMeetInATournamentBattleAndItsPointsReachTheClan()
+        public void T3RivalClansFightATournamentBattleAndItsPointsReachTheClan()
         {
             using (GameSession game = new GameSession())
-            using (Rival rival = new Rival(game))
+            using (Rival rival = new Rival())
             {
                 string mine = StartInClan(game, "Blades");
-                rival.Play("wait 8\nclick startGameButton\nwait 12\nquit");
-                rival.WaitForExit();
-                string rivalId = Regex.Matches(game.ServerLog, "\"action\":\"register_user\".*?\"player_id\":\"([^\"]+)\"").Last().Groups[1].Value;
+                string me = CurrentPlayer.Profile.PlayerId;
+                rival.Start(game);
+                rival.WaitFor(game, "TitleDialog(Clone)/loginGroup");
+                rival.Type("click startGameButton");
+                rival.WaitFor(game, "MainMenuDialog(Clone)/softCurrencyButton");
+                rival.Stop();
+                string rivalId = Regex.Matches(game.ServerLog, "<- \\{\"action\":\"register_user\".*?\"player_id\":\"([^\"]+)\"").Last().Groups[1].Value;
                 Register(game, rivalId, CreateClan(game, rivalId, "Shields"));
-                Register(game, CurrentPlayer.Profile.PlayerId, mine);
+                Register(game, me, mine);
                 Relaunch(game, "--today_offset -1");
                 OpenTournament(game);
 
@@ -100,88 +109,90 @@ namespace Hope.Tests
                 game.WaitFor("MatchmakingDialog(Clone)/cancelMatchmakingButton");
                 game.Run(1f);
                 game.Click("cancelMatchmakingButton");
-                WaitForServer(game, "\"action\":\"dequeue_tournament_match\"", 5f);
-                game.Run(2f);
-                Assert.DoesNotContain("MatchmakingDialog", UiConsole.Show());
-                if (!UiConsole.Show().Contains(Dialog))
+                for (int frame = 0; UiConsole.Show().Contains("MatchmakingDialog"); frame++)
                 {
-                    OpenTournament(game);
+                    Assert.True(frame < 50, "Matchmaking not cancelled");
+                    game.Run(0.2f);
+                }
+                Assert.Contains("-> {\"action\":\"dequeue_tournament_match\"", game.ServerLog);
+                game.WaitFor(Overview + "TournamentOverviewStarted(Clone)/battleButton/activateObject");
+
+                rival.Start(game);
+                rival.WaitFor(game, "MainMenuDialog(Clone)/tournamentButton");
+                rival.Type("click skipButton");
+                rival.Type("click tournamentButton");
+                rival.WaitFor(game, "TournamentOverviewStarted(Clone)/battleButton/activateObject");
+                rival.Type("click CommonModalDialog(Clone)/yesButton");
+                rival.Type("wait 1");
+                rival.Type("click TournamentOverviewStarted(Clone)/battleButton");
+                game.Click("TournamentOverviewStarted(Clone)/battleButton");
+                game.WaitFor("BattleDialog(Clone)/tournamentScoreText  text \"0\"", 90f);
+                Assert.Equal(2, Regex.Matches(game.ServerLog, "<- \\{\"action\":\"START_TOURNAMENT_MATCH\"").Count);
+
+                DateTime end = DateTime.UtcNow.AddSeconds(400);
+                for (int turn = 0; !UiConsole.Show().Contains("BattleResultDialog(Clone)/resultNextButton"); turn++)
+                {
+                    Assert.True(DateTime.UtcNow < end, "The match did not end. Screen:\n" + UiConsole.Show());
+                    Match playable = Regex.Match(UiConsole.Show(), Regex.Escape(Cards) + @"\[(\d)\]  button\n");
+                    if (playable.Success)
+                    {
+                        game.Click(Cards + "[" + playable.Groups[1].Value + "]");
+                    }
+                    rival.Type($"click {Cards}[{turn % 5 + 1}]");
+                    game.Run(0.5f);
                 }
 
-                Assert.StartsWith("clicked", game.Click("TournamentOverviewStarted(Clone)/battleButton"));
-                rival.Play("wait 10\nclick skipButton\nwait 1\nclick tournamentButton\nwait 3\nclick CommonModalDialog(Clone)/yesButton\nwait 1\nclick TournamentOverviewStarted(Clone)/battleButton");
-                WaitForServer(game, "\"action\":\"START_TOURNAMENT_MATCH\",\"event\":{\"player_id\":\"" + rivalId, 60f);
-                WaitForServer(game, "\"action\":\"START_TOURNAMENT_MATCH\",\"event\":{\"player_id\":\"" + CurrentPlayer.Profile.PlayerId, 5f);
+                // The server adds the battle's points by its result (win 3, lose 1, draw 2) to the rules' points sent.
+                Match sent = Regex.Match(game.ServerLog, "-> \\{\"action\":\"end_tournament_match\".*?\"match_res\":\"(\\d)\",.*?\"player_id\":\"" + me + "\",\"points_earned\":\"(\\d+)\"");
+                Match reply = Regex.Match(game.ServerLog, "\"clan_member\":\\{\"clan_id\":\"" + mine + "\".*?\"points_earned\":(\\d+)\\},\"clan_total_score\":(\\d+)");
+                Assert.True(sent.Success && reply.Success, game.ServerLog);
+                int points = int.Parse(sent.Groups[2].Value) + new[] { 1, 3, 2 }[int.Parse(sent.Groups[1].Value)];
+                Assert.Equal(points.ToString(), reply.Groups[1].Value);
+                string clanScore = reply.Groups[2].Value;
+                game.WaitFor("BattleResultDialog(Clone)/score  text \"" + points + "\"");
+                game.Click("resultNextButton");
+                game.WaitFor("BattleResultDialog(Clone)/clanPanelRoot");
+                game.WaitFor("BattleResultDialog(Clone)/clanTournamentScore  text \"" + clanScore + "\"");
+                game.WaitFor("BattleResultDialog(Clone)/clanName  text \"Blades\"");
+                game.Click("resultNextButton");
+                game.WaitFor(Overview + "TournamentOverviewStarted(Clone)/battleContent/playerClanScore  text \"" + clanScore + "\"", 60f);
+                game.Click("contributionButton");
+                game.WaitFor("/player_score_row_item/tournamentScoreText  text \"" + points + "\"");
             }
         }
 
-        // Runs the game until the server's log holds the text.
-        private static void WaitForServer(GameSession game, string text, float seconds)
-        {
-            System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
-            while (!game.ServerLog.Contains(text))
-            {
-                Assert.True(clock.Elapsed.TotalSeconds < seconds, "Not in the server's log: " + text + "\nScreen:\n" + UiConsole.Show());
-                game.Run(0.2f);
-            }
-        }
-
-        // The rival: the game started as a second process (the engine is static) on the session's server, with its own
-        // device folder, fed typed commands on its standard input.
+        // The rival: the start run as a second process (the engine is static) with its own device folder, on a copy of the
+        // session's Resources (pointing at its server), fed typed commands; its screen is what "show" prints (an unknown
+        // command then prints the command list, which ends it).
         private sealed class Rival : IDisposable
         {
             private readonly string folder = Path.Combine(Path.GetTempPath(), "hope-rival-" + Guid.NewGuid().ToString("N"));
-            private readonly GameSession game;
-            private System.Diagnostics.Process process;
+            private readonly StringBuilder output = new StringBuilder();
+            private Process process;
 
-            public Rival(GameSession game)
-            {
-                this.game = game;
-            }
-
-            public string Output { get; private set; } = "";
-
-            // Starts the game unless it runs, and types the lines; a run whose commands end (by quit) exits.
-            public void Play(string commands)
-            {
-                if (process == null || process.HasExited)
-                {
-                    Start();
-                }
-                process.StandardInput.WriteLine(commands);
-                process.StandardInput.Flush();
-            }
-
-            public void WaitForExit()
-            {
-                Assert.True(process.WaitForExit(90000), "The rival's game did not quit. Output:\n" + Output);
-            }
-
-            private void Start()
+            public void Start(GameSession game)
             {
                 string resources = Path.Combine(folder, "src", "Resources");
-                string source = Path.Combine(GameSession.Root, "src", "Resources");
-                foreach (string file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
+                if (!Directory.Exists(resources))
                 {
-                    string copy = Path.Combine(resources, Path.GetRelativePath(source, file));
-                    Directory.CreateDirectory(Path.GetDirectoryName(copy));
-                    File.Copy(file, copy, true);
+                    foreach (string file in Directory.GetFiles(Engine.ResourcesFolder, "*", SearchOption.AllDirectories))
+                    {
+                        string copy = Path.Combine(resources, Path.GetRelativePath(Engine.ResourcesFolder, file));
+                        Directory.CreateDirectory(Path.GetDirectoryName(copy));
+                        File.Copy(file, copy);
+                    }
+                    File.Copy(Path.Combine(Path.GetDirectoryName(Engine.ResourcesFolder), "PlayerSettings.json"), Path.Combine(folder, "src", "PlayerSettings.json"));
                 }
-                string port = Regex.Match(game.ServerLog, @"http 127\.0\.0\.1:(\d+)").Groups[1].Value;
-                string config = Path.Combine(resources, "Environments", "RemoteConfigSettings.json");
-                File.WriteAllText(config, Regex.Replace(File.ReadAllText(config), @"127\.0\.0\.1:\d+", "127.0.0.1:" + port));
-                File.Copy(Path.Combine(GameSession.Root, "src", "PlayerSettings.json"), Path.Combine(folder, "src", "PlayerSettings.json"), true);
-                string configuration = new DirectoryInfo(AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar)).Parent.Name;
-                string dll = Path.Combine(GameSession.Root, "start", "bin", configuration, "net10.0", "HopeStart.dll");
-                process = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("dotnet", $"\"{dll}\" --data \"{Path.Combine(folder, "device")}\"")
+                string start = Path.Combine(AppContext.BaseDirectory, "HopeStart.dll");
+                process = Process.Start(new ProcessStartInfo("dotnet", $"\"{start}\" --data \"{Path.Combine(folder, "device")}\"")
                 {
                     WorkingDirectory = folder, RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false
                 });
                 process.OutputDataReceived += (sender, e) =>
                 {
-                    lock (this)
+                    lock (output)
                     {
-                        Output += e.Data + "\n";
+                        output.Append(e.Data).Append('\n');
                     }
                 };
                 process.ErrorDataReceived += (sender, e) => { };
@@ -189,13 +200,51 @@ namespace Hope.Tests
                 process.BeginErrorReadLine();
             }
 
-            public void Dispose()
+            public void Type(string command)
+            {
+                process.StandardInput.WriteLine(command);
+                process.StandardInput.Flush();
+            }
+
+            // Waits for the text on the rival's screen while the session's game runs on (a battle steps in lockstep with it).
+            public void WaitFor(GameSession game, string text, float seconds = 60f)
+            {
+                DateTime end = DateTime.UtcNow.AddSeconds(seconds);
+                string screen = "";
+                while (!screen.Contains(text))
+                {
+                    Assert.True(DateTime.UtcNow < end && !process.HasExited, $"\"{text}\" not shown to the rival. Screen:\n" + screen);
+                    int from;
+                    lock (output)
+                    {
+                        from = output.Length;
+                    }
+                    Type("show");
+                    Type("?");
+                    for (int stop = -1; stop < 0 && DateTime.UtcNow < end; )
+                    {
+                        game.Run(0.2f);
+                        lock (output)
+                        {
+                            screen = output.ToString(from, output.Length - from);
+                        }
+                        stop = screen.IndexOf("commands: ", StringComparison.Ordinal);
+                    }
+                }
+            }
+
+            public void Stop()
             {
                 if (process != null && !process.HasExited)
                 {
                     process.Kill(true);
                     process.WaitForExit();
                 }
+            }
+
+            public void Dispose()
+            {
+                Stop();
                 if (Directory.Exists(folder))
                 {
                     Directory.Delete(folder, true);
