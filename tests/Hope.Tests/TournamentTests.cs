@@ -161,6 +161,79 @@ namespace Hope.Tests
             }
         }
 
+        // The server's tournament matches: players of clans that meet in the running round are paired (a clan with a bye
+        // waits), a player whose clan is not in the tournament is refused, and a match ends once for each of its players.
+        [Fact]
+        public void TournamentMatchesPairTheRoundsRivalClansAndEndOncePerPlayer()
+        {
+            using (GameSession game = new GameSession())
+            {
+                string[] ids = Enumerable.Range(0, 4).Select(i => (string)Send(game, "register_user", new JObject { ["region"] = "US" })["result"]["user"]["player_id"]).ToArray();
+                string[] clans = new[] { "Blades", "Shields", "Spears", "Axes" }.Select((name, i) => CreateClan(game, ids[i], name)).ToArray();
+                for (int i = 0; i < 3; i++)
+                {
+                    Register(game, ids[i], clans[i]);
+                }
+                game.StopServer();
+                game.StartServer("--today_offset -1");
+                using (Line blades = new Line(game), shields = new Line(game), spears = new Line(game), axes = new Line(game))
+                {
+                    // Round 1 of three clans: Blades has the bye, Shields meets Spears.
+                    Assert.Equal(400, (int)axes.Request("enqueue_tournament_match", new JObject { ["player_id"] = ids[3] })["error"]["error_code"]);
+                    Assert.NotNull(blades.Request("enqueue_tournament_match", new JObject { ["player_id"] = ids[0] })["result"]);
+                    Assert.NotNull(shields.Request("enqueue_tournament_match", new JObject { ["player_id"] = ids[1] })["result"]);
+                    Assert.NotNull(spears.Request("enqueue_tournament_match", new JObject { ["player_id"] = ids[2] })["result"]);
+                    JObject match = spears.Next("START_TOURNAMENT_MATCH");
+                    Assert.Equal(ids[1], (string)match["event"]["opponent_id"]);
+                    Assert.Equal((string)match["event"]["room_id"], (string)shields.Next("START_TOURNAMENT_MATCH")["event"]["room_id"]);
+
+                    JObject end = new JObject { ["room_id"] = match["event"]["room_id"], ["match_res"] = "1", ["points_earned"] = "2" };
+                    end["player_id"] = ids[0];
+                    Assert.Equal(400, (int)blades.Request("end_tournament_match", end)["error"]["error_code"]);
+                    end["player_id"] = ids[2];
+                    Assert.Equal(2 + 3, (int)spears.Request("end_tournament_match", end)["result"]["rewards"]["points_earned"]);
+                    Assert.Equal(400, (int)spears.Request("end_tournament_match", end)["error"]["error_code"]);
+                }
+            }
+        }
+
+        // A connection of its own to the server's game port that stays open for the events pushed to it.
+        private sealed class Line : IDisposable
+        {
+            private readonly TcpClient client;
+            private readonly StreamReader reader;
+
+            public Line(GameSession game)
+            {
+                client = new TcpClient("127.0.0.1", game.GamePort) { ReceiveTimeout = 5000 };
+                reader = new StreamReader(client.GetStream());
+                reader.ReadLine();
+            }
+
+            public JObject Request(string action, JObject parameters)
+            {
+                byte[] line = Encoding.UTF8.GetBytes(new JObject { ["action"] = action, ["params"] = parameters }.ToString(Formatting.None) + "\r\n");
+                client.GetStream().Write(line, 0, line.Length);
+                return Next(action);
+            }
+
+            public JObject Next(string action)
+            {
+                JObject message;
+                do
+                {
+                    message = JObject.Parse(reader.ReadLine());
+                }
+                while ((string)message["action"] != action);
+                return message;
+            }
+
+            public void Dispose()
+            {
+                client.Dispose();
+            }
+        }
+
         // The rival: the start run as a second process (the engine is static) with its own device folder, on a copy of the
         // session's Resources (pointing at its server), fed typed commands; its screen is what "show" prints (an unknown
         // command then prints the command list, which ends it).
