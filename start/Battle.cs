@@ -63,8 +63,7 @@ namespace Hope.Start
             gameplay.gameObject.SetActive(true);
 
             BattleController controller = Engine.CreatePlaceholder<BattleController>(false);
-            BattleGameplayHolder holder = (BattleGameplayHolder)typeof(BattleController).GetField("gameplayHolder",
-                System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(controller);
+            BattleGameplayHolder holder = (BattleGameplayHolder)Prefabs.Field(controller, "gameplayHolder");
             Placeholders.SetField(holder, "playerPrefab", PlayerPrefab());
             controller.gameObject.SetActive(true);
             StatusEffectManager statusEffects = Engine.CreatePlaceholder<StatusEffectManager>(false);

@@ -292,7 +292,7 @@ namespace Hope.Start
         {
             return target =>
             {
-                Type element = target.GetType().GetField(field, AllFields).FieldType.GetElementType();
+                Type element = FieldOf(target, field).FieldType.GetElementType();
                 FieldInfo key = element.GetField(keyField, AllFields);
                 Array rows = Array.CreateInstance(element, keys.Count());
                 int i = 0;
@@ -338,12 +338,7 @@ namespace Hope.Start
             {
                 foreach (Type content in contents)
                 {
-                    GameObject child = new GameObject(char.ToLowerInvariant(content.Name[0]) + content.Name.Substring(1));
-                    child.AddComponent<RectTransform>();
-                    child.SetActive(false);
-                    child.transform.SetParent(prefab.transform, false);
-                    Placeholders.Fill(child.AddComponent(content));
-                    child.SetActive(true);
+                    Child(prefab, content, char.ToLowerInvariant(content.Name[0]) + content.Name.Substring(1));
                 }
             }
             if (Concrete.TryGetValue(type, out (string Field, Type Concrete)[] concrete))
@@ -469,7 +464,7 @@ namespace Hope.Start
         // One toggle per quality level (the dialog switches the others off itself).
         private static void QualityToggles(Component owner)
         {
-            FieldInfo field = owner.GetType().GetField("graphicQualitySettings", BindingFlags.Instance | BindingFlags.NonPublic);
+            FieldInfo field = FieldOf(owner, "graphicQualitySettings");
             GraphicSettings[] levels = (GraphicSettings[])Enum.GetValues(typeof(GraphicSettings));
             Array settings = Array.CreateInstance(field.FieldType.GetElementType(), levels.Length);
             for (int i = 0; i < levels.Length; i++)
@@ -494,13 +489,15 @@ namespace Hope.Start
             }).ToArray());
         }
 
-        private static Component Child(Component parent, Type type, string name)
+        // A part of the prefab: its references set before the blanks fill the rest, and woken once complete.
+        private static Component Child(Component parent, Type type, string name, Action<Component> setup = null)
         {
             GameObject child = new GameObject(name);
             child.AddComponent<RectTransform>();
             child.SetActive(false);
             child.transform.SetParent(parent.transform, false);
             Component component = child.AddComponent(type);
+            setup?.Invoke(component);
             Placeholders.Fill(component);
             child.SetActive(true);
             return component;
@@ -557,14 +554,17 @@ namespace Hope.Start
             info.SetValue(owner, part);
         }
 
-        private static FieldInfo FieldOf(object owner, string field)
+        internal static FieldInfo FieldOf(object owner, string field)
         {
-            FieldInfo info = null;
-            for (Type t = owner.GetType(); info == null; t = t.BaseType)
+            for (Type t = owner.GetType(); t != null; t = t.BaseType)
             {
-                info = t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
+                FieldInfo info = t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
+                if (info != null)
+                {
+                    return info;
+                }
             }
-            return info;
+            throw new ArgumentException(owner.GetType().Name + " has no field " + field);
         }
 
         // The list's row renderer draws into the dialog's panel, whose rows are LeaderboardItemUI; one toggle per tab
@@ -581,7 +581,7 @@ namespace Hope.Start
             {
                 toggles.Add(Toggle<DataTypeToggle>(dialog, data.ToString().ToLowerInvariant() + "Toggle", "dataType", data));
             }
-            dialog.GetType().GetField("tabToggles", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(dialog, toggles.ToArray());
+            FieldOf(dialog, "tabToggles").SetValue(dialog, toggles.ToArray());
         }
 
         // The profile's curve of panels: one pooled row (a HorizontalLayoutGroup) per panel, each panel made from the
@@ -594,7 +594,7 @@ namespace Hope.Start
             Link(controller, "rowPrefab", row);
             Component item = Create(typeof(PlayerProfileCurveItem));
             Link(controller, "itemPrefab", item);
-            Link(controller, "curveController", (Component)dialog.GetType().GetField("curveController", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialog));
+            Link(controller, "curveController", (Component)Field(dialog, "curveController"));
             Placeholders.SetField(controller, "poolName", "profile_curve");
             Placeholders.SetField(controller, "poolOption", new PoolOptions { MaximumSize = 32, ForceReturn = false });
         }
@@ -616,22 +616,18 @@ namespace Hope.Start
 
         private static T Toggle<T>(Component dialog, string name, string field, object value) where T : LeaderboardBaseToggle
         {
-            GameObject child = new GameObject(name);
-            child.SetActive(false);
-            child.transform.SetParent(dialog.transform, false);
-            T toggle = child.AddComponent<T>();
-            Placeholders.SetField(toggle, "dialog", dialog);
-            Placeholders.Fill(toggle);
-            Placeholders.SetField(toggle, field, value);
-            child.SetActive(true);
-            return toggle;
+            return (T)Child(dialog, typeof(T), name, toggle =>
+            {
+                Placeholders.SetField(toggle, "dialog", dialog);
+                Placeholders.SetField(toggle, field, value);
+            });
         }
 
         // The component that a part of it (in the field holder) refers back to.
         private static void Refer(Component owner, string holder, string field)
         {
-            object part = owner.GetType().GetField(holder, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
-            FieldInfo reference = part.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic);
+            object part = Field(owner, holder);
+            FieldInfo reference = FieldOf(part, field);
             if (reference.GetValue(part) is Component blank && blank != null)
             {
                 UnityEngine.Object.DestroyImmediate(blank.gameObject);
@@ -648,28 +644,23 @@ namespace Hope.Start
                 (TournamentTabType.Rules, typeof(TournamentRules)), (TournamentTabType.Summary, typeof(TournamentSummary)),
                 (TournamentTabType.Leaderboard, typeof(TournamentLeaderboard)),
             });
-            object banner = dialog.GetType().GetField("backgroundRemoteSprite", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialog);
-            Placeholders.SetField(banner, "target", dialog.GetType().GetField("backgroundImage", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialog));
+            object banner = Field(dialog, "backgroundRemoteSprite");
+            Placeholders.SetField(banner, "target", Field(dialog, "backgroundImage"));
         }
 
         // A serialized array of tab entries (tab, toggle, content prefab, in that field order): per tab a toggle child
         // named after it that knows its tab (in its field toggleTab), and the prefab of the tab's content.
         private static void Tabs(Component owner, string array, string suffix, string toggleTab, (object Tab, Type Content)[] tabs)
         {
-            FieldInfo field = owner.GetType().GetField(array, BindingFlags.Instance | BindingFlags.NonPublic);
+            FieldInfo field = FieldOf(owner, array);
             Type entry = field.FieldType.GetElementType();
             FieldInfo[] parts = entry.GetFields();
             Array entries = Array.CreateInstance(entry, tabs.Length);
             for (int i = 0; i < tabs.Length; i++)
             {
                 string name = tabs[i].Tab.ToString();
-                GameObject child = new GameObject(char.ToLowerInvariant(name[0]) + name.Substring(1) + suffix);
-                child.SetActive(false);
-                child.transform.SetParent(owner.transform, false);
-                Component toggle = child.AddComponent(parts[1].FieldType);
-                Placeholders.Fill(toggle);
-                Placeholders.SetField(toggle, toggleTab, tabs[i].Tab);
-                child.SetActive(true);
+                Component toggle = Child(owner, parts[1].FieldType, char.ToLowerInvariant(name[0]) + name.Substring(1) + suffix,
+                    part => Placeholders.SetField(part, toggleTab, tabs[i].Tab));
                 object tab = Activator.CreateInstance(entry, true);
                 parts[0].SetValue(tab, tabs[i].Tab);
                 parts[1].SetValue(tab, toggle);
@@ -696,11 +687,7 @@ namespace Hope.Start
             CardDonationTab donations = dialog.GetComponentInChildren<CardDonationTab>(true);
             Placeholders.Fill(Field(donations, "playerDonationRequestElement"));
             // The request button sits in the element's request-available panel.
-            GameObject request = new GameObject("donationRequestButton");
-            request.SetActive(false);
-            request.transform.SetParent(((GameObject)Field(Field(donations, "playerDonationRequestElement"), "requestAvailablePanel")).transform, false);
-            Placeholders.Fill(request.AddComponent<DonationRequestButton>());
-            request.SetActive(true);
+            Child(((GameObject)Field(Field(donations, "playerDonationRequestElement"), "requestAvailablePanel")).transform, typeof(DonationRequestButton), "donationRequestButton");
             Placeholders.SetField(donations, "clanMemberDonationRequestElementPrefab", Create(typeof(ClanMemberDonationRequestElement)));
             Placeholders.SetField(Field(donations, "donationRequestRenderController"), "cardDonationTab", donations);
             Placeholders.Fill(Field(donations, "donationRequestRenderController"));
@@ -721,17 +708,9 @@ namespace Hope.Start
             ((RectTransform)view.transform).SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, 1000f);
         }
 
-        private static object Field(object owner, string name)
+        internal static object Field(object owner, string name)
         {
-            for (Type t = owner.GetType(); t != null; t = t.BaseType)
-            {
-                FieldInfo field = t.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
-                if (field != null)
-                {
-                    return field.GetValue(owner);
-                }
-            }
-            throw new ArgumentException(owner.GetType().Name + " has no field " + name);
+            return FieldOf(owner, name).GetValue(owner);
         }
     
         // The shop's tabs: per panel type a toggle in the tab group and the panel's own prefab.
@@ -748,14 +727,11 @@ namespace Hope.Start
             Array panels = Array.CreateInstance(entry, tabs.Length);
             for (int i = 0; i < tabs.Length; i++)
             {
-                GameObject child = new GameObject(tabs[i].Type.ToString().ToLowerInvariant() + "Tab");
-                child.SetActive(false);
-                child.transform.SetParent(group.transform, false);
-                ShopTabToggle toggle = child.AddComponent<ShopTabToggle>();
-                Placeholders.Fill(toggle);
-                Placeholders.SetField(toggle, "type", tabs[i].Type);
-                toggle.group = group;
-                child.SetActive(true);
+                ShopTabToggle toggle = (ShopTabToggle)Child(group, typeof(ShopTabToggle), tabs[i].Type.ToString().ToLowerInvariant() + "Tab", part =>
+                {
+                    Placeholders.SetField(part, "type", tabs[i].Type);
+                    ((ShopTabToggle)part).group = group;
+                });
                 object panel = Activator.CreateInstance(entry, true);
                 entry.GetField("type").SetValue(panel, tabs[i].Type);
                 entry.GetField("toggle").SetValue(panel, toggle);

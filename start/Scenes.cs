@@ -118,12 +118,12 @@ namespace Hope.Start
 
         private static object Get(object target, string field)
         {
-            return target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
+            return Prefabs.Field(target, field);
         }
 
         private static void Set(object target, string field, object value)
         {
-            target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
+            Prefabs.FieldOf(target, field).SetValue(target, value);
         }
     }
 }

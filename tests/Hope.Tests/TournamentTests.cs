@@ -360,9 +360,10 @@ namespace Hope.Tests
             }
             game.Launch();
             game.WaitFor("MainMenuDialog(Clone)/softCurrencyButton", 60f);
-            game.Run(2f);
-            if (UiConsole.Show().Contains("StorytellingDialog(Clone)/skipButton"))
+            // Until its first checkpoint is saved, the quest tutorial opens with its story once the menu is shown.
+            if (!game.ServerLog.Contains("\"checkpoint_id\":\"start_tutorialText_mainmenu\""))
             {
+                game.WaitFor("StorytellingDialog(Clone)/skipButton");
                 game.Click("skipButton");
             }
         }

@@ -9,8 +9,9 @@
 //   Engine.SetTouches(params Touch[])     the touches Input reports from now on (none by default).
 //   Engine.SetMouse(Vector3 position, int pressedButton)  Input.mousePosition, and GetMouseButtonDown(button)
 //                                         true during the next frame (pressedButton -1: none).
-//   Engine.Reset()                        destroys every scene object and forgets scenes, coroutines, Invoke timers
-//                                         and the quit flag (between tests); registered scene builders stay.
+//   Engine.Reset()                        destroys every scene object and prefab asset and forgets scenes, coroutines,
+//                                         Invoke timers, loaded and registered prefabs and the quit flag (between
+//                                         tests); registered scene builders stay.
 //   IEngineBehaviour                      components of other assemblies that are not MonoBehaviours (Animator,
 //                                         AudioSource, VideoPlayer, PlayableDirector ...) implement it to get Awake,
 //                                         OnEnable, OnDisable, OnDestroy and a per-frame OnEngineUpdate while active.
@@ -224,10 +225,12 @@ namespace UnityEngine.Headless
 
         public static void Reset()
         {
-            foreach (GameObject root in RootGameObjects())
+            foreach (GameObject root in LiveGameObjects().Where(g => g.transform.parentValue == null))
             {
                 DestroyNow(root);
             }
+            Resources.ClearCache();
+            Resources.Prefabs.Clear();
             coroutines.Clear();
             invokes.Clear();
             pendingDestroys.Clear();
