@@ -1,5 +1,8 @@
+using System;
+using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
+using Newtonsoft.Json.Linq;
 using TaltaTix.Hope.PlayerManagement;
 using TaltaTix.Hope.UserAuthentication;
 using Xunit;
@@ -13,9 +16,9 @@ namespace Hope.Tests
         private const string Inventory = "InventoryDialog(Clone)";
 
         // A new guest past the main menu's opening story.
-        private static GameSession AtMainMenu()
+        private static GameSession AtMainMenu(string serverOptions = "")
         {
-            GameSession game = new GameSession();
+            GameSession game = new GameSession(serverOptions);
             game.Launch();
             game.WaitFor("TitleDialog(Clone)/loginGroup");
             game.Click("startGameButton");
@@ -263,26 +266,61 @@ namespace Hope.Tests
             }
         }
 
-        // The slot upgrade the loot box and weapon shop dialogs offer when the gear inventory is full.
+        // C9 through opening a loot box with a full gear inventory: the slot upgrade is offered for hard currency.
         [Fact]
-        public void ExpandingTheGearInventorySpendsHardCurrencyForMoreSlots()
+        public void OpeningALootBoxWithAFullGearInventoryOffersMoreSlotsForHardCurrencyThenOpensIt()
         {
-            using (GameSession game = AtMainMenu())
+            // The server's new players hold as much gear as their inventory level allows.
+            string folder = Path.Combine(Path.GetTempPath(), "hope-cards-" + Guid.NewGuid().ToString("N"));
+            string data = MenuTests.ServerData(folder, (gameData, template) =>
             {
-                int capacity = CurrentPlayer.EquipmentManager.GetInventoryCapacity();
-                var slots = CurrentPlayer.EquipmentManager.GetInventorySlotsData();
-                bool? success = null;
-                CurrentPlayer.EquipmentManager.UpgradeInventorySlotRequest(response => success = response.IsSuccess);
-                for (int i = 0; i < 100 && success == null; i++)
+                JArray gear = (JArray)template["equipment"];
+                int capacity = (int)gameData["inventory_slots"][(int)template["user"]["inventory_level"]]["inventory_slot"];
+                for (int i = gear.Count + 1; i <= capacity; i++)
                 {
-                    game.Run(0.1f);
+                    JObject copy = (JObject)gear[0].DeepClone();
+                    copy["equipment_database_id"] = "e" + i;
+                    gear.Add(copy);
                 }
-                Assert.True(success);
+            });
+            using (GameSession game = AtMainMenu(data))
+            {
+                Assert.Equal(0, CurrentPlayer.EquipmentManager.GetInventoryFreeSpace());
+                var slots = CurrentPlayer.EquipmentManager.GetInventorySlotsData();
+                int capacity = CurrentPlayer.EquipmentManager.GetInventoryCapacity();
+                game.Click("lootBoxButton");
+                game.WaitFor("LootBoxDialog(Clone)/currentSelectIndex  text \"1/1\"");
+
+                // Without the hard currency the offer leads to the Bank's prompt and nothing is sent.
+                CurrentPlayer.Profile.SetCurrencies(CurrentPlayer.Profile.SoftCurrency, slots.HardCurrencyUpgradePrice - 1);
+                game.Click("openNowButton");
+                string screen = game.WaitFor($"CommonModalDialog(Clone)/currencyAmount  text \"{slots.HardCurrencyUpgradePrice}\"");
+                Assert.Contains($"CommonModalDialog(Clone)/messageText  text \"Add {slots.AddedSlot} gear slots?\"", screen);
+                game.Run(1f);
+                game.Click("CommonModalDialog(Clone)/yesButton");
+                game.WaitFor("CommonModalDialog(Clone)/titleText  text \"common/dialog-helper/currency-not-enough/title\"");
+                game.Run(1f);
+                game.Click("CommonModalDialog(Clone)/noButton");
+                game.Run(1f);
+                Assert.Null(Sent(game, "upgrade_inventory_slots"));
+
+                CurrentPlayer.Profile.SetCurrencies(CurrentPlayer.Profile.SoftCurrency, 100);
+                game.Click("openNowButton");
+                game.WaitFor("CommonModalDialog(Clone)/yesButton");
+                game.Run(1f);
+                game.Click("CommonModalDialog(Clone)/yesButton");
+                game.WaitFor("CommonModalDialog(Clone)/titleText  text \"Inventory expanded\"");
                 Assert.NotNull(Sent(game, "upgrade_inventory_slots"));
                 Assert.Equal(capacity + slots.AddedSlot, CurrentPlayer.EquipmentManager.GetInventoryCapacity());
-                Assert.Equal(100 - slots.HardCurrencyUpgradePrice, CurrentPlayer.Profile.HardCurrency);
                 game.WaitFor($"MainMenuDialog(Clone)/hardCurrencyButton/buttonText  text \"{100 - slots.HardCurrencyUpgradePrice}\"");
+                game.Run(1f);
+                game.Click("CommonModalDialog(Clone)/yesButton");
+                game.Run(1f);
+
+                game.Click("openNowButton");
+                game.WaitFor("LootBoxRewardDialog(Clone)/doneButton");
             }
+            Directory.Delete(folder, true);
         }
 
         [Fact]

@@ -154,11 +154,26 @@ namespace Hope.Tests
         }
 
         [Fact]
-        public void TheNewsPageThroughTheGameDataNewsWithTheirBannersAndANewsActionGoesToItsLocation()
+        public void APopupNewsOpensOnTheMenuOnceADayAndTheNewsPageThroughTheirBannersAndANewsActionGoesToItsLocation()
         {
-            using (GameSession game = new GameSession())
+            // The server's game data marks the second news as a popup; its new players are past every tutorial.
+            string folder = Path.Combine(Path.GetTempPath(), "hope-menu-" + Guid.NewGuid().ToString("N"));
+            string data = ServerData(folder, (gameData, template) =>
             {
-                StartNewPlayer(game);
+                gameData["news"][1]["is_popup"] = 1;
+                template["tutorial_checkpoints"] = new JArray(gameData["tutorial_check_point"].GroupBy(step => (string)step["tutorial_set"]).Select(set =>
+                    new JObject { ["tutorial_set"] = set.Key, ["steps_from_checkpoint"] = new JObject(set.Select(step => new JProperty((string)step["check_point"], 1))) }));
+            });
+            using (GameSession game = new GameSession(data))
+            {
+                game.Launch();
+                game.WaitFor("TitleDialog(Clone)/loginGroup");
+                game.Click("startGameButton");
+                game.WaitFor(Container + "NewsPopup(Clone)/headerText  text \"News n-002\"");
+                game.Run(1f);
+                game.Click("NewsPopup(Clone)/closeButton");
+                WaitGone(game, "NewsPopup(Clone)");
+
                 game.Click(Menu + "/newsButton");
                 game.WaitFor("NewsDialog(Clone)/header  text \"News n-001\"");
                 game.Run(1f);
@@ -171,7 +186,16 @@ namespace Hope.Tests
 
                 game.Click("NewsDialog(Clone)/newsButton");
                 game.WaitFor(Container + "ShopDialog(Clone)\n");
+
+                // The next start on the same day shows no popup.
+                Engine.Reset();
+                Singleton.ClearAllSingleton();
+                game.Launch();
+                game.WaitFor(Container + Menu + "\n");
+                game.Run(2f);
+                Assert.DoesNotContain("NewsPopup", UiConsole.Show());
             }
+            Directory.Delete(folder, true);
         }
 
         [Fact]
@@ -315,6 +339,26 @@ namespace Hope.Tests
                 game.WaitFor("InGameNotificationManager/notificationCanvas/Clan/titleText  text \"Decliners\"");
                 WaitLog(game, "\"action\":\"mark_decline_seen\",\"params\":{\"apiVersion\":\"1\",\"clan_ids\":\"[^}]*\"player_id\":\"" + player + "\"");
             }
+        }
+
+        // A copy of the server stand-in's data with the test's changes to its game data and player template, as server options.
+        internal static string ServerData(string folder, Action<JObject, JObject> change)
+        {
+            string source = Path.Combine(GameSession.Root, "stubs", "GameServer", "data");
+            foreach (string file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
+            {
+                string copy = Path.Combine(folder, Path.GetRelativePath(source, file));
+                Directory.CreateDirectory(Path.GetDirectoryName(copy));
+                File.Copy(file, copy);
+            }
+            string gameDataPath = Path.Combine(folder, "game_data.json");
+            string templatePath = Path.Combine(folder, "player_template.json");
+            JObject gameData = JObject.Parse(File.ReadAllText(gameDataPath));
+            JObject template = JObject.Parse(File.ReadAllText(templatePath));
+            change(gameData, template);
+            File.WriteAllText(gameDataPath, gameData.ToString());
+            File.WriteAllText(templatePath, template.ToString());
+            return $"--data_dir \"{folder}\"";
         }
 
         // A new player reaches the menu; the first tutorial's story panel is skipped.
