@@ -120,6 +120,20 @@ namespace Hope.Tests
                 string.Join("\n", errors.GetRange(Math.Max(0, errors.Count - 5), Math.Min(5, errors.Count))));
         }
 
+        // Runs the loop until the server stand-in has logged the text (a request, a reply or a pushed event).
+        public void WaitForServer(string text, float seconds = 30f)
+        {
+            Stopwatch clock = Stopwatch.StartNew();
+            while (!ServerLog.Contains(text))
+            {
+                if (clock.Elapsed.TotalSeconds > seconds)
+                {
+                    throw new TimeoutException($"\"{text}\" not in the server's log in {seconds} s:\n{ServerLog}");
+                }
+                Run(0.1f);
+            }
+        }
+
         public void Run(float seconds)
         {
             for (float t = 0f; t < seconds; t += 1f / 30f)

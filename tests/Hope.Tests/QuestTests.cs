@@ -46,11 +46,7 @@ namespace Hope.Tests
         // Runs the game until the server has answered the action (its reply line carries server_time).
         private static void WaitForReply(GameSession game, string action)
         {
-            for (int i = 0; i < 100 && !game.ServerLog.Contains("\"action\":\"" + action + "\",\"server_time\""); i++)
-            {
-                game.Run(0.2f);
-            }
-            Assert.Contains("\"action\":\"" + action + "\",\"server_time\"", game.ServerLog);
+            game.WaitForServer("\"action\":\"" + action + "\",\"server_time\"");
         }
 
         private static JObject Quest(JObject player, string id)
@@ -260,9 +256,7 @@ namespace Hope.Tests
 
                 // The inventory's upgrade sends this request; the server pushes QUEST_PROGRESSION and COMPLETED_QUEST.
                 MonoSingleton<BackendService>.Instance.SendRequest(new UpgradeCard(new UpgradeCard.Params { PlayerID = "p1", CardID = card }, null));
-                WaitForReply(game, "upgrade_card");
-                game.Run(1f);
-                Assert.Contains("COMPLETED_QUEST", game.ServerLog);
+                game.WaitForServer("COMPLETED_QUEST");
                 game.Click("QuestDialog(Clone)/prefabPlaceholder/TopBar(Clone)/backButton");
                 game.Run(2f);
                 game.Click("questButton");

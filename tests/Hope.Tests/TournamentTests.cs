@@ -360,6 +360,7 @@ namespace Hope.Tests
             }
             game.Launch();
             game.WaitFor("MainMenuDialog(Clone)/softCurrencyButton", 60f);
+            game.Run(2f);
             // Until its first checkpoint is saved, the quest tutorial opens with its story once the menu is shown.
             if (!game.ServerLog.Contains("\"checkpoint_id\":\"start_tutorialText_mainmenu\""))
             {
