@@ -108,6 +108,8 @@ namespace Hope.Start
             [typeof(RewardItem)] = new[] { ("cardPrefabHolder", typeof(CardHolder)), ("equipmentPrefabHolder", typeof(EquipmentHolder)) },
             [typeof(ShopEquipmentItemUI)] = new[] { ("equipmentPrefabHolder", typeof(EquipmentHolder)) },
             [typeof(ShopReceivedEquipmentPopup)] = new[] { ("equipmentHolderPlaceholder", typeof(EquipmentHolder)) },
+            [typeof(IAPResponseDialog)] = new[] { ("npcPanelPlaceholder", typeof(NpcPanel)) },
+            [typeof(OfferEquipmentItem)] = new[] { ("equipmentPrefabPlaceholder", typeof(EquipmentHolder)) },
             [typeof(NewsDialog)] = new[] { ("topBarPlaceholder", typeof(TopBar)) },
             [typeof(NewSettingDialog)] = new[] { ("prefabPlaceHolder", typeof(TopBar)) },
             [typeof(PVPRankCardRewardItem)] = new[] { ("prefabPlaceholder", typeof(CardHolder)) },
@@ -142,6 +144,8 @@ namespace Hope.Start
         private static readonly Dictionary<Type, (string Field, object Value)[]> Values = new Dictionary<Type, (string, object)[]>
         {
             [typeof(QuestProgressBarController)] = new[] { ("progressTextFormat", (object)"{0}/{1}") },
+            [typeof(CardOfferContainer)] = new[] { ("itemPerRow", (object)4) },
+            [typeof(LootboxAndCurrencyOfferContainer)] = new[] { ("itemPerRow", (object)3) },
             [typeof(PVPRankIconPanel)] = new[]
             {
                 ("moveToNearestMaxDelta", (object)40f), ("moveToTargetMaxDelta", 40f), ("minDistance", 1f), ("nextRankDuration", 0.5f),
@@ -154,6 +158,7 @@ namespace Hope.Start
             [typeof(TaltaTix.Hope.UI.QuestMainButton)] = typeof(Image),
             [typeof(QuestRerollButton)] = typeof(Image),
             [typeof(LeaderboardPanel)] = typeof(ScrollRect),
+            [typeof(ShopPromotionItem)] = typeof(HorizontalLayoutGroup),
         };
 
         // Dialogs whose asset wires its nested parts: list rows made from their own prefabs, renderers pointing back at
@@ -230,6 +235,9 @@ namespace Hope.Start
             [typeof(ShopPromotionRewardPopup)] = new[] { "rewardItemPrefab" },
             [typeof(ShopCardPopup)] = new[] { "cardHolderPrefab" },
             [typeof(WeaponShopPanel)] = new[] { "shopEquipmentItemPrefab", "receivedEquipmentPopupPrefab" },
+            [typeof(PromotionShopPanel)] = new[] { "promotionItemPrefab" },
+            [typeof(IAPResponseDialog)] = new[] { "shopPromotionRewardPrefab" },
+            [typeof(EquipmentOfferContainer)] = new[] { "equipmentItemPrefab" },
         };
 
         // Dialogs whose prefabs nest shared prefabs (card and equipment holders) deeper than the placeholder depth.

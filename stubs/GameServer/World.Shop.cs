@@ -1,6 +1,8 @@
 // Stand-in for the game server's receipt validation (buy_product): it accepts a Google Play receipt only for its own
-// app package and a store product of the game data, each order once, and grants the product's currencies.
+// app package and a store product of the game data, each order once, and grants the product's contents (currencies,
+// with the first-time extra on a product's first purchase, cards, gear and loot boxes).
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 
@@ -42,10 +44,28 @@ namespace GameServer
             Server(player)["orders"] = orders;
 
             JObject payload = JObject.Parse((string)product["payload"]);
-            JObject user = User(player);
-            user["hard_currency"] = (long)user["hard_currency"] + ((long?)payload["hard_currency"] ?? 0);
-            user["soft_currency"] = (long)user["soft_currency"] + ((long?)payload["soft_currency"] ?? 0);
-            return new JObject { ["user"] = user.DeepClone(), ["cards"] = new JArray(), ["equipments"] = new JArray(), ["lootboxes"] = new JArray() };
+            bool first = !player["first_offer"].Any(f => (string)f["purchase_id"] == storeId);
+            Earn(player, "hard_currency", ((long?)payload["hard_currency"] ?? 0) + (first ? (long?)payload["first_time_extra"] ?? 0 : 0));
+            Earn(player, "soft_currency", (long?)payload["soft_currency"] ?? 0);
+            var cards = new List<JObject>();
+            foreach (JProperty card in (payload["cards"] as JObject)?.Properties() ?? Enumerable.Empty<JProperty>())
+            {
+                AddCard(player, card.Name, (int)card.Value, cards);
+            }
+            JArray equipment = new JArray(payload["equipment"]?.Select(id => NewEquipment(player, EquipmentData((string)id)).DeepClone()) ?? Enumerable.Empty<JToken>());
+            JArray boxes = new JArray(payload["lootboxes"]?.Select(id => AddLootBox(player, (string)id).DeepClone()) ?? Enumerable.Empty<JToken>());
+            JToken firstOffer = JValue.CreateNull();
+            if (first)
+            {
+                var offer = new JObject { ["purchase_id"] = storeId, ["player_id"] = User(player)["player_id"] };
+                ((JArray)player["first_offer"]).Add(offer);
+                firstOffer = offer.DeepClone();
+            }
+            return new JObject
+            {
+                ["user"] = User(player).DeepClone(), ["cards"] = new JArray(cards.Select(c => c.DeepClone())), ["equipments"] = equipment,
+                ["lootboxes"] = boxes, ["first_offer"] = firstOffer,
+            };
         }
     }
 }

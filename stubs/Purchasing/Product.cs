@@ -21,15 +21,16 @@ namespace UnityEngine.Purchasing
         public ProductType type { get; private set; }
     }
 
-    // The stand-in store knows no prices: the metadata names the product and carries no price.
+    // The stand-in store prices every product as Unity IAP's fake store does: 0.01 US dollars.
     public class ProductMetadata
     {
         public ProductMetadata(string title)
         {
             localizedTitle = title;
             localizedDescription = string.Empty;
-            localizedPriceString = string.Empty;
-            isoCurrencyCode = string.Empty;
+            localizedPrice = 0.01m;
+            localizedPriceString = "$0.01";
+            isoCurrencyCode = "USD";
         }
 
         public string localizedPriceString { get; private set; }

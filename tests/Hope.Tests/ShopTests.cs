@@ -1,6 +1,7 @@
 using System.Text.RegularExpressions;
 using TaltaTix.Hope.LootBox;
 using TaltaTix.Hope.PlayerManagement;
+using UnityEngine.Headless;
 using UnityEngine.Purchasing;
 using Xunit;
 
@@ -19,6 +20,16 @@ namespace Hope.Tests
             game.WaitFor("StorytellingDialog(Clone)/skipButton");
             game.Click("skipButton");
             game.WaitFor("MainMenuDialog(Clone)/lootBoxButton");
+        }
+
+        // Runs the game until the screen no longer shows the text (a closing dialog takes no clicks).
+        private static void WaitGone(GameSession game, string text)
+        {
+            for (int i = 0; i < 100 && UiConsole.Show().Contains(text); i++)
+            {
+                game.Run(0.1f);
+            }
+            Assert.DoesNotContain(text, UiConsole.Show());
         }
 
         [Fact]
@@ -181,7 +192,7 @@ namespace Hope.Tests
         }
 
         [Fact]
-        public void BuyingGemsWithRealMoneyIsAnsweredUnpaidShowsThePurchaseErrorAndGrantsNothing()
+        public void RealMoneyPurchasesAreAnsweredUnpaidShowThePurchaseErrorAndGrantNothingAndTheOfferDetailsShowThePackage()
         {
             using (GameSession game = new GameSession())
             {
@@ -191,14 +202,28 @@ namespace Hope.Tests
                 long hard = CurrentPlayer.Profile.HardCurrency;
                 game.Click("bank_hard_item/buyButton/buyButton");
                 game.WaitFor("IAPResponseDialog(Clone)/popupContent/purchaseErrorPrefab(Clone)/closeButton");
+                game.Click("purchaseErrorPrefab(Clone)/closeButton");
 
+                game.Click("promotionTab");
+                game.WaitFor("ShopPromotionItem(Clone)/buyButton/priceText  text \"$0.01\"");
+                game.Click("ShopPromotionItem(Clone)/buyButton/buyButton");
+                game.WaitFor("IAPResponseDialog(Clone)/popupContent/purchaseErrorPrefab(Clone)/closeButton");
+                game.Click("purchaseErrorPrefab(Clone)/closeButton");
+                WaitGone(game, "IAPResponseDialog(Clone)");
                 Assert.Equal(hard, CurrentPlayer.Profile.HardCurrency);
                 Assert.DoesNotContain("\"action\":\"buy_product\"", game.ServerLog);
+
+                game.Click("ShopPromotionItem(Clone)/viewAllButton");
+                string screen = game.WaitFor("OfferDetailsDialog(Clone)/titleText  text \"shop/starter/title\"");
+                Assert.Contains("OfferEquipmentItem(Clone)/equipmentNameText  text \"Rare Long Sword\"", screen);
+                Assert.Contains("contentRowPrefab(Clone)/cardHolderPrefab(Clone)", screen);
+                Assert.Contains("offerItemPrefab(Clone)[1]/amountText  text \"x1\"", screen);
+                Assert.Contains("offerItemPrefab(Clone)[2]/amountText  text \"300\"", screen);
             }
         }
 
         [Fact]
-        public void OnlyATestMakesTheBillingAnswerPaidThenBuyProductCarriesTheReceiptAndTheServerGrantsTheGems()
+        public void OnlyATestMakesTheBillingAnswerPaidThenTheServerGrantsTheGemsAndThePromotionPackageWhichIsThenHidden()
         {
             using (GameSession game = new GameSession())
             {
@@ -211,13 +236,29 @@ namespace Hope.Tests
                     TestBillingSwitch.AnswerPaid = true;
                     TestBillingSwitch.PackageName = "com.taltatix.hope";
                     game.Click("bank_hard_item/buyButton/buyButton");
-                    for (int i = 0; i < 100 && !game.ServerLog.Contains("<- {\"action\":\"buy_product\""); i++)
-                    {
-                        game.Run(0.2f);
-                    }
+                    string screen = game.WaitFor("shopReceiveCurrencyPrefab(Clone)/amountText  text \"x100\"");
+                    Assert.Contains("shopReceiveCurrencyPrefab(Clone)/extraAmountText  text \"+50\"", screen);
                     Assert.Contains("\"package_name\":\"com.taltatix.hope\",\"passwd\"", game.ServerLog);
                     Assert.Contains("\"product_id\":\"com.hope.gems.small\",\"purchase_token\":\"test-token.TEST.", game.ServerLog);
-                    Assert.Matches("<- \\{\"action\":\"buy_product\",\"server_time\":\\d+,\"result\":\\{\"user\":\\{[^}]*\"hard_currency\":" + (hard + 100) + ",", game.ServerLog);
+                    Assert.Equal(hard + 150, CurrentPlayer.Profile.HardCurrency);
+                    game.Click("shopReceiveCurrencyPrefab(Clone)/button");
+                    WaitGone(game, "IAPResponseDialog(Clone)");
+
+                    game.Click("promotionTab");
+                    game.WaitFor("ShopPromotionItem(Clone)/buyButton/buyButton");
+                    int boxes = LootBoxManager.Instance.PlayerLootBoxes.Count;
+                    int equipment = CurrentPlayer.Data.Equipments.Count;
+                    int cards = CurrentPlayer.CardManager.Inventory.GetCard("ls-07").Amount;
+                    game.Click("ShopPromotionItem(Clone)/buyButton/buyButton");
+                    screen = game.WaitFor("ShopPromotionRewardPopup(Clone)/rewardItemContent/RewardItem(Clone)[4]/itemName");
+                    Assert.Contains("RewardItem(Clone)[1]/itemName  text \"Rare Long Sword\"", screen);
+                    Assert.Contains("RewardItem(Clone)[2]/itemName  text \"Heavy Strike (Long Sword)\"", screen);
+                    Assert.Contains("RewardItem(Clone)[3]/itemName  text \"Lb Wm 1\"", screen);
+                    Assert.Equal(hard + 450, CurrentPlayer.Profile.HardCurrency);
+                    Assert.Equal(boxes + 1, LootBoxManager.Instance.PlayerLootBoxes.Count);
+                    Assert.Equal(equipment + 1, CurrentPlayer.Data.Equipments.Count);
+                    Assert.Equal(cards + 5, CurrentPlayer.CardManager.Inventory.GetCard("ls-07").Amount);
+                    Assert.DoesNotContain("ShopPromotionItem(Clone)", screen);
                 }
                 finally
                 {
