@@ -180,6 +180,12 @@ namespace Hope.Start
             [typeof(PlayerProfileDialog)] = ProfileParts,
             [typeof(ShopDialog)] = ShopParts,
             [typeof(BankShopPanel)] = BankParts,
+            [typeof(EmoteShopPanel)] = panel =>
+            {
+                Component curve = Curve(panel);
+                Link(panel, "curveController", curve);
+                CurveItems(panel, "curveItemController", typeof(EmoteIconUI), "emote", curve);
+            },
             [typeof(MatchHistoryDialog)] = dialog =>
             {
                 Link(dialog.GetComponentInChildren<MatchHistoryRenderController>(true), "replayDialog", dialog);

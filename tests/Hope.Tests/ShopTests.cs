@@ -56,7 +56,7 @@ namespace Hope.Tests
         }
 
         [Fact]
-        public void EveryShopTabOpensAndTheCurrencyButtonsOpenTheBank()
+        public void EveryShopTabOpensTheCurrencyButtonsOpenTheBankAndAnEmoteIsBought()
         {
             using (GameSession game = new GameSession())
             {
@@ -72,6 +72,18 @@ namespace Hope.Tests
                     game.WaitFor("ShopDialog(Clone)/tabPanel/" + tab + "Tab  toggle on");
                     game.WaitFor("ShopDialog(Clone)/contentPanel/" + panel + "ShopPanel(Clone)\n");
                 }
+
+                // S8: an emote from the emote tab, for hard currency, is then in the inventory.
+                game.Click("emotesTab");
+                game.WaitFor("emote_item[3]/buyButton/priceText  text \"40\"");
+                Assert.Null(CurrentPlayer.EmoteManager.Inventory.GetEmote("emote-taunt"));
+                long hard = CurrentPlayer.Profile.HardCurrency;
+                game.Click("emote_item[3]/buyButton/buyButton");
+                game.Click("confirmationPopupPrefab(Clone)/yesButton");
+                game.WaitFor("emote_item[3]/purchasedButtonRoot");
+                Assert.Contains("-> {\"action\":\"purchase_emote\"", game.ServerLog);
+                Assert.Equal(hard - 40, CurrentPlayer.Profile.HardCurrency);
+                Assert.NotNull(CurrentPlayer.EmoteManager.Inventory.GetEmote("emote-taunt"));
             }
         }
 
