@@ -1,4 +1,14 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Text.RegularExpressions;
+using Newtonsoft.Json;
+using TaltaTix.GameState;
+using TaltaTix.Hope.Enums;
+using TaltaTix.Hope.Purchase;
+using TaltaTix.Hope.UI.Shop;
+using TaltaTix.Store;
+using TaltaTix.Store.Model;
 using TaltaTix.Hope.LootBox;
 using TaltaTix.Hope.PlayerManagement;
 using UnityEngine.Headless;
@@ -204,7 +214,7 @@ namespace Hope.Tests
         }
 
         [Fact]
-        public void RealMoneyPurchasesAreAnsweredUnpaidShowThePurchaseErrorAndGrantNothingAndTheOfferDetailsShowThePackage()
+        public void RealMoneyPurchasesAreAnsweredUnpaidAndGrantNothingTheOfferDetailsShowThePackageAndAStateChangeOffersIt()
         {
             using (GameSession game = new GameSession())
             {
@@ -231,7 +241,43 @@ namespace Hope.Tests
                 Assert.Contains("contentRowPrefab(Clone)/cardHolderPrefab(Clone)", screen);
                 Assert.Contains("offerItemPrefab(Clone)[1]/amountText  text \"x1\"", screen);
                 Assert.Contains("offerItemPrefab(Clone)[2]/amountText  text \"300\"", screen);
+
+                // S9: on a change to a game state, the store offers the products of that state whose period and criteria hold.
+                List<string> offered = new List<string>();
+                TAStoreService.ProductAvailableAtGameStateHandler listen = (products, state) => offered.AddRange(products.Select(p => state.StateID + ":" + p.ProductID));
+                TAStoreService.Instance.ProductAvailableAtGameState += listen;
+                GameStateManager.Instance.GoToState((int)GameStateID.SpecialOffers);
+                GameStateManager.Instance.GoToState((int)GameStateID.MainMenu);
+                TAStoreService.Instance.ProductAvailableAtGameState -= listen;
+                Assert.Equal(new[] { (int)GameStateID.SpecialOffers + ":starter-pack" }, offered);
+                CriterionValidator[] validators =
+                {
+                    new ReachLevelCriterionValidator(), new ReachRankCriterionValidator(), new WinStreakCriterionValidator(),
+                    new LoseStreakCriterionValidator(), new HadSpecificCardCriterionValidator(),
+                };
+                Assert.Equal(new[] { "reach_level", "reach_pvp_rank", "win_streak", "lose_streak", "have_specific_card" }, validators.Select(v => v.CriterionType));
+                PeriodsAreValidOnlyOnTheirDatesAndWeekdays();
             }
+        }
+
+        // The store's period rules, against the store's clock (the server time in the local time zone).
+        private static void PeriodsAreValidOnlyOnTheirDatesAndWeekdays()
+        {
+            DateTime today = TAStoreService.Instance.GetStoreDateTime().Date;
+            Period.WeekDay weekday = Period.ConvertToWeekDay(today.DayOfWeek);
+            Period.WeekDay otherDays = (Period.WeekDay)127 & ~weekday;
+            PeriodValidator validator = new PeriodValidator();
+            bool Valid(params string[] periods) => validator.IsPeriodsValid(periods.Select(JsonConvert.DeserializeObject<Period>).ToList());
+            string Dates(DateTime from, DateTime to, Period.WeekDay days = Period.WeekDay.Any) =>
+                $"{{\"start_date\":\"{from:yyyy-MM-dd}\",\"end_date\":\"{to:yyyy-MM-dd}\",\"weekdays\":{(int)days}}}";
+
+            Assert.True(Valid());
+            Assert.True(Valid(Dates(today, today)));
+            Assert.False(Valid(Dates(today.AddDays(-7), today.AddDays(-1))));
+            Assert.False(Valid(Dates(today.AddDays(1), today.AddDays(7))));
+            Assert.True(Valid(Dates(today.AddDays(-7), today.AddDays(7), weekday)));
+            Assert.False(Valid(Dates(today.AddDays(-7), today.AddDays(7), otherDays)));
+            Assert.True(Valid(Dates(today.AddDays(-7), today.AddDays(-1)), Dates(today, today.AddDays(1))));
         }
 
         [Fact]
@@ -246,6 +292,14 @@ namespace Hope.Tests
                     game.WaitFor("bank_hard_item/itemMessage  text \"x100\"");
                     long hard = CurrentPlayer.Profile.HardCurrency;
                     TestBillingSwitch.AnswerPaid = true;
+                    TestBillingSwitch.PackageName = "com.other.app";
+                    game.Click("bank_hard_item/buyButton/buyButton");
+                    game.WaitFor("IAPResponseDialog(Clone)/popupContent/purchaseErrorPrefab(Clone)/closeButton");
+                    Assert.Matches("<- \\{\"action\":\"buy_product\",\"server_time\":\\d+,\"error\":\\{\"error_code\":4002", game.ServerLog);
+                    Assert.Equal(hard, CurrentPlayer.Profile.HardCurrency);
+                    game.Click("purchaseErrorPrefab(Clone)/closeButton");
+                    WaitGone(game, "IAPResponseDialog(Clone)");
+
                     TestBillingSwitch.PackageName = "com.taltatix.hope";
                     game.Click("bank_hard_item/buyButton/buyButton");
                     string screen = game.WaitFor("shopReceiveCurrencyPrefab(Clone)/amountText  text \"x100\"");
