@@ -213,6 +213,13 @@ namespace Hope.Start
             [typeof(MainMenuDialog)] = MainMenuBadgesAndToggles,
             [typeof(ToggleChangeGraphicQuality)] = QualityToggles,
             [typeof(LootBoxItem)] = LootBoxModel,
+            [typeof(RewardItem)] = item =>
+            {
+                // The reward item's show-up and convert clips end with events that call the item back.
+                Animator animator = (Animator)Field(item, "rewardItemAnimator");
+                animator.gameObject.AddComponent<ClipEndEvent>().Init(animator, "ShowUp", (MonoBehaviour)item, nameof(RewardItem.RaiseShowUpAnimationFinished));
+                animator.gameObject.AddComponent<ClipEndEvent>().Init(animator, "Convert", (MonoBehaviour)item, nameof(RewardItem.RaiseConvertingToCurrencyAnimationFinished));
+            },
         };
 
         // Fields holding a prefab asset of its own (made with its full contents, not as a shallow placeholder).

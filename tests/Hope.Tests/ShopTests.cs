@@ -59,6 +59,7 @@ namespace Hope.Tests
                 Assert.Equal(equipment + 1, CurrentPlayer.Data.Equipments.Count);
                 Assert.Contains("EquipmentHolder(Clone)", screen);
                 Assert.Contains("CardHolder(Clone)", screen);
+                game.WaitFor("RewardItem(Clone)[2]  button\n");
 
                 game.Click("LootBoxRewardDialog(Clone)/buyMoreButton");
                 game.WaitFor("ShopDialog(Clone)/tabPanel/promotionTab  toggle on");
