@@ -310,6 +310,7 @@ namespace Hope.Tests
                     Assert.Equal(hard + 150, CurrentPlayer.Profile.HardCurrency);
                     game.Click("shopReceiveCurrencyPrefab(Clone)/button");
                     WaitGone(game, "IAPResponseDialog(Clone)");
+                    game.WaitFor("ShopDialog(Clone)/topBarPlaceHolder/TopBar(Clone)/hardCurrencyButton/buttonText  text \"" + (hard + 150) + "\"");
 
                     game.Click("promotionTab");
                     game.WaitFor("ShopPromotionItem(Clone)/buyButton/buyButton");
