@@ -1,6 +1,17 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Text.RegularExpressions;
+using Newtonsoft.Json;
+using TaltaTix.GameState;
+using TaltaTix.Hope.Enums;
+using TaltaTix.Hope.Purchase;
+using TaltaTix.Hope.UI.Shop;
+using TaltaTix.Store;
+using TaltaTix.Store.Model;
 using TaltaTix.Hope.LootBox;
 using TaltaTix.Hope.PlayerManagement;
+using UnityEngine.Headless;
 using UnityEngine.Purchasing;
 using Xunit;
 
@@ -21,6 +32,16 @@ namespace Hope.Tests
             game.WaitFor("MainMenuDialog(Clone)/lootBoxButton");
         }
 
+        // Runs the game until the screen no longer shows the text (a closing dialog takes no clicks).
+        private static void WaitGone(GameSession game, string text)
+        {
+            for (int i = 0; i < 100 && UiConsole.Show().Contains(text); i++)
+            {
+                game.Run(0.1f);
+            }
+            Assert.DoesNotContain(text, UiConsole.Show());
+        }
+
         [Fact]
         public void AnOwnedLootBoxOpensAndItsRewardsAreInTheInventory()
         {
@@ -38,6 +59,7 @@ namespace Hope.Tests
                 Assert.Equal(equipment + 1, CurrentPlayer.Data.Equipments.Count);
                 Assert.Contains("EquipmentHolder(Clone)", screen);
                 Assert.Contains("CardHolder(Clone)", screen);
+                game.WaitFor("RewardItem(Clone)[2]  button\n");
 
                 game.Click("LootBoxRewardDialog(Clone)/buyMoreButton");
                 game.WaitFor("ShopDialog(Clone)/tabPanel/promotionTab  toggle on");
@@ -45,7 +67,7 @@ namespace Hope.Tests
         }
 
         [Fact]
-        public void EveryShopTabOpensAndTheCurrencyButtonsOpenTheBank()
+        public void EveryShopTabOpensTheCurrencyButtonsOpenTheBankAndAnEmoteIsBought()
         {
             using (GameSession game = new GameSession())
             {
@@ -61,6 +83,18 @@ namespace Hope.Tests
                     game.WaitFor("ShopDialog(Clone)/tabPanel/" + tab + "Tab  toggle on");
                     game.WaitFor("ShopDialog(Clone)/contentPanel/" + panel + "ShopPanel(Clone)\n");
                 }
+
+                // S8: an emote from the emote tab, for hard currency, is then in the inventory.
+                game.Click("emotesTab");
+                game.WaitFor("emote_item[3]/buyButton/priceText  text \"40\"");
+                Assert.Null(CurrentPlayer.EmoteManager.Inventory.GetEmote("emote-taunt"));
+                long hard = CurrentPlayer.Profile.HardCurrency;
+                game.Click("emote_item[3]/buyButton/buyButton");
+                game.Click("confirmationPopupPrefab(Clone)/yesButton");
+                game.WaitFor("emote_item[3]/purchasedButtonRoot");
+                Assert.Contains("-> {\"action\":\"purchase_emote\"", game.ServerLog);
+                Assert.Equal(hard - 40, CurrentPlayer.Profile.HardCurrency);
+                Assert.NotNull(CurrentPlayer.EmoteManager.Inventory.GetEmote("emote-taunt"));
             }
         }
 
@@ -181,7 +215,7 @@ namespace Hope.Tests
         }
 
         [Fact]
-        public void BuyingGemsWithRealMoneyIsAnsweredUnpaidShowsThePurchaseErrorAndGrantsNothing()
+        public void RealMoneyPurchasesAreAnsweredUnpaidAndGrantNothingTheOfferDetailsShowThePackageAndAStateChangeOffersIt()
         {
             using (GameSession game = new GameSession())
             {
@@ -191,14 +225,64 @@ namespace Hope.Tests
                 long hard = CurrentPlayer.Profile.HardCurrency;
                 game.Click("bank_hard_item/buyButton/buyButton");
                 game.WaitFor("IAPResponseDialog(Clone)/popupContent/purchaseErrorPrefab(Clone)/closeButton");
+                game.Click("purchaseErrorPrefab(Clone)/closeButton");
 
+                game.Click("promotionTab");
+                game.WaitFor("ShopPromotionItem(Clone)/buyButton/priceText  text \"$0.01\"");
+                game.Click("ShopPromotionItem(Clone)/buyButton/buyButton");
+                game.WaitFor("IAPResponseDialog(Clone)/popupContent/purchaseErrorPrefab(Clone)/closeButton");
+                game.Click("purchaseErrorPrefab(Clone)/closeButton");
+                WaitGone(game, "IAPResponseDialog(Clone)");
                 Assert.Equal(hard, CurrentPlayer.Profile.HardCurrency);
                 Assert.DoesNotContain("\"action\":\"buy_product\"", game.ServerLog);
+
+                game.Click("ShopPromotionItem(Clone)/viewAllButton");
+                string screen = game.WaitFor("OfferDetailsDialog(Clone)/titleText  text \"shop/starter/title\"");
+                Assert.Contains("OfferEquipmentItem(Clone)/equipmentNameText  text \"Rare Long Sword\"", screen);
+                Assert.Contains("contentRowPrefab(Clone)/cardHolderPrefab(Clone)", screen);
+                Assert.Contains("offerItemPrefab(Clone)[1]/amountText  text \"x1\"", screen);
+                Assert.Contains("offerItemPrefab(Clone)[2]/amountText  text \"300\"", screen);
+
+                // S9: on a change to a game state, the store offers the products of that state whose period and criteria hold.
+                List<string> offered = new List<string>();
+                TAStoreService.ProductAvailableAtGameStateHandler listen = (products, state) => offered.AddRange(products.Select(p => state.StateID + ":" + p.ProductID));
+                TAStoreService.Instance.ProductAvailableAtGameState += listen;
+                GameStateManager.Instance.GoToState((int)GameStateID.SpecialOffers);
+                GameStateManager.Instance.GoToState((int)GameStateID.MainMenu);
+                TAStoreService.Instance.ProductAvailableAtGameState -= listen;
+                Assert.Equal(new[] { (int)GameStateID.SpecialOffers + ":starter-pack" }, offered);
+                CriterionValidator[] validators =
+                {
+                    new ReachLevelCriterionValidator(), new ReachRankCriterionValidator(), new WinStreakCriterionValidator(),
+                    new LoseStreakCriterionValidator(), new HadSpecificCardCriterionValidator(),
+                };
+                Assert.Equal(new[] { "reach_level", "reach_pvp_rank", "win_streak", "lose_streak", "have_specific_card" }, validators.Select(v => v.CriterionType));
+                PeriodsAreValidOnlyOnTheirDatesAndWeekdays();
             }
         }
 
+        // The store's period rules, against the store's clock (the server time in the local time zone).
+        private static void PeriodsAreValidOnlyOnTheirDatesAndWeekdays()
+        {
+            DateTime today = TAStoreService.Instance.GetStoreDateTime().Date;
+            Period.WeekDay weekday = Period.ConvertToWeekDay(today.DayOfWeek);
+            Period.WeekDay otherDays = (Period.WeekDay)127 & ~weekday;
+            PeriodValidator validator = new PeriodValidator();
+            bool Valid(params string[] periods) => validator.IsPeriodsValid(periods.Select(JsonConvert.DeserializeObject<Period>).ToList());
+            string Dates(DateTime from, DateTime to, Period.WeekDay days = Period.WeekDay.Any) =>
+                $"{{\"start_date\":\"{from:yyyy-MM-dd}\",\"end_date\":\"{to:yyyy-MM-dd}\",\"weekdays\":{(int)days}}}";
+
+            Assert.True(Valid());
+            Assert.True(Valid(Dates(today, today)));
+            Assert.False(Valid(Dates(today.AddDays(-7), today.AddDays(-1))));
+            Assert.False(Valid(Dates(today.AddDays(1), today.AddDays(7))));
+            Assert.True(Valid(Dates(today.AddDays(-7), today.AddDays(7), weekday)));
+            Assert.False(Valid(Dates(today.AddDays(-7), today.AddDays(7), otherDays)));
+            Assert.True(Valid(Dates(today.AddDays(-7), today.AddDays(-1)), Dates(today, today.AddDays(1))));
+        }
+
         [Fact]
-        public void OnlyATestMakesTheBillingAnswerPaidThenBuyProductCarriesTheReceiptAndTheServerGrantsTheGems()
+        public void OnlyATestMakesTheBillingAnswerPaidThenTheServerGrantsTheGemsAndThePromotionPackageWhichIsThenHidden()
         {
             using (GameSession game = new GameSession())
             {
@@ -209,15 +293,40 @@ namespace Hope.Tests
                     game.WaitFor("bank_hard_item/itemMessage  text \"x100\"");
                     long hard = CurrentPlayer.Profile.HardCurrency;
                     TestBillingSwitch.AnswerPaid = true;
+                    TestBillingSwitch.PackageName = "com.other.app";
+                    game.Click("bank_hard_item/buyButton/buyButton");
+                    game.WaitFor("IAPResponseDialog(Clone)/popupContent/purchaseErrorPrefab(Clone)/closeButton");
+                    Assert.Matches("<- \\{\"action\":\"buy_product\",\"server_time\":\\d+,\"error\":\\{\"error_code\":4002", game.ServerLog);
+                    Assert.Equal(hard, CurrentPlayer.Profile.HardCurrency);
+                    game.Click("purchaseErrorPrefab(Clone)/closeButton");
+                    WaitGone(game, "IAPResponseDialog(Clone)");
+
                     TestBillingSwitch.PackageName = "com.taltatix.hope";
                     game.Click("bank_hard_item/buyButton/buyButton");
-                    for (int i = 0; i < 100 && !game.ServerLog.Contains("<- {\"action\":\"buy_product\""); i++)
-                    {
-                        game.Run(0.2f);
-                    }
+                    string screen = game.WaitFor("shopReceiveCurrencyPrefab(Clone)/amountText  text \"x100\"");
+                    Assert.Contains("shopReceiveCurrencyPrefab(Clone)/extraAmountText  text \"+50\"", screen);
                     Assert.Contains("\"package_name\":\"com.taltatix.hope\",\"passwd\"", game.ServerLog);
                     Assert.Contains("\"product_id\":\"com.hope.gems.small\",\"purchase_token\":\"test-token.TEST.", game.ServerLog);
-                    Assert.Matches("<- \\{\"action\":\"buy_product\",\"server_time\":\\d+,\"result\":\\{\"user\":\\{[^}]*\"hard_currency\":" + (hard + 100) + ",", game.ServerLog);
+                    Assert.Equal(hard + 150, CurrentPlayer.Profile.HardCurrency);
+                    game.Click("shopReceiveCurrencyPrefab(Clone)/button");
+                    WaitGone(game, "IAPResponseDialog(Clone)");
+                    game.WaitFor("ShopDialog(Clone)/topBarPlaceHolder/TopBar(Clone)/hardCurrencyButton/buttonText  text \"" + (hard + 150) + "\"");
+
+                    game.Click("promotionTab");
+                    game.WaitFor("ShopPromotionItem(Clone)/buyButton/buyButton");
+                    int boxes = LootBoxManager.Instance.PlayerLootBoxes.Count;
+                    int equipment = CurrentPlayer.Data.Equipments.Count;
+                    int cards = CurrentPlayer.CardManager.Inventory.GetCard("ls-07").Amount;
+                    game.Click("ShopPromotionItem(Clone)/buyButton/buyButton");
+                    screen = game.WaitFor("ShopPromotionRewardPopup(Clone)/rewardItemContent/RewardItem(Clone)[4]/itemName");
+                    Assert.Contains("RewardItem(Clone)[1]/itemName  text \"Rare Long Sword\"", screen);
+                    Assert.Contains("RewardItem(Clone)[2]/itemName  text \"Heavy Strike (Long Sword)\"", screen);
+                    Assert.Contains("RewardItem(Clone)[3]/itemName  text \"Lb Wm 1\"", screen);
+                    Assert.Equal(hard + 450, CurrentPlayer.Profile.HardCurrency);
+                    Assert.Equal(boxes + 1, LootBoxManager.Instance.PlayerLootBoxes.Count);
+                    Assert.Equal(equipment + 1, CurrentPlayer.Data.Equipments.Count);
+                    Assert.Equal(cards + 5, CurrentPlayer.CardManager.Inventory.GetCard("ls-07").Amount);
+                    Assert.DoesNotContain("ShopPromotionItem(Clone)", screen);
                 }
                 finally
                 {
