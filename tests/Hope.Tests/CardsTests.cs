@@ -19,11 +19,7 @@ namespace Hope.Tests
         private static GameSession AtMainMenu(string serverOptions = "")
         {
             GameSession game = new GameSession(serverOptions);
-            game.Launch();
-            game.WaitFor("TitleDialog(Clone)/loginGroup");
-            game.Click("startGameButton");
-            game.WaitFor("StorytellingDialog(Clone)/skipButton");
-            game.Click("skipButton");
+            game.StartAsGuest();
             game.WaitFor("MainMenuDialog(Clone)/inventoryButton");
             return game;
         }

@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Text.RegularExpressions;
 using System.Threading;
 using Hope.Start;
 using TaltaTix.Utilities;
@@ -120,18 +121,43 @@ namespace Hope.Tests
                 string.Join("\n", errors.GetRange(Math.Max(0, errors.Count - 5), Math.Min(5, errors.Count))));
         }
 
-        // Runs the loop until the server stand-in has logged the text (a request, a reply or a pushed event).
-        public void WaitForServer(string text, float seconds = 30f)
+        // Runs the loop until a line of the server stand-in's log (a request, a reply or a pushed event) matches the pattern.
+        public void WaitForServer(string pattern, float seconds = 30f)
         {
             Stopwatch clock = Stopwatch.StartNew();
-            while (!ServerLog.Contains(text))
+            while (!Regex.IsMatch(ServerLog, pattern))
             {
                 if (clock.Elapsed.TotalSeconds > seconds)
                 {
-                    throw new TimeoutException($"\"{text}\" not in the server's log in {seconds} s:\n{ServerLog}");
+                    throw new TimeoutException($"no server line matches {pattern} in {seconds} s. Server:\n{ServerLog}");
                 }
                 Run(0.1f);
             }
+        }
+
+        // Runs the loop until the screen no longer shows the text (a closing dialog takes no clicks).
+        public void WaitGone(string text, float seconds = 30f)
+        {
+            Stopwatch clock = Stopwatch.StartNew();
+            while (UiConsole.Show().Contains(text))
+            {
+                if (clock.Elapsed.TotalSeconds > seconds)
+                {
+                    throw new TimeoutException($"\"{text}\" still shown after {seconds} s. Screen:\n{UiConsole.Show()}");
+                }
+                Run(0.1f);
+            }
+        }
+
+        // A new guest from the title screen to the main menu, past the quest tutorial's opening story.
+        public void StartAsGuest()
+        {
+            Launch();
+            WaitFor("TitleDialog(Clone)/loginGroup");
+            Click("startGameButton");
+            WaitFor("StorytellingDialog(Clone)/skipButton");
+            Click("skipButton");
+            WaitGone("StorytellingDialog(Clone)");
         }
 
         public void Run(float seconds)

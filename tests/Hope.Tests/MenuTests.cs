@@ -3,7 +3,6 @@ using System.Diagnostics;
 using System.IO;
 using System.Net.Sockets;
 using System.Linq;
-using System.Text.RegularExpressions;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using TaltaTix.Hope.CinematicManagement;
@@ -34,7 +33,7 @@ namespace Hope.Tests
         {
             using (GameSession game = new GameSession())
             {
-                StartNewPlayer(game);
+                game.StartAsGuest();
                 string screen = game.WaitFor(Menu + "/playerProfilePanel/playerName  text \"Newcomer");
                 Assert.Contains(Menu + "/playerProfilePanel/currentLevel  text \"1\"", screen);
                 Assert.Contains(Menu + "/hardCurrencyButton/buttonText  text \"100\"", screen);
@@ -53,7 +52,7 @@ namespace Hope.Tests
                     game.WaitFor(Container + dialog + "(Clone)\n");
                     game.Run(1f);
                     game.Click(button == "settingsButton" ? "homeButton" : "backButton");
-                    WaitGone(game, Container + dialog + "(Clone)\n");
+                    game.WaitGone(Container + dialog + "(Clone)\n");
                     game.WaitFor(Container + Menu + "\n");
                 }
             }
@@ -64,15 +63,15 @@ namespace Hope.Tests
         {
             using (GameSession game = new GameSession())
             {
-                StartNewPlayer(game);
+                game.StartAsGuest();
                 game.WaitFor("lsPresetToggle  toggle on");
                 game.Click("ssPresetToggle");
                 game.WaitFor("ssPresetToggle  toggle on");
                 Assert.Contains("lsPresetToggle  toggle off", UiConsole.Show());
-                WaitLog(game, "\"action\":\"upload_preset\",\"params\":{[^}]*\"preset_id\":\"4\"");
+                game.WaitForServer("\"action\":\"upload_preset\",\"params\":{[^}]*\"preset_id\":\"4\"");
 
                 game.Click(Menu + "/profileButton");
-                WaitLog(game, "\"action\":\"mark_active_preset\",\"params\":{[^}]*\"preset_id\":\"4\"");
+                game.WaitForServer("\"action\":\"mark_active_preset\",\"params\":{[^}]*\"preset_id\":\"4\"");
 
                 Engine.Reset();
                 Singleton.ClearAllSingleton();
@@ -87,7 +86,7 @@ namespace Hope.Tests
         {
             using (GameSession game = new GameSession())
             {
-                StartNewPlayer(game);
+                game.StartAsGuest();
                 game.Click(Menu + "/settingsButton");
                 string screen = game.WaitFor("debugInfoBottomPanel/versionText  text \"Version 1.0.0");
                 Assert.Matches("debugInfoBottomPanel/playerIDText  text \"ID p[0-9]+\"", screen);
@@ -96,7 +95,7 @@ namespace Hope.Tests
                 UiConsole.Type("soundEffectsSlider", "0.3");
                 Assert.Equal(0.3f, Singleton<SoundManager>.Instance.GetVolume(SoundGroupID.Effect), 3);
                 game.Click("homeButton");
-                WaitGone(game, "NewSettingDialog(Clone)");
+                game.WaitGone("NewSettingDialog(Clone)");
                 game.Click(Menu + "/settingsButton");
                 game.WaitFor("NewSettingDialog(Clone)/helpButton");
                 game.Run(1f);
@@ -137,7 +136,7 @@ namespace Hope.Tests
         {
             using (GameSession game = new GameSession())
             {
-                StartNewPlayer(game);
+                game.StartAsGuest();
                 game.Click(Menu + "/settingsButton");
                 game.WaitFor("changeLanguageButton/buttonText  text \"English\"");
                 game.Run(1f);
@@ -149,7 +148,7 @@ namespace Hope.Tests
                 string screen = game.WaitFor("changeLanguageButton/buttonText  text \"ไทย\"");
                 Assert.Contains("NewSettingDialog(Clone)/prefabPlaceHolder/TopBar(Clone)/titleText  text \"การตั้งค่า\"", screen);
                 Assert.Contains("\"action\":\"get_localization\",\"params\":{\"apiVersion\":\"1\",\"cached_version\":\"0\",\"client_version\":\"1.0.0\",\"language_code\":\"th\"", game.ServerLog);
-                WaitGone(game, "LanguageChangeDialog(Clone)");
+                game.WaitGone("LanguageChangeDialog(Clone)");
             }
         }
 
@@ -172,7 +171,7 @@ namespace Hope.Tests
                 game.WaitFor(Container + "NewsPopup(Clone)/headerText  text \"News n-002\"");
                 game.Run(1f);
                 game.Click("NewsPopup(Clone)/closeButton");
-                WaitGone(game, "NewsPopup(Clone)");
+                game.WaitGone("NewsPopup(Clone)");
 
                 game.Click(Menu + "/newsButton");
                 game.WaitFor("NewsDialog(Clone)/header  text \"News n-001\"");
@@ -182,7 +181,7 @@ namespace Hope.Tests
                 Assert.Contains("NewsDialog(Clone)/newsButtonText  text \"Go to the shop\"", screen);
                 Assert.Contains("tabItemPrefab(Clone)[2]/highlight", screen);
                 Assert.DoesNotContain("tabItemPrefab(Clone)[1]/highlight", screen);
-                WaitLog(game, "GET /files/news_n-002.png");
+                game.WaitForServer("GET /files/news_n-002.png");
 
                 game.Click("NewsDialog(Clone)/newsButton");
                 game.WaitFor(Container + "ShopDialog(Clone)\n");
@@ -215,7 +214,7 @@ namespace Hope.Tests
                 Assert.Contains("panelRight/npcInfoName  text \"Weapon Master\"", screen);
                 Assert.DoesNotContain("panelLeft", screen);
                 game.Click("nextButton");
-                WaitGone(game, "StorytellingDialog(Clone)");
+                game.WaitGone("StorytellingDialog(Clone)");
 
                 game.Click(Menu + "/settingsButton");
                 game.WaitFor("NewSettingDialog(Clone)/buttonCredits");
@@ -224,7 +223,7 @@ namespace Hope.Tests
                 game.WaitFor("CutScenesPlayerDialog(Clone)/skipButton");
                 game.Run(1f);
                 game.Click("CutScenesPlayerDialog(Clone)/skipButton");
-                WaitGone(game, "CutScenesPlayerDialog(Clone)");
+                game.WaitGone("CutScenesPlayerDialog(Clone)");
                 game.Run(2f);
                 AudioClip theme = Resources.Load<SoundReference>(SoundIDs.MainTheme.Path).Clip;
                 Assert.Contains(UnityEngine.Object.FindObjectsOfType<AudioSource>(), source => source.isPlaying && source.loop && source.clip == theme);
@@ -236,7 +235,7 @@ namespace Hope.Tests
         {
             using (GameSession game = new GameSession())
             {
-                StartNewPlayer(game);
+                game.StartAsGuest();
                 game.Click(Menu + "/settingsButton");
                 game.WaitFor("contactUsButton/buttonText  text \"Contact us\"");
                 game.Run(1f);
@@ -254,7 +253,7 @@ namespace Hope.Tests
                 game.WaitFor("RedeemCodeResponseDialog(Clone)/redeemFailureDescriptionText  text \"Please enter a code.\"");
                 game.Run(1f);
                 game.Click("failureOkayButton");
-                WaitGone(game, "RedeemCodeResponseDialog(Clone)");
+                game.WaitGone("RedeemCodeResponseDialog(Clone)");
                 Assert.Contains(Container + "RedeemCodeDialog(Clone)\n", UiConsole.Show());
             }
         }
@@ -264,7 +263,7 @@ namespace Hope.Tests
         {
             using (GameSession game = new GameSession())
             {
-                StartNewPlayer(game);
+                game.StartAsGuest();
                 Singleton<CinematicManager>.Instance.Play(CinematicScene.Intro);
                 Assert.True(Singleton<CinematicManager>.Instance.IsPlaying);
                 Stopwatch clock = Stopwatch.StartNew();
@@ -275,7 +274,7 @@ namespace Hope.Tests
                 Assert.False(Singleton<CinematicManager>.Instance.IsPlaying);
                 game.Run(1f);
                 Assert.Empty(UnityEngine.Object.FindObjectsOfType<TimelineTracker>());
-                WaitGone(game, "CinematicDialog(Clone)");
+                game.WaitGone("CinematicDialog(Clone)");
             }
         }
 
@@ -284,14 +283,14 @@ namespace Hope.Tests
         {
             using (GameSession game = new GameSession())
             {
-                StartNewPlayer(game);
+                game.StartAsGuest();
                 game.WaitFor(Menu + "/dailyRewardsButton/dailyRewardsUINotification/icon");
                 game.Run(1f);
                 string log = "";
                 Application.LogCallback record = (message, stack, type) => log += message + "\n";
                 Application.logMessageReceivedThreaded += record;
                 game.Click(Menu + "/dailyRewardsButton");
-                WaitLog(game, "\"action\":\"get_free_loot_box\"");
+                game.WaitForServer("\"action\":\"get_free_loot_box\"");
                 game.Run(1f);
                 Application.logMessageReceivedThreaded -= record;
                 Assert.Matches("Local notification scheduled for [0-9: -]+: Free loot box - Your free loot box is ready.\n", log);
@@ -304,11 +303,11 @@ namespace Hope.Tests
         {
             using (GameSession game = new GameSession())
             {
-                StartNewPlayer(game);
+                game.StartAsGuest();
                 string player = CurrentPlayer.Profile.PlayerId;
 
                 // Another player founds a clan that takes requests, gets this player's request and declines it.
-                int port = int.Parse(Regex.Match(game.ServerLog, " game ([0-9]+),").Groups[1].Value);
+                int port = game.GamePort;
                 using (TcpClient client = new TcpClient("127.0.0.1", port))
                 using (StreamReader reader = new StreamReader(client.GetStream()))
                 using (StreamWriter writer = new StreamWriter(client.GetStream()) { AutoFlush = true })
@@ -337,7 +336,7 @@ namespace Hope.Tests
                 Singleton.ClearAllSingleton();
                 game.Launch();
                 game.WaitFor("InGameNotificationManager/notificationCanvas/Clan/titleText  text \"Decliners\"");
-                WaitLog(game, "\"action\":\"mark_decline_seen\",\"params\":{\"apiVersion\":\"1\",\"clan_ids\":\"[^}]*\"player_id\":\"" + player + "\"");
+                game.WaitForServer("\"action\":\"mark_decline_seen\",\"params\":{\"apiVersion\":\"1\",\"clan_ids\":\"[^}]*\"player_id\":\"" + player + "\"");
             }
         }
 
@@ -359,43 +358,6 @@ namespace Hope.Tests
             File.WriteAllText(gameDataPath, gameData.ToString());
             File.WriteAllText(templatePath, template.ToString());
             return $"--data_dir \"{folder}\"";
-        }
-
-        // A new player reaches the menu; the first tutorial's story panel is skipped.
-        private static void StartNewPlayer(GameSession game)
-        {
-            game.Launch();
-            game.WaitFor("TitleDialog(Clone)/loginGroup");
-            game.Click("startGameButton");
-            game.WaitFor("StorytellingDialog(Clone)/skipButton");
-            game.Click("skipButton");
-            WaitGone(game, "StorytellingDialog(Clone)");
-        }
-
-        private static void WaitGone(GameSession game, string text, float seconds = 10f)
-        {
-            Stopwatch clock = Stopwatch.StartNew();
-            while (UiConsole.Show().Contains(text))
-            {
-                if (clock.Elapsed.TotalSeconds > seconds)
-                {
-                    throw new TimeoutException($"\"{text}\" still shown. Screen:\n{UiConsole.Show()}");
-                }
-                game.Run(0.1f);
-            }
-        }
-
-        private static void WaitLog(GameSession game, string pattern, float seconds = 10f)
-        {
-            Stopwatch clock = Stopwatch.StartNew();
-            while (!Regex.IsMatch(game.ServerLog, pattern))
-            {
-                if (clock.Elapsed.TotalSeconds > seconds)
-                {
-                    throw new TimeoutException($"no server line matches {pattern}. Server:\n{game.ServerLog}");
-                }
-                game.Run(0.1f);
-            }
         }
     }
 }

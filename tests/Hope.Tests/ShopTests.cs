@@ -24,22 +24,8 @@ namespace Hope.Tests
         // A new guest in the main menu, past the storytelling dialog the first visit opens.
         private static void EnterMenu(GameSession game)
         {
-            game.Launch();
-            game.WaitFor("TitleDialog(Clone)/loginGroup");
-            game.Click("startGameButton");
-            game.WaitFor("StorytellingDialog(Clone)/skipButton");
-            game.Click("skipButton");
+            game.StartAsGuest();
             game.WaitFor("MainMenuDialog(Clone)/lootBoxButton");
-        }
-
-        // Runs the game until the screen no longer shows the text (a closing dialog takes no clicks).
-        private static void WaitGone(GameSession game, string text)
-        {
-            for (int i = 0; i < 100 && UiConsole.Show().Contains(text); i++)
-            {
-                game.Run(0.1f);
-            }
-            Assert.DoesNotContain(text, UiConsole.Show());
         }
 
         [Fact]
@@ -232,7 +218,7 @@ namespace Hope.Tests
                 game.Click("ShopPromotionItem(Clone)/buyButton/buyButton");
                 game.WaitFor("IAPResponseDialog(Clone)/popupContent/purchaseErrorPrefab(Clone)/closeButton");
                 game.Click("purchaseErrorPrefab(Clone)/closeButton");
-                WaitGone(game, "IAPResponseDialog(Clone)");
+                game.WaitGone("IAPResponseDialog(Clone)");
                 Assert.Equal(hard, CurrentPlayer.Profile.HardCurrency);
                 Assert.DoesNotContain("\"action\":\"buy_product\"", game.ServerLog);
 
@@ -299,7 +285,7 @@ namespace Hope.Tests
                     Assert.Matches("<- \\{\"action\":\"buy_product\",\"server_time\":\\d+,\"error\":\\{\"error_code\":4002", game.ServerLog);
                     Assert.Equal(hard, CurrentPlayer.Profile.HardCurrency);
                     game.Click("purchaseErrorPrefab(Clone)/closeButton");
-                    WaitGone(game, "IAPResponseDialog(Clone)");
+                    game.WaitGone("IAPResponseDialog(Clone)");
 
                     TestBillingSwitch.PackageName = "com.taltatix.hope";
                     game.Click("bank_hard_item/buyButton/buyButton");
@@ -309,7 +295,7 @@ namespace Hope.Tests
                     Assert.Contains("\"product_id\":\"com.hope.gems.small\",\"purchase_token\":\"test-token.TEST.", game.ServerLog);
                     Assert.Equal(hard + 150, CurrentPlayer.Profile.HardCurrency);
                     game.Click("shopReceiveCurrencyPrefab(Clone)/button");
-                    WaitGone(game, "IAPResponseDialog(Clone)");
+                    game.WaitGone("IAPResponseDialog(Clone)");
                     game.WaitFor("ShopDialog(Clone)/topBarPlaceHolder/TopBar(Clone)/hardCurrencyButton/buttonText  text \"" + (hard + 150) + "\"");
 
                     game.Click("promotionTab");
