@@ -1,11 +1,16 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
 using Newtonsoft.Json.Linq;
+using TaltaTix.Hope.MainGameplay;
+using TaltaTix.Hope.MainGameplay.Controller;
 using TaltaTix.Hope.MainGameplay.Manager;
+using TaltaTix.Hope.UserAuthentication;
+using TrueSync;
 using UnityEngine.Headless;
 using Xunit;
 
@@ -124,17 +129,53 @@ namespace Hope.Tests
                 Assert.True(Stamina(UiConsole.Show()) < staminaBefore);
 
                 // The AI plays its cards too, its hits change the player's health, and the round ends with its result.
+                // Rules of the round: the AI only plays cards its stamina pays for; against the AI the player's health
+                // never drops below one; a hit deals its full damage unless blocked, and a block never adds damage.
+                PlayerController player = MainGameplayManager.Instance.MyController;
+                PlayerController ai = MainGameplayManager.Instance.EnemyController;
                 int aiCards = 0;
                 int playerHits = 0;
-                MainGameplayManager.Instance.EnemyController.CardUseStarted += card => aiCards++;
-                MainGameplayManager.Instance.MyController.BattleController.HPChanged += transaction => playerHits++;
-                game.WaitFor("RoundResultDialog(Clone)/header", 120f);
+                bool aiOverspent = false;
+                FP lowestHealth = player.BattleController.CurrentHP;
+                List<BattleHitInfo> hits = new List<BattleHitInfo>();
+                ai.CardUseStarting += card => aiOverspent |= card.BattleStaminaCost > ai.BattleController.CurrentStamina;
+                ai.CardUseStarted += card => aiCards++;
+                player.BattleController.HPChanged += transaction =>
+                {
+                    playerHits++;
+                    lowestHealth = player.BattleController.CurrentHP < lowestHealth ? player.BattleController.CurrentHP : lowestHealth;
+                };
+                foreach (PlayerController side in new[] { player, ai })
+                {
+                    side.BattleController.TransactionModifyHP += transaction =>
+                    {
+                        if (transaction.HitInfo != null)
+                        {
+                            hits.Add(transaction.HitInfo);
+                        }
+                    };
+                }
+                while (!screen.Contains("RoundResultDialog(Clone)/header"))
+                {
+                    PlayACard(game);
+                    game.Run(0.5f);
+                    screen = UiConsole.Show();
+                }
                 Assert.True(aiCards > 0);
                 Assert.True(playerHits > 0);
+                Assert.False(aiOverspent);
+                Assert.True(lowestHealth >= FP.One);
+                Assert.Contains(hits, hit => hit.Card.GameData.CardType == CardType.Attack && hit.FinalDamage > FP.Zero);
+                Assert.All(hits, hit => Assert.True(hit.BlockResult == BattleHitInfo.BlockResultType.Blocked
+                    ? hit.FinalDamage <= hit.UnblockedDamage : hit.FinalDamage == hit.UnblockedDamage));
 
-                // The match ends: the result goes to the server, its dialog shows it and leads back to the menu.
-                game.WaitFor("BattleResultDialog(Clone)/resultNextButton", 300f);
+                // The match ends: the result goes to the server, its dialog shows it and leads back to the menu; the match
+                // is won (match_res 1) exactly when more rounds were won than lost.
+                screen = game.WaitFor("BattleResultDialog(Clone)/resultNextButton", 300f);
                 Assert.Contains("\"action\":\"end_tutorial_pvp_match\"", game.ServerLog);
+                int won = int.Parse(Text(screen, "BattleResultDialog(Clone)/roundsWonValue  text \""));
+                int lost = int.Parse(Text(screen, "BattleResultDialog(Clone)/roundsLostValue  text \""));
+                Assert.Equal(won > lost ? "1" : "0", Regex.Match(game.ServerLog, "\"action\":\"end_tutorial_pvp_match\",\"params\":\\{.*?\"match_res\":\"(\\d)\"").Groups[1].Value);
                 game.Click("resultNextButton");
                 WaitUntil(game, screen => screen.Contains("MainMenuDialog(Clone)/battleButton") && !screen.Contains("BattleDialog"), 60f);
             }
