@@ -8,6 +8,7 @@ using System.Text.RegularExpressions;
 using Newtonsoft.Json.Linq;
 using TaltaTix.Hope.MainGameplay;
 using TaltaTix.Hope.MainGameplay.Controller;
+using TaltaTix.Hope.MainGameplay.Extension;
 using TaltaTix.Hope.MainGameplay.Manager;
 using TaltaTix.Hope.UserAuthentication;
 using TrueSync;
@@ -27,8 +28,9 @@ namespace Hope.Tests
         private const string PlayerName = "BattleDialog(Clone)/playerPanel/playerName  text \"";
         private const string OpponentName = "BattleDialog(Clone)/opponentPanel/playerName  text \"";
 
-        // The server's new players start as veterans of every tutorial whose long sword has only the given cards.
-        private static string ServerData(string folder, int cards)
+        // The server's new players start as veterans of every tutorial whose long sword has only the given cards (and,
+        // given perk values, is the rare long sword with its attack and defence perks).
+        private static string ServerData(string folder, int cards, JObject swordPerks = null)
         {
             string data = Path.Combine(folder, "data");
             string source = Path.Combine(GameSession.Root, "stubs", "GameServer", "data");
@@ -46,6 +48,17 @@ namespace Hope.Tests
             template["card_presets"]["1"] = new JArray(template["card_presets"]["1"].Where(card => kept.Contains((string)card["card_code"])));
             template["tutorial_checkpoints"] = new JArray(gameData["tutorial_check_point"].GroupBy(step => (string)step["tutorial_set"]).Select(set =>
                 new JObject { ["tutorial_set"] = set.Key, ["steps_from_checkpoint"] = new JObject(set.Select(step => new JProperty((string)step["check_point"], 1))) }));
+            if (swordPerks != null)
+            {
+                foreach (JObject sword in template.SelectTokens("$..[?(@.equipment_database_id == 'e6')]").Cast<JObject>())
+                {
+                    sword["game_data_id"] = "wp-ls-02";
+                    if (sword["perk_map"] != null)
+                    {
+                        sword["perk_map"] = swordPerks;
+                    }
+                }
+            }
             File.WriteAllText(templatePath, template.ToString());
             return data;
         }
@@ -107,7 +120,8 @@ namespace Hope.Tests
         public void AVeteranWithTooFewCardsFightsTheAIRoundByRoundUntilTheResultIsSent()
         {
             string folder = Path.Combine(Path.GetTempPath(), "hope-battle-" + Guid.NewGuid().ToString("N"));
-            using (GameSession game = new GameSession($"--data_dir \"{ServerData(folder, 7)}\""))
+            JObject perks = new JObject { ["perk-atk"] = "0.05", ["perk-def"] = "0.04" };
+            using (GameSession game = new GameSession($"--data_dir \"{ServerData(folder, 7, perks)}\""))
             {
                 game.Launch();
                 game.WaitFor("TitleDialog(Clone)/loginGroup");
@@ -155,12 +169,11 @@ namespace Hope.Tests
                         }
                     };
                 }
-                while (!screen.Contains("RoundResultDialog(Clone)/header"))
-                {
-                    PlayACard(game);
-                    game.Run(0.5f);
-                    screen = UiConsole.Show();
-                }
+                // The sword's perks, triggered on start, raise the player's base attack and defence by their values.
+                Assert.Equal("0.05".ToFP(), player.PerkController.EffectValues.BaseDamageIncrease);
+                Assert.Equal("0.04".ToFP(), player.PerkController.EffectValues.BaseDefenseIncrease);
+                Assert.Equal(FP.Zero, ai.PerkController.EffectValues.BaseDamageIncrease);
+                game.WaitFor("RoundResultDialog(Clone)/header", 120f);
                 Assert.True(aiCards > 0);
                 Assert.True(playerHits > 0);
                 Assert.False(aiOverspent);
