@@ -10,6 +10,7 @@ using TaltaTix.Hope.MainGameplay;
 using TaltaTix.Hope.MainGameplay.Controller;
 using TaltaTix.Hope.MainGameplay.Extension;
 using TaltaTix.Hope.MainGameplay.Manager;
+using TaltaTix.Hope.MainGameplay.PlayerStatusEffect;
 using TaltaTix.Hope.UserAuthentication;
 using TrueSync;
 using UnityEngine.Headless;
@@ -121,7 +122,13 @@ namespace Hope.Tests
         {
             string folder = Path.Combine(Path.GetTempPath(), "hope-battle-" + Guid.NewGuid().ToString("N"));
             JObject perks = new JObject { ["perk-atk"] = "0.05", ["perk-def"] = "0.04" };
-            using (GameSession game = new GameSession($"--data_dir \"{ServerData(folder, 7, perks)}\""))
+            string data = ServerData(folder, 7, perks);
+            // The long sword's support card lasts 3 s (its duration is in milliseconds).
+            string gameDataPath = Path.Combine(data, "game_data.json");
+            JObject gameData = JObject.Parse(File.ReadAllText(gameDataPath));
+            gameData["cards"].First(card => (string)card["id"] == "ls-04")["param_f_base"] = "3000";
+            File.WriteAllText(gameDataPath, gameData.ToString());
+            using (GameSession game = new GameSession($"--data_dir \"{data}\""))
             {
                 game.Launch();
                 game.WaitFor("TitleDialog(Clone)/loginGroup");
@@ -173,6 +180,15 @@ namespace Hope.Tests
                 Assert.Equal("0.05".ToFP(), player.PerkController.EffectValues.BaseDamageIncrease);
                 Assert.Equal("0.04".ToFP(), player.PerkController.EffectValues.BaseDefenseIncrease);
                 Assert.Equal(FP.Zero, ai.PerkController.EffectValues.BaseDamageIncrease);
+
+                // A status effect: the support card's stats effect raises the player's attack by its value while it
+                // lasts, then expires.
+                StatusEffect support = player.StatusEffectController.ApplyEffect(player.Deck.GetCardById("ls-04"), ConfiguredCardEffect.Create("player_stats;duration"));
+                Assert.Equal("0.2".ToFP(), player.StatusEffectController.GetStatsAddition().ATK);
+                game.Run(4f);
+                Assert.False(support.IsActive);
+                Assert.Equal(FP.Zero, player.StatusEffectController.GetStatsAddition().ATK);
+
                 game.WaitFor("RoundResultDialog(Clone)/header", 120f);
                 Assert.True(aiCards > 0);
                 Assert.True(playerHits > 0);

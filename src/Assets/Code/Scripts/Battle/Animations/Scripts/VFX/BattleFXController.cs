@@ -75,7 +75,8 @@ namespace TaltaTix.Hope.Battle
 
         private void OnEffectApplied(StatusEffect effect)
         {
-            if (fx.HasAura(effect.StatusEffectType))
+            // Stats effects of support cards have no status type and no aura.
+            if (effect.StatusEffectType != null && fx.HasAura(effect.StatusEffectType))
             {
                 pendingAura = effect.StatusEffectType;
             }
