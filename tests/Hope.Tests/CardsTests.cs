@@ -185,8 +185,8 @@ namespace Hope.Tests
                 game.WaitFor("CommonModalDialog(Clone)/currencyAmount  text \"10\"");
                 Assert.Null(Sent(game, "sell_equipment"));
                 game.Click("CommonModalDialog(Clone)/yesButton");
-                game.WaitFor("MainMenuDialog");
-                game.Run(2f);
+                game.WaitForServer("\"action\":\"sell_equipment\",\"server_time\"");
+                game.Run(1f);
                 Assert.Contains(spare.EquipmentDbId, Sent(game, "sell_equipment"));
                 Assert.DoesNotContain(spare, CurrentPlayer.Data.Equipments);
                 Assert.Equal(1010, CurrentPlayer.Profile.SoftCurrency);

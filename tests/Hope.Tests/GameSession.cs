@@ -158,6 +158,7 @@ namespace Hope.Tests
             WaitFor("StorytellingDialog(Clone)/skipButton");
             Click("skipButton");
             WaitGone("StorytellingDialog(Clone)");
+            WaitForServer("\"checkpoint_id\":\"start_tutorialText_mainmenu\"");
         }
 
         public void Run(float seconds)

@@ -20,11 +20,7 @@ namespace Hope.Tests
         // A new guest at the main menu, the quest tutorial's storytelling skipped.
         private static void NewPlayerAtMenu(GameSession game)
         {
-            game.Launch();
-            game.WaitFor("TitleDialog(Clone)/loginGroup");
-            game.Click("startGameButton");
-            game.WaitFor("StorytellingDialog(Clone)/skipButton");
-            game.Click("skipButton");
+            game.StartAsGuest();
             game.WaitFor("MainMenuDialog(Clone)/questButton");
         }
 
