@@ -1,11 +1,18 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
 using Newtonsoft.Json.Linq;
+using TaltaTix.Hope.MainGameplay;
+using TaltaTix.Hope.MainGameplay.Controller;
+using TaltaTix.Hope.MainGameplay.Extension;
 using TaltaTix.Hope.MainGameplay.Manager;
+using TaltaTix.Hope.MainGameplay.PlayerStatusEffect;
+using TaltaTix.Hope.UserAuthentication;
+using TrueSync;
 using UnityEngine.Headless;
 using Xunit;
 
@@ -22,8 +29,9 @@ namespace Hope.Tests
         private const string PlayerName = "BattleDialog(Clone)/playerPanel/playerName  text \"";
         private const string OpponentName = "BattleDialog(Clone)/opponentPanel/playerName  text \"";
 
-        // The server's new players start as veterans of every tutorial whose long sword has only the given cards.
-        private static string ServerData(string folder, int cards)
+        // The server's new players start as veterans of every tutorial whose long sword has only the given cards (and,
+        // given perk values, is the rare long sword with its attack and defence perks).
+        private static string ServerData(string folder, int cards, JObject swordPerks = null)
         {
             string data = Path.Combine(folder, "data");
             string source = Path.Combine(GameSession.Root, "stubs", "GameServer", "data");
@@ -41,6 +49,17 @@ namespace Hope.Tests
             template["card_presets"]["1"] = new JArray(template["card_presets"]["1"].Where(card => kept.Contains((string)card["card_code"])));
             template["tutorial_checkpoints"] = new JArray(gameData["tutorial_check_point"].GroupBy(step => (string)step["tutorial_set"]).Select(set =>
                 new JObject { ["tutorial_set"] = set.Key, ["steps_from_checkpoint"] = new JObject(set.Select(step => new JProperty((string)step["check_point"], 1))) }));
+            if (swordPerks != null)
+            {
+                foreach (JObject sword in template.SelectTokens("$..[?(@.equipment_database_id == 'e6')]").Cast<JObject>())
+                {
+                    sword["game_data_id"] = "wp-ls-02";
+                    if (sword["perk_map"] != null)
+                    {
+                        sword["perk_map"] = swordPerks;
+                    }
+                }
+            }
             File.WriteAllText(templatePath, template.ToString());
             return data;
         }
@@ -102,7 +121,14 @@ namespace Hope.Tests
         public void AVeteranWithTooFewCardsFightsTheAIRoundByRoundUntilTheResultIsSent()
         {
             string folder = Path.Combine(Path.GetTempPath(), "hope-battle-" + Guid.NewGuid().ToString("N"));
-            using (GameSession game = new GameSession($"--data_dir \"{ServerData(folder, 7)}\""))
+            JObject perks = new JObject { ["perk-atk"] = "0.05", ["perk-def"] = "0.04" };
+            string data = ServerData(folder, 7, perks);
+            // The long sword's support card lasts 3 s (its duration is in milliseconds).
+            string gameDataPath = Path.Combine(data, "game_data.json");
+            JObject gameData = JObject.Parse(File.ReadAllText(gameDataPath));
+            gameData["cards"].First(card => (string)card["id"] == "ls-04")["param_f_base"] = "3000";
+            File.WriteAllText(gameDataPath, gameData.ToString());
+            using (GameSession game = new GameSession($"--data_dir \"{data}\""))
             {
                 game.Launch();
                 game.WaitFor("TitleDialog(Clone)/loginGroup");
@@ -124,17 +150,61 @@ namespace Hope.Tests
                 Assert.True(Stamina(UiConsole.Show()) < staminaBefore);
 
                 // The AI plays its cards too, its hits change the player's health, and the round ends with its result.
+                // Rules of the round: the AI only plays cards its stamina pays for; against the AI the player's health
+                // never drops below one; a hit deals its full damage unless blocked, and a block never adds damage.
+                PlayerController player = MainGameplayManager.Instance.MyController;
+                PlayerController ai = MainGameplayManager.Instance.EnemyController;
                 int aiCards = 0;
                 int playerHits = 0;
-                MainGameplayManager.Instance.EnemyController.CardUseStarted += card => aiCards++;
-                MainGameplayManager.Instance.MyController.BattleController.HPChanged += transaction => playerHits++;
+                bool aiOverspent = false;
+                FP lowestHealth = player.BattleController.CurrentHP;
+                List<BattleHitInfo> hits = new List<BattleHitInfo>();
+                ai.CardUseStarting += card => aiOverspent |= card.BattleStaminaCost > ai.BattleController.CurrentStamina;
+                ai.CardUseStarted += card => aiCards++;
+                player.BattleController.HPChanged += transaction =>
+                {
+                    playerHits++;
+                    lowestHealth = player.BattleController.CurrentHP < lowestHealth ? player.BattleController.CurrentHP : lowestHealth;
+                };
+                foreach (PlayerController side in new[] { player, ai })
+                {
+                    side.BattleController.TransactionModifyHP += transaction =>
+                    {
+                        if (transaction.HitInfo != null)
+                        {
+                            hits.Add(transaction.HitInfo);
+                        }
+                    };
+                }
+                // The sword's perks, triggered on start, raise the player's base attack and defence by their values.
+                Assert.Equal("0.05".ToFP(), player.PerkController.EffectValues.BaseDamageIncrease);
+                Assert.Equal("0.04".ToFP(), player.PerkController.EffectValues.BaseDefenseIncrease);
+                Assert.Equal(FP.Zero, ai.PerkController.EffectValues.BaseDamageIncrease);
+
+                // A status effect: the support card's stats effect raises the player's attack by its value while it
+                // lasts, then expires.
+                StatusEffect support = player.StatusEffectController.ApplyEffect(player.Deck.GetCardById("ls-04"), ConfiguredCardEffect.Create("player_stats;duration"));
+                Assert.Equal("0.2".ToFP(), player.StatusEffectController.GetStatsAddition().ATK);
+                game.Run(4f);
+                Assert.False(support.IsActive);
+                Assert.Equal(FP.Zero, player.StatusEffectController.GetStatsAddition().ATK);
+
                 game.WaitFor("RoundResultDialog(Clone)/header", 120f);
                 Assert.True(aiCards > 0);
                 Assert.True(playerHits > 0);
+                Assert.False(aiOverspent);
+                Assert.True(lowestHealth >= FP.One);
+                Assert.Contains(hits, hit => hit.Card.GameData.CardType == CardType.Attack && hit.FinalDamage > FP.Zero);
+                Assert.All(hits, hit => Assert.True(hit.BlockResult == BattleHitInfo.BlockResultType.Blocked
+                    ? hit.FinalDamage <= hit.UnblockedDamage : hit.FinalDamage == hit.UnblockedDamage));
 
-                // The match ends: the result goes to the server, its dialog shows it and leads back to the menu.
-                game.WaitFor("BattleResultDialog(Clone)/resultNextButton", 300f);
+                // The match ends: the result goes to the server, its dialog shows it and leads back to the menu; the match
+                // is won (match_res 1) exactly when more rounds were won than lost.
+                screen = game.WaitFor("BattleResultDialog(Clone)/resultNextButton", 300f);
                 Assert.Contains("\"action\":\"end_tutorial_pvp_match\"", game.ServerLog);
+                int won = int.Parse(Text(screen, "BattleResultDialog(Clone)/roundsWonValue  text \""));
+                int lost = int.Parse(Text(screen, "BattleResultDialog(Clone)/roundsLostValue  text \""));
+                Assert.Equal(won > lost ? "1" : "0", Regex.Match(game.ServerLog, "\"action\":\"end_tutorial_pvp_match\",\"params\":\\{.*?\"match_res\":\"(\\d)\"").Groups[1].Value);
                 game.Click("resultNextButton");
                 WaitUntil(game, screen => screen.Contains("MainMenuDialog(Clone)/battleButton") && !screen.Contains("BattleDialog"), 60f);
             }
