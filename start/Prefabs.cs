@@ -121,6 +121,8 @@ namespace Hope.Start
             [typeof(ClanBadgePanel)] = new[] { ("badgePlaceholder", typeof(ClanBadge)) },
             [typeof(PlayerDonationRequestElement)] = new[] { ("prefabPlaceholder", typeof(CardHolder)) },
             [typeof(ClanMemberDonationRequestElement)] = new[] { ("prefabPlaceholder", typeof(CardHolder)) },
+            [typeof(DonationRequestCardConfirmationDialog)] = new[] { ("prefabPlaceHolder", typeof(CardHolder)) },
+            [typeof(DonationClaimDialog)] = new[] { ("prefabPlaceholder", typeof(CardHolder)) },
             [typeof(DetailRewardRow)] = new[] { ("battleWinStatePlaceholder", typeof(BattleWinStateHolder)) },
             [typeof(TournamentClanLeaderboardRowItem)] = new[] { ("clanBadgePlaceholder", typeof(ClanBadge)) },
             [typeof(TournamentClanResultRowItem)] = new[] { ("clanBadgePlaceholder", typeof(ClanBadge)) },
@@ -142,6 +144,8 @@ namespace Hope.Start
         private static readonly Dictionary<Type, (string Field, object Value)[]> Values = new Dictionary<Type, (string, object)[]>
         {
             [typeof(QuestProgressBarController)] = new[] { ("progressTextFormat", (object)"{0}/{1}") },
+            [typeof(DonationRequestCardSelectionDialog)] = new[] { ("cardRowHeight", (object)244f) },
+            [typeof(DonationClaimDialog)] = new[] { ("donorElementHeight", (object)100f), ("receivedCardAspectRatio", 0.7f), ("poolOptions", LongRent()) },
             [typeof(PVPRankIconPanel)] = new[]
             {
                 ("moveToNearestMaxDelta", (object)40f), ("moveToTargetMaxDelta", 40f), ("minDistance", 1f), ("nextRankDuration", 0.5f),
@@ -189,6 +193,11 @@ namespace Hope.Start
             [typeof(SummaryResult)] = summary => Refer(summary, "renderController", "dialog"),
             [typeof(SummaryReward)] = summary => Refer(summary, "renderController", "dialog"),
             [typeof(SummaryMVP)] = summary => Refer(summary, "renderController", "dialog"),
+            [typeof(DonationClaimDialog)] = dialog =>
+            {
+                Refer(dialog, "donorElementRenderController", "dialog");
+                ScrollView(Field(dialog, "donorElementRenderController"));
+            },
             [typeof(TournamentLeaderboard)] = leaderboard => Refer(leaderboard, "renderController", "dialog"),
             [typeof(TournamentFinalResultDialog)] = dialog => Refer(dialog, "renderController", "dialog"),
             [typeof(TournamentContributionDialog)] = dialog => Refer(dialog, "renderController", "dialog"),
@@ -237,7 +246,7 @@ namespace Hope.Start
         {
             typeof(InventoryDialog), typeof(CardInventoryDialog), typeof(CardInfoDialog), typeof(CardEquipDialog), typeof(CardUpgradeDialog),
             typeof(EquipmentDialog), typeof(EquipmentInfoDialog), typeof(EnhanceEquipmentDialog), typeof(EmoteInventoryDialog), typeof(CardHolder), typeof(EquipmentHolder),
-            typeof(MatchHistoryDialog),
+            typeof(MatchHistoryDialog), typeof(DonationRequestCardSelectionDialog), typeof(DonationClaimDialog),
         };
 
         private const BindingFlags AllFields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
@@ -705,6 +714,7 @@ namespace Hope.Start
             Placeholders.SetField(Field(donations, "donationRequestRenderController"), "cardDonationTab", donations);
             Placeholders.Fill(Field(donations, "donationRequestRenderController"));
             Placeholders.SetField(donations, "clanMemberElementHeight", 100f);
+            Placeholders.SetField(donations, "poolOptions", LongRent());
             ScrollView(Field(donations, "donationRequestRenderController"));
             ChatMessagesContainer chat = dialog.GetComponentInChildren<ChatMessagesContainer>(true);
             ((RectTransform)Field(chat, "viewport")).SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, 1000f);

@@ -159,6 +159,12 @@ namespace GameServer
                 ? request : throw new GameError(NotFound, "no donation request");
         }
 
+        // A card request runs for a day; the next one can be made a day after it.
+        private static DateTime RequestExpiry(JObject member)
+        {
+            return ParseTime(member["request_card_ts"]).AddHours(24);
+        }
+
         private long DonationLimit(JObject player)
         {
             return (long)Table("pvp_ranks").First(r => (long)r["pvp_rank"] == PvpRank(player))["daily_card_donation_limit"];
@@ -621,6 +627,10 @@ namespace GameServer
             {
                 throw new GameError(BadRequest, "claim the open donation request first");
             }
+            if (DateTime.UtcNow < RequestExpiry(member))
+            {
+                throw new GameError(BadRequest, "one card request a day");
+            }
             member["donation_request"] = new JObject { ["card_request_amount"] = amount, ["received_card"] = new JObject(), ["card_code"] = code };
             member["request_card_ts"] = Now();
             ClanEvent(clan, "REQUEST_CARD_DONATION", player, new JObject { ["amount"] = amount, ["card_code"] = code });
@@ -640,13 +650,15 @@ namespace GameServer
             long got = received.Properties().Sum(p => (long)p.Value);
             string code = (string)request["card_code"];
             JObject card = FindIn(donor, "cards", "card_code", code);
-            if (amount <= 0 || (long)card["amount"] < amount || got + amount > (long)request["card_request_amount"] || (long)donorMember["remaining_daily_donation"] < amount)
+            string donorId = (string)User(donor)["player_id"];
+            long given = ((long?)received[donorId] ?? 0) + amount;
+            if (amount <= 0 || (long)card["amount"] < amount || got + amount > (long)request["card_request_amount"] || (long)donorMember["remaining_daily_donation"] < amount
+                || given > ((long)request["card_request_amount"] + 1) / 2 || donorMember == requesterMember || DateTime.UtcNow >= RequestExpiry(requesterMember))
             {
                 throw new GameError(BadRequest, "donation not possible");
             }
             card["amount"] = (long)card["amount"] - amount;
-            string donorId = (string)User(donor)["player_id"];
-            received[donorId] = ((long?)received[donorId] ?? 0) + amount;
+            received[donorId] = given;
             donorMember["remaining_daily_donation"] = (long)donorMember["remaining_daily_donation"] - amount;
             donorMember["donation_sent_per_week"] = (long)donorMember["donation_sent_per_week"] + amount;
             var stats = (JObject)donor["player_stats"]["stats"];
@@ -671,6 +683,10 @@ namespace GameServer
             JObject member = Member(clan, (string)User(player)["player_id"]);
             var request = OpenDonationRequest(member);
             int amount = (int)((JObject)request["received_card"]).Properties().Sum(p => (long)p.Value);
+            if (amount < (long)request["card_request_amount"] && DateTime.UtcNow < RequestExpiry(member))
+            {
+                throw new GameError(BadRequest, "the request is neither complete nor expired");
+            }
             var changed = new List<JObject>();
             AddCard(player, (string)request["card_code"], amount, changed);
             member["donation_request"] = NoDonationRequest();

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Net.Sockets;
 using System.Text.RegularExpressions;
 using Newtonsoft.Json.Linq;
@@ -22,14 +23,17 @@ namespace Hope.Tests
             game.WaitFor("TitleDialog(Clone)/loginGroup");
             game.Click("startGameButton");
             game.WaitFor("StorytellingDialog(Clone)/skipButton");
+            // The story's opening transition ends before its skip button takes the click.
+            game.Run(1f);
             game.Click("skipButton");
+            AssertLogged(game, "\"action\":\"save_tutorial_checkpoint\",\"server_time\"");
             game.Run(1f);
         }
 
         // The server stand-in's log reaches the test a little after the reply reaches the client.
         private static void AssertLogged(GameSession game, string text)
         {
-            for (int i = 0; i < 50 && !game.ServerLog.Contains(text); i++)
+            for (int i = 0; i < 200 && !game.ServerLog.Contains(text); i++)
             {
                 game.Run(0.1f);
             }
@@ -269,7 +273,13 @@ namespace Hope.Tests
                 game.Click(row + "/acceptButton");
                 game.WaitFor("clan_member_item[2]/playerName  text \"Newcomer " + requester.PlayerId + "\"");
                 AssertLogged(game, "\"action\":\"accept_clan_request\"");
-                game.Click("ClanMemberRequestDialog(Clone)/closeButton");
+                // A dialog takes clicks once its opening transition has ended.
+                for (int i = 0; i < 10 && UiConsole.Show().Contains("ClanMemberRequestDialog(Clone)"); i++)
+                {
+                    game.Click("ClanMemberRequestDialog(Clone)/closeButton");
+                    game.Run(0.5f);
+                }
+                WaitForGone(game, "ClanMemberRequestDialog(Clone)");
 
                 game.Click("clan_member_item[2]/editButton");
                 string menu = game.WaitFor("buttonPrefab(Clone)[1]/buttonText  text \"clans/edit-member-popup/promote-button\"");
@@ -296,6 +306,94 @@ namespace Hope.Tests
             }
         }
 
+        [Fact]
+        public void K12RequestACardK13AClanmateDonatesAndIsDonatedToK14ClaimTheCardsByTheDonationLimitsAndExpiry()
+        {
+            string saves = Path.Combine(Path.GetTempPath(), "hope-clans-" + Guid.NewGuid().ToString("N"));
+            using (GameSession game = new GameSession("--save_dir " + saves))
+            using (Peer mate = new Peer(Port(game, "game")))
+            {
+                StartAsGuest(game);
+                game.Click("clanButton");
+                game.WaitFor("ClansSearchDialog(Clone)/panelMessage");
+                game.Click("buttonCreate");
+                game.WaitFor("ClanCreationDialog(Clone)/mainButtonText");
+                UiConsole.Type("ClanCreationDialog(Clone)/clanName", "Lions");
+                UiConsole.Type("ClanCreationDialog(Clone)/clanDescription", "We roar");
+                game.Click("mainButton");
+                game.WaitFor("ClanDialog(Clone)/clanName  text \"Lions\"");
+                string clanId = Regex.Match(game.ServerLog, @"""clan_id"":""(c\d+)"",""clan_name"":""Lions""").Groups[1].Value;
+                AssertLogged(game, "roomAdd " + clanId);
+                Assert.Equal("JOINED", (string)mate.Send("clan_join_request", new JObject { ["clan_id"] = clanId })["status"]);
+                string me = (string)mate.Send("get_clan_info", new JObject { ["clan_id"] = clanId })["clan"]["clan_members"].First(m => (int)m["role"] == 0)["player_id"];
+
+                // K12: the legendary card, one of which a clanmate may give.
+                game.Click("donationToggle");
+                game.Click("donationRequestButton");
+                string card = "DonationRequestCardSelectionDialog(Clone)/cardRenderController/scrollRect/Whirlwind (Long Sword)";
+                game.WaitFor(card + "  button");
+                game.Click(card);
+                game.WaitFor("cardNameText  text \"<color=\\\"#eae297\\\">common/misc/rarity-legendary</color>\"");
+                game.Click("DonationRequestCardConfirmationDialog(Clone)/okButton");
+                string mine = "playerDonationRequestElement/cardReceivedAmountText  text \"clans/base-donation-request-element/card-received-prefix ";
+                game.WaitFor(mine + "0/1\"");
+                WaitForGone(game, "DonationRequestCardSelectionDialog(Clone)");
+                AssertLogged(game, "\"action\":\"request_card_donation\"");
+
+                // K13 to me: the clanmate's card fills the request; a second one is over the request and refused.
+                JObject donation = new JObject { ["requester_id"] = me, ["donor_id"] = mate.PlayerId, ["clan_id"] = clanId, ["card_amount"] = "1" };
+                mate.Send("send_card_donation", (JObject)donation.DeepClone());
+                game.WaitFor(mine + "1/1\"");
+                Assert.NotNull(mate.Reply("send_card_donation", (JObject)donation.DeepClone())["error"]);
+
+                // K14: the claim dialog names the donor; the card is in the collection after.
+                game.WaitFor("playerDonationRequestElement/mainButton/buttonText  text \"common/buttons/claim\"");
+                game.Click("playerDonationRequestElement/mainButton");
+                game.WaitFor("donorElementRenderController/scrollRect/Newcomer " + mate.PlayerId + "/donateAmountText  text \"1\"");
+                game.Click("DonationClaimDialog(Clone)/okButton");
+                game.WaitFor("waitingInfoText  text \"<color=#>clans/player-donation-request-element/request-not-available-message</color>\"");
+                AssertLogged(game, "\"received_card\":{\"amount\":2,\"card_code\":\"ls-08\"");
+                Assert.NotNull(mate.Reply("request_card_donation", new JObject { ["player_id"] = me, ["clan_id"] = clanId, ["card_code"] = "ls-01" })["error"]);
+
+                // K13 from me: the clanmate's common card request takes at most half of it from one donor, for a reward.
+                mate.Send("request_card_donation", new JObject { ["clan_id"] = clanId, ["card_code"] = "ls-01" });
+                string row = "donationRequestRenderController/scrollRect/Newcomer " + mate.PlayerId + "_ls-01/mainButton";
+                game.WaitFor(row + "/buttonText  text \"common/buttons/donate 0/5\"");
+                game.Click(row);
+                game.WaitFor(row + "/buttonText  text \"common/buttons/donate 1/5\"");
+                game.WaitFor("TopBar(Clone)/softCurrencyButton/buttonText  text \"5\"");
+                game.WaitFor("donationLimitText  text \"clans/donation-dialog/donation-limit-message <color=#>1</color>/10\"");
+
+                // A day later my next request is open and the clanmate's request has expired: no more donations to it.
+                game.StopServer();
+                string file = Path.Combine(saves, "players.json");
+                JObject save = JObject.Parse(File.ReadAllText(file));
+                foreach (JToken member in save["clans"][clanId]["clan_members"])
+                {
+                    member["request_card_ts"] = DateTime.UtcNow.AddHours(-25).ToString("yyyy-MM-dd'T'HH:mm:ss'Z'");
+                }
+                File.WriteAllText(file, save.ToString());
+                game.StartServer("--save_dir " + saves);
+                Engine.Reset();
+                TaltaTix.Utilities.Singleton.ClearAllSingleton();
+                game.Launch();
+                game.WaitFor("MainMenuDialog(Clone)/clanButton");
+                game.Click("clanButton");
+                game.WaitFor("ClanDialog(Clone)/leaveClanButton");
+                game.Click("donationToggle");
+                string screen = game.WaitFor("requestAvailablePanel/donationRequestButton");
+                Assert.DoesNotContain("_ls-01/mainButton", screen);
+                using (Peer again = new Peer(Port(game, "game"), mate.PlayerId))
+                {
+                    donation["requester_id"] = mate.PlayerId;
+                    donation["donor_id"] = me;
+                    donation["player_id"] = me;
+                    Assert.NotNull(again.Reply("send_card_donation", donation)["error"]);
+                }
+            }
+            Directory.Delete(saves, true);
+        }
+
         // A second player as raw lines to the server stand-in's game port.
         private sealed class Peer : IDisposable
         {
@@ -316,6 +414,13 @@ namespace Hope.Tests
 
             public JObject Send(string action, JObject parameters)
             {
+                JObject reply = Reply(action, parameters);
+                Assert.Null(reply["error"]);
+                return (JObject)reply["result"];
+            }
+
+            public JObject Reply(string action, JObject parameters)
+            {
                 parameters["player_id"] = parameters["player_id"] ?? PlayerId;
                 writer.WriteLine(new JObject { ["action"] = action, ["params"] = parameters }.ToString(Newtonsoft.Json.Formatting.None));
                 while (true)
@@ -323,8 +428,7 @@ namespace Hope.Tests
                     JObject reply = JObject.Parse(reader.ReadLine());
                     if ((string)reply["action"] == action && reply["event"] == null)
                     {
-                        Assert.Null(reply["error"]);
-                        return (JObject)reply["result"];
+                        return reply;
                     }
                 }
             }

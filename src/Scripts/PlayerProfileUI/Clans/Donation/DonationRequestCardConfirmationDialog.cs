@@ -83,7 +83,7 @@ namespace TaltaTix.Hope.UI.Clans.Donation
 
             Singleton<ClanSystem>.Instance.PlayerClan.DonationManager.Request(card, (result) =>
             {
-                Close();
+                CloseWithCallback(closeCallback);
             });
         }
     }
