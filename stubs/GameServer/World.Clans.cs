@@ -726,7 +726,15 @@ namespace GameServer
             }
             Server(clan).Remove("sparring");
             JObject owner = players[(string)s["owner_id"]];
-            ClanEvent(clan, "ACCEPT_FRIENDLY_SPARRING_REQUEST", owner, new JObject { ["challenged_id"] = playerId, ["challenged_name"] = User(player)["name"] });
+            // The room hears of it after the accepting client has read its reply, which still reads the pending request.
+            new System.Threading.Thread(() =>
+            {
+                System.Threading.Thread.Sleep(300);
+                lock (Program.Gate)
+                {
+                    ClanEvent(clan, "ACCEPT_FRIENDLY_SPARRING_REQUEST", owner, new JObject { ["challenged_id"] = playerId, ["challenged_name"] = User(player)["name"] });
+                }
+            }) { IsBackground = true }.Start();
             string room = Guid.NewGuid().ToString();
             string ownerId = (string)User(owner)["player_id"];
             var data = new JObject { [ownerId] = MatchData(owner), [playerId] = MatchData(player) };

@@ -116,16 +116,14 @@ namespace Hope.Tests
         }
 
         [Fact]
-        public void K3RequestToJoinAClanK2ViewItK4CancelTheRequestThenJoinAnOpenClan()
+        public void K3RequestToJoinAClanK2ViewItK4CancelTheRequestThenJoinAnOpenClanK15AcceptASparringRequestIntoTheMatch()
         {
             using (GameSession game = new GameSession())
             using (Peer leader = new Peer(Port(game, "game")))
+            using (Peer other = new Peer(Port(game, "game")))
             {
                 leader.CreateClan("Tigers", "INTERNATIONAL", 1);
-                using (Peer other = new Peer(Port(game, "game")))
-                {
-                    other.CreateClan("Wolves", "INTERNATIONAL", 0);
-                }
+                string wolves = other.CreateClan("Wolves", "INTERNATIONAL", 0);
                 StartAsGuest(game);
                 game.Click("clanButton");
                 string tigers = Row(game.WaitFor("clanName  text \"Tigers\""), "Tigers");
@@ -149,6 +147,18 @@ namespace Hope.Tests
                 string screen = game.WaitFor("ClanDialog(Clone)/leaveClanButton");
                 Assert.Contains("ClanDialog(Clone)/clanName  text \"Wolves\"", screen);
                 AssertLogged(game, "\"status\":\"JOINED\"");
+
+                // K15: the clanmate's sparring request shows in the panel; accepting it starts the match for both.
+                AssertLogged(game, "roomAdd " + wolves);
+                game.Run(1f);
+                Assert.Equal("SENT", (string)other.Send("send_friendly_sparring_request", new JObject { ["preset_id"] = "1" })["request_status"]);
+                game.WaitFor("friendlyMatchPanel/playerNameText  text \"Newcomer " + other.PlayerId + "\"");
+                game.Click("friendlyMatchPanel/battleButton");
+                AssertLogged(game, "\"action\":\"accept_friendly_sparring_request\",\"server_time\"");
+                string room = (string)other.Event("START_MATCH")["room_id"];
+                // The battle flow joins the match's room on the relay (the raw clanmate never does, so it waits there).
+                AssertLogged(game, "\"op\":\"joined\",\"room\":\"" + room + "\"");
+                Assert.Equal(2, Regex.Matches(game.ServerLog, "<- \\{\"action\":\"START_MATCH\"").Count);
             }
         }
 
@@ -365,6 +375,7 @@ namespace Hope.Tests
                 game.WaitFor("donationLimitText  text \"clans/donation-dialog/donation-limit-message <color=#>1</color>/10\"");
 
                 // A day later my next request is open and the clanmate's request has expired: no more donations to it.
+                int clanReplies = Regex.Matches(game.ServerLog, "\"action\":\"get_player_clan\",\"server_time\"").Count;
                 game.StopServer();
                 string file = Path.Combine(saves, "players.json");
                 JObject save = JObject.Parse(File.ReadAllText(file));
@@ -378,6 +389,12 @@ namespace Hope.Tests
                 TaltaTix.Utilities.Singleton.ClearAllSingleton();
                 game.Launch();
                 game.WaitFor("MainMenuDialog(Clone)/clanButton");
+                // The clan button opens my clan once the game has it.
+                for (int i = 0; i < 200 && Regex.Matches(game.ServerLog, "\"action\":\"get_player_clan\",\"server_time\"").Count == clanReplies; i++)
+                {
+                    game.Run(0.1f);
+                }
+                game.Run(1f);
                 game.Click("clanButton");
                 game.WaitFor("ClanDialog(Clone)/leaveClanButton");
                 game.Click("donationToggle");
@@ -403,7 +420,7 @@ namespace Hope.Tests
 
             public Peer(int port, string playerId = null)
             {
-                client = new TcpClient("127.0.0.1", port);
+                client = new TcpClient("127.0.0.1", port) { ReceiveTimeout = 20000 };
                 reader = new StreamReader(client.GetStream());
                 writer = new StreamWriter(client.GetStream()) { AutoFlush = true };
                 reader.ReadLine();
@@ -429,6 +446,19 @@ namespace Hope.Tests
                     if ((string)reply["action"] == action && reply["event"] == null)
                     {
                         return reply;
+                    }
+                }
+            }
+
+            // The next server event of that action sent to this player.
+            public JObject Event(string action)
+            {
+                while (true)
+                {
+                    JObject line = JObject.Parse(reader.ReadLine());
+                    if ((string)line["action"] == action && line["event"] != null)
+                    {
+                        return (JObject)line["event"];
                     }
                 }
             }
