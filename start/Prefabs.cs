@@ -692,6 +692,7 @@ namespace Hope.Start
             Placeholders.SetField(Field(members, "renderController"), "clanMemberTab", members);
             Placeholders.Fill(Field(members, "renderController"));
             Placeholders.SetField(members, "contentHeight", 100f);
+            Placeholders.SetField(members, "poolOption", LongRent());
             ScrollView(Field(members, "renderController"));
             CardDonationTab donations = dialog.GetComponentInChildren<CardDonationTab>(true);
             Placeholders.Fill(Field(donations, "playerDonationRequestElement"));
