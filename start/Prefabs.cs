@@ -705,6 +705,7 @@ namespace Hope.Start
             Placeholders.SetField(donations, "poolOptions", LongRent());
             ScrollView(Field(donations, "donationRequestRenderController"));
             ChatMessagesContainer chat = dialog.GetComponentInChildren<ChatMessagesContainer>(true);
+            Placeholders.SetField(chat, "poolOptions", LongRent());
             ((RectTransform)Field(chat, "viewport")).SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, 1000f);
             foreach (string item in new[] { "infoMessagePrefab", "statusMessagePrefab", "requestMessagePrefab" })
             {
