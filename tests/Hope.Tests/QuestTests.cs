@@ -21,7 +21,7 @@ namespace Hope.Tests
         private static void NewPlayerAtMenu(GameSession game)
         {
             game.StartAsGuest();
-            game.WaitFor("MainMenuDialog(Clone)/questButton");
+            game.WaitFor("/questButton  button");
         }
 
         // Stops the server, changes the saved player as the game would have over time, starts it and the game again.
