@@ -30,38 +30,28 @@ namespace Hope.Tests
         private const string OpponentName = "BattleDialog(Clone)/opponentPanel/playerName  text \"";
 
         // The server's new players start as veterans of every tutorial whose long sword has only the given cards (and,
-        // given perk values, is the rare long sword with its attack and defence perks).
-        private static string ServerData(string folder, int cards, JObject swordPerks = null)
+        // given perk values, is the rare long sword with its attack and defence perks); as server options.
+        private static string ServerData(string folder, int cards, JObject swordPerks = null, Action<JObject> changeGameData = null)
         {
-            string data = Path.Combine(folder, "data");
-            string source = Path.Combine(GameSession.Root, "stubs", "GameServer", "data");
-            foreach (string file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
+            return GameSession.ServerData(folder, (gameData, template) =>
             {
-                string copy = Path.Combine(data, Path.GetRelativePath(source, file));
-                Directory.CreateDirectory(Path.GetDirectoryName(copy));
-                File.Copy(file, copy);
-            }
-            string templatePath = Path.Combine(data, "player_template.json");
-            JObject template = JObject.Parse(File.ReadAllText(templatePath));
-            JObject gameData = JObject.Parse(File.ReadAllText(Path.Combine(data, "game_data.json")));
-            string[] kept = template["cards"].Select(card => (string)card["card_code"]).Take(cards).ToArray();
-            template["cards"] = new JArray(template["cards"].Where(card => kept.Contains((string)card["card_code"])));
-            template["card_presets"]["1"] = new JArray(template["card_presets"]["1"].Where(card => kept.Contains((string)card["card_code"])));
-            template["tutorial_checkpoints"] = new JArray(gameData["tutorial_check_point"].GroupBy(step => (string)step["tutorial_set"]).Select(set =>
-                new JObject { ["tutorial_set"] = set.Key, ["steps_from_checkpoint"] = new JObject(set.Select(step => new JProperty((string)step["check_point"], 1))) }));
-            if (swordPerks != null)
-            {
-                foreach (JObject sword in template.SelectTokens("$..[?(@.equipment_database_id == 'e6')]").Cast<JObject>())
+                string[] kept = template["cards"].Select(card => (string)card["card_code"]).Take(cards).ToArray();
+                template["cards"] = new JArray(template["cards"].Where(card => kept.Contains((string)card["card_code"])));
+                template["card_presets"]["1"] = new JArray(template["card_presets"]["1"].Where(card => kept.Contains((string)card["card_code"])));
+                GameSession.PastEveryTutorial(gameData, template);
+                if (swordPerks != null)
                 {
-                    sword["game_data_id"] = "wp-ls-02";
-                    if (sword["perk_map"] != null)
+                    foreach (JObject sword in template.SelectTokens("$..[?(@.equipment_database_id == 'e6')]").Cast<JObject>())
                     {
-                        sword["perk_map"] = swordPerks;
+                        sword["game_data_id"] = "wp-ls-02";
+                        if (sword["perk_map"] != null)
+                        {
+                            sword["perk_map"] = swordPerks;
+                        }
                     }
                 }
-            }
-            File.WriteAllText(templatePath, template.ToString());
-            return data;
+                changeGameData?.Invoke(gameData);
+            });
         }
 
         private static string WaitUntil(GameSession game, Func<string, bool> shown, float seconds)
@@ -122,13 +112,9 @@ namespace Hope.Tests
         {
             string folder = Path.Combine(Path.GetTempPath(), "hope-battle-" + Guid.NewGuid().ToString("N"));
             JObject perks = new JObject { ["perk-atk"] = "0.05", ["perk-def"] = "0.04" };
-            string data = ServerData(folder, 7, perks);
             // The long sword's support card lasts 3 s (its duration is in milliseconds).
-            string gameDataPath = Path.Combine(data, "game_data.json");
-            JObject gameData = JObject.Parse(File.ReadAllText(gameDataPath));
-            gameData["cards"].First(card => (string)card["id"] == "ls-04")["param_f_base"] = "3000";
-            File.WriteAllText(gameDataPath, gameData.ToString());
-            using (GameSession game = new GameSession($"--data_dir \"{data}\""))
+            string data = ServerData(folder, 7, perks, gameData => gameData["cards"].First(card => (string)card["id"] == "ls-04")["param_f_base"] = "3000");
+            using (GameSession game = new GameSession(data))
             {
                 game.Launch();
                 game.WaitFor("TitleDialog(Clone)/loginGroup");
@@ -214,7 +200,7 @@ namespace Hope.Tests
         public void APlayerWithAFullDeckQueuesForRankedPvPAndCancels()
         {
             string folder = Path.Combine(Path.GetTempPath(), "hope-battle-" + Guid.NewGuid().ToString("N"));
-            using (GameSession game = new GameSession($"--data_dir \"{ServerData(folder, 8)}\""))
+            using (GameSession game = new GameSession(ServerData(folder, 8)))
             {
                 game.Launch();
                 game.WaitFor("TitleDialog(Clone)/loginGroup");
@@ -235,7 +221,7 @@ namespace Hope.Tests
         public void TwoPlayersWithFullDecksFightRankedPvPRoundByRoundUntilTheResultAndRewards()
         {
             string folder = Path.Combine(Path.GetTempPath(), "hope-battle-" + Guid.NewGuid().ToString("N"));
-            using (GameSession game = new GameSession($"--data_dir \"{ServerData(folder, 8)}\""))
+            using (GameSession game = new GameSession(ServerData(folder, 8)))
             using (SecondPlayer opponent = new SecondPlayer(Path.Combine(folder, "second")))
             {
                 // B1: both are matched into one room and see each other's name.
@@ -290,7 +276,7 @@ namespace Hope.Tests
         public void WhenTheOpponentStopsMidBattleThePlayerIsToldAndReturnsToTheMenu()
         {
             string folder = Path.Combine(Path.GetTempPath(), "hope-battle-" + Guid.NewGuid().ToString("N"));
-            using (GameSession game = new GameSession($"--data_dir \"{ServerData(folder, 8)}\""))
+            using (GameSession game = new GameSession(ServerData(folder, 8)))
             using (SecondPlayer opponent = new SecondPlayer(Path.Combine(folder, "second")))
             {
                 MatchBoth(game, opponent);

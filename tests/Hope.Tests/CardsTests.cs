@@ -268,7 +268,7 @@ namespace Hope.Tests
         {
             // The server's new players hold as much gear as their inventory level allows.
             string folder = Path.Combine(Path.GetTempPath(), "hope-cards-" + Guid.NewGuid().ToString("N"));
-            string data = MenuTests.ServerData(folder, (gameData, template) =>
+            string data = GameSession.ServerData(folder, (gameData, template) =>
             {
                 JArray gear = (JArray)template["equipment"];
                 int capacity = (int)gameData["inventory_slots"][(int)template["user"]["inventory_level"]]["inventory_slot"];

@@ -1,11 +1,13 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text.RegularExpressions;
 using System.Threading;
 using Hope.Start;
+using Newtonsoft.Json.Linq;
 using TaltaTix.Utilities;
 using UnityEngine;
 using UnityEngine.Headless;
@@ -192,6 +194,33 @@ namespace Hope.Tests
             {
                 Directory.Delete(Device, true);
             }
+        }
+
+        // A copy of the server stand-in's data with the test's changes to its game data and player template, as server options.
+        public static string ServerData(string folder, Action<JObject, JObject> change)
+        {
+            string source = Path.Combine(GameSession.Root, "stubs", "GameServer", "data");
+            foreach (string file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
+            {
+                string copy = Path.Combine(folder, Path.GetRelativePath(source, file));
+                Directory.CreateDirectory(Path.GetDirectoryName(copy));
+                File.Copy(file, copy);
+            }
+            string gameDataPath = Path.Combine(folder, "game_data.json");
+            string templatePath = Path.Combine(folder, "player_template.json");
+            JObject gameData = JObject.Parse(File.ReadAllText(gameDataPath));
+            JObject template = JObject.Parse(File.ReadAllText(templatePath));
+            change(gameData, template);
+            File.WriteAllText(gameDataPath, gameData.ToString());
+            File.WriteAllText(templatePath, template.ToString());
+            return $"--data_dir \"{folder}\"";
+        }
+
+        // New players of the server stand-in past every tutorial: each set's checkpoints all saved.
+        public static void PastEveryTutorial(JObject gameData, JObject template)
+        {
+            template["tutorial_checkpoints"] = new JArray(gameData["tutorial_check_point"].GroupBy(step => (string)step["tutorial_set"]).Select(set =>
+                new JObject { ["tutorial_set"] = set.Key, ["steps_from_checkpoint"] = new JObject(set.Select(step => new JProperty((string)step["check_point"], 1))) }));
         }
 
         private static int FreePort()

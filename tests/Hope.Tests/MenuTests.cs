@@ -157,11 +157,10 @@ namespace Hope.Tests
         {
             // The server's game data marks the second news as a popup; its new players are past every tutorial.
             string folder = Path.Combine(Path.GetTempPath(), "hope-menu-" + Guid.NewGuid().ToString("N"));
-            string data = ServerData(folder, (gameData, template) =>
+            string data = GameSession.ServerData(folder, (gameData, template) =>
             {
                 gameData["news"][1]["is_popup"] = 1;
-                template["tutorial_checkpoints"] = new JArray(gameData["tutorial_check_point"].GroupBy(step => (string)step["tutorial_set"]).Select(set =>
-                    new JObject { ["tutorial_set"] = set.Key, ["steps_from_checkpoint"] = new JObject(set.Select(step => new JProperty((string)step["check_point"], 1))) }));
+                GameSession.PastEveryTutorial(gameData, template);
             });
             using (GameSession game = new GameSession(data))
             {
@@ -338,26 +337,6 @@ namespace Hope.Tests
                 game.WaitFor("InGameNotificationManager/notificationCanvas/Clan/titleText  text \"Decliners\"");
                 game.WaitForServer("\"action\":\"mark_decline_seen\",\"params\":{\"apiVersion\":\"1\",\"clan_ids\":\"[^}]*\"player_id\":\"" + player + "\"");
             }
-        }
-
-        // A copy of the server stand-in's data with the test's changes to its game data and player template, as server options.
-        internal static string ServerData(string folder, Action<JObject, JObject> change)
-        {
-            string source = Path.Combine(GameSession.Root, "stubs", "GameServer", "data");
-            foreach (string file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
-            {
-                string copy = Path.Combine(folder, Path.GetRelativePath(source, file));
-                Directory.CreateDirectory(Path.GetDirectoryName(copy));
-                File.Copy(file, copy);
-            }
-            string gameDataPath = Path.Combine(folder, "game_data.json");
-            string templatePath = Path.Combine(folder, "player_template.json");
-            JObject gameData = JObject.Parse(File.ReadAllText(gameDataPath));
-            JObject template = JObject.Parse(File.ReadAllText(templatePath));
-            change(gameData, template);
-            File.WriteAllText(gameDataPath, gameData.ToString());
-            File.WriteAllText(templatePath, template.ToString());
-            return $"--data_dir \"{folder}\"";
         }
     }
 }
