@@ -175,6 +175,7 @@ namespace Hope.Start
             [typeof(PlayerProfileDialog)] = ProfileParts,
             [typeof(ShopDialog)] = ShopParts,
             [typeof(BankShopPanel)] = BankParts,
+            [typeof(CharacterShopPanel)] = CharacterParts,
             [typeof(MatchHistoryDialog)] = dialog =>
             {
                 Link(dialog.GetComponentInChildren<MatchHistoryRenderController>(true), "replayDialog", dialog);
@@ -763,6 +764,24 @@ namespace Hope.Start
                 panels.SetValue(panel, i);
             }
             FieldOf(dialog, "panelsData").SetValue(dialog, panels);
+        }
+
+        // The character tab: each customization row scrolls its toggle group, and the name rule asset (letters, digits and
+        // spaces, 3 to 16 of them).
+        private static void CharacterParts(Component panel)
+        {
+            foreach (string holder in new[] { "facePresetHolder", "eyeColorHolder", "hairColorHolder", "skinColorHolder" })
+            {
+                Component row = (Component)Field(panel, holder);
+                ToggleGroup group = (ToggleGroup)Field(row, "group");
+                group.gameObject.AddComponent<HorizontalLayoutGroup>();
+                ((ScrollRect)Field(row, "scrollRect")).content = group.GetComponent<RectTransform>();
+            }
+            CharacterNameConfig names = ScriptableObject.CreateInstance<CharacterNameConfig>();
+            Placeholders.SetField(names, "nameMatchPattern", "^[A-Za-z0-9 ]");
+            Placeholders.SetField(names, "minimumNameLength", 3);
+            Placeholders.SetField(names, "maximumNameLength", 16);
+            Placeholders.SetField(panel, "characterNameConfig", names);
         }
 
         // The bank's two lists of currency items on the panel's curve, each under its header row.

@@ -77,6 +77,8 @@ namespace Hope.Start
             Keep(Engine.CreatePlaceholder<LoadingOverlay>());
             TutorialManager tutorialManager = Engine.CreatePlaceholder<TutorialManager>();
             Placeholders.SetField(Get(tutorialManager, "uiHandler"), "uiPanel", Engine.CreatePrefab<TaltaTix.Hope.UI.Tutorial.TutorialPanel>().transform);
+            // The tutorial's highlighters stay until the tutorial takes them back (a player may read a step for long).
+            ((TaltaTix.Pooling.PoolOptions)Get(Get(tutorialManager, "uiHandler"), "poolOptions")).ForceReturn = false;
             Keep(tutorialManager);
             Keep(InGameNotifications());
             Keep(Engine.CreatePlaceholder<TaltaTix.Hope.Utilities.GlobalCoroutineStarter>());

@@ -28,6 +28,7 @@ namespace GameServer
         public int Seed = 1;
         public int TodayOffset;
         public string PackageName = "com.taltatix.hope";
+        public string SkipTutorials = "";
 
         // Reads the settings file (JSON, snake_case keys) and then "--key value" pairs that override it.
         // Relative paths are taken from the folder of the settings file.
@@ -82,6 +83,7 @@ namespace GameServer
                     case "country": s.Country = v; break;
                     case "today_offset": s.TodayOffset = int.Parse(v); break;
                     case "package_name": s.PackageName = v; break;
+                    case "skip_tutorials": s.SkipTutorials = v; break;
                     case "settings": break;
                     default: Console.WriteLine("unknown setting ignored: " + kv.Key); break;
                 }

@@ -826,6 +826,23 @@ namespace GameServer
             return entry ?? throw new GameError(NotFound, "tutorial set not started: " + set);
         }
 
+        // The skip_tutorials setting (comma-separated sets, "none" for none) registers players who finished those sets;
+        // the combat tutorial ends with the character created.
+        private void SkipTutorials(JObject player)
+        {
+            foreach (string set in settings.SkipTutorials.Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries))
+            {
+                foreach (JToken step in Table("tutorial_check_point").Where(t => (string)t["tutorial_set"] == set))
+                {
+                    ((JObject)TutorialSet(player, set, true)["steps_from_checkpoint"])[(string)step["check_point"]] = 1;
+                }
+                if (set == "combat_tutorial")
+                {
+                    User(player)["character_created"] = 1;
+                }
+            }
+        }
+
         private JToken CreateTutorialSet(GameSession session, JObject args)
         {
             JObject player = Player(args);

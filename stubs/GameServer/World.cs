@@ -302,6 +302,7 @@ namespace GameServer
             random.NextBytes(iv);
             player["utils"] = new JObject { ["crypt"] = new JObject { ["key"] = Convert.ToBase64String(key), ["IV"] = Convert.ToBase64String(iv) } };
             RenumberItems(player, id);
+            SkipTutorials(player);
             players[id] = player;
             Login(session, id);
             return Public(player);

@@ -6,6 +6,8 @@
 //                                         at Time.fixedDeltaTime steps, Update (+ IEngineBehaviour.OnEngineUpdate),
 //                                         Invoke timers, coroutines, LateUpdate, end-of-frame coroutines, deferred Destroy.
 //   Engine.Quitting                       true once Application.Quit ran (OnApplicationQuit sent); the start stops then.
+//   Engine.QueueInput(Action click)       a pointer event, delivered in the next frame's Update phase after its fixed
+//                                         steps, as Unity's event system does (the start's typed clicks go through it).
 //   Engine.SetTouches(params Touch[])     the touches Input reports from now on (none by default).
 //   Engine.SetMouse(Vector3 position, int pressedButton)  Input.mousePosition, and GetMouseButtonDown(button)
 //                                         true during the next frame (pressedButton -1: none).
@@ -222,8 +224,16 @@ namespace UnityEngine.Headless
             return LiveGameObjects().Where(g => g.transform.parentValue == null && !g.isPrefabAsset).ToArray();
         }
 
+        private static readonly Queue<Action> inputs = new Queue<Action>();
+
+        public static void QueueInput(Action input)
+        {
+            inputs.Enqueue(input);
+        }
+
         public static void Reset()
         {
+            inputs.Clear();
             foreach (GameObject root in RootGameObjects())
             {
                 DestroyNow(root);
@@ -971,6 +981,10 @@ namespace UnityEngine.Headless
                 RunSceneOperations();
                 RunStarts();
                 RunFixedSteps();
+                while (inputs.Count > 0)
+                {
+                    Guard(inputs.Dequeue());
+                }
                 foreach (Component c in LiveBehaviours())
                 {
                     if (c is MonoBehaviour)
