@@ -465,6 +465,12 @@ namespace Hope.Start
                 toggles[i].group = group;
             }
             Placeholders.SetField(panel.GetComponent<PresetWeaponTypeTogglesPanel>(), "presetTypeToggles", toggles);
+
+            // The buttons the feature tutorials point at hold the spot for the tutorial's arrow.
+            foreach (Component target in toggles.Concat(new[] { "inventoryButton", "clanButton", "tournamentButton" }.Select(b => (Component)dialog.transform.Find(b))))
+            {
+                Child(target, typeof(TaltaTix.Hope.UI.Tutorial.ArrowDummy), "arrowDummy");
+            }
         }
 
         // One toggle per quality level (the dialog switches the others off itself).

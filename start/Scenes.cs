@@ -76,7 +76,10 @@ namespace Hope.Start
             Keep(new GameObject("EventSystem").AddComponent<EventSystem>());
             Keep(Engine.CreatePlaceholder<LoadingOverlay>());
             TutorialManager tutorialManager = Engine.CreatePlaceholder<TutorialManager>();
-            Placeholders.SetField(Get(tutorialManager, "uiHandler"), "uiPanel", Engine.CreatePrefab<TaltaTix.Hope.UI.Tutorial.TutorialPanel>().transform);
+            // The tutorial panel's prefab: the dark curtain image over the dialog, and the panel's own parts.
+            TaltaTix.Hope.UI.Tutorial.TutorialPanel tutorialPanel = Engine.CreatePrefab<TaltaTix.Hope.UI.Tutorial.TutorialPanel>();
+            tutorialPanel.gameObject.AddComponent<UnityEngine.UI.Image>();
+            Placeholders.SetField(Get(tutorialManager, "uiHandler"), "uiPanel", tutorialPanel.transform);
             // The tutorial's highlighters stay until the tutorial takes them back (a player may read a step for long).
             ((TaltaTix.Pooling.PoolOptions)Get(Get(tutorialManager, "uiHandler"), "poolOptions")).ForceReturn = false;
             Keep(tutorialManager);

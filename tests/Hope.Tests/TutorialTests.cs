@@ -1,4 +1,8 @@
+using System;
+using System.IO;
+using System.Linq;
 using System.Text.RegularExpressions;
+using Newtonsoft.Json.Linq;
 using TaltaTix.Utilities;
 using UnityEngine.Headless;
 using Xunit;
@@ -64,30 +68,96 @@ namespace Hope.Tests
                 game.WaitFor("text \"Now beat him with your own moves.\"");
                 Press(game, "TutorialPanel(Clone)/nextButton");
                 FightUntil(game, "RoundResultDialog(Clone)");
-                for (int i = 0; i < 50 && !game.ServerLog.Contains("start_combatTutorial"); i++)
-                {
-                    game.Run(0.2f);
-                }
-                Assert.Contains("\"checkpoint_id\":\"start_combatTutorial\"", game.ServerLog);
+                WaitForCheckpoint(game, "start_combatTutorial");
 
                 // A restart resumes at the second round, the first counted as won; then the character is created for free.
-                Engine.Reset();
-                Singleton.ClearAllSingleton();
-                game.Launch();
+                Restart(game);
                 game.WaitFor("BattleDialog(Clone)/opponentPanel/playerName  text \"Sparring Dummy 1\"", 60f);
                 FightUntil(game, "CharacterShopPanel(Clone)/nameInput");
-                Assert.Contains("\"checkpoint_id\":\"complete_combatTutorial\"", game.ServerLog);
+                WaitForCheckpoint(game, "complete_combatTutorial");
                 Press(game, "editNameButton");
                 UiConsole.Type("CharacterShopPanel(Clone)/nameInput", "Hero");
                 Press(game, "createFreeButton");
                 Press(game, "CommonModalDialog(Clone)/yesButton");
                 game.WaitFor("CutScenesPlayerDialog(Clone)/skipButton");
                 Assert.Contains("\"action\":\"change_character_appearance\"", game.ServerLog);
-                Assert.Contains("\"checkpoint_id\":\"complete_characterCreation\"", game.ServerLog);
+                WaitForCheckpoint(game, "complete_characterCreation");
                 Press(game, "skipButton");
                 game.WaitFor("playerProfilePanel/playerName  text \"Hero\"");
                 game.WaitFor("StorytellingDialog(Clone)/panelLeft/description  text \"Welcome to the arena, fighter.\"");
             }
+        }
+
+        // Runs the game until the server has answered the checkpoint's save.
+        private static void WaitForCheckpoint(GameSession game, string checkpoint)
+        {
+            for (int i = 0; i < 50 && !game.ServerLog.Contains("\"checkpoint_id\":\"" + checkpoint + "\""); i++)
+            {
+                game.Run(0.2f);
+            }
+            Assert.Contains("\"checkpoint_id\":\"" + checkpoint + "\"", game.ServerLog);
+        }
+
+        private static void Restart(GameSession game)
+        {
+            Engine.Reset();
+            Singleton.ClearAllSingleton();
+            game.Launch();
+        }
+
+        [Fact]
+        public void AfterTheQuestTutorialsTheCardUpgradeAndTheUnlockedFeaturesAreShownAndResumed()
+        {
+            string saves = Path.Combine(Path.GetTempPath(), "hope-tutorial-" + Guid.NewGuid().ToString("N"));
+            string options = "--skip_tutorials combat_tutorial,tutorial_quest_1,tutorial_quest_2 --save_dir " + saves;
+            using (GameSession game = new GameSession(options))
+            {
+                // U3: a spare copy of the first card leads from the inventory button to its upgrade.
+                game.Launch();
+                game.WaitFor("TitleDialog(Clone)/loginGroup");
+                game.Click("startGameButton");
+                game.WaitFor("MainMenuDialog(Clone)/TutorialPanel(Clone)/inventoryButton");
+                Press(game, "TutorialPanel(Clone)/inventoryButton");
+                game.WaitFor("text \"Spare copies of a card make it stronger. Let's upgrade one.\"");
+                Press(game, "InventoryDialog(Clone)/TutorialPanel(Clone)/nextButton");
+                Press(game, "InventoryDialog(Clone)/presetPanel/cardHolderPrefab(Clone)[1]");
+                game.WaitFor("CardInventoryDialog(Clone)/TutorialPanel(Clone)/cardHolderPrefab(Clone)");
+                Press(game, "CardInventoryDialog(Clone)/TutorialPanel(Clone)/cardHolderPrefab(Clone)");
+                game.WaitFor("ls-01/TutorialPanel(Clone)/upgradeButton");
+                WaitForCheckpoint(game, "action_cardSelect");
+
+                // A restart reopens the card's page at the upgrade button; the upgrade is confirmed and sent.
+                Restart(game);
+                game.WaitFor("ls-01/TutorialPanel(Clone)/upgradeButton");
+                Press(game, "ls-01/TutorialPanel(Clone)/upgradeButton");
+                game.WaitFor("CardUpgradeDialog(Clone)/TutorialPanel(Clone)/upgradeButton");
+                Press(game, "CardUpgradeDialog(Clone)/TutorialPanel(Clone)/upgradeButton");
+                WaitForCheckpoint(game, "action_cardUpgradeConfirm");
+                Assert.Contains("\"action\":\"upgrade_card\"", game.ServerLog);
+
+                // U4: at the next start the new weapon type and then the clans are highlighted, each saved when tapped.
+                Restart(game);
+                game.WaitFor("text \"You can fight with sword and shield now. Tap it.\"");
+                Assert.DoesNotContain("Spare copies", UiConsole.Show());
+                Press(game, "TutorialPanel(Clone)/ssPresetToggle");
+                WaitForCheckpoint(game, "action_tapAnywhere2");
+                game.WaitFor("text \"Clans are open to you. Tap to find one.\"");
+                Press(game, "TutorialPanel(Clone)/clanButton");
+                game.WaitFor("ClansSearchDialog(Clone)");
+                WaitForCheckpoint(game, "action_tapAnywhere3");
+
+                // Once the player's rating reaches the second rank, the rank-up set runs its one (empty) step and saves it.
+                game.StopServer();
+                string file = Path.Combine(saves, "players.json");
+                JObject save = JObject.Parse(File.ReadAllText(file));
+                ((JObject)save["players"]).Properties().Single().Value["user"]["pvp_rating"] = 100;
+                File.WriteAllText(file, save.ToString());
+                game.StartServer(options);
+                Restart(game);
+                WaitForCheckpoint(game, "start_rankUpDialog");
+                Assert.Contains("\"tutorial_set\":\"pvp_rank_up\"", game.ServerLog);
+            }
+            Directory.Delete(saves, true);
         }
 
         [Fact]
