@@ -46,11 +46,17 @@ namespace Hope.Tests
         // Runs the game until the server has answered the action (its reply line carries server_time).
         private static void WaitForReply(GameSession game, string action)
         {
-            for (int i = 0; i < 100 && !game.ServerLog.Contains("\"action\":\"" + action + "\",\"server_time\""); i++)
+            WaitForLog(game, "\"action\":\"" + action + "\",\"server_time\"");
+        }
+
+        // Runs the game until the server's log shows the text (its lines reach the test a little after they are sent).
+        private static void WaitForLog(GameSession game, string text)
+        {
+            for (int i = 0; i < 100 && !game.ServerLog.Contains(text); i++)
             {
                 game.Run(0.2f);
             }
-            Assert.Contains("\"action\":\"" + action + "\",\"server_time\"", game.ServerLog);
+            Assert.Contains(text, game.ServerLog);
         }
 
         private static JObject Quest(JObject player, string id)
@@ -79,7 +85,7 @@ namespace Hope.Tests
                 game.Click("questButton");
                 game.WaitFor(Slot2 + "/mainContainerController/descriptionText  text \"Reach 3 to finish.\"");
                 game.WaitFor(Slot2 + "/progressBarController/progressText  text \"0/3\"");
-                Assert.Contains("\"action\":\"mark_quest_seen\"", game.ServerLog);
+                WaitForLog(game, "\"action\":\"mark_quest_seen\"");
             }
         }
 
@@ -100,7 +106,7 @@ namespace Hope.Tests
                 game.Run(3f);
                 game.Click(Slot2 + "/mainButton");
                 game.WaitFor("QuestClaimXPRewardDialog(Clone)/level  text \"2\"");
-                Assert.Contains("\"action\":\"claim_quest\"", game.ServerLog);
+                WaitForLog(game, "\"action\":\"claim_quest\"");
             }
             Directory.Delete(saves, true);
         }
@@ -261,8 +267,7 @@ namespace Hope.Tests
                 // The inventory's upgrade sends this request; the server pushes QUEST_PROGRESSION and COMPLETED_QUEST.
                 MonoSingleton<BackendService>.Instance.SendRequest(new UpgradeCard(new UpgradeCard.Params { PlayerID = "p1", CardID = card }, null));
                 WaitForReply(game, "upgrade_card");
-                game.Run(1f);
-                Assert.Contains("COMPLETED_QUEST", game.ServerLog);
+                WaitForLog(game, "COMPLETED_QUEST");
                 game.Click("QuestDialog(Clone)/prefabPlaceholder/TopBar(Clone)/backButton");
                 game.Run(2f);
                 game.Click("questButton");

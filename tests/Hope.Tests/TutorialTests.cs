@@ -80,8 +80,8 @@ namespace Hope.Tests
                 Press(game, "createFreeButton");
                 Press(game, "CommonModalDialog(Clone)/yesButton");
                 game.WaitFor("CutScenesPlayerDialog(Clone)/skipButton");
-                Assert.Contains("\"action\":\"change_character_appearance\"", game.ServerLog);
                 WaitForCheckpoint(game, "complete_characterCreation");
+                Assert.Contains("\"action\":\"change_character_appearance\"", game.ServerLog);
                 Press(game, "skipButton");
                 game.WaitFor("playerProfilePanel/playerName  text \"Hero\"");
                 game.WaitFor("StorytellingDialog(Clone)/panelLeft/description  text \"Welcome to the arena, fighter.\"");
