@@ -20,11 +20,7 @@ namespace Hope.Tests
         // A new guest at the main menu, the quest tutorial's storytelling skipped.
         private static void NewPlayerAtMenu(GameSession game)
         {
-            game.Launch();
-            game.WaitFor("TitleDialog(Clone)/loginGroup");
-            game.Click("startGameButton");
-            game.WaitFor("StorytellingDialog(Clone)/skipButton");
-            game.Click("skipButton");
+            game.StartAsGuest();
             game.WaitFor("MainMenuDialog(Clone)/questButton");
         }
 
@@ -46,17 +42,7 @@ namespace Hope.Tests
         // Runs the game until the server has answered the action (its reply line carries server_time).
         private static void WaitForReply(GameSession game, string action)
         {
-            WaitForLog(game, "\"action\":\"" + action + "\",\"server_time\"");
-        }
-
-        // Runs the game until the server's log shows the text (its lines reach the test a little after they are sent).
-        private static void WaitForLog(GameSession game, string text)
-        {
-            for (int i = 0; i < 100 && !game.ServerLog.Contains(text); i++)
-            {
-                game.Run(0.2f);
-            }
-            Assert.Contains(text, game.ServerLog);
+            game.WaitForServer("\"action\":\"" + action + "\",\"server_time\"");
         }
 
         private static JObject Quest(JObject player, string id)
@@ -85,7 +71,7 @@ namespace Hope.Tests
                 game.Click("questButton");
                 game.WaitFor(Slot2 + "/mainContainerController/descriptionText  text \"Reach 3 to finish.\"");
                 game.WaitFor(Slot2 + "/progressBarController/progressText  text \"0/3\"");
-                WaitForLog(game, "\"action\":\"mark_quest_seen\"");
+                game.WaitForServer("\"action\":\"mark_quest_seen\"");
             }
         }
 
@@ -106,7 +92,7 @@ namespace Hope.Tests
                 game.Run(3f);
                 game.Click(Slot2 + "/mainButton");
                 game.WaitFor("QuestClaimXPRewardDialog(Clone)/level  text \"2\"");
-                WaitForLog(game, "\"action\":\"claim_quest\"");
+                game.WaitForServer("\"action\":\"claim_quest\"");
             }
             Directory.Delete(saves, true);
         }
@@ -266,8 +252,7 @@ namespace Hope.Tests
 
                 // The inventory's upgrade sends this request; the server pushes QUEST_PROGRESSION and COMPLETED_QUEST.
                 MonoSingleton<BackendService>.Instance.SendRequest(new UpgradeCard(new UpgradeCard.Params { PlayerID = "p1", CardID = card }, null));
-                WaitForReply(game, "upgrade_card");
-                WaitForLog(game, "COMPLETED_QUEST");
+                game.WaitForServer("COMPLETED_QUEST");
                 game.Click("QuestDialog(Clone)/prefabPlaceholder/TopBar(Clone)/backButton");
                 game.Run(2f);
                 game.Click("questButton");

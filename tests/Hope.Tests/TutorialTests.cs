@@ -91,11 +91,7 @@ namespace Hope.Tests
         // Runs the game until the server has answered the checkpoint's save.
         private static void WaitForCheckpoint(GameSession game, string checkpoint)
         {
-            for (int i = 0; i < 50 && !game.ServerLog.Contains("\"checkpoint_id\":\"" + checkpoint + "\""); i++)
-            {
-                game.Run(0.2f);
-            }
-            Assert.Contains("\"checkpoint_id\":\"" + checkpoint + "\"", game.ServerLog);
+            game.WaitForServer("\"checkpoint_id\":\"" + checkpoint + "\"");
         }
 
         private static void Restart(GameSession game)
