@@ -17,11 +17,11 @@ namespace Hope.Tests
     {
         private const string Slot2 = "QuestDialog(Clone)/questElementContainer/Slot: 02 | QuestDBID: q-win-3";
 
-        // A new guest at the main menu, the quest tutorial's storytelling skipped.
+        // A new guest at the main menu, the quest tutorial's storytelling skipped (its quest button in the menu or highlighted).
         private static void NewPlayerAtMenu(GameSession game)
         {
             game.StartAsGuest();
-            game.WaitFor("MainMenuDialog(Clone)/questButton");
+            game.WaitFor("/questButton  button");
         }
 
         // Stops the server, changes the saved player as the game would have over time, starts it and the game again.
@@ -36,7 +36,7 @@ namespace Hope.Tests
             Engine.Reset();
             Singleton.ClearAllSingleton();
             game.Launch();
-            game.WaitFor("MainMenuDialog(Clone)/questButton");
+            game.WaitFor("/questButton  button");
         }
 
         // Runs the game until the server has answered the action (its reply line carries server_time).
@@ -119,9 +119,13 @@ namespace Hope.Tests
         [Fact]
         public void AQuestIsRerolledOnceThenTheCooldownMessageShows()
         {
-            using (GameSession game = new GameSession())
+            // A player past the quest tutorials: while they run on the quest screen its buttons are disabled.
+            using (GameSession game = new GameSession("--skip_tutorials combat_tutorial,tutorial_quest_1,tutorial_quest_2"))
             {
-                NewPlayerAtMenu(game);
+                game.Launch();
+                game.WaitFor("TitleDialog(Clone)/loginGroup");
+                game.Click("startGameButton");
+                game.WaitFor("/questButton  button");
                 game.Click("questButton");
                 game.WaitFor(Slot2 + "/rerollButton");
                 game.Run(3f);

@@ -181,7 +181,7 @@ namespace Hope.Tests
                 Engine.Reset();
                 Singleton.ClearAllSingleton();
                 game.Launch();
-                game.WaitFor("MainMenuDialog(Clone)/questButton");
+                game.WaitFor("/questButton  button");
                 game.Run(3f);
                 Assert.DoesNotContain("Welcome to the arena", UiConsole.Show());
                 game.Click("questButton");
