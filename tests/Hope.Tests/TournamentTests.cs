@@ -1,9 +1,11 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Runtime.CompilerServices;
+using System.Text;
 using System.Text.RegularExpressions;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -31,6 +33,7 @@ namespace Hope.Tests
     {
         private const string Dialog = "TournamentDialog(Clone)";
         private const string Overview = Dialog + "/contentParent/TournamentOverview(Clone)/contentPanel/";
+        private const string Cards = "BattleDialog(Clone)/PlayerCardPanel/cardHolderPrefab(Clone)";
 
         [Fact]
         public void T1TheOverviewShowsRegistrationAndAfterTheEndTheResult()
@@ -79,34 +82,246 @@ namespace Hope.Tests
             }
         }
 
-        // The battle button starts the tournament battle flow (matchmaking); the battle itself is the battle flow's, so
-        // its end is the request its result state sends: a win with 4 rule points gives the clan 4 + battle_win_reward 3.
+        // Players of the two clans that meet in the round (the rival a second start) queue from the battle button; the
+        // server pairs them and starts the tournament match, cancelling leaves the queue. The battle shows the player's
+        // live tournament score; its end gives the player the rules' points plus the battle's, which the result's clan
+        // panel adds to the clan's and the tournament dialog, opened again, shows.
         [Fact]
-        public void T3TheBattleButtonStartsMatchmakingAndAWonBattlesPointsReachTheClan()
+        public void T3RivalClansFightATournamentBattleAndItsPointsReachTheClan()
+        {
+            using (GameSession game = new GameSession())
+            using (Rival rival = new Rival())
+            {
+                string mine = StartInClan(game, "Blades");
+                string me = CurrentPlayer.Profile.PlayerId;
+                rival.Start(game);
+                rival.WaitFor(game, "TitleDialog(Clone)/loginGroup");
+                rival.Type("click startGameButton");
+                rival.WaitFor(game, "MainMenuDialog(Clone)/softCurrencyButton");
+                rival.Stop();
+                string rivalId = Regex.Matches(game.ServerLog, "<- \\{\"action\":\"register_user\".*?\"player_id\":\"([^\"]+)\"").Last().Groups[1].Value;
+                Register(game, rivalId, CreateClan(game, rivalId, "Shields"));
+                Register(game, me, mine);
+                Relaunch(game, "--today_offset -1");
+                OpenTournament(game);
+
+                game.Click("TournamentOverviewStarted(Clone)/battleButton");
+                game.WaitFor("MatchmakingDialog(Clone)/cancelMatchmakingButton");
+                game.Run(1f);
+                game.Click("cancelMatchmakingButton");
+                for (int frame = 0; UiConsole.Show().Contains("MatchmakingDialog"); frame++)
+                {
+                    Assert.True(frame < 50, "Matchmaking not cancelled");
+                    game.Run(0.2f);
+                }
+                Assert.Contains("-> {\"action\":\"dequeue_tournament_match\"", game.ServerLog);
+                game.WaitFor(Overview + "TournamentOverviewStarted(Clone)/battleButton/activateObject");
+
+                rival.Start(game);
+                rival.WaitFor(game, "MainMenuDialog(Clone)/tournamentButton");
+                rival.Type("click skipButton");
+                rival.Type("click tournamentButton");
+                rival.WaitFor(game, "TournamentOverviewStarted(Clone)/battleButton/activateObject");
+                rival.Type("click CommonModalDialog(Clone)/yesButton");
+                rival.Type("wait 1");
+                rival.Type("click TournamentOverviewStarted(Clone)/battleButton");
+                game.Click("TournamentOverviewStarted(Clone)/battleButton");
+                game.WaitFor("BattleDialog(Clone)/tournamentScoreText  text \"0\"", 90f);
+                Assert.Equal(2, Regex.Matches(game.ServerLog, "<- \\{\"action\":\"START_TOURNAMENT_MATCH\"").Count);
+
+                DateTime end = DateTime.UtcNow.AddSeconds(400);
+                for (int turn = 0; !UiConsole.Show().Contains("BattleResultDialog(Clone)/resultNextButton"); turn++)
+                {
+                    Assert.True(DateTime.UtcNow < end, "The match did not end. Screen:\n" + UiConsole.Show());
+                    Match playable = Regex.Match(UiConsole.Show(), Regex.Escape(Cards) + @"\[(\d)\]  button\n");
+                    if (playable.Success)
+                    {
+                        game.Click(Cards + "[" + playable.Groups[1].Value + "]");
+                    }
+                    rival.Type($"click {Cards}[{turn % 5 + 1}]");
+                    game.Run(0.5f);
+                }
+
+                // The server adds the battle's points by its result (win 3, lose 1, draw 2) to the rules' points sent.
+                Match sent = Regex.Match(game.ServerLog, "-> \\{\"action\":\"end_tournament_match\".*?\"match_res\":\"(\\d)\",.*?\"player_id\":\"" + me + "\",\"points_earned\":\"(\\d+)\"");
+                Match reply = Regex.Match(game.ServerLog, "\"clan_member\":\\{\"clan_id\":\"" + mine + "\".*?\"points_earned\":(\\d+)\\},\"clan_total_score\":(\\d+)");
+                Assert.True(sent.Success && reply.Success, game.ServerLog);
+                int points = int.Parse(sent.Groups[2].Value) + new[] { 1, 3, 2 }[int.Parse(sent.Groups[1].Value)];
+                Assert.Equal(points.ToString(), reply.Groups[1].Value);
+                string clanScore = reply.Groups[2].Value;
+                game.WaitFor("BattleResultDialog(Clone)/score  text \"" + points + "\"");
+                game.Click("resultNextButton");
+                game.WaitFor("BattleResultDialog(Clone)/clanPanelRoot");
+                game.WaitFor("BattleResultDialog(Clone)/clanTournamentScore  text \"" + clanScore + "\"");
+                game.WaitFor("BattleResultDialog(Clone)/clanName  text \"Blades\"");
+                game.Click("resultNextButton");
+                game.WaitFor(Overview + "TournamentOverviewStarted(Clone)/battleContent/playerClanScore  text \"" + clanScore + "\"", 60f);
+                game.Click("contributionButton");
+                game.WaitFor("/player_score_row_item/tournamentScoreText  text \"" + points + "\"");
+            }
+        }
+
+        // The server's tournament matches: players of clans that meet in the running round are paired (a clan with a bye
+        // waits), a player whose clan is not in the tournament is refused, and a match ends once for each of its players.
+        [Fact]
+        public void TournamentMatchesPairTheRoundsRivalClansAndEndOncePerPlayer()
         {
             using (GameSession game = new GameSession())
             {
-                string mine = StartInClan(game, "Blades");
-                Register(game, null, "Shields");
-                Register(game, CurrentPlayer.Profile.PlayerId, mine);
-                Relaunch(game, "--today_offset -1");
-                OpenTournament(game);
-                Assert.StartsWith("clicked", game.Click("TournamentOverviewStarted(Clone)/battleButton"));
-                game.WaitFor("MatchmakingDialog(Clone)");
-
-                Relaunch(game, null);
-                bool ended = false;
-                BackendService.Instance.SendRequest(new EndTournamentMatchRequest(new EndTournamentMatchRequest.Params
+                string[] ids = Enumerable.Range(0, 4).Select(i => (string)Send(game, "register_user", new JObject { ["region"] = "US" })["result"]["user"]["player_id"]).ToArray();
+                string[] clans = new[] { "Blades", "Shields", "Spears", "Axes" }.Select((name, i) => CreateClan(game, ids[i], name)).ToArray();
+                for (int i = 0; i < 3; i++)
                 {
-                    PlayerId = CurrentPlayer.Profile.PlayerId, MatchResult = (int)BattleWinState.Win, RoomId = "room",
-                    Result = new BattleResult { RoundsWins = 2 }, PointEarned = 4
-                }, response => ended = response.IsSuccess));
-                game.Run(1f);
-                Assert.True(ended);
-                OpenTournament(game);
-                game.WaitFor("TournamentOverviewStarted(Clone)/battleContent/playerClanScore  text \"7\"");
-                game.Click("contributionButton");
-                game.WaitFor("/player_score_row_item/tournamentScoreText  text \"7\"");
+                    Register(game, ids[i], clans[i]);
+                }
+                game.StopServer();
+                game.StartServer("--today_offset -1");
+                using (Line blades = new Line(game), shields = new Line(game), spears = new Line(game), axes = new Line(game))
+                {
+                    // Round 1 of three clans: Blades has the bye, Shields meets Spears.
+                    Assert.Equal(400, (int)axes.Request("enqueue_tournament_match", new JObject { ["player_id"] = ids[3] })["error"]["error_code"]);
+                    Assert.NotNull(blades.Request("enqueue_tournament_match", new JObject { ["player_id"] = ids[0] })["result"]);
+                    Assert.NotNull(shields.Request("enqueue_tournament_match", new JObject { ["player_id"] = ids[1] })["result"]);
+                    Assert.NotNull(spears.Request("enqueue_tournament_match", new JObject { ["player_id"] = ids[2] })["result"]);
+                    JObject match = spears.Next("START_TOURNAMENT_MATCH");
+                    Assert.Equal(ids[1], (string)match["event"]["opponent_id"]);
+                    Assert.Equal((string)match["event"]["room_id"], (string)shields.Next("START_TOURNAMENT_MATCH")["event"]["room_id"]);
+
+                    JObject end = new JObject { ["room_id"] = match["event"]["room_id"], ["match_res"] = "1", ["points_earned"] = "2" };
+                    end["player_id"] = ids[0];
+                    Assert.Equal(400, (int)blades.Request("end_tournament_match", end)["error"]["error_code"]);
+                    end["player_id"] = ids[2];
+                    Assert.Equal(2 + 3, (int)spears.Request("end_tournament_match", end)["result"]["rewards"]["points_earned"]);
+                    Assert.Equal(400, (int)spears.Request("end_tournament_match", end)["error"]["error_code"]);
+                }
+            }
+        }
+
+        // A connection of its own to the server's game port that stays open for the events pushed to it.
+        private sealed class Line : IDisposable
+        {
+            private readonly TcpClient client;
+            private readonly StreamReader reader;
+
+            public Line(GameSession game)
+            {
+                client = new TcpClient("127.0.0.1", game.GamePort) { ReceiveTimeout = 5000 };
+                reader = new StreamReader(client.GetStream());
+                reader.ReadLine();
+            }
+
+            public JObject Request(string action, JObject parameters)
+            {
+                byte[] line = Encoding.UTF8.GetBytes(new JObject { ["action"] = action, ["params"] = parameters }.ToString(Formatting.None) + "\r\n");
+                client.GetStream().Write(line, 0, line.Length);
+                return Next(action);
+            }
+
+            public JObject Next(string action)
+            {
+                JObject message;
+                do
+                {
+                    message = JObject.Parse(reader.ReadLine());
+                }
+                while ((string)message["action"] != action);
+                return message;
+            }
+
+            public void Dispose()
+            {
+                client.Dispose();
+            }
+        }
+
+        // The rival: the start run as a second process (the engine is static) with its own device folder, on a copy of the
+        // session's Resources (pointing at its server), fed typed commands; its screen is what "show" prints (an unknown
+        // command then prints the command list, which ends it).
+        private sealed class Rival : IDisposable
+        {
+            private readonly string folder = Path.Combine(Path.GetTempPath(), "hope-rival-" + Guid.NewGuid().ToString("N"));
+            private readonly StringBuilder output = new StringBuilder();
+            private Process process;
+
+            public void Start(GameSession game)
+            {
+                string resources = Path.Combine(folder, "src", "Resources");
+                if (!Directory.Exists(resources))
+                {
+                    foreach (string file in Directory.GetFiles(Engine.ResourcesFolder, "*", SearchOption.AllDirectories))
+                    {
+                        string copy = Path.Combine(resources, Path.GetRelativePath(Engine.ResourcesFolder, file));
+                        Directory.CreateDirectory(Path.GetDirectoryName(copy));
+                        File.Copy(file, copy);
+                    }
+                    File.Copy(Path.Combine(Path.GetDirectoryName(Engine.ResourcesFolder), "PlayerSettings.json"), Path.Combine(folder, "src", "PlayerSettings.json"));
+                }
+                string start = Path.Combine(AppContext.BaseDirectory, "HopeStart.dll");
+                process = Process.Start(new ProcessStartInfo("dotnet", $"\"{start}\" --data \"{Path.Combine(folder, "device")}\"")
+                {
+                    WorkingDirectory = folder, RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false
+                });
+                process.OutputDataReceived += (sender, e) =>
+                {
+                    lock (output)
+                    {
+                        output.Append(e.Data).Append('\n');
+                    }
+                };
+                process.ErrorDataReceived += (sender, e) => { };
+                process.BeginOutputReadLine();
+                process.BeginErrorReadLine();
+            }
+
+            public void Type(string command)
+            {
+                process.StandardInput.WriteLine(command);
+                process.StandardInput.Flush();
+            }
+
+            // Waits for the text on the rival's screen while the session's game runs on (a battle steps in lockstep with it).
+            public void WaitFor(GameSession game, string text, float seconds = 60f)
+            {
+                DateTime end = DateTime.UtcNow.AddSeconds(seconds);
+                string screen = "";
+                while (!screen.Contains(text))
+                {
+                    Assert.True(DateTime.UtcNow < end && !process.HasExited, $"\"{text}\" not shown to the rival. Screen:\n" + screen);
+                    int from;
+                    lock (output)
+                    {
+                        from = output.Length;
+                    }
+                    Type("show");
+                    Type("?");
+                    for (int stop = -1; stop < 0 && DateTime.UtcNow < end; )
+                    {
+                        game.Run(0.2f);
+                        lock (output)
+                        {
+                            screen = output.ToString(from, output.Length - from);
+                        }
+                        stop = screen.IndexOf("commands: ", StringComparison.Ordinal);
+                    }
+                }
+            }
+
+            public void Stop()
+            {
+                if (process != null && !process.HasExited)
+                {
+                    process.Kill(true);
+                    process.WaitForExit();
+                }
+            }
+
+            public void Dispose()
+            {
+                Stop();
+                if (Directory.Exists(folder))
+                {
+                    Directory.Delete(folder, true);
+                }
             }
         }
 
