@@ -17,7 +17,7 @@ namespace Hope.Tests
     {
         private const string Slot2 = "QuestDialog(Clone)/questElementContainer/Slot: 02 | QuestDBID: q-win-3";
 
-        // A new guest at the main menu, the quest tutorial's storytelling skipped.
+        // A new guest at the main menu, the quest tutorial's storytelling skipped (its quest button in the menu or highlighted).
         private static void NewPlayerAtMenu(GameSession game)
         {
             game.StartAsGuest();
@@ -36,7 +36,7 @@ namespace Hope.Tests
             Engine.Reset();
             Singleton.ClearAllSingleton();
             game.Launch();
-            game.WaitFor("MainMenuDialog(Clone)/questButton");
+            game.WaitFor("/questButton  button");
         }
 
         // Runs the game until the server has answered the action (its reply line carries server_time).
@@ -71,7 +71,7 @@ namespace Hope.Tests
                 game.Click("questButton");
                 game.WaitFor(Slot2 + "/mainContainerController/descriptionText  text \"Reach 3 to finish.\"");
                 game.WaitFor(Slot2 + "/progressBarController/progressText  text \"0/3\"");
-                Assert.Contains("\"action\":\"mark_quest_seen\"", game.ServerLog);
+                game.WaitForServer("\"action\":\"mark_quest_seen\"");
             }
         }
 
@@ -92,7 +92,7 @@ namespace Hope.Tests
                 game.Run(3f);
                 game.Click(Slot2 + "/mainButton");
                 game.WaitFor("QuestClaimXPRewardDialog(Clone)/level  text \"2\"");
-                Assert.Contains("\"action\":\"claim_quest\"", game.ServerLog);
+                game.WaitForServer("\"action\":\"claim_quest\"");
             }
             Directory.Delete(saves, true);
         }
@@ -119,9 +119,13 @@ namespace Hope.Tests
         [Fact]
         public void AQuestIsRerolledOnceThenTheCooldownMessageShows()
         {
-            using (GameSession game = new GameSession())
+            // A player past the quest tutorials: while they run on the quest screen its buttons are disabled.
+            using (GameSession game = new GameSession("--skip_tutorials combat_tutorial,tutorial_quest_1,tutorial_quest_2"))
             {
-                NewPlayerAtMenu(game);
+                game.Launch();
+                game.WaitFor("TitleDialog(Clone)/loginGroup");
+                game.Click("startGameButton");
+                game.WaitFor("/questButton  button");
                 game.Click("questButton");
                 game.WaitFor(Slot2 + "/rerollButton");
                 game.Run(3f);
