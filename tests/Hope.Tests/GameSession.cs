@@ -70,8 +70,13 @@ namespace Hope.Tests
             get { return gamePort; }
         }
 
+        // Unless a test says otherwise, its new players are past the combat tutorial and its character creation.
         public void StartServer(string options = "")
         {
+            if (!options.Contains("--skip_tutorials"))
+            {
+                options += " --skip_tutorials combat_tutorial";
+            }
             string configuration = new DirectoryInfo(AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar)).Parent.Name;
             string dll = Path.Combine(Root, "stubs", "GameServer", "bin", configuration, "net10.0", "GameServer.dll");
             string args = $"\"{dll}\" --settings \"{Path.Combine(Root, "stubs", "GameServer", "settings.json")}\" --http_port {httpPort} " +
