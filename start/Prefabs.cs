@@ -154,6 +154,7 @@ namespace Hope.Start
             [typeof(TaltaTix.Hope.UI.QuestMainButton)] = typeof(Image),
             [typeof(QuestRerollButton)] = typeof(Image),
             [typeof(LeaderboardPanel)] = typeof(ScrollRect),
+            [typeof(TaltaTix.Hope.UI.BattleFlow.Battle.SpeedReplayLoopButton)] = typeof(Image),
         };
 
         // Dialogs whose asset wires its nested parts: list rows made from their own prefabs, renderers pointing back at

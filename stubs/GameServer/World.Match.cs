@@ -66,7 +66,7 @@ namespace GameServer
             return new JObject
             {
                 ["user"] = User(player).DeepClone(),
-                ["cards"] = player["cards"].DeepClone(),
+                ["cards"] = PresetCards(player),
                 ["equipment"] = player["equipment"].DeepClone(),
                 ["presets"] = player["presets"].DeepClone(),
                 ["card_presets"] = player["card_presets"].DeepClone(),
@@ -230,13 +230,15 @@ namespace GameServer
 
         private JToken MatchReplay(GameSession session, JObject args)
         {
-            Player(args);
+            string id = (string)User(Player(args))["player_id"];
             string room = Arg(args, "room_id");
             if (!rooms.TryGetValue(room, out var match))
             {
                 throw new GameError(NotFound, "no replay for room " + room);
             }
-            return new JObject { ["is_tournament"] = match["tournament"], ["replay"] = match["replays"].DeepClone() };
+            // The rounds this player recorded, in order.
+            var replays = match["replays"].Where(r => (string)r["player_id"] == id).OrderBy(r => (long)r["round"]).Select(r => r.DeepClone());
+            return new JObject { ["is_tournament"] = match["tournament"], ["replay"] = new JArray(replays) };
         }
 
         private JArray PresetCards(JObject player)

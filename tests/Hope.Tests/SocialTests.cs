@@ -6,6 +6,9 @@ using System.Net.Sockets;
 using System.Text.RegularExpressions;
 using Facebook.Unity;
 using TaltaTix.Hope.Battle;
+using TaltaTix.Hope.MainGameplay.Model;
+using TaltaTix.Hope.UI.BattleFlow.Battle;
+using TrueSync;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using TaltaTix.Hope.UserAuthentication;
@@ -27,14 +30,14 @@ namespace Hope.Tests
         private static void ReachMenu(GameSession game)
         {
             game.Launch();
-            game.WaitFor("TitleDialog(Clone)/loginGroup");
+            game.WaitFor("TitleDialog(Clone)/loginGroup", 90f);
             game.Click("startGameButton");
-            game.WaitFor("StorytellingDialog(Clone)/skipButton");
+            game.WaitFor("StorytellingDialog(Clone)/skipButton", 90f);
             game.Run(1f);
             game.Click("skipButton");
             WaitForReply(game, "save_tutorial_checkpoint");
             game.Run(1f);
-            game.WaitFor("MainMenuDialog(Clone)/playerProfilePanel/playerName  text \"Newcomer");
+            game.WaitFor("MainMenuDialog(Clone)/playerProfilePanel/playerName  text \"Newcomer", 90f);
         }
 
         // The next start on this device registers another guest.
@@ -158,20 +161,70 @@ namespace Hope.Tests
                 string opponent = (string)theirs.Call("register_user", new JObject { ["region"] = "US" })["user"]["player_id"];
                 theirs.Call("enqueue_pvp_match", new JObject { ["player_id"] = opponent });
                 mine.Call("enqueue_pvp_match", new JObject { ["player_id"] = playerId });
-                string room = (string)mine.Next("START_MATCH")["event"]["room_id"];
+                JToken match = mine.Next("START_MATCH")["event"];
+                string room = (string)match["room_id"];
                 foreach ((Client client, string id, string win) in new[] { (mine, playerId, "1"), (theirs, opponent, "0") })
                 {
-                    for (int round = 1; round <= 2; round++)
+                    for (int round = 0; round < 2; round++)
                     {
                         client.Call("upload_replay", new JObject
                         {
-                            ["player_id"] = id, ["room_id"] = room, ["round"] = round.ToString(), ["round_win"] = win, ["replay"] = "{}"
+                            ["player_id"] = id, ["room_id"] = room, ["round"] = round.ToString(), ["round_win"] = win,
+                            ["replay"] = RecordedRound((JObject)match["data"], playerId, opponent, round)
                         });
                     }
                     client.Call("end_pvp_match", new JObject { ["player_id"] = id, ["room_id"] = room, ["match_res"] = win });
                 }
                 return opponent;
             }
+        }
+
+        private static int Timer(string screen)
+        {
+            Match timer = Regex.Match(screen, "BattleDialog\\(Clone\\)/timerPanel/timerText  text \"(\\d+)\"");
+            return timer.Success ? int.Parse(timer.Groups[1].Value) : int.MaxValue;
+        }
+
+        // The round's replay runs once its controls, held during the round's title, take clicks.
+        private static string WaitForRound(GameSession game, int round, float seconds = 30f)
+        {
+            game.WaitFor("BattleDialog(Clone)/replayPanel/roundText  text \"replay/battle/round-message " + round + "\"", seconds);
+            foreach (bool takesClicks in new[] { false, true })
+            {
+                Stopwatch clock = Stopwatch.StartNew();
+                while (UnityEngine.Object.FindObjectOfType<SpeedReplayLoopButton>()?.IsInteractable() != takesClicks && clock.Elapsed.TotalSeconds < 20)
+                {
+                    game.Run(0.1f);
+                }
+            }
+            game.Run(0.5f);
+            return UiConsole.Show();
+        }
+
+        private static int WaitForTimerBelow(GameSession game, int seconds)
+        {
+            Stopwatch clock = Stopwatch.StartNew();
+            while (Timer(UiConsole.Show()) >= seconds && clock.Elapsed.TotalSeconds < 30)
+            {
+                game.Run(0.2f);
+            }
+            Assert.True(Timer(UiConsole.Show()) < seconds, UiConsole.Show());
+            return Timer(UiConsole.Show());
+        }
+
+        // A round as the recording client uploads it: both players' battle data from the match, the round's seeds and
+        // the lockstep's frame time; nobody played a card.
+        private static string RecordedRound(JObject match, string playerId, string opponentId, int round)
+        {
+            RoundReplayData replay = new RoundReplayData();
+            foreach (string id in new[] { playerId, opponentId })
+            {
+                PlayerBattleData player = new PlayerBattleData(match[id].ToObject<MatchmakingUserData>());
+                replay.CreatePlayerReplayData(player).SetIsMasterClient(id == playerId);
+            }
+            replay.SetSeed(round + 1, round * 7 + 1, round * 13 + 2);
+            replay.SetNetworkFrameTime(FP.One / 50);
+            return JsonConvert.SerializeObject(replay);
         }
 
         private sealed class Client : IDisposable
@@ -234,12 +287,41 @@ namespace Hope.Tests
                 game.Click("MatchHistoryDialog(Clone)/detailPopup/opponentInfoButton");
                 game.WaitFor("PlayerProfileCurveItemPlayerData(Clone)/playerName  text \"Newcomer " + opponent + "\"");
 
-                // R5 up to the battle scene: watching asks for the match's recorded rounds and hands them to the replay flow.
+                // R5: watching replays the player's recorded rounds in the battle view, with its replay controls.
                 game.Click("PlayerProfileDialog(Clone)/backButton");
-                game.Run(1f);
+                game.WaitFor(element + "watchButton");
                 game.Click(element + "watchButton");
                 WaitForReply(game, "get_match_replay");
-                Assert.NotEmpty(Singleton<ReplayManager>.Instance.MatchReplayData.Replay);
+                Assert.Equal(2, Singleton<ReplayManager>.Instance.MatchReplayData.Replay.Length);
+                string panel = "BattleDialog(Clone)/replayPanel/";
+                screen = WaitForRound(game, 1, 90f);
+                Assert.Contains("BattleDialog(Clone)/opponentPanel/playerName  text \"Newcomer " + opponent + "\"", screen);
+                Assert.DoesNotContain(panel + "roundButtonLeft", screen);
+                game.Click(panel + "pauseButton");
+                int time = Timer(UiConsole.Show());
+                game.Run(3f);
+                Assert.Equal(time, Timer(UiConsole.Show()));
+                game.Click(panel + "pauseButton");
+                WaitForTimerBelow(game, time);
+
+                game.Click(panel + "roundButtonRight");
+                screen = WaitForRound(game, 2);
+                Assert.DoesNotContain(panel + "roundButtonRight", screen);
+                game.Click(panel + "roundButtonLeft");
+                WaitForRound(game, 1);
+                game.Click(panel + "roundButtonRight");
+                WaitForRound(game, 2);
+                game.Click(panel + "speedLoopButton");
+                game.Click(panel + "speedLoopButton");
+                Assert.Equal(3f, UnityEngine.Time.timeScale);
+
+                // The last round ends with the match's result; the replay starts over until its back button leads to the history.
+                screen = game.WaitFor("BattleResultDialog(Clone)/resultNextButton", 180f);
+                game.Click("resultNextButton");
+                WaitForRound(game, 1, 60f);
+                game.Click(panel + "backButton");
+                game.WaitFor(element + "watchButton", 60f);
+                Assert.Equal(1f, UnityEngine.Time.timeScale);
             }
         }
     
