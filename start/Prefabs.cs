@@ -176,6 +176,7 @@ namespace Hope.Start
             [typeof(PlayerProfileDialog)] = ProfileParts,
             [typeof(ShopDialog)] = ShopParts,
             [typeof(BankShopPanel)] = BankParts,
+            [typeof(CharacterShopPanel)] = CharacterParts,
             [typeof(MatchHistoryDialog)] = dialog =>
             {
                 Link(dialog.GetComponentInChildren<MatchHistoryRenderController>(true), "replayDialog", dialog);
@@ -764,6 +765,47 @@ namespace Hope.Start
                 panels.SetValue(panel, i);
             }
             FieldOf(dialog, "panelsData").SetValue(dialog, panels);
+        }
+
+        // The character tab: its name rules; one of the gender toggles is on; each customisation row scrolls a horizontal group of its toggles; the face
+        // toggles show a picture per face of each gender.
+        private static void CharacterParts(Component panel)
+        {
+            Placeholders.SetField(panel, "characterNameConfig", Resources.Load<CharacterNameConfig>("Config/Shop/CharacterNameConfig"));
+            GameObject genderGroup = new GameObject("genderGroup");
+            genderGroup.AddComponent<RectTransform>().SetParent(panel.transform, false);
+            ToggleGroup genders = genderGroup.AddComponent<ToggleGroup>();
+            ((Toggle)Field(panel, "maleToggle")).group = genders;
+            ((Toggle)Field(panel, "femaleToggle")).group = genders;
+            foreach (string row in new[] { "facePresetHolder", "eyeColorHolder", "hairColorHolder", "skinColorHolder" })
+            {
+                object holder = Field(panel, row);
+                ToggleGroup group = (ToggleGroup)Field(holder, "group");
+                group.gameObject.AddComponent<HorizontalLayoutGroup>();
+                ((ScrollRect)Field(holder, "scrollRect")).content = (RectTransform)group.transform;
+            }
+            object faces = Field(panel, "facePresetHolder");
+            Link(faces, "prefab", Create(typeof(HairStyleCharacterCustomizationToggle)));
+            foreach (string field in new[] { "selectedSprite", "unSelectedSprite" })
+            {
+                Placeholders.SetField(faces, field, new[] { Resources.Load<Sprite>("Shop/" + field + "1"), Resources.Load<Sprite>("Shop/" + field + "2") });
+            }
+        }
+
+        // The face models of the character customisation asset bundle, each with the eyes, skin and hair it colours.
+        public static void RegisterCharacterFaces(params string[] faces)
+        {
+            foreach (string face in faces)
+            {
+                CharacterShopAvatar avatar = Engine.CreatePrefab<CharacterShopAvatar>();
+                foreach (string part in new[] { "eyes", "skin", "hair" })
+                {
+                    GameObject mesh = new GameObject(part);
+                    mesh.transform.SetParent(avatar.transform, false);
+                    Placeholders.SetField(avatar, part, mesh.AddComponent<SkinnedMeshRenderer>());
+                }
+                Engine.RegisterPrefab("AssetBundles/CharacterCustomization/CharacterCustomization/" + face, avatar.gameObject);
+            }
         }
 
         // The bank's two lists of currency items on the panel's curve, each under its header row.

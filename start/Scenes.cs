@@ -29,6 +29,7 @@ namespace Hope.Start
         {
             Engine.RegisterScene(Loader, BuildLoader);
             Battle.Register();
+            Prefabs.RegisterCharacterFaces("face_01", "face_02");
             Engine.RegisterScene(MainMenu, () =>
             {
                 MainCamera();

@@ -850,7 +850,7 @@ namespace GameServer
             JObject user = User(player);
             if ((long)user["character_created"] != 0)
             {
-                Spend(player, "soft_currency", Cfg("tailor_shop_price"));
+                Spend(player, "hard_currency", Cfg("tailor_shop_price"));
             }
             foreach (string key in new[] { "name", "gender", "face_preset", "hair_color", "eye_color", "skin_color" })
             {

@@ -325,6 +325,39 @@ namespace Hope.Tests
             }
         }
     
+        [Fact]
+        public void TheCharacterTabChangesAppearanceAndNameForGemsAndRefusesAnInvalidName()
+        {
+            using (GameSession game = new GameSession())
+            {
+                ReachMenu(game);
+                game.Click("shopButton");
+                game.WaitFor("ShopDialog(Clone)/tabPanel/characterTab");
+                game.Click("characterTab");
+                string panel = "CharacterShopPanel(Clone)/";
+                game.WaitFor(panel + "maleToggle  toggle on");
+                game.Click(panel + "editNameButton");
+                UiConsole.Type(panel + "nameInput", "No");
+                game.Run(0.5f);
+                game.WaitFor("CommonModalDialog(Clone)/titleText  text \"shop/character-shop-panel/invalid-name/title\"");
+                Assert.Contains(panel + "nameInput  input \"Newcomer p1\"", UiConsole.Show());
+                game.Click("CommonModalDialog(Clone)/yesButton");
+
+                game.Click(panel + "editNameButton");
+                UiConsole.Type(panel + "nameInput", "Hero Knight");
+                game.Click(panel + "femaleToggle");
+                Assert.Contains(panel + "maleToggle  toggle off", UiConsole.Show());
+                game.Click(panel + "okButton/buyButton");
+                game.WaitFor("CommonModalDialog(Clone)/currencyAmount  text \"50\"");
+                game.Click("CommonModalDialog(Clone)/yesButton");
+                WaitForReply(game, "change_character_appearance");
+                Assert.Contains("\"face_preset\":\"face_02\",\"gender\":\"ch_gender_f\"", game.ServerLog);
+                game.Click("ShopDialog(Clone)/topBarPlaceHolder/TopBar(Clone)/backButton");
+                string screen = game.WaitFor("MainMenuDialog(Clone)/playerProfilePanel/playerName  text \"Hero Knight\"");
+                Assert.Contains("MainMenuDialog(Clone)/hardCurrencyButton/buttonText  text \"50\"", screen);
+            }
+        }
+
         // From the title screen, signed in with the Facebook stand-in's test user; past the opening story if there is one.
         private static string LogInWithFacebook(GameSession game)
         {
