@@ -61,6 +61,7 @@ namespace Hope.Start
             [typeof(InventoryDialog)] = new[] { typeof(BackButton) },
             [typeof(EquipmentDialog)] = new[] { typeof(BackButton) },
             [typeof(PlayerProfileDialog)] = new[] { typeof(BackButton) },
+            [typeof(CameraToScreenshotDialog)] = new[] { typeof(BackButton) },
             [typeof(LoginWithFacebookDialog)] = new[] { typeof(BackButton) },
             [typeof(TournamentDialog)] = new[] { typeof(BackButton) },
             [typeof(TournamentInfoDialog)] = new[] { typeof(BackButton) },
@@ -177,6 +178,8 @@ namespace Hope.Start
             [typeof(ShopDialog)] = ShopParts,
             [typeof(BankShopPanel)] = BankParts,
             [typeof(CharacterShopPanel)] = CharacterParts,
+            [typeof(CameraToScreenshotDialog)] = dialog =>
+                Placeholders.SetField(dialog, "S3UploadConfig", Resources.Load<TaltaTix.Backend.S3.S3Config>("Config/Social/S3Config")),
             [typeof(MatchHistoryDialog)] = dialog =>
             {
                 Link(dialog.GetComponentInChildren<MatchHistoryRenderController>(true), "replayDialog", dialog);

@@ -188,8 +188,8 @@ namespace GameServer
         }
     }
 
-    // The remote config the client fetches at start (any path under /config), the files under data/files/ (asset bundles
-    // as the engine stand-in reads them), and a blank image for any other file.
+    // The remote config the client fetches at start (any path under /config), the screenshot bucket (/s3/), the files
+    // under data/files/ (asset bundles as the engine stand-in reads them), and a blank image for any other file.
     public class HttpServer
     {
         private static readonly byte[] blankPng = Convert.FromBase64String(
@@ -218,7 +218,11 @@ namespace GameServer
                 {
                     string path = ctx.Request.Url.AbsolutePath;
                     byte[] body;
-                    if (path.StartsWith("/config", StringComparison.OrdinalIgnoreCase))
+                    if (S3Bucket.Handles(path))
+                    {
+                        body = S3Bucket.Serve(ctx, path);
+                    }
+                    else if (path.StartsWith("/config", StringComparison.OrdinalIgnoreCase))
                     {
                         body = Encoding.UTF8.GetBytes(Json.Line(RemoteConfig()));
                         ctx.Response.ContentType = "application/json";

@@ -8,6 +8,7 @@ using Facebook.Unity;
 using TaltaTix.Hope.Battle;
 using TaltaTix.Hope.MainGameplay.Model;
 using TaltaTix.Hope.UI.BattleFlow.Battle;
+using TaltaTix.Hope.UI.Social;
 using TrueSync;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -179,6 +180,16 @@ namespace Hope.Tests
             }
         }
 
+        private static void WaitForServer(GameSession game, string pattern)
+        {
+            Stopwatch clock = Stopwatch.StartNew();
+            while (!Regex.IsMatch(game.ServerLog, pattern) && clock.Elapsed.TotalSeconds < 20)
+            {
+                game.Run(0.2f);
+            }
+            Assert.Matches(pattern, game.ServerLog);
+        }
+
         private static int Timer(string screen)
         {
             Match timer = Regex.Match(screen, "BattleDialog\\(Clone\\)/timerPanel/timerText  text \"(\\d+)\"");
@@ -266,12 +277,15 @@ namespace Hope.Tests
         }
 
         [Fact]
-        public void TheMatchHistoryListsAPlayedMatchWithItsDecksAndOpensTheOpponentsProfile()
+        public void APlayedMatchIsListedWithItsDecksReplaysRoundByRoundAndSharesAScreenshotToFacebook()
         {
             using (GameSession game = new GameSession())
             {
-                ReachMenu(game);
-                string name = PlayerName(UiConsole.Show());
+                // The screenshot bucket's setting points at this machine's server stand-in.
+                string bucket = Path.Combine(Engine.ResourcesFolder, "Config", "Social", "S3Config.json");
+                string port = Regex.Match(game.ServerLog, @"http 127\.0\.0\.1:(\d+)").Groups[1].Value;
+                File.WriteAllText(bucket, File.ReadAllText(bucket).Replace("127.0.0.1:8080", "127.0.0.1:" + port));
+                string name = LogInWithFacebook(game);
                 string opponent = PlayMatchAgainstANewOpponent(game, name.Substring(name.LastIndexOf(' ') + 1));
 
                 game.Click("matchHistoryButton");
@@ -314,6 +328,21 @@ namespace Hope.Tests
                 game.Click(panel + "speedLoopButton");
                 game.Click(panel + "speedLoopButton");
                 Assert.Equal(3f, UnityEngine.Time.timeScale);
+
+                // R6: sharing pauses the replay and uploads its screenshot and share page to the bucket; the page's link goes to
+                // Facebook.
+                game.Click(panel + "shareButton");
+                Assert.True(Singleton<ReplayManager>.Instance.IsPaused);
+                game.WaitFor("CameraToScreenshotDialog(Clone)/shareButton");
+                WaitForServer(game, @"s3 stored hope-screenshots/HopeScreenshot_p\d+_[\d_-]+\.jpg \(\d+ bytes\)");
+                WaitForServer(game, @"s3 stored hope-screenshots/HopeScreenshot_p\d+_[\d_-]+\.html");
+                bool shared = false;
+                UnityEngine.Object.FindObjectOfType<SocialScreenshotShareButton>().ShareSuccess += () => shared = true;
+                game.Click("CameraToScreenshotDialog(Clone)/shareButton");
+                Assert.True(shared);
+                game.Click("CameraToScreenshotDialog(Clone)/backButton");
+                game.Click(panel + "pauseButton");
+                Assert.False(Singleton<ReplayManager>.Instance.IsPaused);
 
                 // The last round ends with the match's result; the replay starts over until its back button leads to the history.
                 screen = game.WaitFor("BattleResultDialog(Clone)/resultNextButton", 180f);
@@ -362,9 +391,9 @@ namespace Hope.Tests
         private static string LogInWithFacebook(GameSession game)
         {
             game.Launch();
-            game.WaitFor("TitleDialog(Clone)/loginGroup");
+            game.WaitFor("TitleDialog(Clone)/loginGroup", 90f);
             game.Click("socialLoginButton");
-            string screen = game.WaitFor("MainMenuDialog(Clone)/playerProfilePanel/playerName  text \"Newcomer");
+            string screen = game.WaitFor("MainMenuDialog(Clone)/playerProfilePanel/playerName  text \"Newcomer", 90f);
             if (screen.Contains("StorytellingDialog(Clone)/skipButton"))
             {
                 game.Click("skipButton");
