@@ -180,16 +180,6 @@ namespace Hope.Tests
             }
         }
 
-        private static void WaitForServer(GameSession game, string pattern)
-        {
-            Stopwatch clock = Stopwatch.StartNew();
-            while (!Regex.IsMatch(game.ServerLog, pattern) && clock.Elapsed.TotalSeconds < 20)
-            {
-                game.Run(0.2f);
-            }
-            Assert.Matches(pattern, game.ServerLog);
-        }
-
         private static int Timer(string screen)
         {
             Match timer = Regex.Match(screen, "BattleDialog\\(Clone\\)/timerPanel/timerText  text \"(\\d+)\"");
@@ -334,8 +324,9 @@ namespace Hope.Tests
                 game.Click(panel + "shareButton");
                 Assert.True(Singleton<ReplayManager>.Instance.IsPaused);
                 game.WaitFor("CameraToScreenshotDialog(Clone)/shareButton");
-                WaitForServer(game, @"s3 stored hope-screenshots/HopeScreenshot_p\d+_[\d_-]+\.jpg \(\d+ bytes\)");
-                WaitForServer(game, @"s3 stored hope-screenshots/HopeScreenshot_p\d+_[\d_-]+\.html");
+                game.WaitForServer("s3 stored hope-screenshots/HopeScreenshot_");
+                game.WaitForServer(".html (");
+                Assert.Matches(@"s3 stored hope-screenshots/HopeScreenshot_p\d+_[\d_-]+\.jpg \(\d+ bytes\)", game.ServerLog);
                 bool shared = false;
                 UnityEngine.Object.FindObjectOfType<SocialScreenshotShareButton>().ShareSuccess += () => shared = true;
                 game.Click("CameraToScreenshotDialog(Clone)/shareButton");
@@ -403,7 +394,7 @@ namespace Hope.Tests
             return PlayerName(UiConsole.Show());
         }
 
-        [Fact(Skip = "After the Facebook login the second device's title never shows when run after the other tests in one process; passes alone (left for the social issue)")]
+        [Fact]
         public void FacebookLoginRegistersAnUnknownUserAndFindsTheirAccountOnAnotherDevice()
         {
             FB.LogOut();
