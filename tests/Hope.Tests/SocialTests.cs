@@ -324,9 +324,8 @@ namespace Hope.Tests
                 game.Click(panel + "shareButton");
                 Assert.True(Singleton<ReplayManager>.Instance.IsPaused);
                 game.WaitFor("CameraToScreenshotDialog(Clone)/shareButton");
-                game.WaitForServer("s3 stored hope-screenshots/HopeScreenshot_");
-                game.WaitForServer(".html (");
-                Assert.Matches(@"s3 stored hope-screenshots/HopeScreenshot_p\d+_[\d_-]+\.jpg \(\d+ bytes\)", game.ServerLog);
+                game.WaitForServer(@"s3 stored hope-screenshots/HopeScreenshot_p\d+_[\d_-]+\.jpg \(\d+ bytes\)");
+                game.WaitForServer(@"s3 stored hope-screenshots/HopeScreenshot_p\d+_[\d_-]+\.html");
                 bool shared = false;
                 UnityEngine.Object.FindObjectOfType<SocialScreenshotShareButton>().ShareSuccess += () => shared = true;
                 game.Click("CameraToScreenshotDialog(Clone)/shareButton");
