@@ -67,7 +67,7 @@ namespace GameServer
             return new JObject
             {
                 ["user"] = User(player).DeepClone(),
-                ["cards"] = PresetCards(player),
+                ["cards"] = player["cards"].DeepClone(),
                 ["equipment"] = player["equipment"].DeepClone(),
                 ["presets"] = player["presets"].DeepClone(),
                 ["card_presets"] = player["card_presets"].DeepClone(),
