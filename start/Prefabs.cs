@@ -61,6 +61,7 @@ namespace Hope.Start
             [typeof(InventoryDialog)] = new[] { typeof(BackButton) },
             [typeof(EquipmentDialog)] = new[] { typeof(BackButton) },
             [typeof(PlayerProfileDialog)] = new[] { typeof(BackButton) },
+            [typeof(CameraToScreenshotDialog)] = new[] { typeof(BackButton) },
             [typeof(LoginWithFacebookDialog)] = new[] { typeof(BackButton) },
             [typeof(TournamentDialog)] = new[] { typeof(BackButton) },
             [typeof(TournamentInfoDialog)] = new[] { typeof(BackButton) },
@@ -163,6 +164,7 @@ namespace Hope.Start
             [typeof(TaltaTix.Hope.UI.QuestMainButton)] = typeof(Image),
             [typeof(QuestRerollButton)] = typeof(Image),
             [typeof(LeaderboardPanel)] = typeof(ScrollRect),
+            [typeof(TaltaTix.Hope.UI.BattleFlow.Battle.SpeedReplayLoopButton)] = typeof(Image),
             [typeof(ShopPromotionItem)] = typeof(HorizontalLayoutGroup),
         };
 
@@ -186,6 +188,8 @@ namespace Hope.Start
             [typeof(ShopDialog)] = ShopParts,
             [typeof(BankShopPanel)] = BankParts,
             [typeof(CharacterShopPanel)] = CharacterParts,
+            [typeof(CameraToScreenshotDialog)] = dialog =>
+                Placeholders.SetField(dialog, "S3UploadConfig", Resources.Load<TaltaTix.Backend.S3.S3Config>("Config/Social/S3Config")),
             [typeof(EmoteShopPanel)] = panel =>
             {
                 Component curve = Curve(panel);
@@ -782,22 +786,45 @@ namespace Hope.Start
             FieldOf(dialog, "panelsData").SetValue(dialog, panels);
         }
 
-        // The character tab: each customization row scrolls its toggle group, and the name rule asset (letters, digits and
-        // spaces, 3 to 16 of them).
+        // The character tab: its name rules; one of the gender toggles is on; each customisation row scrolls a horizontal group of its toggles; the face
+        // toggles show a picture per face of each gender.
         private static void CharacterParts(Component panel)
         {
-            foreach (string holder in new[] { "facePresetHolder", "eyeColorHolder", "hairColorHolder", "skinColorHolder" })
+            Placeholders.SetField(panel, "characterNameConfig", Resources.Load<CharacterNameConfig>("Config/Shop/CharacterNameConfig"));
+            GameObject genderGroup = new GameObject("genderGroup");
+            genderGroup.AddComponent<RectTransform>().SetParent(panel.transform, false);
+            ToggleGroup genders = genderGroup.AddComponent<ToggleGroup>();
+            ((Toggle)Field(panel, "maleToggle")).group = genders;
+            ((Toggle)Field(panel, "femaleToggle")).group = genders;
+            foreach (string row in new[] { "facePresetHolder", "eyeColorHolder", "hairColorHolder", "skinColorHolder" })
             {
-                Component row = (Component)Field(panel, holder);
-                ToggleGroup group = (ToggleGroup)Field(row, "group");
+                object holder = Field(panel, row);
+                ToggleGroup group = (ToggleGroup)Field(holder, "group");
                 group.gameObject.AddComponent<HorizontalLayoutGroup>();
-                ((ScrollRect)Field(row, "scrollRect")).content = group.GetComponent<RectTransform>();
+                ((ScrollRect)Field(holder, "scrollRect")).content = (RectTransform)group.transform;
             }
-            CharacterNameConfig names = ScriptableObject.CreateInstance<CharacterNameConfig>();
-            Placeholders.SetField(names, "nameMatchPattern", "^[A-Za-z0-9 ]");
-            Placeholders.SetField(names, "minimumNameLength", 3);
-            Placeholders.SetField(names, "maximumNameLength", 16);
-            Placeholders.SetField(panel, "characterNameConfig", names);
+            object faces = Field(panel, "facePresetHolder");
+            Link(faces, "prefab", Create(typeof(HairStyleCharacterCustomizationToggle)));
+            foreach (string field in new[] { "selectedSprite", "unSelectedSprite" })
+            {
+                Placeholders.SetField(faces, field, new[] { Resources.Load<Sprite>("Shop/" + field + "1"), Resources.Load<Sprite>("Shop/" + field + "2") });
+            }
+        }
+
+        // The face models of the character customisation asset bundle, each with the eyes, skin and hair it colours.
+        public static void RegisterCharacterFaces(params string[] faces)
+        {
+            foreach (string face in faces)
+            {
+                CharacterShopAvatar avatar = Engine.CreatePrefab<CharacterShopAvatar>();
+                foreach (string part in new[] { "eyes", "skin", "hair" })
+                {
+                    GameObject mesh = new GameObject(part);
+                    mesh.transform.SetParent(avatar.transform, false);
+                    Placeholders.SetField(avatar, part, mesh.AddComponent<SkinnedMeshRenderer>());
+                }
+                Engine.RegisterPrefab("AssetBundles/CharacterCustomization/CharacterCustomization/" + face, avatar.gameObject);
+            }
         }
 
         // The bank's two lists of currency items on the panel's curve, each under its header row.

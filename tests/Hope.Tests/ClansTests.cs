@@ -16,39 +16,16 @@ namespace Hope.Tests
     {
         private const string Badge = "{\"badge_crest\":\"crest-01\",\"badge_color\":\"color-01\"}";
 
-        // A fresh guest at the main menu, the opening storytelling skipped.
-        private static void StartAsGuest(GameSession game)
-        {
-            game.Launch();
-            game.WaitFor("TitleDialog(Clone)/loginGroup");
-            game.Click("startGameButton");
-            game.WaitFor("StorytellingDialog(Clone)/skipButton");
-            // The story's opening transition ends before its skip button takes the click.
-            game.Run(1f);
-            game.Click("skipButton");
-            AssertLogged(game, "\"action\":\"save_tutorial_checkpoint\",\"server_time\"");
-            game.Run(1f);
-        }
-
         // The server stand-in's log reaches the test a little after the reply reaches the client.
         private static void AssertLogged(GameSession game, string text)
         {
-            for (int i = 0; i < 200 && !game.ServerLog.Contains(text); i++)
-            {
-                game.Run(0.1f);
-            }
-            Assert.Contains(text, game.ServerLog);
+            game.WaitForServer(Regex.Escape(text));
         }
 
         private static string WaitForGone(GameSession game, string text)
         {
-            for (int i = 0; i < 100 && UiConsole.Show().Contains(text); i++)
-            {
-                game.Run(0.1f);
-            }
-            string screen = UiConsole.Show();
-            Assert.DoesNotContain(text, screen);
-            return screen;
+            game.WaitGone(text);
+            return UiConsole.Show();
         }
 
         // Closes the message dialogs, the top one first.
@@ -85,7 +62,7 @@ namespace Hope.Tests
                 {
                     third.CreateClan("Tigers", "TH", 1);
                 }
-                StartAsGuest(game);
+                game.StartAsGuest();
 
                 game.Click("clanButton");
                 string screen = game.WaitFor("clanName  text \"Tigers\"");
@@ -124,7 +101,7 @@ namespace Hope.Tests
             {
                 leader.CreateClan("Tigers", "INTERNATIONAL", 1);
                 string wolves = other.CreateClan("Wolves", "INTERNATIONAL", 0);
-                StartAsGuest(game);
+                game.StartAsGuest();
                 game.Click("clanButton");
                 string tigers = Row(game.WaitFor("clanName  text \"Tigers\""), "Tigers");
 
@@ -167,7 +144,7 @@ namespace Hope.Tests
         {
             using (GameSession game = new GameSession())
             {
-                StartAsGuest(game);
+                game.StartAsGuest();
                 game.Click("clanButton");
                 game.WaitFor("ClansSearchDialog(Clone)/panelMessage");
                 game.Click("buttonCreate");
@@ -212,7 +189,7 @@ namespace Hope.Tests
             using (Peer leader = new Peer(Port(game, "game")))
             {
                 string clanId = leader.CreateClan("Owls", "INTERNATIONAL", 0);
-                StartAsGuest(game);
+                game.StartAsGuest();
                 game.Click("clanButton");
                 game.Click(Row(game.WaitFor("clanName  text \"Owls\""), "Owls") + "/joinButton");
                 game.WaitFor("ClanDialog(Clone)/leaveClanButton");
@@ -261,7 +238,7 @@ namespace Hope.Tests
             using (GameSession game = new GameSession())
             using (Peer requester = new Peer(Port(game, "game")))
             {
-                StartAsGuest(game);
+                game.StartAsGuest();
                 game.Click("clanButton");
                 game.WaitFor("ClansSearchDialog(Clone)/panelMessage");
                 game.Click("buttonCreate");
@@ -323,7 +300,7 @@ namespace Hope.Tests
             using (GameSession game = new GameSession("--save_dir " + saves))
             using (Peer mate = new Peer(Port(game, "game")))
             {
-                StartAsGuest(game);
+                game.StartAsGuest();
                 game.Click("clanButton");
                 game.WaitFor("ClansSearchDialog(Clone)/panelMessage");
                 game.Click("buttonCreate");

@@ -17,7 +17,7 @@ namespace Hope.Tests
 {
     // The game as the start joins it (its scene builders, the engine stand-in's loop, the typed screen commands),
     // against the server stand-in run as a child process on free ports; the client's Resources are a copy whose
-    // remote-config URL points at that server.
+    // settings point at that server.
     public sealed class GameSession : IDisposable
     {
         public static readonly string Root = FindRoot();
@@ -34,8 +34,11 @@ namespace Hope.Tests
             string resources = Path.Combine(folder, "client", "Resources");
             CopyFolder(Path.Combine(Root, "src", "Resources"), resources);
             File.Copy(Path.Combine(Root, "src", "PlayerSettings.json"), Path.Combine(folder, "client", "PlayerSettings.json"));
-            string config = Path.Combine(resources, "Environments", "RemoteConfigSettings.json");
-            File.WriteAllText(config, File.ReadAllText(config).Replace("127.0.0.1:8080", "127.0.0.1:" + httpPort));
+            // The settings that name the server stand-in (the remote config, the screenshot bucket) name this session's.
+            foreach (string config in Directory.GetFiles(resources, "*.json", SearchOption.AllDirectories))
+            {
+                File.WriteAllText(config, File.ReadAllText(config).Replace("127.0.0.1:8080", "127.0.0.1:" + httpPort));
+            }
             Engine.Reset();
             Singleton.ClearAllSingleton();
             Facebook.Unity.FB.LogOut();
@@ -163,6 +166,8 @@ namespace Hope.Tests
             WaitFor("TitleDialog(Clone)/loginGroup");
             Click("startGameButton");
             WaitFor("StorytellingDialog(Clone)/skipButton");
+            // The story's opening transition ends before its skip button takes the click.
+            Run(1f);
             Click("skipButton");
             WaitGone("StorytellingDialog(Clone)");
             WaitForServer("\"checkpoint_id\":\"start_tutorialText_mainmenu\"");

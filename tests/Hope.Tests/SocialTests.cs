@@ -6,6 +6,10 @@ using System.Net.Sockets;
 using System.Text.RegularExpressions;
 using Facebook.Unity;
 using TaltaTix.Hope.Battle;
+using TaltaTix.Hope.MainGameplay.Model;
+using TaltaTix.Hope.UI.BattleFlow.Battle;
+using TaltaTix.Hope.UI.Social;
+using TrueSync;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using TaltaTix.Hope.UserAuthentication;
@@ -26,15 +30,8 @@ namespace Hope.Tests
         // A new guest past the opening story, on the main menu.
         private static void ReachMenu(GameSession game)
         {
-            game.Launch();
-            game.WaitFor("TitleDialog(Clone)/loginGroup");
-            game.Click("startGameButton");
-            game.WaitFor("StorytellingDialog(Clone)/skipButton");
-            game.Run(1f);
-            game.Click("skipButton");
-            WaitForReply(game, "save_tutorial_checkpoint");
-            game.Run(1f);
-            game.WaitFor("MainMenuDialog(Clone)/playerProfilePanel/playerName  text \"Newcomer");
+            game.StartAsGuest();
+            game.WaitFor("MainMenuDialog(Clone)/playerProfilePanel/playerName  text \"Newcomer", 90f);
         }
 
         // The next start on this device registers another guest.
@@ -158,20 +155,70 @@ namespace Hope.Tests
                 string opponent = (string)theirs.Call("register_user", new JObject { ["region"] = "US" })["user"]["player_id"];
                 theirs.Call("enqueue_pvp_match", new JObject { ["player_id"] = opponent });
                 mine.Call("enqueue_pvp_match", new JObject { ["player_id"] = playerId });
-                string room = (string)mine.Next("START_MATCH")["event"]["room_id"];
+                JToken match = mine.Next("START_MATCH")["event"];
+                string room = (string)match["room_id"];
                 foreach ((Client client, string id, string win) in new[] { (mine, playerId, "1"), (theirs, opponent, "0") })
                 {
-                    for (int round = 1; round <= 2; round++)
+                    for (int round = 0; round < 2; round++)
                     {
                         client.Call("upload_replay", new JObject
                         {
-                            ["player_id"] = id, ["room_id"] = room, ["round"] = round.ToString(), ["round_win"] = win, ["replay"] = "{}"
+                            ["player_id"] = id, ["room_id"] = room, ["round"] = round.ToString(), ["round_win"] = win,
+                            ["replay"] = RecordedRound((JObject)match["data"], playerId, opponent, round)
                         });
                     }
                     client.Call("end_pvp_match", new JObject { ["player_id"] = id, ["room_id"] = room, ["match_res"] = win });
                 }
                 return opponent;
             }
+        }
+
+        private static int Timer(string screen)
+        {
+            Match timer = Regex.Match(screen, "BattleDialog\\(Clone\\)/timerPanel/timerText  text \"(\\d+)\"");
+            return timer.Success ? int.Parse(timer.Groups[1].Value) : int.MaxValue;
+        }
+
+        // The round's replay runs once its controls, held during the round's title, take clicks.
+        private static string WaitForRound(GameSession game, int round, float seconds = 30f)
+        {
+            game.WaitFor("BattleDialog(Clone)/replayPanel/roundText  text \"replay/battle/round-message " + round + "\"", seconds);
+            foreach (bool takesClicks in new[] { false, true })
+            {
+                Stopwatch clock = Stopwatch.StartNew();
+                while (UnityEngine.Object.FindObjectOfType<SpeedReplayLoopButton>()?.IsInteractable() != takesClicks && clock.Elapsed.TotalSeconds < 20)
+                {
+                    game.Run(0.1f);
+                }
+            }
+            game.Run(0.5f);
+            return UiConsole.Show();
+        }
+
+        private static int WaitForTimerBelow(GameSession game, int seconds)
+        {
+            Stopwatch clock = Stopwatch.StartNew();
+            while (Timer(UiConsole.Show()) >= seconds && clock.Elapsed.TotalSeconds < 30)
+            {
+                game.Run(0.2f);
+            }
+            Assert.True(Timer(UiConsole.Show()) < seconds, UiConsole.Show());
+            return Timer(UiConsole.Show());
+        }
+
+        // A round as the recording client uploads it: both players' battle data from the match, the round's seeds and
+        // the lockstep's frame time; nobody played a card.
+        private static string RecordedRound(JObject match, string playerId, string opponentId, int round)
+        {
+            RoundReplayData replay = new RoundReplayData();
+            foreach (string id in new[] { playerId, opponentId })
+            {
+                PlayerBattleData player = new PlayerBattleData(match[id].ToObject<MatchmakingUserData>());
+                replay.CreatePlayerReplayData(player).SetIsMasterClient(id == playerId);
+            }
+            replay.SetSeed(round + 1, round * 7 + 1, round * 13 + 2);
+            replay.SetNetworkFrameTime(FP.One / 50);
+            return JsonConvert.SerializeObject(replay);
         }
 
         private sealed class Client : IDisposable
@@ -213,12 +260,11 @@ namespace Hope.Tests
         }
 
         [Fact]
-        public void TheMatchHistoryListsAPlayedMatchWithItsDecksAndOpensTheOpponentsProfile()
+        public void APlayedMatchIsListedWithItsDecksReplaysRoundByRoundAndSharesAScreenshotToFacebook()
         {
             using (GameSession game = new GameSession())
             {
-                ReachMenu(game);
-                string name = PlayerName(UiConsole.Show());
+                string name = LogInWithFacebook(game);
                 string opponent = PlayMatchAgainstANewOpponent(game, name.Substring(name.LastIndexOf(' ') + 1));
 
                 game.Click("matchHistoryButton");
@@ -234,22 +280,99 @@ namespace Hope.Tests
                 game.Click("MatchHistoryDialog(Clone)/detailPopup/opponentInfoButton");
                 game.WaitFor("PlayerProfileCurveItemPlayerData(Clone)/playerName  text \"Newcomer " + opponent + "\"");
 
-                // R5 up to the battle scene: watching asks for the match's recorded rounds and hands them to the replay flow.
+                // R5: watching replays the player's recorded rounds in the battle view, with its replay controls.
                 game.Click("PlayerProfileDialog(Clone)/backButton");
-                game.Run(1f);
+                game.WaitFor(element + "watchButton");
                 game.Click(element + "watchButton");
                 WaitForReply(game, "get_match_replay");
-                Assert.NotEmpty(Singleton<ReplayManager>.Instance.MatchReplayData.Replay);
+                Assert.Equal(2, Singleton<ReplayManager>.Instance.MatchReplayData.Replay.Length);
+                string panel = "BattleDialog(Clone)/replayPanel/";
+                screen = WaitForRound(game, 1, 90f);
+                Assert.Contains("BattleDialog(Clone)/opponentPanel/playerName  text \"Newcomer " + opponent + "\"", screen);
+                Assert.DoesNotContain(panel + "roundButtonLeft", screen);
+                game.Click(panel + "pauseButton");
+                int time = Timer(UiConsole.Show());
+                game.Run(3f);
+                Assert.Equal(time, Timer(UiConsole.Show()));
+                game.Click(panel + "pauseButton");
+                WaitForTimerBelow(game, time);
+
+                game.Click(panel + "roundButtonRight");
+                screen = WaitForRound(game, 2);
+                Assert.DoesNotContain(panel + "roundButtonRight", screen);
+                game.Click(panel + "roundButtonLeft");
+                WaitForRound(game, 1);
+                game.Click(panel + "roundButtonRight");
+                WaitForRound(game, 2);
+                game.Click(panel + "speedLoopButton");
+                game.Click(panel + "speedLoopButton");
+                Assert.Equal(3f, UnityEngine.Time.timeScale);
+
+                // R6: sharing pauses the replay and uploads its screenshot and share page to the bucket; the page's link goes to
+                // Facebook.
+                game.Click(panel + "shareButton");
+                Assert.True(Singleton<ReplayManager>.Instance.IsPaused);
+                game.WaitFor("CameraToScreenshotDialog(Clone)/shareButton");
+                game.WaitForServer(@"s3 stored hope-screenshots/HopeScreenshot_p\d+_[\d_-]+\.jpg \(\d+ bytes\)");
+                game.WaitForServer(@"s3 stored hope-screenshots/HopeScreenshot_p\d+_[\d_-]+\.html");
+                bool shared = false;
+                UnityEngine.Object.FindObjectOfType<SocialScreenshotShareButton>().ShareSuccess += () => shared = true;
+                game.Click("CameraToScreenshotDialog(Clone)/shareButton");
+                Assert.True(shared);
+                game.Click("CameraToScreenshotDialog(Clone)/backButton");
+                game.Click(panel + "pauseButton");
+                Assert.False(Singleton<ReplayManager>.Instance.IsPaused);
+
+                // The last round ends with the match's result; the replay starts over until its back button leads to the history.
+                screen = game.WaitFor("BattleResultDialog(Clone)/resultNextButton", 180f);
+                game.Click("resultNextButton");
+                WaitForRound(game, 1, 60f);
+                game.Click(panel + "backButton");
+                game.WaitFor(element + "watchButton", 60f);
+                Assert.Equal(1f, UnityEngine.Time.timeScale);
             }
         }
     
+        [Fact]
+        public void TheCharacterTabChangesAppearanceAndNameForGemsAndRefusesAnInvalidName()
+        {
+            using (GameSession game = new GameSession())
+            {
+                ReachMenu(game);
+                game.Click("shopButton");
+                game.WaitFor("ShopDialog(Clone)/tabPanel/characterTab");
+                game.Click("characterTab");
+                string panel = "CharacterShopPanel(Clone)/";
+                game.WaitFor(panel + "maleToggle  toggle on");
+                game.Click(panel + "editNameButton");
+                UiConsole.Type(panel + "nameInput", "No");
+                game.Run(0.5f);
+                game.WaitFor("CommonModalDialog(Clone)/titleText  text \"shop/character-shop-panel/invalid-name/title\"");
+                Assert.Contains(panel + "nameInput  input \"Newcomer p1\"", UiConsole.Show());
+                game.Click("CommonModalDialog(Clone)/yesButton");
+
+                game.Click(panel + "editNameButton");
+                UiConsole.Type(panel + "nameInput", "Hero Knight");
+                game.Click(panel + "femaleToggle");
+                Assert.Contains(panel + "maleToggle  toggle off", UiConsole.Show());
+                game.Click(panel + "okButton/buyButton");
+                game.WaitFor("CommonModalDialog(Clone)/currencyAmount  text \"50\"");
+                game.Click("CommonModalDialog(Clone)/yesButton");
+                WaitForReply(game, "change_character_appearance");
+                Assert.Contains("\"face_preset\":\"face_02\",\"gender\":\"ch_gender_f\"", game.ServerLog);
+                game.Click("ShopDialog(Clone)/topBarPlaceHolder/TopBar(Clone)/backButton");
+                string screen = game.WaitFor("MainMenuDialog(Clone)/playerProfilePanel/playerName  text \"Hero Knight\"");
+                Assert.Contains("MainMenuDialog(Clone)/hardCurrencyButton/buttonText  text \"50\"", screen);
+            }
+        }
+
         // From the title screen, signed in with the Facebook stand-in's test user; past the opening story if there is one.
         private static string LogInWithFacebook(GameSession game)
         {
             game.Launch();
-            game.WaitFor("TitleDialog(Clone)/loginGroup");
+            game.WaitFor("TitleDialog(Clone)/loginGroup", 90f);
             game.Click("socialLoginButton");
-            string screen = game.WaitFor("MainMenuDialog(Clone)/playerProfilePanel/playerName  text \"Newcomer");
+            string screen = game.WaitFor("MainMenuDialog(Clone)/playerProfilePanel/playerName  text \"Newcomer", 90f);
             if (screen.Contains("StorytellingDialog(Clone)/skipButton"))
             {
                 game.Click("skipButton");
@@ -259,7 +382,7 @@ namespace Hope.Tests
             return PlayerName(UiConsole.Show());
         }
 
-        [Fact(Skip = "After the Facebook login the second device's title never shows when run after the other tests in one process; passes alone (left for the social issue)")]
+        [Fact]
         public void FacebookLoginRegistersAnUnknownUserAndFindsTheirAccountOnAnotherDevice()
         {
             FB.LogOut();

@@ -109,11 +109,7 @@ namespace Hope.Tests
                 game.WaitFor("MatchmakingDialog(Clone)/cancelMatchmakingButton");
                 game.Run(1f);
                 game.Click("cancelMatchmakingButton");
-                for (int frame = 0; UiConsole.Show().Contains("MatchmakingDialog"); frame++)
-                {
-                    Assert.True(frame < 50, "Matchmaking not cancelled");
-                    game.Run(0.2f);
-                }
+                game.WaitGone("MatchmakingDialog");
                 Assert.Contains("-> {\"action\":\"dequeue_tournament_match\"", game.ServerLog);
                 game.WaitFor(Overview + "TournamentOverviewStarted(Clone)/battleButton/activateObject");
 
