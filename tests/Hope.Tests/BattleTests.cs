@@ -208,9 +208,9 @@ namespace Hope.Tests
                 game.WaitFor("MainMenuDialog(Clone)/battleButton");
                 game.Click("battleButton");
                 game.WaitFor("MatchmakingDialog(Clone)/cancelMatchmakingButton");
-                Assert.Contains("\"action\":\"enqueue_pvp_match\"", game.ServerLog);
 
                 // Matchmaking can be cancelled once the server has queued the player.
+                game.WaitForServer("<- \\{\"action\":\"enqueue_pvp_match\"");
                 game.Run(1f);
                 game.Click("cancelMatchmakingButton");
                 WaitUntil(game, screen => !screen.Contains("MatchmakingDialog") && screen.Contains("MainMenuDialog(Clone)/battleButton"), 10f);

@@ -57,6 +57,13 @@ namespace Hope.Tests
             return game.ServerLog.Split('\n').LastOrDefault(line => line.Contains("-> {\"action\":\"" + action + "\""));
         }
 
+        // The last request of the action, once the server's log has one.
+        private static string WaitSent(GameSession game, string action)
+        {
+            game.WaitForServer(Regex.Escape("-> {\"action\":\"" + action + "\""));
+            return Sent(game, action);
+        }
+
         [Fact]
         public void ACollectionCardSwappedIntoTheDeckIsUploadedAndItsNewMarkCleared()
         {
@@ -75,8 +82,8 @@ namespace Hope.Tests
                 game.Run(2f);
 
                 Assert.Contains(CurrentPlayer.CardManager.GetPreset(1).Cards, card => card.GameDataID == "ls-09");
-                Assert.Contains("ls-09", Sent(game, "upload_preset"));
-                Assert.Contains("ls-09", Sent(game, "mark_card_seen"));
+                Assert.Contains("ls-09", WaitSent(game, "upload_preset"));
+                Assert.Contains("ls-09", WaitSent(game, "mark_card_seen"));
                 Assert.False(CurrentPlayer.CardManager.Inventory.GetCards().First(card => card.GameDataID == "ls-09").IsNew);
             }
         }
@@ -107,7 +114,7 @@ namespace Hope.Tests
                 game.WaitFor("CardUpgradeDialog(Clone)/priceText  text \"5\"");
                 game.Click("CardUpgradeDialog(Clone)/upgradeButton");
                 game.WaitFor("cardSuccessUpgradePopupPrefab(Clone)/okayButton");
-                Assert.Contains("ls-01", Sent(game, "upgrade_card"));
+                Assert.Contains("ls-01", WaitSent(game, "upgrade_card"));
                 Assert.Equal(995, CurrentPlayer.Profile.SoftCurrency);
                 Assert.Equal(2, CurrentPlayer.CardManager.Inventory.GetCards().First(card => card.GameDataID == "ls-01").Level);
                 game.Click("CardUpgradeDialog(Clone)/cardSuccessUpgradePopupPrefab(Clone)/okayButton");
@@ -157,8 +164,8 @@ namespace Hope.Tests
                 game.Click("EquipmentDialog(Clone)/backButton");
                 game.WaitFor(Inventory + "/statsPanel/defStat/statValueText  text \"40\"");
                 game.Run(1f);
-                Assert.Contains(helmet.EquipmentDbId, Sent(game, "upload_preset"));
-                Assert.Contains(helmet.EquipmentDbId, Sent(game, "mark_equipment_seen"));
+                Assert.Contains(helmet.EquipmentDbId, WaitSent(game, "upload_preset"));
+                Assert.Contains(helmet.EquipmentDbId, WaitSent(game, "mark_equipment_seen"));
             }
         }
 
@@ -174,7 +181,7 @@ namespace Hope.Tests
                 game.Click("EquipmentInfoDialog(Clone)/sellButtonDisabled");
                 game.WaitFor("CommonModalDialog(Clone)/messageText  text \"equipment-info/sell-not-allowed/message-locked\"");
                 game.Run(1f);
-                Assert.Contains(spare.EquipmentDbId, Sent(game, "set_equipment_lock"));
+                Assert.Contains(spare.EquipmentDbId, WaitSent(game, "set_equipment_lock"));
                 Assert.True(spare.IsLocked);
                 game.Click("CommonModalDialog(Clone)/yesButton");
                 game.Run(1f);
@@ -187,7 +194,7 @@ namespace Hope.Tests
                 game.Click("CommonModalDialog(Clone)/yesButton");
                 game.WaitForServer("\"action\":\"sell_equipment\",\"server_time\"");
                 game.Run(1f);
-                Assert.Contains(spare.EquipmentDbId, Sent(game, "sell_equipment"));
+                Assert.Contains(spare.EquipmentDbId, WaitSent(game, "sell_equipment"));
                 Assert.DoesNotContain(spare, CurrentPlayer.Data.Equipments);
                 Assert.Equal(1010, CurrentPlayer.Profile.SoftCurrency);
             }
@@ -209,7 +216,7 @@ namespace Hope.Tests
                 int before = CurrentPlayer.Data.Equipments.Count;
                 game.Click(Selection + "enhanceButton");
                 game.WaitFor("EnhanceEquipmentDialog(Clone)/successPanel/levelValue  text \"2\"");
-                Assert.Contains(worn.EquipmentDbId, Sent(game, "upgrade_equipment"));
+                Assert.Contains(worn.EquipmentDbId, WaitSent(game, "upgrade_equipment"));
                 Assert.Equal(before - 1, CurrentPlayer.Data.Equipments.Count);
                 Assert.Equal(990, CurrentPlayer.Profile.SoftCurrency);
                 game.Click("EnhanceEquipmentDialog(Clone)/successPanel/okButton");
@@ -251,10 +258,10 @@ namespace Hope.Tests
 
                 game.Click(Row + "emoteIconUI[2]/activeButton");
                 game.WaitFor(Row + "emoteIconUI[2]/activeText  text \"inventory/emote-dialog/emote-active\"");
-                Assert.Contains("emote-bow", Sent(game, "set_emote_active"));
+                Assert.Contains("emote-bow", WaitSent(game, "set_emote_active"));
                 game.Click(Row + "emoteIconUI[1]/activeButton");
                 game.WaitFor(Row + "emoteIconUI[1]/activeText  text \"inventory/emote-dialog/emote-inactive\"");
-                Assert.Contains("emote-wave", Sent(game, "set_emote_deactivate"));
+                Assert.Contains("emote-wave", WaitSent(game, "set_emote_deactivate"));
                 Assert.Equal(new[] { "emote-bow" }, CurrentPlayer.EmoteManager.Inventory.CurrentActivatedEmotes().Select(e => e.GameDataID));
 
                 game.Click(Row + "emoteIconUI[2]/previewButton");
@@ -306,7 +313,7 @@ namespace Hope.Tests
                 game.Run(1f);
                 game.Click("CommonModalDialog(Clone)/yesButton");
                 game.WaitFor("CommonModalDialog(Clone)/titleText  text \"Inventory expanded\"");
-                Assert.NotNull(Sent(game, "upgrade_inventory_slots"));
+                Assert.NotNull(WaitSent(game, "upgrade_inventory_slots"));
                 Assert.Equal(capacity + slots.AddedSlot, CurrentPlayer.EquipmentManager.GetInventoryCapacity());
                 game.WaitFor($"MainMenuDialog(Clone)/hardCurrencyButton/buttonText  text \"{100 - slots.HardCurrencyUpgradePrice}\"");
                 game.Run(1f);

@@ -127,8 +127,14 @@ namespace Hope.Tests
                     return screen;
                 }
             }
-            throw new TimeoutException($"\"{text}\" not shown in {seconds} s. Screen:\n{UiConsole.Show()}\nServer:\n{ServerLog}\nErrors:\n" +
-                string.Join("\n", errors.GetRange(Math.Max(0, errors.Count - 5), Math.Min(5, errors.Count))));
+            throw new TimeoutException($"\"{text}\" not shown in {seconds} s. " + State());
+        }
+
+        // The screen, the server's log and the last errors the game logged.
+        private string State()
+        {
+            return $"Screen:\n{UiConsole.Show()}\nServer:\n{ServerLog}\nErrors:\n" +
+                string.Join("\n", errors.GetRange(Math.Max(0, errors.Count - 5), Math.Min(5, errors.Count)));
         }
 
         // Runs the loop until a line of the server stand-in's log (a request, a reply or a pushed event) matches the pattern.
@@ -153,7 +159,7 @@ namespace Hope.Tests
             {
                 if (clock.Elapsed.TotalSeconds > seconds)
                 {
-                    throw new TimeoutException($"\"{text}\" still shown after {seconds} s. Screen:\n{UiConsole.Show()}");
+                    throw new TimeoutException($"\"{text}\" still shown after {seconds} s. " + State());
                 }
                 Run(0.1f);
             }

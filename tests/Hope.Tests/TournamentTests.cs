@@ -107,6 +107,7 @@ namespace Hope.Tests
 
                 game.Click("TournamentOverviewStarted(Clone)/battleButton");
                 game.WaitFor("MatchmakingDialog(Clone)/cancelMatchmakingButton");
+                game.WaitForServer("<- \\{\"action\":\"enqueue_tournament_match\"");
                 game.Run(1f);
                 game.Click("cancelMatchmakingButton");
                 game.WaitGone("MatchmakingDialog");
