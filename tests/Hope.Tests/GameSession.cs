@@ -188,14 +188,8 @@ namespace Hope.Tests
             }
         }
 
-        // Clicks as a player would, once no dialog is opening or closing (a dialog in transition takes no clicks).
         public string Click(string path)
         {
-            Stopwatch clock = Stopwatch.StartNew();
-            while (TaltaTix.Dialog.DialogManager.IsTransitionRunning && clock.Elapsed.TotalSeconds < 5)
-            {
-                Run(0.1f);
-            }
             string result = UiConsole.Click(path);
             Run(0.2f);
             return result;

@@ -436,6 +436,7 @@ namespace Hope.Tests
 
                     game.Click("loginWithFacebookButton");
                     game.WaitFor("connectToFacebookButtonText  text \"common/social/facebook-unlink-button\"");
+                    game.Run(1f);
                     game.Click("connectToFacebookButton");
                     game.WaitFor("CommonModalDialog(Clone)/titleText  text \"social/connect-button/unlink-account-title\"");
                     game.Click("CommonModalDialog(Clone)/yesButton");
