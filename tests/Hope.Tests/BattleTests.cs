@@ -299,30 +299,7 @@ namespace Hope.Tests
 
             public SecondPlayer(string folder)
             {
-                // The start finds src/Resources under its working folder: a copy of the session's, pointing at its server.
-                string resources = Path.Combine(folder, "src", "Resources");
-                foreach (string file in Directory.GetFiles(Engine.ResourcesFolder, "*", SearchOption.AllDirectories))
-                {
-                    string copy = Path.Combine(resources, Path.GetRelativePath(Engine.ResourcesFolder, file));
-                    Directory.CreateDirectory(Path.GetDirectoryName(copy));
-                    File.Copy(file, copy);
-                }
-                File.Copy(Path.Combine(Path.GetDirectoryName(Engine.ResourcesFolder), "PlayerSettings.json"), Path.Combine(folder, "src", "PlayerSettings.json"));
-                string start = Path.Combine(AppContext.BaseDirectory, "HopeStart.dll");
-                process = Process.Start(new ProcessStartInfo("dotnet", $"\"{start}\" --data \"{Path.Combine(folder, "play")}\"")
-                {
-                    WorkingDirectory = folder, RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false
-                });
-                process.OutputDataReceived += (sender, e) =>
-                {
-                    lock (output)
-                    {
-                        output.Append(e.Data).Append('\n');
-                    }
-                };
-                process.ErrorDataReceived += (sender, e) => { };
-                process.BeginOutputReadLine();
-                process.BeginErrorReadLine();
+                process = GameSession.StartAnother(folder, "play", output);
             }
 
             public void Type(string command)

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
 using Hope.Start;
@@ -237,6 +238,35 @@ namespace Hope.Tests
         {
             template["tutorial_checkpoints"] = new JArray(gameData["tutorial_check_point"].GroupBy(step => (string)step["tutorial_set"]).Select(set =>
                 new JObject { ["tutorial_set"] = set.Key, ["steps_from_checkpoint"] = new JObject(set.Select(step => new JProperty((string)step["check_point"], 1))) }));
+        }
+
+        // Another start of the game beside this session, as the README runs a second player: a child process whose working
+        // folder holds a copy of this session's Resources (pointing at its server), with its own data folder; its screen
+        // goes to the output.
+        public static Process StartAnother(string folder, string data, StringBuilder output)
+        {
+            string resources = Path.Combine(folder, "src", "Resources");
+            if (!Directory.Exists(resources))
+            {
+                CopyFolder(Engine.ResourcesFolder, resources);
+                File.Copy(Path.Combine(Path.GetDirectoryName(Engine.ResourcesFolder), "PlayerSettings.json"), Path.Combine(folder, "src", "PlayerSettings.json"));
+            }
+            string start = Path.Combine(AppContext.BaseDirectory, "HopeStart.dll");
+            Process process = Process.Start(new ProcessStartInfo("dotnet", $"\"{start}\" --data \"{Path.Combine(folder, data)}\"")
+            {
+                WorkingDirectory = folder, RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false
+            });
+            process.OutputDataReceived += (sender, e) =>
+            {
+                lock (output)
+                {
+                    output.Append(e.Data).Append('\n');
+                }
+            };
+            process.ErrorDataReceived += (sender, e) => { };
+            process.BeginOutputReadLine();
+            process.BeginErrorReadLine();
+            return process;
         }
 
         private static int FreePort()

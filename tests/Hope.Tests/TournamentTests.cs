@@ -242,32 +242,7 @@ namespace Hope.Tests
 
             public void Start(GameSession game)
             {
-                string resources = Path.Combine(folder, "src", "Resources");
-                if (!Directory.Exists(resources))
-                {
-                    foreach (string file in Directory.GetFiles(Engine.ResourcesFolder, "*", SearchOption.AllDirectories))
-                    {
-                        string copy = Path.Combine(resources, Path.GetRelativePath(Engine.ResourcesFolder, file));
-                        Directory.CreateDirectory(Path.GetDirectoryName(copy));
-                        File.Copy(file, copy);
-                    }
-                    File.Copy(Path.Combine(Path.GetDirectoryName(Engine.ResourcesFolder), "PlayerSettings.json"), Path.Combine(folder, "src", "PlayerSettings.json"));
-                }
-                string start = Path.Combine(AppContext.BaseDirectory, "HopeStart.dll");
-                process = Process.Start(new ProcessStartInfo("dotnet", $"\"{start}\" --data \"{Path.Combine(folder, "device")}\"")
-                {
-                    WorkingDirectory = folder, RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false
-                });
-                process.OutputDataReceived += (sender, e) =>
-                {
-                    lock (output)
-                    {
-                        output.Append(e.Data).Append('\n');
-                    }
-                };
-                process.ErrorDataReceived += (sender, e) => { };
-                process.BeginOutputReadLine();
-                process.BeginErrorReadLine();
+                process = GameSession.StartAnother(folder, "device", output);
             }
 
             public void Type(string command)
