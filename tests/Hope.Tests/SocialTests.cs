@@ -285,6 +285,11 @@ namespace Hope.Tests
                 game.WaitFor(element + "watchButton");
                 game.Click(element + "watchButton");
                 WaitForReply(game, "get_match_replay");
+                // The server's log line can come before the game has handled the reply.
+                for (int i = 0; i < 100 && Singleton<ReplayManager>.Instance.MatchReplayData?.Replay == null; i++)
+                {
+                    game.Run(0.1f);
+                }
                 Assert.Equal(2, Singleton<ReplayManager>.Instance.MatchReplayData.Replay.Length);
                 string panel = "BattleDialog(Clone)/replayPanel/";
                 screen = WaitForRound(game, 1, 90f);
