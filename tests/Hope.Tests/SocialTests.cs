@@ -421,6 +421,7 @@ namespace Hope.Tests
             game.Run(1f);
             game.Click("loginWithFacebookButton");
             game.WaitFor("LoginWithFacebookDialog(Clone)/connectToFacebookButton  button");
+            game.Run(1f);
         }
 
         [Fact]
@@ -451,6 +452,7 @@ namespace Hope.Tests
 
                     game.Click("loginWithFacebookButton");
                     game.WaitFor("LoginWithFacebookDialog(Clone)/connectToFacebookButton  button");
+                    game.Run(1f);
                     game.Click("connectToFacebookButton");
                     WaitForReply(game, "link_account", 2);
                     FB.LogOut();
