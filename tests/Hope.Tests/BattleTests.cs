@@ -93,6 +93,7 @@ namespace Hope.Tests
         // Two veterans with full decks at the main menu, matched for ranked PvP until both see the battle.
         private static void MatchBoth(GameSession game, SecondPlayer opponent)
         {
+            opponent.Start();
             game.Launch();
             game.WaitFor("TitleDialog(Clone)/loginGroup");
             game.Click("startGameButton");
@@ -287,80 +288,6 @@ namespace Hope.Tests
                 Assert.Contains("-> {\"action\":\"end_pvp_match\"", game.ServerLog);
                 game.Click("CommonModalDialog(Clone)/yesButton");
                 WaitUntil(game, shown => shown.Contains("MainMenuDialog(Clone)/battleButton") && !shown.Contains("BattleDialog"), 60f);
-            }
-        }
-
-        // The second player: the start run as a child process against the session's server, fed typed commands; its
-        // screen is what "show" prints (an unknown command then prints the command list, which ends the screen).
-        private sealed class SecondPlayer : IDisposable
-        {
-            private readonly Process process;
-            private readonly StringBuilder output = new StringBuilder();
-
-            public SecondPlayer(string folder)
-            {
-                process = GameSession.StartAnother(folder, "play", output);
-            }
-
-            public void Type(string command)
-            {
-                process.StandardInput.WriteLine(command);
-                process.StandardInput.Flush();
-            }
-
-            // The screen now, while the session's game keeps running (the battle steps in lockstep with it).
-            public string Show(GameSession game)
-            {
-                int from;
-                lock (output)
-                {
-                    from = output.Length;
-                }
-                Type("show");
-                Type("?");
-                DateTime end = DateTime.UtcNow.AddSeconds(30);
-                while (true)
-                {
-                    Assert.False(process.HasExited, "The second player's start has stopped");
-                    Assert.True(DateTime.UtcNow < end, "The second player's start does not answer");
-                    game.Run(0.2f);
-                    lock (output)
-                    {
-                        string text = output.ToString(from, output.Length - from);
-                        int stop = text.IndexOf("commands: ", StringComparison.Ordinal);
-                        if (stop >= 0)
-                        {
-                            return text.Substring(0, stop);
-                        }
-                    }
-                }
-            }
-
-            public string WaitFor(GameSession game, string text, float seconds)
-            {
-                DateTime end = DateTime.UtcNow.AddSeconds(seconds);
-                string screen = Show(game);
-                while (!screen.Contains(text))
-                {
-                    Assert.True(DateTime.UtcNow < end, $"\"{text}\" not shown to the second player. Screen:\n" + screen);
-                    screen = Show(game);
-                }
-                return screen;
-            }
-
-            public void Stop()
-            {
-                if (!process.HasExited)
-                {
-                    process.Kill(true);
-                    process.WaitForExit();
-                }
-            }
-
-            public void Dispose()
-            {
-                Stop();
-                process.Dispose();
             }
         }
     }

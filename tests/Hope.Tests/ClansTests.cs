@@ -388,56 +388,34 @@ namespace Hope.Tests
             Directory.Delete(saves, true);
         }
 
-        // A second player as raw lines to the server stand-in's game port.
+        // A second player on a connection of its own to the server stand-in's game port; requests name it unless they name another.
         private sealed class Peer : IDisposable
         {
-            private readonly TcpClient client;
-            private readonly StreamReader reader;
-            private readonly StreamWriter writer;
+            private readonly GameServerClient client;
 
             public Peer(int port, string playerId = null)
             {
-                client = new TcpClient("127.0.0.1", port) { ReceiveTimeout = 20000 };
-                reader = new StreamReader(client.GetStream());
-                writer = new StreamWriter(client.GetStream()) { AutoFlush = true };
-                reader.ReadLine();
+                client = new GameServerClient(port);
                 PlayerId = playerId ?? (string)Send("register_user", new JObject { ["region"] = "US" })["user"]["player_id"];
             }
 
             public string PlayerId { get; }
 
-            public JObject Send(string action, JObject parameters)
+            public JToken Send(string action, JObject parameters)
             {
-                JObject reply = Reply(action, parameters);
-                Assert.Null(reply["error"]);
-                return (JObject)reply["result"];
+                parameters["player_id"] = parameters["player_id"] ?? PlayerId;
+                return client.Call(action, parameters);
             }
 
             public JObject Reply(string action, JObject parameters)
             {
                 parameters["player_id"] = parameters["player_id"] ?? PlayerId;
-                writer.WriteLine(new JObject { ["action"] = action, ["params"] = parameters }.ToString(Newtonsoft.Json.Formatting.None));
-                while (true)
-                {
-                    JObject reply = JObject.Parse(reader.ReadLine());
-                    if ((string)reply["action"] == action && reply["event"] == null)
-                    {
-                        return reply;
-                    }
-                }
+                return client.Request(action, parameters);
             }
 
-            // The next server event of that action sent to this player.
             public JObject Event(string action)
             {
-                while (true)
-                {
-                    JObject line = JObject.Parse(reader.ReadLine());
-                    if ((string)line["action"] == action && line["event"] != null)
-                    {
-                        return (JObject)line["event"];
-                    }
-                }
+                return client.Event(action);
             }
 
             public string CreateClan(string name, string country, int type)

@@ -1,9 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
-using System.Net.Sockets;
 using System.Linq;
-using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using TaltaTix.Hope.CinematicManagement;
 using TaltaTix.Hope.PlayerManagement;
@@ -306,29 +304,16 @@ namespace Hope.Tests
                 string player = CurrentPlayer.Profile.PlayerId;
 
                 // Another player founds a clan that takes requests, gets this player's request and declines it.
-                int port = game.GamePort;
-                using (TcpClient client = new TcpClient("127.0.0.1", port))
-                using (StreamReader reader = new StreamReader(client.GetStream()))
-                using (StreamWriter writer = new StreamWriter(client.GetStream()) { AutoFlush = true })
+                using (GameServerClient client = new GameServerClient(game.GamePort))
                 {
-                    Func<string, object, JObject> call = (action, args) =>
-                    {
-                        writer.WriteLine(new JObject { ["action"] = action, ["params"] = JObject.FromObject(args) }.ToString(Formatting.None));
-                        JObject reply;
-                        while ((string)(reply = JObject.Parse(reader.ReadLine()))["action"] != action)
-                        {
-                        }
-                        return reply;
-                    };
-                    reader.ReadLine();
-                    string leader = (string)call("register_user", new { region = "TH" })["result"]["user"]["player_id"];
-                    string clan = (string)call("create_clan", new
+                    string leader = (string)client.Call("register_user", new JObject { ["region"] = "TH" })["user"]["player_id"];
+                    string clan = (string)client.Call("create_clan", JObject.FromObject(new
                     {
                         player_id = leader, clan_name = "Decliners", clan_description = "", clan_country = "TH", clan_type = "1",
                         clan_badge = "{\"background_id\":1,\"frame_id\":1,\"icon_id\":1}", clan_pvp_rating_required = "0",
-                    })["result"]["clan"]["clan_id"];
-                    Assert.Equal("SENT", (string)call("clan_join_request", new { player_id = player, clan_id = clan })["result"]["status"]);
-                    call("decline_join_request", new { clan_member_id = leader, requester_id = player, clan_id = clan });
+                    }))["clan"]["clan_id"];
+                    Assert.Equal("SENT", (string)client.Call("clan_join_request", new JObject { ["player_id"] = player, ["clan_id"] = clan })["status"]);
+                    client.Call("decline_join_request", new JObject { ["clan_member_id"] = leader, ["requester_id"] = player, ["clan_id"] = clan });
                 }
 
                 Engine.Reset();

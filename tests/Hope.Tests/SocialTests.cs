@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Net.Sockets;
 using System.Text.RegularExpressions;
 using Facebook.Unity;
 using TaltaTix.Hope.Battle;
@@ -148,16 +147,15 @@ namespace Hope.Tests
         // game's player each enqueue, play two rounds and end the match; the game's player wins.
         private static string PlayMatchAgainstANewOpponent(GameSession game, string playerId)
         {
-            int port = int.Parse(Regex.Match(game.ServerLog, @" game (\d+),").Groups[1].Value);
-            using (Client mine = new Client(port))
-            using (Client theirs = new Client(port))
+            using (GameServerClient mine = new GameServerClient(game.GamePort))
+            using (GameServerClient theirs = new GameServerClient(game.GamePort))
             {
                 string opponent = (string)theirs.Call("register_user", new JObject { ["region"] = "US" })["user"]["player_id"];
                 theirs.Call("enqueue_pvp_match", new JObject { ["player_id"] = opponent });
                 mine.Call("enqueue_pvp_match", new JObject { ["player_id"] = playerId });
-                JToken match = mine.Next("START_MATCH")["event"];
+                JToken match = mine.Event("START_MATCH");
                 string room = (string)match["room_id"];
-                foreach ((Client client, string id, string win) in new[] { (mine, playerId, "1"), (theirs, opponent, "0") })
+                foreach ((GameServerClient client, string id, string win) in new[] { (mine, playerId, "1"), (theirs, opponent, "0") })
                 {
                     for (int round = 0; round < 2; round++)
                     {
@@ -219,44 +217,6 @@ namespace Hope.Tests
             replay.SetSeed(round + 1, round * 7 + 1, round * 13 + 2);
             replay.SetNetworkFrameTime(FP.One / 50);
             return JsonConvert.SerializeObject(replay);
-        }
-
-        private sealed class Client : IDisposable
-        {
-            private readonly TcpClient tcp;
-            private readonly StreamReader reader;
-
-            public Client(int port)
-            {
-                tcp = new TcpClient("127.0.0.1", port);
-                reader = new StreamReader(tcp.GetStream());
-                reader.ReadLine();
-            }
-
-            public JToken Call(string action, JObject args)
-            {
-                byte[] line = System.Text.Encoding.ASCII.GetBytes(new JObject { ["action"] = action, ["params"] = args }.ToString(Formatting.None) + "\r\n");
-                tcp.GetStream().Write(line, 0, line.Length);
-                JObject reply = Next(action);
-                Assert.Null(reply["error"]);
-                return reply["result"];
-            }
-
-            public JObject Next(string action)
-            {
-                JObject message;
-                do
-                {
-                    message = JObject.Parse(reader.ReadLine());
-                }
-                while ((string)message["action"] != action);
-                return message;
-            }
-
-            public void Dispose()
-            {
-                tcp.Dispose();
-            }
         }
 
         [Fact]
@@ -480,11 +440,7 @@ namespace Hope.Tests
                 using (GameSession game = new GameSession())
                 {
                     ReachMenu(game);
-                    int port = int.Parse(Regex.Match(game.ServerLog, @" game (\d+),").Groups[1].Value);
-                    using (Client friend = new Client(port))
-                    {
-                        friend.Call("register_user", new JObject { ["region"] = "US", ["facebook_id"] = "100000000000002" });
-                    }
+                    GameServerClient.Send(game, "register_user", new JObject { ["region"] = "US", ["facebook_id"] = "100000000000002" });
                     game.Click("socialButton");
                     game.WaitFor("SocialNotConnectedDialog(Clone)/description  text \"social/not-connected-dialog/message-connect\"");
                     game.Click("SocialNotConnectedDialog(Clone)/connectToFacebookButton");

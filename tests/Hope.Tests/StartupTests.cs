@@ -1,5 +1,5 @@
 using System.IO;
-using System.Net.Sockets;
+using Newtonsoft.Json.Linq;
 using System.Text.RegularExpressions;
 using TaltaTix.Utilities;
 using UnityEngine.Headless;
@@ -100,15 +100,10 @@ namespace Hope.Tests
                 game.WaitFor(MainMenu);
                 string id = Regex.Match(game.ServerLog, "\"player_id\":\"(\\w+)\"").Groups[1].Value;
 
-                using (TcpClient other = new TcpClient("127.0.0.1", game.GamePort))
+                using (GameServerClient other = new GameServerClient(game.GamePort))
                 {
-                    StreamWriter writer = new StreamWriter(other.GetStream()) { NewLine = "\r\n", AutoFlush = true };
-                    StreamReader reader = new StreamReader(other.GetStream());
-                    reader.ReadLine();
-                    writer.WriteLine("{\"action\":\"get_user\",\"params\":{\"player_id\":\"" + id + "\"}}");
-                    Assert.Contains("\"error_code\":403", reader.ReadLine());
-                    writer.WriteLine("{\"action\":\"force_logout\",\"params\":{\"player_id\":\"" + id + "\"}}");
-                    reader.ReadLine();
+                    Assert.Equal(403, (int)other.Request("get_user", new JObject { ["player_id"] = id })["error"]["error_code"]);
+                    other.Call("force_logout", new JObject { ["player_id"] = id });
 
                     game.WaitFor("messageText  text \"Your account has been logged in on another device.\"");
                     game.Click("yesButton");

@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Text;
@@ -60,16 +59,16 @@ namespace Hope.Tests
             using (GameSession game = new GameSession())
             {
                 StartAsGuest(game);
-                string leader = (string)Send(game, "register_user", new JObject { ["region"] = "US" })["result"]["user"]["player_id"];
+                string leader = (string)GameServerClient.Send(game, "register_user", new JObject { ["region"] = "US" })["result"]["user"]["player_id"];
                 string clan = CreateClan(game, leader, "Shields");
                 string me = CurrentPlayer.Profile.PlayerId;
-                Assert.Equal("JOINED", (string)Send(game, "clan_join_request", new JObject { ["player_id"] = me, ["clan_id"] = clan })["result"]["status"]);
+                Assert.Equal("JOINED", (string)GameServerClient.Send(game, "clan_join_request", new JObject { ["player_id"] = me, ["clan_id"] = clan })["result"]["status"]);
                 Relaunch(game, null);
                 OpenTournament(game);
                 game.Click("registerButton");
                 game.WaitFor("titleText  text \"tournament/overview/unable-to-register\"");
 
-                Send(game, "change_member_role", new JObject { ["requester_player_id"] = leader, ["change_role_player_id"] = me, ["new_role"] = "CoLeader" });
+                GameServerClient.Send(game, "change_member_role", new JObject { ["requester_player_id"] = leader, ["change_role_player_id"] = me, ["new_role"] = "CoLeader" });
                 Relaunch(game, null);
                 OpenTournament(game);
                 game.Click("registerButton");
@@ -90,11 +89,11 @@ namespace Hope.Tests
         public void T3RivalClansFightATournamentBattleAndItsPointsReachTheClan()
         {
             using (GameSession game = new GameSession())
-            using (Rival rival = new Rival())
+            using (SecondPlayer rival = new SecondPlayer(Path.Combine(Path.GetTempPath(), "hope-rival-" + Guid.NewGuid().ToString("N"))))
             {
                 string mine = StartInClan(game, "Blades");
                 string me = CurrentPlayer.Profile.PlayerId;
-                rival.Start(game);
+                rival.Start();
                 rival.WaitFor(game, "TitleDialog(Clone)/loginGroup");
                 rival.Type("click startGameButton");
                 rival.WaitFor(game, "MainMenuDialog(Clone)/softCurrencyButton");
@@ -114,7 +113,7 @@ namespace Hope.Tests
                 Assert.Contains("-> {\"action\":\"dequeue_tournament_match\"", game.ServerLog);
                 game.WaitFor(Overview + "TournamentOverviewStarted(Clone)/battleButton/activateObject");
 
-                rival.Start(game);
+                rival.Start();
                 rival.WaitFor(game, "MainMenuDialog(Clone)/tournamentButton");
                 rival.Type("click skipButton");
                 rival.Type("click tournamentButton");
@@ -165,7 +164,7 @@ namespace Hope.Tests
         {
             using (GameSession game = new GameSession())
             {
-                string[] ids = Enumerable.Range(0, 4).Select(i => (string)Send(game, "register_user", new JObject { ["region"] = "US" })["result"]["user"]["player_id"]).ToArray();
+                string[] ids = Enumerable.Range(0, 4).Select(i => (string)GameServerClient.Send(game, "register_user", new JObject { ["region"] = "US" })["result"]["user"]["player_id"]).ToArray();
                 string[] clans = new[] { "Blades", "Shields", "Spears", "Axes" }.Select((name, i) => CreateClan(game, ids[i], name)).ToArray();
                 for (int i = 0; i < 3; i++)
                 {
@@ -173,126 +172,23 @@ namespace Hope.Tests
                 }
                 game.StopServer();
                 game.StartServer("--today_offset -1");
-                using (Line blades = new Line(game), shields = new Line(game), spears = new Line(game), axes = new Line(game))
+                using (GameServerClient blades = new GameServerClient(game.GamePort), shields = new GameServerClient(game.GamePort), spears = new GameServerClient(game.GamePort), axes = new GameServerClient(game.GamePort))
                 {
                     // Round 1 of three clans: Blades has the bye, Shields meets Spears.
                     Assert.Equal(400, (int)axes.Request("enqueue_tournament_match", new JObject { ["player_id"] = ids[3] })["error"]["error_code"]);
                     Assert.NotNull(blades.Request("enqueue_tournament_match", new JObject { ["player_id"] = ids[0] })["result"]);
                     Assert.NotNull(shields.Request("enqueue_tournament_match", new JObject { ["player_id"] = ids[1] })["result"]);
                     Assert.NotNull(spears.Request("enqueue_tournament_match", new JObject { ["player_id"] = ids[2] })["result"]);
-                    JObject match = spears.Next("START_TOURNAMENT_MATCH");
-                    Assert.Equal(ids[1], (string)match["event"]["opponent_id"]);
-                    Assert.Equal((string)match["event"]["room_id"], (string)shields.Next("START_TOURNAMENT_MATCH")["event"]["room_id"]);
+                    JObject match = spears.Event("START_TOURNAMENT_MATCH");
+                    Assert.Equal(ids[1], (string)match["opponent_id"]);
+                    Assert.Equal((string)match["room_id"], (string)shields.Event("START_TOURNAMENT_MATCH")["room_id"]);
 
-                    JObject end = new JObject { ["room_id"] = match["event"]["room_id"], ["match_res"] = "1", ["points_earned"] = "2" };
+                    JObject end = new JObject { ["room_id"] = match["room_id"], ["match_res"] = "1", ["points_earned"] = "2" };
                     end["player_id"] = ids[0];
                     Assert.Equal(400, (int)blades.Request("end_tournament_match", end)["error"]["error_code"]);
                     end["player_id"] = ids[2];
                     Assert.Equal(2 + 3, (int)spears.Request("end_tournament_match", end)["result"]["rewards"]["points_earned"]);
                     Assert.Equal(400, (int)spears.Request("end_tournament_match", end)["error"]["error_code"]);
-                }
-            }
-        }
-
-        // A connection of its own to the server's game port that stays open for the events pushed to it.
-        private sealed class Line : IDisposable
-        {
-            private readonly TcpClient client;
-            private readonly StreamReader reader;
-
-            public Line(GameSession game)
-            {
-                client = new TcpClient("127.0.0.1", game.GamePort) { ReceiveTimeout = 5000 };
-                reader = new StreamReader(client.GetStream());
-                reader.ReadLine();
-            }
-
-            public JObject Request(string action, JObject parameters)
-            {
-                byte[] line = Encoding.UTF8.GetBytes(new JObject { ["action"] = action, ["params"] = parameters }.ToString(Formatting.None) + "\r\n");
-                client.GetStream().Write(line, 0, line.Length);
-                return Next(action);
-            }
-
-            public JObject Next(string action)
-            {
-                JObject message;
-                do
-                {
-                    message = JObject.Parse(reader.ReadLine());
-                }
-                while ((string)message["action"] != action);
-                return message;
-            }
-
-            public void Dispose()
-            {
-                client.Dispose();
-            }
-        }
-
-        // The rival: the start run as a second process (the engine is static) with its own device folder, on a copy of the
-        // session's Resources (pointing at its server), fed typed commands; its screen is what "show" prints (an unknown
-        // command then prints the command list, which ends it).
-        private sealed class Rival : IDisposable
-        {
-            private readonly string folder = Path.Combine(Path.GetTempPath(), "hope-rival-" + Guid.NewGuid().ToString("N"));
-            private readonly StringBuilder output = new StringBuilder();
-            private Process process;
-
-            public void Start(GameSession game)
-            {
-                process = GameSession.StartAnother(folder, "device", output);
-            }
-
-            public void Type(string command)
-            {
-                process.StandardInput.WriteLine(command);
-                process.StandardInput.Flush();
-            }
-
-            // Waits for the text on the rival's screen while the session's game runs on (a battle steps in lockstep with it).
-            public void WaitFor(GameSession game, string text, float seconds = 60f)
-            {
-                DateTime end = DateTime.UtcNow.AddSeconds(seconds);
-                string screen = "";
-                while (!screen.Contains(text))
-                {
-                    Assert.True(DateTime.UtcNow < end && !process.HasExited, $"\"{text}\" not shown to the rival. Screen:\n" + screen);
-                    int from;
-                    lock (output)
-                    {
-                        from = output.Length;
-                    }
-                    Type("show");
-                    Type("?");
-                    for (int stop = -1; stop < 0 && DateTime.UtcNow < end; )
-                    {
-                        game.Run(0.2f);
-                        lock (output)
-                        {
-                            screen = output.ToString(from, output.Length - from);
-                        }
-                        stop = screen.IndexOf("commands: ", StringComparison.Ordinal);
-                    }
-                }
-            }
-
-            public void Stop()
-            {
-                if (process != null && !process.HasExited)
-                {
-                    process.Kill(true);
-                    process.WaitForExit();
-                }
-            }
-
-            public void Dispose()
-            {
-                Stop();
-                if (Directory.Exists(folder))
-                {
-                    Directory.Delete(folder, true);
                 }
             }
         }
@@ -493,10 +389,10 @@ namespace Hope.Tests
         {
             if (playerId == null)
             {
-                playerId = (string)Send(game, "register_user", new JObject { ["region"] = "US" })["result"]["user"]["player_id"];
+                playerId = (string)GameServerClient.Send(game, "register_user", new JObject { ["region"] = "US" })["result"]["user"]["player_id"];
                 clan = CreateClan(game, playerId, clan);
             }
-            JObject reply = Send(game, "register_tournament", new JObject { ["player_id"] = playerId, ["clan_id"] = clan, ["tournament_id"] = "t-001" });
+            JObject reply = GameServerClient.Send(game, "register_tournament", new JObject { ["player_id"] = playerId, ["clan_id"] = clan, ["tournament_id"] = "t-001" });
             Assert.True(reply["result"] != null, reply.ToString());
             return clan;
         }
@@ -511,7 +407,7 @@ namespace Hope.Tests
 
         private static string CreateClan(GameSession game, string playerId, string clanName)
         {
-            JObject reply = Send(game, "create_clan", new JObject
+            JObject reply = GameServerClient.Send(game, "create_clan", new JObject
             {
                 ["player_id"] = playerId, ["clan_name"] = clanName, ["clan_description"] = "",
                 ["clan_badge"] = "{\"badge_crest\":\"crest-01\",\"badge_color\":\"color-01\"}", ["clan_country"] = "US",
@@ -564,21 +460,6 @@ namespace Hope.Tests
             if (UiConsole.Show().Contains("text \"tournament/special-rules-popup-title\""))
             {
                 game.Click("CommonModalDialog(Clone)/yesButton");
-            }
-        }
-
-        // One request on a connection of its own to the server's game port, and its reply.
-        private static JObject Send(GameSession game, string action, JObject parameters)
-        {
-            int port = int.Parse(Regex.Match(game.ServerLog, @", game (\d+),").Groups[1].Value);
-            using (TcpClient client = new TcpClient("127.0.0.1", port))
-            using (StreamReader reader = new StreamReader(client.GetStream()))
-            using (StreamWriter writer = new StreamWriter(client.GetStream()))
-            {
-                reader.ReadLine();
-                writer.Write(new JObject { ["action"] = action, ["params"] = parameters }.ToString(Newtonsoft.Json.Formatting.None) + "\r\n");
-                writer.Flush();
-                return JObject.Parse(reader.ReadLine());
             }
         }
     }
