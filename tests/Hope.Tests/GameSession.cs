@@ -9,6 +9,7 @@ using System.Text.RegularExpressions;
 using System.Threading;
 using Hope.Start;
 using Newtonsoft.Json.Linq;
+using TaltaTix.Hope.UI.Common;
 using TaltaTix.Utilities;
 using UnityEngine;
 using UnityEngine.Headless;
@@ -85,9 +86,9 @@ namespace Hope.Tests
             string dll = Path.Combine(Root, "stubs", "GameServer", "bin", configuration, "net10.0", "GameServer.dll");
             string args = $"\"{dll}\" --settings \"{Path.Combine(Root, "stubs", "GameServer", "settings.json")}\" --http_port {httpPort} " +
                 $"--game_port {gamePort} --chat_port {chatPort} --photon_port {FreePort()} --save_dir \"{Path.Combine(folder, "saves")}\" {options}";
-            server = Process.Start(new ProcessStartInfo("dotnet", args) { RedirectStandardOutput = true, UseShellExecute = false });
+            server = Process.Start(new ProcessStartInfo("dotnet", args) { RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false });
             ManualResetEventSlim ready = new ManualResetEventSlim();
-            server.OutputDataReceived += (sender, e) =>
+            DataReceivedEventHandler log = (sender, e) =>
             {
                 lock (this)
                 {
@@ -98,7 +99,10 @@ namespace Hope.Tests
                     ready.Set();
                 }
             };
+            server.OutputDataReceived += log;
+            server.ErrorDataReceived += log;
             server.BeginOutputReadLine();
+            server.BeginErrorReadLine();
             ready.Wait(TimeSpan.FromSeconds(20));
         }
 
@@ -189,8 +193,14 @@ namespace Hope.Tests
             }
         }
 
+        // The game's buttons ignore clicks while the loading overlay shows (a request in flight): a player waits it out.
         public string Click(string path)
         {
+            Stopwatch clock = Stopwatch.StartNew();
+            while (LoadingOverlay.IsShowing && clock.Elapsed.TotalSeconds < 10)
+            {
+                Run(0.1f);
+            }
             string result = UiConsole.Click(path);
             Run(0.2f);
             return result;
@@ -269,13 +279,24 @@ namespace Hope.Tests
             return process;
         }
 
+        // A port no listener holds, below the range the system hands out to outgoing connections, so that none of those
+        // takes it before the server binds it.
         private static int FreePort()
         {
-            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
+            while (true)
+            {
+                int port = System.Random.Shared.Next(20000, 32000);
+                try
+                {
+                    TcpListener listener = new TcpListener(IPAddress.Loopback, port);
+                    listener.Start();
+                    listener.Stop();
+                    return port;
+                }
+                catch (SocketException)
+                {
+                }
+            }
         }
 
         private static string FindRoot()
