@@ -268,8 +268,13 @@ namespace Hope.Tests
                 game.Click("resultNextButton");
                 opponent.Type("click resultNextButton");
                 screen = WaitUntil(game, shown => shown.Contains("MainMenuDialog(Clone)/battleButton") && !shown.Contains("BattleDialog"), 60f);
+                // The second player's menu may still be the one under its battle until that closes.
+                string reward = "MainMenuDialog(Clone)/softCurrencyButton/buttonText  text \"1,010\"";
                 other = opponent.WaitFor(game, "MainMenuDialog(Clone)/softCurrencyButton", 60f);
-                Assert.Contains("softCurrencyButton/buttonText  text \"1,010\"", screen + other);
+                for (DateTime shown = DateTime.UtcNow.AddSeconds(30); !(screen + other).Contains(reward); other = opponent.Show(game), screen = UiConsole.Show())
+                {
+                    Assert.True(DateTime.UtcNow < shown, "No menu shows the reward. Screens:\n" + screen + other);
+                }
             }
         }
 
