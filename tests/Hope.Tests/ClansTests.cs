@@ -367,10 +367,7 @@ namespace Hope.Tests
                 game.Launch();
                 game.WaitFor("MainMenuDialog(Clone)/clanButton");
                 // The clan button opens my clan once the game has it.
-                for (int i = 0; i < 200 && Regex.Matches(game.ServerLog, "\"action\":\"get_player_clan\",\"server_time\"").Count == clanReplies; i++)
-                {
-                    game.Run(0.1f);
-                }
+                game.WaitForServer("\"action\":\"get_player_clan\",\"server_time\"", 20f, clanReplies + 1);
                 game.Run(1f);
                 game.Click("clanButton");
                 game.WaitFor("ClanDialog(Clone)/leaveClanButton");

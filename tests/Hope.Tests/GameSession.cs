@@ -142,15 +142,15 @@ namespace Hope.Tests
                 string.Join("\n", errors.GetRange(Math.Max(0, errors.Count - 5), Math.Min(5, errors.Count)));
         }
 
-        // Runs the loop until a line of the server stand-in's log (a request, a reply or a pushed event) matches the pattern.
-        public void WaitForServer(string pattern, float seconds = 30f)
+        // Runs the loop until that many lines of the server stand-in's log (requests, replies or pushed events) match the pattern.
+        public void WaitForServer(string pattern, float seconds = 30f, int count = 1)
         {
             Stopwatch clock = Stopwatch.StartNew();
-            while (!Regex.IsMatch(ServerLog, pattern))
+            while (Regex.Matches(ServerLog, pattern).Count < count)
             {
                 if (clock.Elapsed.TotalSeconds > seconds)
                 {
-                    throw new TimeoutException($"no server line matches {pattern} in {seconds} s. Server:\n{ServerLog}");
+                    throw new TimeoutException($"{count} server lines do not match {pattern} in {seconds} s. Server:\n{ServerLog}");
                 }
                 Run(0.1f);
             }

@@ -59,13 +59,7 @@ namespace Hope.Tests
         // Runs the loop until the server has answered the action (that many times).
         private static void WaitForReply(GameSession game, string action, int count = 1, float seconds = 20f)
         {
-            Stopwatch clock = Stopwatch.StartNew();
-            string reply = "<- {\"action\":\"" + action + "\"";
-            while (Regex.Matches(game.ServerLog, Regex.Escape(reply)).Count < count && clock.Elapsed.TotalSeconds < seconds)
-            {
-                game.Run(0.1f);
-            }
-            Assert.True(Regex.Matches(game.ServerLog, Regex.Escape(reply)).Count >= count, game.ServerLog + UiConsole.Show());
+            game.WaitForServer(Regex.Escape("<- {\"action\":\"" + action + "\""), seconds, count);
             game.Run(0.5f);
         }
 

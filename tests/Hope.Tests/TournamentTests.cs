@@ -433,13 +433,8 @@ namespace Hope.Tests
             Singleton.ClearAllSingleton();
             if (serverOptions != null)
             {
-                int started = Regex.Matches(game.ServerLog, "GameServer: ").Count;
                 game.StopServer();
                 game.StartServer(serverOptions);
-                for (int i = 0; i < 600 && Regex.Matches(game.ServerLog, "GameServer: ").Count == started; i++)
-                {
-                    System.Threading.Thread.Sleep(100);
-                }
             }
             game.Launch();
             game.WaitFor("MainMenuDialog(Clone)/softCurrencyButton", 60f);
