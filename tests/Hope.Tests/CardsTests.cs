@@ -4,7 +4,11 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Newtonsoft.Json.Linq;
 using TaltaTix.Hope.PlayerManagement;
+using TaltaTix.Hope.UI.CardManagement;
+using TaltaTix.Hope.UI.Common;
 using TaltaTix.Hope.UserAuthentication;
+using TaltaTix.UserAuthentication;
+using TaltaTix.Utilities;
 using Xunit;
 
 namespace Hope.Tests
@@ -237,6 +241,14 @@ namespace Hope.Tests
                 Assert.Equal("2", Text(screen, "ls-01/cardHolderContainer/cardHolderPrefab(Clone)/staminaText"));
                 Assert.Equal("3/2", Text(screen, "ls-01/cardHolderContainer/cardHolderPrefab(Clone)/amountProgressText"));
                 Assert.Contains("ls-01/upgradeButton  button", screen);
+
+                // The preview plays the card's move on the avatar, again at the play button.
+                var move = Singleton<GameAuthentication<PlayerData, GameData>>.Instance.GameData.GetAnimationState(card.GetGameData());
+                var avatar = (AvatarRenderer)UnityEngine.Object.FindObjectOfType<CardAvatarAnimationContainer>().GetRenderToTextureRenderer();
+                game.Run(3f);
+                Assert.Equal(TaltaTix.Hope.Battle.AnimationState.Idle, avatar.Animation.CurrentState);
+                game.Click("ls-01/cardAvatarAnimationContainer/playPreviewButton");
+                Assert.Equal(move, avatar.Animation.CurrentState);
             }
         }
 

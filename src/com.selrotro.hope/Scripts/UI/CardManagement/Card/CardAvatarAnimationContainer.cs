@@ -58,7 +58,7 @@ namespace TaltaTix.Hope.UI.CardManagement
             }
         }
 
-        public void HideAvatar(bool hide = true)
+        public void HideAvatar(bool hide = false)
         {
             if(hide)
             {
