@@ -117,6 +117,7 @@ namespace Hope.Start
             [typeof(PVPRankEquipmentRewardItem)] = new[] { ("prefabPlaceholder", typeof(EquipmentHolder)) },
             [typeof(MatchHistoryPlayerInfo)] = new[] { ("clanBadgePlaceholder", typeof(ClanBadge)) },
             [typeof(MatchHistoryOpponentInfo)] = new[] { ("clanBadgePlaceholder", typeof(ClanBadge)) },
+            [typeof(LeaderboardItemUI)] = new[] { ("clanBadgePrefabPlaceHolder", typeof(ClanBadge)) },
             [typeof(QuestDialog)] = new[] { ("prefabPlaceholder", typeof(TopBar)), ("npcPanelPlaceholder", typeof(NpcPanel)) },
             [typeof(ClanCreationDialog)] = new[] { ("clanBadgePlaceholder", typeof(ClanBadge)), ("topbarPrefabPlaceholder", typeof(TopBar)) },
             [typeof(ClanEditDialog)] = new[] { ("clanBadgePlaceholder", typeof(ClanBadge)), ("topbarPrefabPlaceholder", typeof(TopBar)) },
@@ -610,18 +611,20 @@ namespace Hope.Start
         }
 
         // The list's row renderer draws into the dialog's panel, whose rows are LeaderboardItemUI; one toggle per tab
-        // (PvP, Tournament) and per data type (Player, Clan).
+        // (PvP, Tournament) and per data type (Player, Clan), the tabs in one toggle group and the data types in another.
         private static void LeaderboardParts(Component dialog)
         {
             LeaderboardPanelParts(dialog);
             List<LeaderboardBaseToggle> toggles = new List<LeaderboardBaseToggle>();
+            ToggleGroup tabGroup = (ToggleGroup)Child(dialog, typeof(ToggleGroup), "tabGroup");
             foreach (LeaderboardTabType tab in Enum.GetValues(typeof(LeaderboardTabType)))
             {
-                toggles.Add(Toggle<TabTypeToggle>(dialog, tab.ToString().ToLowerInvariant() + "Tab", "tabType", tab));
+                toggles.Add(Toggle<TabTypeToggle>(dialog, tab.ToString().ToLowerInvariant() + "Tab", "tabType", tab, tabGroup));
             }
+            ToggleGroup dataGroup = (ToggleGroup)Child(dialog, typeof(ToggleGroup), "dataGroup");
             foreach (LeaderboardDataType data in Enum.GetValues(typeof(LeaderboardDataType)))
             {
-                toggles.Add(Toggle<DataTypeToggle>(dialog, data.ToString().ToLowerInvariant() + "Toggle", "dataType", data));
+                toggles.Add(Toggle<DataTypeToggle>(dialog, data.ToString().ToLowerInvariant() + "Toggle", "dataType", data, dataGroup));
             }
             FieldOf(dialog, "tabToggles").SetValue(dialog, toggles.ToArray());
         }
@@ -647,6 +650,7 @@ namespace Hope.Start
             LeaderboardRenderController renderer = panel.GetComponentInChildren<LeaderboardRenderController>(true);
             Link(renderer, "leaderboardPanel", panel);
             Link(panel, "itemPrefab", Create(typeof(LeaderboardItemUI)));
+            Placeholders.SetField(panel, "poolOption", LongRent());
             InView(renderer);
         }
 
@@ -656,12 +660,13 @@ namespace Hope.Start
             ((RectTransform)((Component)FieldOf(renderer, "scrollRect").GetValue(renderer)).transform).sizeDelta = new Vector2(1920f, 1080f);
         }
 
-        private static T Toggle<T>(Component dialog, string name, string field, object value) where T : LeaderboardBaseToggle
+        private static T Toggle<T>(Component dialog, string name, string field, object value, ToggleGroup group) where T : LeaderboardBaseToggle
         {
             return (T)Child(dialog, typeof(T), name, toggle =>
             {
                 Placeholders.SetField(toggle, "dialog", dialog);
                 Placeholders.SetField(toggle, field, value);
+                ((T)toggle).group = group;
             });
         }
 

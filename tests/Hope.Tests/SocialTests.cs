@@ -71,6 +71,8 @@ namespace Hope.Tests
                 ReachMenu(game);
                 game.Click("rankingButton");
                 WaitForReply(game, "get_global_leaderboard");
+                // The rows stay while the list shows them, past the pool's rent time.
+                game.Run(10f);
                 string screen = game.WaitFor(Row + "playerName  text \"Newcomer p1\"");
                 Assert.Contains(Row + "pvpScore  text \"0\"", screen);
                 Assert.Contains("\"initial_position\":\"0\",", game.ServerLog);
@@ -78,11 +80,24 @@ namespace Hope.Tests
                 game.Click("tournamentTab");
                 WaitForReply(game, "get_seasonal_player_score_leaderboard");
                 game.WaitFor(Row + "pvpScore  text \"0\"");
+                using (GameServerClient other = new GameServerClient(game.GamePort))
+                {
+                    string leader = (string)other.Call("register_user", new JObject { ["region"] = "US" })["user"]["player_id"];
+                    other.Call("create_clan", new JObject
+                    {
+                        ["player_id"] = leader, ["clan_name"] = "Owls", ["clan_description"] = "", ["clan_country"] = "INTERNATIONAL",
+                        ["clan_badge"] = "{\"badge_crest\":\"crest-01\",\"badge_color\":\"color-01\"}", ["clan_pvp_rating_required"] = "0", ["clan_type"] = "0",
+                    });
+                }
                 game.Click("clanToggle");
                 WaitForReply(game, "get_seasonal_clan_score_leaderboard");
+                screen = game.WaitFor(Row + "clanNameText  text \"Owls\"");
+                Assert.Contains(Row + "clanBadgePrefabPlaceHolder/ClanBadge(Clone)/badgeImage", screen);
                 game.Click("pvpTab");
                 game.Click("clanToggle");
                 WaitForReply(game, "get_clan_strength_leaderboard");
+                // A toggle that is on stays on when clicked again.
+                game.Click("clanToggle");
                 Assert.Contains("LeaderboardDialog(Clone)/clanToggle  toggle on", UiConsole.Show());
             }
         }
@@ -439,6 +454,8 @@ namespace Hope.Tests
                     game.WaitFor("SocialNotConnectedDialog(Clone)/description  text \"social/not-connected-dialog/message-connect\"");
                     game.Click("SocialNotConnectedDialog(Clone)/connectToFacebookButton");
                     WaitForReply(game, "get_friend_leaderboard");
+                    // The rows stay while the list shows them, past the pool's rent time.
+                    game.Run(10f);
                     string rows = "SocialFriendsListDialog(Clone)/leaderboardPanel/";
                     string screen = game.WaitFor("leaderboard_item[2]/playerName");
                     Assert.Contains("\"friend_ids\":\"[\\\"100000000000002\\\",\\\"100000000000003\\\"]\"", game.ServerLog);
