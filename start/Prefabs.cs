@@ -201,6 +201,7 @@ namespace Hope.Start
             {
                 Link(dialog.GetComponentInChildren<MatchHistoryRenderController>(true), "replayDialog", dialog);
                 InView(dialog.GetComponentInChildren<MatchHistoryRenderController>(true));
+                Placeholders.SetField(dialog, "poolOption", LongRent());
             },
             [typeof(TournamentDialog)] = TournamentTabs,
             [typeof(TournamentSummary)] = summary => Tabs(summary, "contentData", "SubTab", "tabName", new (object, Type)[]

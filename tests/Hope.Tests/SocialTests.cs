@@ -237,6 +237,9 @@ namespace Hope.Tests
                 string opponent = PlayMatchAgainstANewOpponent(game, name.Substring(name.LastIndexOf(' ') + 1));
 
                 game.Click("matchHistoryButton");
+                WaitForReply(game, "get_replay_summaries");
+                // The rows stay while the list shows them, past the pool's rent time.
+                game.Run(10f);
                 string element = "MatchHistoryDialog(Clone)/renderController/scrollRect/replay_element/";
                 string screen = game.WaitFor(element + "resultPanel/opponentInfo/userName  text \"Newcomer " + opponent + "\"");
                 Assert.Contains(element + "resultPanel/playerInfo/userName  text \"" + name + "\"", screen);
