@@ -160,7 +160,9 @@ namespace Hope.Tests
                 string screen = game.WaitFor("EquipmentDialog(Clone)/statsPanel/defStat/statValueText  text \"40\"");
                 Assert.Same(helmet, CurrentPlayer.EquipmentManager.GetEquipmentPreset(1).GetEquipmentBySlot(EquipmentSlotType.Helmet));
 
-                game.Run(1f);
+                // The gear list stays while the dialog shows it, past the pool's rent time.
+                game.Run(10f);
+                Assert.Contains(Grid + "[3]", UnityEngine.Headless.UiConsole.Show());
                 game.Click("EquipmentDialog(Clone)/backButton");
                 game.WaitFor(Inventory + "/statsPanel/defStat/statValueText  text \"40\"");
                 game.Run(1f);
