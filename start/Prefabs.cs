@@ -180,6 +180,7 @@ namespace Hope.Start
             {
                 Refer(dialog, "requestElementRendererController", "dialog");
                 Placeholders.SetField(dialog, "clanMemberRequestElementHeight", 100f);
+                Placeholders.SetField(dialog, "poolOptions", LongRent());
                 ScrollView(Field(dialog, "requestElementRendererController"));
             },
             [typeof(LeaderboardDialog)] = LeaderboardParts,
@@ -268,6 +269,8 @@ namespace Hope.Start
             [typeof(PromotionShopPanel)] = new[] { "promotionItemPrefab" },
             [typeof(IAPResponseDialog)] = new[] { "shopPromotionRewardPrefab" },
             [typeof(EquipmentOfferContainer)] = new[] { "equipmentItemPrefab" },
+            [typeof(ChatMessagesContainer)] = new[] { "infoMessagePrefab", "statusMessagePrefab", "requestMessagePrefab" },
+            [typeof(ClanMemberRequestDialog)] = new[] { "clanMemberRequestElementPrefab" },
         };
 
         // Dialogs whose prefabs nest shared prefabs (card and equipment holders) deeper than the placeholder depth.

@@ -203,6 +203,13 @@ namespace Hope.Tests
                 game.Click("donationToggle");
                 game.WaitFor("cardDonationTab/playerDonationRequestElement");
                 game.Click("homeToggle");
+                // The chat reaches a clanmate who closed the clan dialog and opened it again, once the chat pool's idle rows
+                // have expired.
+                game.Click("ClanDialog(Clone)/topBarPrefabPlaceHolder/TopBar(Clone)/backButton");
+                WaitForGone(game, "ClanDialog(Clone)");
+                game.Run(15f);
+                game.Click("clanButton");
+                game.WaitFor("ClanDialog(Clone)/leaveClanButton");
 
                 using (ChatPeer chat = new ChatPeer(Port(game, "chat"), leader.PlayerId, clanId))
                 {
@@ -256,6 +263,16 @@ namespace Hope.Tests
                 game.WaitFor("tabController/clanMemberNotification");
                 game.Click("memberToggle");
                 string row = "scrollRect/Newcomer " + requester.PlayerId;
+                game.WaitFor(row + "/playerNameText");
+                // The request shows again when the dialog is opened again after the pool's idle rows have expired, and stays
+                // past the pool's rent time.
+                game.Run(1f);
+                game.Click("ClanMemberRequestDialog(Clone)/closeButton");
+                WaitForGone(game, "ClanMemberRequestDialog(Clone)");
+                game.Run(15f);
+                game.Click("homeToggle");
+                game.Click("memberToggle");
+                game.Run(10f);
                 game.WaitFor(row + "/playerNameText");
                 game.Click(row + "/acceptButton");
                 game.WaitFor("clan_member_item[2]/playerName  text \"Newcomer " + requester.PlayerId + "\"");
