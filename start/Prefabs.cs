@@ -66,6 +66,10 @@ namespace Hope.Start
             [typeof(TournamentDialog)] = new[] { typeof(BackButton) },
             [typeof(TournamentInfoDialog)] = new[] { typeof(BackButton) },
             [typeof(TournamentReceivedRewardDialog)] = new[] { typeof(BackButton) },
+            [typeof(RedeemCodeDialog)] = new[] { typeof(BackButton) },
+            [typeof(EquipmentInfoDialog)] = new[] { typeof(BackButton) },
+            [typeof(EnhanceEquipmentDialog)] = new[] { typeof(BackButton) },
+            [typeof(OfferDetailsDialog)] = new[] { typeof(BackButton) },
             [typeof(TaltaTix.Hope.UI.BattleFlow.MatchmakingDialog)] = new[] { typeof(CancelMatchmakingButton) },
             [typeof(AchievementsDialog)] = new[] { typeof(TopBar) },
             [typeof(MatchHistoryDialog)] = new[] { typeof(TopBar) },
@@ -150,6 +154,8 @@ namespace Hope.Start
             [typeof(QuestProgressBarController)] = new[] { ("progressTextFormat", (object)"{0}/{1}") },
             [typeof(DonationRequestCardSelectionDialog)] = new[] { ("cardRowHeight", (object)244f) },
             [typeof(DonationClaimDialog)] = new[] { ("donorElementHeight", (object)100f), ("receivedCardAspectRatio", 0.7f), ("poolOptions", LongRent()) },
+            [typeof(EmoteInventoryDialog)] = new[] { ("poolOptions", (object)LongRent()) },
+            [typeof(EmoteInventoryRow)] = new[] { ("poolOptions", (object)LongRent()) },
             [typeof(CardOfferContainer)] = new[] { ("itemPerRow", (object)4) },
             [typeof(LootboxAndCurrencyOfferContainer)] = new[] { ("itemPerRow", (object)3) },
             [typeof(PVPRankIconPanel)] = new[]
@@ -220,12 +226,21 @@ namespace Hope.Start
             [typeof(TournamentContributionDialog)] = dialog => Refer(dialog, "renderController", "dialog"),
             [typeof(TournamentClanFullRecordDialog)] = dialog => Refer(dialog, "renderController", "dialog"),
             [typeof(EquipmentDialog)] = EquipmentTabs,
+            [typeof(RedeemCodeResponseDialog)] = dialog =>
+            {
+                // The success panel's buttons are in its container, shown only on a success.
+                foreach (string button in new[] { "goToInboxButton", "successOkayButton" })
+                {
+                    ((Component)Field(dialog, button)).transform.SetParent(((GameObject)Field(dialog, "redeemSuccessContainer")).transform, false);
+                }
+            },
         };
 
         // What a component's asset holds beyond its blank fields, made in code.
         private static readonly Dictionary<Type, Action<Component>> Built = new Dictionary<Type, Action<Component>>
         {
             [typeof(MainMenuDialog)] = MainMenuBadgesAndToggles,
+            [typeof(InventoryDialog)] = InventoryPresetToggles,
             [typeof(ToggleChangeGraphicQuality)] = QualityToggles,
             [typeof(LootBoxItem)] = LootBoxModel,
             [typeof(RewardItem)] = item =>
@@ -266,6 +281,8 @@ namespace Hope.Start
             [typeof(PromotionShopPanel)] = new[] { "promotionItemPrefab" },
             [typeof(IAPResponseDialog)] = new[] { "shopPromotionRewardPrefab" },
             [typeof(EquipmentOfferContainer)] = new[] { "equipmentItemPrefab" },
+            [typeof(EmoteInventoryDialog)] = new[] { "rowPrefab" },
+            [typeof(EmoteInventoryRow)] = new[] { "emotePrefab" },
         };
 
         // Dialogs whose prefabs nest shared prefabs (card and equipment holders) deeper than the placeholder depth.
@@ -482,7 +499,18 @@ namespace Hope.Start
             Component controller = dialog.transform.Find("notificationController").GetComponent<UINotificationController>();
             Placeholders.SetField(controller, "notifications", notifications);
 
-            Transform panel = dialog.transform.Find("presetTypeTogglesPanel");
+            TabPresetWeaponTypeToggle[] toggles = PresetTypeToggles(dialog.transform.Find("presetTypeTogglesPanel"));
+
+            // The buttons the feature tutorials point at hold the spot for the tutorial's arrow.
+            foreach (Component target in toggles.Concat(new[] { "inventoryButton", "clanButton", "tournamentButton" }.Select(b => (Component)dialog.transform.Find(b))))
+            {
+                Child(target, typeof(TaltaTix.Hope.UI.Tutorial.ArrowDummy), "arrowDummy");
+            }
+        }
+
+        // One preset tab per weapon type in the preset toggles panel, in one toggle group.
+        private static TabPresetWeaponTypeToggle[] PresetTypeToggles(Transform panel)
+        {
             ToggleGroup group = panel.gameObject.AddComponent<ToggleGroup>();
             WeaponType[] types = { WeaponType.LongSword, WeaponType.SwordAndShield, WeaponType.GreatWeapon };
             TabPresetWeaponTypeToggle[] toggles = new TabPresetWeaponTypeToggle[types.Length];
@@ -495,12 +523,19 @@ namespace Hope.Start
                 toggles[i].group = group;
             }
             Placeholders.SetField(panel.GetComponent<PresetWeaponTypeTogglesPanel>(), "presetTypeToggles", toggles);
+            return toggles;
+        }
 
-            // The buttons the feature tutorials point at hold the spot for the tutorial's arrow.
-            foreach (Component target in toggles.Concat(new[] { "inventoryButton", "clanButton", "tournamentButton" }.Select(b => (Component)dialog.transform.Find(b))))
+        // The inventory's weapon-type tabs as the hub's, and one toggle per preset of the weapon type (three each), in one toggle group.
+        private static void InventoryPresetToggles(Component dialog)
+        {
+            PresetTypeToggles(dialog.transform.Find("presetTypeTogglesPanel"));
+            ToggleGroup group = ((Component)Field(dialog, "panelEquipmentPresets")).gameObject.AddComponent<ToggleGroup>();
+            Placeholders.SetField(dialog, "presetToggles", Enumerable.Range(1, 3).Select(sequence => (PresetToggle)Child(group, typeof(PresetToggle), "preset" + sequence + "Toggle", toggle =>
             {
-                Child(target, typeof(TaltaTix.Hope.UI.Tutorial.ArrowDummy), "arrowDummy");
-            }
+                Placeholders.SetField(toggle, "sequenceID", sequence);
+                ((Toggle)toggle).group = group;
+            })).ToArray());
         }
 
         // One toggle per quality level (the dialog switches the others off itself).

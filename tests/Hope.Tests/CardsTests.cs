@@ -5,6 +5,7 @@ using System.Text.RegularExpressions;
 using Newtonsoft.Json.Linq;
 using TaltaTix.Hope.PlayerManagement;
 using TaltaTix.Hope.UserAuthentication;
+using UnityEngine.Headless;
 using Xunit;
 
 namespace Hope.Tests
@@ -208,6 +209,12 @@ namespace Hope.Tests
                 const string Selection = "EnhanceEquipmentDialog(Clone)/selectionPanel/";
                 OpenHelmet(game, 1);
                 PlayerEquipment worn = CurrentPlayer.EquipmentManager.GetEquipmentPreset(1).GetEquipmentBySlot(EquipmentSlotType.Helmet);
+                // Left with its back button, the enhancement opens again from the gear's details.
+                game.Click("EquipmentInfoDialog(Clone)/enhanceButton");
+                game.WaitFor(Selection + "targetEquipmentData/power  text \"0 / 10\"");
+                game.Run(1f);
+                game.Click("EnhanceEquipmentDialog(Clone)/backButton");
+                game.WaitGone("EnhanceEquipmentDialog(Clone)");
                 game.Click("EquipmentInfoDialog(Clone)/enhanceButton");
                 game.WaitFor(Selection + "targetEquipmentData/power  text \"0 / 10\"");
                 game.Click(Selection + "equipmentEnhanceItemContents/equipmentHolderPrefab(Clone)[1]");
@@ -221,6 +228,14 @@ namespace Hope.Tests
                 Assert.Equal(990, CurrentPlayer.Profile.SoftCurrency);
                 game.Click("EnhanceEquipmentDialog(Clone)/successPanel/okButton");
                 game.WaitFor("NpcLevelUpDialog(Clone)/okButton");
+                game.Run(1f);
+                game.Click("NpcLevelUpDialog(Clone)/okButton");
+                game.WaitGone("NpcLevelUpDialog(Clone)");
+
+                // The gear's details close with their back button.
+                game.Click("EquipmentInfoDialog(Clone)/backButton");
+                game.WaitGone("EquipmentInfoDialog(Clone)");
+                game.WaitFor("EquipmentDialog(Clone)/backButton");
             }
         }
 
@@ -259,6 +274,15 @@ namespace Hope.Tests
                 game.Click(Row + "emoteIconUI[2]/activeButton");
                 game.WaitFor(Row + "emoteIconUI[2]/activeText  text \"inventory/emote-dialog/emote-active\"");
                 Assert.Contains("emote-bow", WaitSent(game, "set_emote_active"));
+
+                // The rows stay past the pool's rent time, and the list opened again, after the closed one's rows expired, shows them.
+                game.Run(5f);
+                Assert.Contains(Row + "emoteIconUI[2]/activeText  text \"inventory/emote-dialog/emote-active\"", UiConsole.Show());
+                game.Click("EmoteInventoryDialog(Clone)/closeButton");
+                game.WaitGone("EmoteInventoryDialog(Clone)");
+                game.Run(11f);
+                game.Click(Inventory + "/showEmote");
+                game.WaitFor(Row + "emoteIconUI[2]/emoteNameText  text \"emote/emote-bow\"");
                 game.Click(Row + "emoteIconUI[1]/activeButton");
                 game.WaitFor(Row + "emoteIconUI[1]/activeText  text \"inventory/emote-dialog/emote-inactive\"");
                 Assert.Contains("emote-wave", WaitSent(game, "set_emote_deactivate"));

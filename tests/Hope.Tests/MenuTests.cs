@@ -25,6 +25,7 @@ namespace Hope.Tests
     {
         private const string Menu = "MainMenuDialog(Clone)";
         private const string Container = "DialogManager/dialogContainer/";
+        private const string Inventory = "InventoryDialog(Clone)";
 
         [Fact]
         public void TheHubShowsThePlayerAndBadgesAndEachButtonOpensItsDialogWithAWayBack()
@@ -62,6 +63,18 @@ namespace Hope.Tests
             using (GameSession game = new GameSession())
             {
                 game.StartAsGuest();
+
+                // The inventory switches the preset within the weapon type (the second long-sword preset, filled from the first),
+                // and uploads it on the way back.
+                game.Click(Menu + "/inventoryButton");
+                game.WaitFor(Inventory + "/presetTypeTogglesPanel/lsPresetToggle  toggle on");
+                game.Click(Inventory + "/panelEquipmentPresets/preset2Toggle");
+                game.WaitFor(Inventory + "/panelEquipmentPresets/preset2Toggle  toggle on");
+                game.Click(Inventory + "/backButton");
+                game.WaitForServer("\"action\":\"upload_preset\",\"params\":{[^}]*\"preset_id\":\"2\"");
+                Assert.Equal(2, CurrentPlayer.PresetManager.ActivePresetID);
+                game.WaitGone(Inventory);
+
                 game.WaitFor("lsPresetToggle  toggle on");
                 game.Click("ssPresetToggle");
                 game.WaitFor("ssPresetToggle  toggle on");
@@ -247,11 +260,16 @@ namespace Hope.Tests
                 game.WaitFor("RedeemCodeDialog(Clone)/headerText  text \"Redeem code\"");
                 game.Run(1f);
                 game.Click("redeemButton");
-                game.WaitFor("RedeemCodeResponseDialog(Clone)/redeemFailureDescriptionText  text \"Please enter a code.\"");
+                string screen = game.WaitFor("RedeemCodeResponseDialog(Clone)/redeemFailureDescriptionText  text \"Please enter a code.\"");
+                Assert.DoesNotContain("goToInboxButton", screen);
+                Assert.DoesNotContain("successOkayButton", screen);
                 game.Run(1f);
                 game.Click("failureOkayButton");
                 game.WaitGone("RedeemCodeResponseDialog(Clone)");
                 Assert.Contains(Container + "RedeemCodeDialog(Clone)\n", UiConsole.Show());
+                game.Click("RedeemCodeDialog(Clone)/backButton");
+                game.WaitGone("RedeemCodeDialog(Clone)");
+                game.WaitFor(Container + "NewSettingDialog(Clone)\n");
             }
         }
 

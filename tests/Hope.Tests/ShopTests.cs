@@ -70,12 +70,18 @@ namespace Hope.Tests
                     game.WaitFor("ShopDialog(Clone)/contentPanel/" + panel + "ShopPanel(Clone)\n");
                 }
 
-                // S8: an emote from the emote tab, for hard currency, is then in the inventory.
+                // S8: an emote from the emote tab, for hard currency, is then in the inventory; its buy button asks first (declined
+                // here), and its preview's buy button asks and buys it.
                 game.Click("emotesTab");
                 game.WaitFor("emote_item[3]/buyButton/priceText  text \"40\"");
                 Assert.Null(CurrentPlayer.EmoteManager.Inventory.GetEmote("emote-taunt"));
                 long hard = CurrentPlayer.Profile.HardCurrency;
                 game.Click("emote_item[3]/buyButton/buyButton");
+                game.Click("confirmationPopupPrefab(Clone)/noButton");
+                game.WaitGone("confirmationPopupPrefab(Clone)");
+                game.Click("emote_item[3]/previewButton");
+                game.WaitFor("EmotePreviewDialog(Clone)/priceButton/priceText  text \"40\"");
+                game.Click("EmotePreviewDialog(Clone)/priceButton/buyButton");
                 game.Click("confirmationPopupPrefab(Clone)/yesButton");
                 game.WaitFor("emote_item[3]/purchasedButtonRoot");
                 Assert.Contains("-> {\"action\":\"purchase_emote\"", game.ServerLog);
@@ -228,6 +234,9 @@ namespace Hope.Tests
                 Assert.Contains("contentRowPrefab(Clone)/cardHolderPrefab(Clone)", screen);
                 Assert.Contains("offerItemPrefab(Clone)[1]/amountText  text \"x1\"", screen);
                 Assert.Contains("offerItemPrefab(Clone)[2]/amountText  text \"300\"", screen);
+                game.Run(1f);
+                game.Click("OfferDetailsDialog(Clone)/backButton");
+                game.WaitGone("OfferDetailsDialog(Clone)");
 
                 // S9: on a change to a game state, the store offers the products of that state whose period and criteria hold.
                 List<string> offered = new List<string>();

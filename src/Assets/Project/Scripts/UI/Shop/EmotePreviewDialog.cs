@@ -1,5 +1,6 @@
 // The dialog an emote's preview button opens, from the emote inventory or the emote shop: the emote's name and
-// icon, its animation played on the preview's animator, and in the shop its price unless the player owns it.
+// icon, its animation played on the preview's animator, and in the shop its price unless the player owns it: the price
+// button buys the emote as the shop's emote tab does.
 using System.Linq;
 using TaltaTix.Dialog;
 using TaltaTix.Hope.UI.Common;
@@ -18,11 +19,15 @@ namespace TaltaTix.Hope.UI.Shop
         [SerializeField] [NotNull] ShopBuyButton priceButton;
         [SerializeField] [NotNull] HopeButton closeButton;
 
+        GameDataEmote emote;
+        EmoteShopPanel emoteShop;
+
         public override DialogLayer GetDialogLayer => DialogLayer.Normal;
 
         void Awake()
         {
             closeButton.ButtonClicked += Close;
+            priceButton.ButtonClicked += OnClickPriceButton;
         }
 
         public void Init(GameDataEmote gameDataEmote)
@@ -35,6 +40,8 @@ namespace TaltaTix.Hope.UI.Shop
         {
             Debug.Assert(emoteShop != null, "Emote shop should not be null");
             Setup(gameDataEmote);
+            emote = gameDataEmote;
+            this.emoteShop = emoteShop;
             bool isBought = PlayerManagement.CurrentPlayer.Data.Emotes.Any(x => x.GameDataID == gameDataEmote.ID);
             priceButton.SetPrice(gameDataEmote.HardCurrencyPrice, CurrencyID.HardCurrency);
             priceButton.gameObject.SetActive(!isBought);
@@ -45,6 +52,13 @@ namespace TaltaTix.Hope.UI.Shop
             emoteNameText.text = gameDataEmote.LocalizationName.Get();
             emoteIcon.sprite = gameDataEmote.GetEmoteSprite();
             previewAnimator.Play(gameDataEmote.AnimationStateName);
+        }
+
+        // The shop's confirmation shows in the shop dialog, under this one.
+        void OnClickPriceButton()
+        {
+            Close();
+            emoteShop.BuyEmote(emote);
         }
     }
 }

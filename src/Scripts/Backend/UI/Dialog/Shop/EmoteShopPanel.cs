@@ -109,11 +109,11 @@ namespace TaltaTix.Hope.UI.Shop
 
         #region Internal Methods
 
-        private void OnClickBuyEmote(EmoteIconUI item)
+        public void BuyEmote(GameDataEmote emote)
         {
             isBuying = true;
-            var emotePrice = item.GameDataEmote.HardCurrencyPrice;
-            var emoteID = item.GameDataEmote.ID;
+            var emotePrice = emote.HardCurrencyPrice;
+            var emoteID = emote.ID;
 
             var title = LocalizationKeyExtension.Get("shop/emote/purchase-title");
             var message = LocalizationKeyExtension.Get("shop/emote/purchase-message");
@@ -136,7 +136,7 @@ namespace TaltaTix.Hope.UI.Shop
                 }
 
                 LoadingOverlay.ShowLoading();
-                PlayerManagement.CurrentPlayer.EmoteManager.PurchaseEmote(emoteID, item.GameDataEmote.HardCurrencyPrice, (result) =>
+                PlayerManagement.CurrentPlayer.EmoteManager.PurchaseEmote(emoteID, emote.HardCurrencyPrice, (result) =>
                 {
                     isBuying = false;
                     lastRefreshTime = DateTime.MinValue;
@@ -200,7 +200,7 @@ namespace TaltaTix.Hope.UI.Shop
             foreach (var itemEmote in emotes)
             {
                 var emoteIcon = curveItemController.CreateNewItem();
-                emoteIcon.ClickedBuyButton += OnClickBuyEmote;
+                emoteIcon.ClickedBuyButton += icon => BuyEmote(icon.GameDataEmote);
                 emoteIcon.Init(itemEmote, this);
                 emoteIconUIList.Add(emoteIcon);
             }
