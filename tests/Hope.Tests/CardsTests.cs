@@ -173,6 +173,10 @@ namespace Hope.Tests
                 game.Run(1f);
                 Assert.Contains(helmet.EquipmentDbId, WaitSent(game, "upload_preset"));
                 Assert.Contains(helmet.EquipmentDbId, WaitSent(game, "mark_equipment_seen"));
+
+                // Opened again, the list shows the rows the closed dialog gave back to the pool.
+                game.Click(Inventory + "/avatarEquipmentLeftColumn/equipmentHolderPrefab(Clone)[1]");
+                game.WaitFor(Grid + "[3]");
             }
         }
 

@@ -650,11 +650,18 @@ namespace UnityEngine.Headless
             }
             foreach (GameObject g in tree)
             {
+                // A child that an OnDestroy moved out of the tree before its turn (a pool taking back its rented rows)
+                // lives on, as in Unity.
+                if (!InTree(g.transform, go.transform))
+                {
+                    continue;
+                }
                 foreach (Component c in g.components.ToArray())
                 {
                     SendDestroy(c);
                 }
             }
+            tree.RemoveAll(g => !InTree(g.transform, go.transform));
             if (go.transform.parentValue != null)
             {
                 go.transform.parentValue.children.Remove(go.transform);
@@ -673,6 +680,15 @@ namespace UnityEngine.Headless
                     g.registryNode = null;
                 }
             }
+        }
+
+        private static bool InTree(Transform t, Transform root)
+        {
+            while (t != null && t != root)
+            {
+                t = t.parentValue;
+            }
+            return t == root;
         }
 
         private static void CollectTree(GameObject go, List<GameObject> tree)
