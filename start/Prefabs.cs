@@ -151,6 +151,7 @@ namespace Hope.Start
             [typeof(DonationRequestCardSelectionDialog)] = new[] { ("cardRowHeight", (object)244f) },
             [typeof(DonationClaimDialog)] = new[] { ("donorElementHeight", (object)100f), ("receivedCardAspectRatio", 0.7f), ("poolOptions", LongRent()) },
             [typeof(CardOfferContainer)] = new[] { ("itemPerRow", (object)4) },
+            [typeof(AchievementsDialog)] = new[] { ("poolOptions", (object)LongRent()) },
             [typeof(LootboxAndCurrencyOfferContainer)] = new[] { ("itemPerRow", (object)3) },
             [typeof(PVPRankIconPanel)] = new[]
             {
@@ -202,6 +203,7 @@ namespace Hope.Start
                 InView(dialog.GetComponentInChildren<MatchHistoryRenderController>(true));
             },
             [typeof(TournamentDialog)] = TournamentTabs,
+            [typeof(AchievementsDialog)] = dialog => InView((Component)Field(dialog, "renderController")),
             [typeof(TournamentSummary)] = summary => Tabs(summary, "contentData", "SubTab", "tabName", new (object, Type)[]
             {
                 (TournamentSummary.SummaryTab.Results, typeof(SummaryResult)), (TournamentSummary.SummaryTab.Rewards, typeof(SummaryReward)),

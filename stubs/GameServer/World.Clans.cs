@@ -302,6 +302,7 @@ namespace GameServer
             };
             clans[id] = clan;
             User(player)["clan_id"] = id;
+            ProgressAchievements(player, "join_clan", 1);
             ((JArray)player["clan_join_requests"]).Clear();
             return new JObject { ["user"] = User(player).DeepClone(), ["clan"] = ClanOut(clan) };
         }
@@ -403,6 +404,7 @@ namespace GameServer
             JObject member = NewMember((string)clan["clan_id"], player, 3);
             Members(clan).Add(member);
             User(player)["clan_id"] = clan["clan_id"];
+            ProgressAchievements(player, "join_clan", 1);
             ((JArray)player["clan_join_requests"]).Clear();
             foreach (JObject other in clans.Values)
             {

@@ -128,6 +128,7 @@ namespace GameServer
             {
                 stats["games_won"] = (long)stats["games_won"] + 1;
                 ProgressQuests(player, "win_battle", null, 1);
+                ProgressAchievements(player, "win_battle", 1);
             }
             string activeWeapon = ActiveWeaponType(player);
             if (activeWeapon != null && weaponQuestObjective.TryGetValue(activeWeapon, out string objectiveValue))

@@ -104,6 +104,7 @@ namespace GameServer
                 total = limit;
             }
             card["amount"] = total;
+            ProgressAchievements(player, "collect_card", amount);
             if (!changed.Contains(card))
             {
                 changed.Add(card);
@@ -197,6 +198,7 @@ namespace GameServer
             ((JArray)player["equipment"]).Add(e);
             var stats = (JObject)player["player_stats"]["stats"];
             stats["lifetime_equipment_count"] = (long)stats["lifetime_equipment_count"] + 1;
+            ProgressAchievements(player, "collect_equipment", 1);
             return e;
         }
 

@@ -82,6 +82,7 @@ namespace GameServer
             AddMatchActions();
             AddClanActions();
             AddTournamentActions();
+            AddAchievementActions();
         }
 
         // Answers one request: the result token, or throws GameError.

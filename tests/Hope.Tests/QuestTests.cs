@@ -4,7 +4,10 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Newtonsoft.Json.Linq;
 using TaltaTix.Backend;
+using TaltaTix.Hope.AchievementsManagement;
 using TaltaTix.Hope.CardManagement.Requests;
+using TaltaTix.Hope.Clans;
+using TaltaTix.Hope.PlayerManagement;
 using TaltaTix.Utilities;
 using UnityEngine.Headless;
 using Xunit;
@@ -201,20 +204,39 @@ namespace Hope.Tests
         [Fact]
         public void TheAchievementsListTheirProgressAndACompletedOneShowsItsReward()
         {
-            string saves = Saves();
-            using (GameSession game = new GameSession("--save_dir " + saves))
+            using (GameSession game = new GameSession())
             {
                 NewPlayerAtMenu(game);
                 game.Click("achievementButton");
-                game.WaitFor("achievement_item[3]/achievementProgress  text \"0/20\"");
+                game.WaitFor("achievement_item[2]/achievementProgress  text \"0/1\"");
 
-                ChangePlayer(game, saves, player => player["achievements"][0]["achievement_progress"] = 10);
-                game.Click("achievementButton");
-                game.WaitFor("achievement_item[1]/achievementProgress  text \"10/10\"");
+                // The clan creation dialog's call: the server pushes ACHIEVEMENT_PROGRESSION and the open list follows.
+                Singleton<ClanSystem>.Instance.CreateClan("Ravens", "We fight", ClanBadgeData.GetDefaultBadgeData(), "TH", 0, ClanType.Open, null);
+                game.WaitFor("achievement_item[1]/achievementProgress  text \"1/1\"");
                 game.Click("achievement_item[1]/claimButton");
                 game.WaitFor("AchievementRewardDialog(Clone)/hardCurrency  text \"5\"");
+                game.WaitFor("AchievementsDialog(Clone)/topBar/hardCurrencyButton/buttonText  text \"105\"");
+                game.WaitFor("achievement_item[2]/achievementName  text \"Ach Clan 2\"");
+
+                // A second claim of it is refused by the server.
+                bool? claimed = null;
+                MonoSingleton<AchievementsManager>.Instance.ClaimAchievement(CurrentPlayer.Data.GetPlayerAchievementById("ach-clan"), (success, achievement) => claimed = success);
+                game.WaitForServer("\"action\":\"claim_achievement\",\"server_time\":\\d+,\"error\"");
+                for (int i = 0; claimed == null && i < 100; i++)
+                {
+                    game.Run(0.1f);
+                }
+                Assert.False(claimed);
+
+                // The rows stay past the pool's rent time, and show again when the list is opened again.
+                game.Click("AchievementRewardDialog(Clone)/closeButton");
+                game.Run(6f);
+                Assert.Contains("achievement_item[4]/achievementProgress  text \"0/10\"", UiConsole.Show());
+                game.Click("AchievementsDialog(Clone)/topBar/backButton");
+                game.WaitGone("AchievementsDialog(Clone)");
+                game.Click("achievementButton");
+                game.WaitFor("achievement_item[4]/achievementProgress  text \"0/10\"");
             }
-            Directory.Delete(saves, true);
         }
     
         [Fact]

@@ -3,7 +3,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using TaltaTix.Backend;
+using TaltaTix.Hope.AchievementsManagement.Requests;
 using TaltaTix.Hope.AchievementsManagement.ServerEventResponseData;
+using TaltaTix.Hope.PlayerManagement;
 using TaltaTix.Hope.UserAuthentication;
 using TaltaTix.UserAuthentication;
 using TaltaTix.Utilities;
@@ -34,9 +36,27 @@ namespace TaltaTix.Hope.AchievementsManagement
 
         public void ClaimAchievement(PlayerAchievement achievement, Action<bool, PlayerAchievement> callback)
         {
-            // The game has no claim request to send: the claim fails and the achievement stays unclaimed.
-            Debug.LogWarningFormat("Achievement {0} cannot be claimed: there is no claim request", achievement.AchievementId);
-            callback?.Invoke(false, achievement);
+            var parameters = new ClaimAchievementRequest.Params
+            {
+                PlayerID = CurrentPlayer.Data.User.PlayerId,
+                AchievementID = achievement.AchievementId
+            };
+
+            var request = new ClaimAchievementRequest(parameters, response =>
+            {
+                if (!response.IsSuccess)
+                {
+                    callback?.Invoke(false, achievement);
+                    return;
+                }
+
+                var data = (response as ResponseSuccess)?.ModelData as ClaimAchievementResult;
+                playerData.UpdatePlayerAchievementAsClaimed(achievement.AchievementId);
+                CurrentPlayer.UpdatePlayerProfile(data.User);
+                callback?.Invoke(true, achievement);
+            });
+
+            MonoSingleton<BackendService>.Instance.SendRequest(request);
         }
 
         void IServerEventListener.OnServerEvent(ServerEvent serverEvent)
