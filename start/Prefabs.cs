@@ -158,6 +158,7 @@ namespace Hope.Start
             [typeof(EmoteInventoryDialog)] = new[] { ("poolOptions", (object)LongRent()) },
             [typeof(EmoteInventoryRow)] = new[] { ("poolOptions", (object)LongRent()) },
             [typeof(CardOfferContainer)] = new[] { ("itemPerRow", (object)4) },
+            [typeof(AchievementsDialog)] = new[] { ("poolOptions", (object)LongRent()) },
             [typeof(LootboxAndCurrencyOfferContainer)] = new[] { ("itemPerRow", (object)3) },
             [typeof(PVPRankIconPanel)] = new[]
             {
@@ -211,6 +212,7 @@ namespace Hope.Start
                 Placeholders.SetField(dialog, "poolOption", LongRent());
             },
             [typeof(TournamentDialog)] = TournamentTabs,
+            [typeof(AchievementsDialog)] = dialog => InView((Component)Field(dialog, "renderController")),
             [typeof(TournamentSummary)] = summary => Tabs(summary, "contentData", "SubTab", "tabName", new (object, Type)[]
             {
                 (TournamentSummary.SummaryTab.Results, typeof(SummaryResult)), (TournamentSummary.SummaryTab.Rewards, typeof(SummaryReward)),
