@@ -38,6 +38,8 @@ using TaltaTix.Hope.UI.Shop;
 using TaltaTix.Hope.UI.Social;
 using System.Collections;
 using TaltaTix.Hope.LootBox;
+using TaltaTix.Hope.Sound;
+using TaltaTix.Sound;
 using UnityEngine;
 using Object = UnityEngine.Object;
 using TaltaTix.Utilities;
@@ -452,12 +454,28 @@ namespace Hope.Start
             foreach (Component component in prefab.GetComponentsInChildren<Component>())
             {
                 Complete(component, true);
+                Sounds(component);
                 if (Rows.TryGetValue(component.GetType(), out Action<Object> fill))
                 {
                     fill(component);
                 }
             }
             return prefab;
+        }
+
+        // The assets' sound references: a button names none (its click plays its target sound), a modal dialog its
+        // opening and closing sounds.
+        internal static void Sounds(Component component)
+        {
+            if (component is HopeButton)
+            {
+                Placeholders.SetField(component, "generalClickSound", null);
+            }
+            if (component is CommonModalDialog)
+            {
+                Placeholders.SetField(component, "defaultOpenSound", Resources.Load<SoundReference>(SoundIDs.PopupOpen.Path));
+                Placeholders.SetField(component, "defaultCloseSound", Resources.Load<SoundReference>(SoundIDs.PopupClose.Path));
+            }
         }
 
         // The hub's badges, each on its button (a count up to 99, then "99+"), listed in the notification controller;

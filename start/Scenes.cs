@@ -80,6 +80,7 @@ namespace Hope.Start
             // The tutorial panel's prefab: the dark curtain image over the dialog, and the panel's own parts.
             TaltaTix.Hope.UI.Tutorial.TutorialPanel tutorialPanel = Engine.CreatePrefab<TaltaTix.Hope.UI.Tutorial.TutorialPanel>();
             tutorialPanel.gameObject.AddComponent<UnityEngine.UI.Image>();
+            Prefabs.Sounds((Component)Get(tutorialPanel, "nextButton"));
             Placeholders.SetField(Get(tutorialManager, "uiHandler"), "uiPanel", tutorialPanel.transform);
             // The tutorial's highlighters stay until the tutorial takes them back (a player may read a step for long).
             ((TaltaTix.Pooling.PoolOptions)Get(Get(tutorialManager, "uiHandler"), "poolOptions")).ForceReturn = false;

@@ -165,8 +165,10 @@ namespace GameServer
             }
             var world = new World(settings);
             new HttpServer(settings).Start();
-            new LineServer("game", settings.Host, settings.GamePort, settings.ClientVersion, () => new GameSession(world)).Start();
-            new LineServer("chat", settings.Host, settings.ChatPort, settings.ClientVersion, () => new ChatSession(world)).Start();
+            // A client of another version is sent to the store the game data names.
+            var update = new JObject { ["store_android"] = world.Config["store_android"], ["store_ios"] = world.Config["store_ios"] };
+            new LineServer("game", settings.Host, settings.GamePort, settings.ClientVersion, update, () => new GameSession(world)).Start();
+            new LineServer("chat", settings.Host, settings.ChatPort, settings.ClientVersion, update, () => new ChatSession(world)).Start();
             new Relay(settings.Host, settings.PhotonPort).Start();
             Console.WriteLine($"GameServer: client version {settings.ClientVersion}, http {settings.Host}:{settings.HttpPort}, game {settings.GamePort}, chat {settings.ChatPort}, photon {settings.PhotonPort}, data {settings.DataDir}, saves {settings.SaveDir}");
             Thread.Sleep(Timeout.Infinite);
@@ -373,14 +375,16 @@ namespace GameServer
         private readonly string name;
         private readonly TcpListener listener;
         private readonly string clientVersion;
+        private readonly JObject update;
         private readonly Func<ISession> makeSession;
         private int connections;
 
-        public LineServer(string name, string host, int port, string clientVersion, Func<ISession> makeSession)
+        public LineServer(string name, string host, int port, string clientVersion, JObject update, Func<ISession> makeSession)
         {
             this.name = name;
             this.listener = new TcpListener(IPAddress.Parse(host), port);
             this.clientVersion = clientVersion;
+            this.update = update;
             this.makeSession = makeSession;
         }
 
@@ -404,7 +408,7 @@ namespace GameServer
             ISession session = makeSession();
             Program.Log(tag, "connected");
             session.Attach(peer);
-            peer.Send(new JObject { ["welcome"] = "hi", ["supported_clients"] = new JArray(clientVersion) });
+            peer.Send(new JObject { ["welcome"] = "hi", ["supported_clients"] = new JArray(clientVersion), ["update"] = update.DeepClone() });
             try
             {
                 using (var reader = new StreamReader(new NetworkStream(socket), Encoding.ASCII))

@@ -206,7 +206,7 @@ namespace GameServer
             return row;
         }
 
-        private JObject Config => (JObject)gameData["game_config"];
+        internal JObject Config => (JObject)gameData["game_config"];
 
         private static void Spend(JObject player, string currency, long amount)
         {

@@ -116,6 +116,8 @@ namespace Hope.Tests
                 game.Run(1f);
                 game.Click("yesButton");
                 game.WaitFor("TitleDialog(Clone)");
+                game.WaitGone("TitleDialog(Clone)");
+                game.WaitFor(Container + Menu + "\n");
                 Assert.Equal(GraphicSettings.Medium, QualitySettingsManager.Instance.Settings);
 
                 Engine.Reset();

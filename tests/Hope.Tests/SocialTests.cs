@@ -387,6 +387,7 @@ namespace Hope.Tests
                 using (GameSession game = new GameSession())
                 {
                     ReachMenu(game);
+                    string first = PlayerName(UiConsole.Show());
                     OpenFacebookSettings(game);
                     Assert.Contains("connectToFacebookButtonText  text \"common/social/facebook-link-button\"", UiConsole.Show());
                     game.Click("connectToFacebookButton");
@@ -414,8 +415,10 @@ namespace Hope.Tests
                     OpenFacebookSettings(game);
                     game.Click("connectToFacebookButton");
                     game.WaitFor("CommonModalDialog(Clone)/titleText  text \"social/connect-button/account-already-link-title\"");
-                    game.Click("CommonModalDialog(Clone)/noButton");
-                    game.WaitFor("LoginWithFacebookDialog(Clone)/connectToFacebookButton  button\n");
+                    game.Click("CommonModalDialog(Clone)/yesButton");
+                    game.WaitFor("TitleDialog(Clone)");
+                    game.WaitGone("TitleDialog(Clone)");
+                    game.WaitFor("MainMenuDialog(Clone)/playerProfilePanel/playerName  text \"" + first + "\"");
                     Assert.Equal(2, Regex.Matches(game.ServerLog, "<- \\{\"action\":\"link_account\"").Count);
                 }
             }

@@ -108,6 +108,8 @@ namespace Hope.Tests
                     game.WaitFor("messageText  text \"Your account has been logged in on another device.\"");
                     game.Click("yesButton");
                     game.WaitFor("TitleDialog(Clone)");
+                    game.WaitGone("TitleDialog(Clone)");
+                    game.WaitFor(MainMenu);
                 }
             }
         }

@@ -343,7 +343,9 @@ namespace UnityEngine.Headless
             {
                 return LiveGameObjects().Where(g => g.activeInHierarchy).Cast<Object>().ToArray();
             }
-            return components.Where(c => !c.destroyed && type.IsInstanceOfType(c) && c.gameObjectValue.activeInHierarchy).Cast<Object>().ToArray();
+            // A Transform is kept on its GameObject, not in the component registry.
+            IEnumerable<Component> transforms = LiveGameObjects().Select(g => (Component)g.transform);
+            return transforms.Concat(components).Where(c => !c.destroyed && type.IsInstanceOfType(c) && c.gameObjectValue.activeInHierarchy).Cast<Object>().ToArray();
         }
 
         internal static GameObject FindGameObject(string name)
