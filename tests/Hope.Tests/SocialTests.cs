@@ -433,6 +433,15 @@ namespace Hope.Tests
                     OpenFacebookSettings(game);
                     game.Click("connectToFacebookButton");
                     game.WaitFor("CommonModalDialog(Clone)/titleText  text \"social/connect-button/account-already-link-title\"");
+                    // Refused, the switch fails the connection and leaves the player here; confirmed, the game restarts as
+                    // the account of that id.
+                    game.Click("CommonModalDialog(Clone)/noButton");
+                    game.WaitFor("CommonModalDialog(Clone)/messageText  text \"Failed to connect. Please try again.\"");
+                    game.Run(1f);
+                    game.Click("CommonModalDialog(Clone)/yesButton");
+                    game.WaitGone("CommonModalDialog(Clone)");
+                    game.Click("connectToFacebookButton");
+                    game.WaitFor("CommonModalDialog(Clone)/titleText  text \"social/connect-button/account-already-link-title\"");
                     game.Click("CommonModalDialog(Clone)/yesButton");
                     game.WaitFor("TitleDialog(Clone)");
                     game.WaitGone("TitleDialog(Clone)");
