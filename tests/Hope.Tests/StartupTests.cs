@@ -32,6 +32,19 @@ namespace Hope.Tests
                 game.Launch();
                 game.WaitFor("messageText  text \"The server is under maintenance.\"");
             }
+            // A client the server doesn't support is sent to the store.
+            using (GameSession game = new GameSession("--client_version 2.0.0"))
+            {
+                game.Launch();
+                game.WaitFor("titleText  text \"Update Required\"");
+                string log = "";
+                UnityEngine.Application.LogCallback record = (message, stack, type) => log += message + "\n";
+                UnityEngine.Application.logMessageReceivedThreaded += record;
+                game.Run(1f);
+                game.Click("yesButton");
+                UnityEngine.Application.logMessageReceivedThreaded -= record;
+                Assert.Matches("Application.OpenURL: http://127.0.0.1:[0-9]+/files/store\n", log);
+            }
         }
 
         [Fact]
