@@ -228,6 +228,9 @@ namespace Hope.Start
             [typeof(MainMenuDialog)] = MainMenuBadgesAndToggles,
             [typeof(ToggleChangeGraphicQuality)] = QualityToggles,
             [typeof(LootBoxItem)] = LootBoxModel,
+            // The buttons the quest tutorial points at hold the spot for the tutorial's arrow.
+            [typeof(ReceivedLootBoxDialog)] = dialog => Child((Component)Field(dialog, "openNowButton"), typeof(TaltaTix.Hope.UI.Tutorial.ArrowDummy), "arrowDummy"),
+            [typeof(LootBoxRewardDialog)] = dialog => Child((Component)Field(dialog, "doneButton"), typeof(TaltaTix.Hope.UI.Tutorial.ArrowDummy), "arrowDummy"),
             [typeof(RewardItem)] = item =>
             {
                 // The reward item's show-up and convert clips end with events that call the item back.

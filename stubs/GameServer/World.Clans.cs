@@ -178,8 +178,9 @@ namespace GameServer
 
         // ---- chat room events ----
 
-        // Builds a chat event, keeps it in the clan's history and sends it to the clan's chat room.
-        private void ClanEvent(JObject clan, string action, JObject owner, JObject fields)
+        // Builds a chat event, keeps it in the clan's history and sends it to the clan's chat room; after the reply: a moment
+        // later, once the requesting client has read its reply, whose handler reads what the event's handler clears.
+        private void ClanEvent(JObject clan, string action, JObject owner, JObject fields, bool afterReply = false)
         {
             var e = new JObject
             {
@@ -191,7 +192,19 @@ namespace GameServer
             };
             e.Merge(fields);
             RecordChatMessage((string)clan["clan_id"], e);
-            ChatSession.Broadcast((string)clan["clan_id"], e);
+            if (!afterReply)
+            {
+                ChatSession.Broadcast((string)clan["clan_id"], e);
+                return;
+            }
+            new System.Threading.Thread(() =>
+            {
+                System.Threading.Thread.Sleep(300);
+                lock (Program.Gate)
+                {
+                    ChatSession.Broadcast((string)clan["clan_id"], e);
+                }
+            }) { IsBackground = true }.Start();
         }
 
         public string NewMessageId()
@@ -398,7 +411,7 @@ namespace GameServer
             });
         }
 
-        private JObject AddToClan(JObject clan, JObject player)
+        private JObject AddToClan(JObject clan, JObject player, bool afterReply = false)
         {
             JObject member = NewMember((string)clan["clan_id"], player, 3);
             Members(clan).Add(member);
@@ -411,7 +424,7 @@ namespace GameServer
                     r.Remove();
                 }
             }
-            ClanEvent(clan, "JOINED_CLAN_BROADCAST", player, new JObject { ["new_member"] = MemberOut(member) });
+            ClanEvent(clan, "JOINED_CLAN_BROADCAST", player, new JObject { ["new_member"] = MemberOut(member) }, afterReply);
             return member;
         }
 
@@ -485,7 +498,7 @@ namespace GameServer
             {
                 ["new_member_name"] = User(requester)["name"], ["new_member_id"] = User(requester)["player_id"]
             });
-            JObject member = AddToClan(clan, requester);
+            JObject member = AddToClan(clan, requester, true);
             PushGameEvent((string)User(requester)["player_id"], "JOINED_CLAN", new JObject { ["member_data"] = MemberOut(member) });
             return new JObject { ["clan"] = ClanOut(clan) };
         }
@@ -504,7 +517,7 @@ namespace GameServer
             {
                 ["clan_member_player_id"] = User(decliner)["player_id"], ["clan_member_player_name"] = User(decliner)["name"],
                 ["declined_player_name"] = User(requester)["name"], ["declined_player_id"] = User(requester)["player_id"]
-            });
+            }, true);
             PushGameEvent((string)User(requester)["player_id"], "DECLINE_JOIN_REQUEST", new JObject
             {
                 ["clan_id"] = clan["clan_id"], ["clan_name"] = clan["clan_name"]
@@ -727,14 +740,7 @@ namespace GameServer
             Server(clan).Remove("sparring");
             JObject owner = players[(string)s["owner_id"]];
             // The room hears of it after the accepting client has read its reply, which still reads the pending request.
-            new System.Threading.Thread(() =>
-            {
-                System.Threading.Thread.Sleep(300);
-                lock (Program.Gate)
-                {
-                    ClanEvent(clan, "ACCEPT_FRIENDLY_SPARRING_REQUEST", owner, new JObject { ["challenged_id"] = playerId, ["challenged_name"] = User(player)["name"] });
-                }
-            }) { IsBackground = true }.Start();
+            ClanEvent(clan, "ACCEPT_FRIENDLY_SPARRING_REQUEST", owner, new JObject { ["challenged_id"] = playerId, ["challenged_name"] = User(player)["name"] }, true);
             string room = Guid.NewGuid().ToString();
             string ownerId = (string)User(owner)["player_id"];
             var data = new JObject { [ownerId] = MatchData(owner), [playerId] = MatchData(player) };

@@ -134,7 +134,7 @@ namespace GameServer
             {
                 ProgressQuests(player, "play_weapon", objectiveValue, 1);
             }
-            RecordHistory(player, (string)args["room_id"], rating, soft);
+            RecordHistory(player, (string)args["room_id"], rating, soft, args["battle_stats"] != null ? Json.Parse(Arg(args, "battle_stats")) : new JObject());
             return new JObject
             {
                 ["user"] = user.DeepClone(),
@@ -181,7 +181,9 @@ namespace GameServer
 
         // ---- match history and replays ----
 
-        private void RecordHistory(JObject player, string room, long rating, long soft)
+        // The damage done and avoided are the sums over the match's rounds that the player's client sends (battle_stats): the
+        // rounds it uploads hold only the inputs.
+        private void RecordHistory(JObject player, string room, long rating, long soft, JObject stats)
         {
             if (string.IsNullOrEmpty(room) || !rooms.TryGetValue(room, out var match))
             {
@@ -197,7 +199,8 @@ namespace GameServer
             history.Add(new JObject
             {
                 ["room_id"] = room, ["opponent_id"] = match["players"].Select(p => (string)p).First(p => p != id),
-                ["tournament"] = match["tournament"], ["pvp_rating"] = rating, ["soft_currency"] = soft
+                ["tournament"] = match["tournament"], ["pvp_rating"] = rating, ["soft_currency"] = soft,
+                ["damage_done"] = stats["damage_done"] ?? 0, ["damage_avoided"] = stats["damage_avoided"] ?? 0
             });
             while (history.Count > 20)
             {
@@ -267,7 +270,8 @@ namespace GameServer
                     ["round_summary"] = match["rounds"][id]?.DeepClone() ?? new JObject(),
                     ["card_data_opponent"] = PresetCards(opponent), ["card_data_player"] = PresetCards(player),
                     ["player_name"] = User(player)["name"], ["player_pvp_rating"] = User(player)["pvp_rating"],
-                    ["player_soft_currency_earned"] = h["soft_currency"], ["player_total_damage_avoided"] = 0, ["player_total_damage_done"] = 0
+                    ["player_soft_currency_earned"] = h["soft_currency"], ["player_total_damage_avoided"] = h["damage_avoided"] ?? 0,
+                    ["player_total_damage_done"] = h["damage_done"] ?? 0
                 };
                 foreach (var (prefix, who) in new[] { ("player", player), ("opponent", opponent) })
                 {

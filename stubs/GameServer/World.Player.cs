@@ -647,12 +647,14 @@ namespace GameServer
 
         // ---- quests ----
 
-        private JObject NewQuest(JObject player, string exceptId, bool searching)
+        // A new regular quest drawn from the game data, or the named event quest.
+        private JObject NewQuest(JObject player, string exceptId, bool searching, string eventId = null)
         {
             var have = player["quests"].Select(q => (string)q["quest_game_data_id"]).ToHashSet();
             int rank = PvpRank(player);
             var pool = Table("quests").Cast<JObject>()
-                .Where(q => (string)q["type"] == "Regular" && (string)q["quest_level"] != "Tutorial" && (long)q["pvp_rank"] <= rank
+                .Where(q => eventId != null ? (string)q["quest_id"] == eventId
+                    : (string)q["type"] == "Regular" && (string)q["quest_level"] != "Tutorial" && (long)q["pvp_rank"] <= rank
                     && !have.Contains((string)q["quest_id"]) && (string)q["quest_id"] != exceptId).ToList();
             if (pool.Count == 0)
             {
@@ -672,7 +674,7 @@ namespace GameServer
                 ["end_timestamp"] = searching ? now.AddMinutes(minutes).ToString("yyyy-MM-dd'T'HH:mm:ss'Z'") : "1970-01-01T00:00:00Z",
                 ["quest_objective_value"] = data["quest_objective_value"],
                 ["quest_objective_type"] = null,
-                ["is_event"] = 0,
+                ["is_event"] = eventId != null ? 1 : 0,
                 ["is_new"] = 1
             };
             ((JArray)player["quests"]).Add(quest);
@@ -857,7 +859,16 @@ namespace GameServer
             JObject player = Player(args);
             string set = Arg(args, "tutorial_set");
             string checkpoint = Arg(args, "checkpoint_id");
-            ((JObject)TutorialSet(player, set, true)["steps_from_checkpoint"])[checkpoint] = 1;
+            var steps = (JObject)TutorialSet(player, set, true)["steps_from_checkpoint"];
+            var table = Table("tutorial_check_point").Where(t => (string)t["tutorial_set"] == set).Select(t => (string)t["check_point"]).ToList();
+            bool ended = table.All(c => steps[c] != null);
+            steps[checkpoint] = 1;
+            if (set == "tutorial_quest_1" && !ended && table.All(c => steps[c] != null))
+            {
+                // The first quest tutorial's end gives the second's quest: the fast-forward event quest, already searching.
+                JObject quest = NewQuest(player, null, true, (string)Config["fast_forward_tutorial_quest_id"]);
+                session.PushEvent("TUTORIAL_FINISHED_QUESTS", new JObject { ["quests"] = new JArray(quest.DeepClone()) });
+            }
             return new JObject();
         }
 

@@ -241,10 +241,14 @@ namespace GameServer
             {
                 return null;
             }
+            // The MVP's battles of a result in the round's matches (round 0: in every round's).
+            long Battles(string result) => ((JObject)state["scores"]).Properties().Where(r => round == 0 || r.Name == round.ToString())
+                .Sum(r => (long?)r.Value[clanId]?["members"]?[(string)best["player_id"]]?[result] ?? 0);
             return new JObject
             {
                 ["player_id"] = best["player_id"], ["player_name"] = best["name"], ["level"] = best["level"], ["pvp_rating"] = best["pvp_rating"],
-                ["win_matches"] = 0, ["lose_matches"] = 0, ["draw_matches"] = 0, ["clan_id"] = clanId, ["clan_name"] = clan["clan_name"],
+                ["win_matches"] = Battles("win"), ["lose_matches"] = Battles("lose"), ["draw_matches"] = Battles("draw"),
+                ["clan_id"] = clanId, ["clan_name"] = clan["clan_name"],
                 ["clan_badge"] = clan["clan_badge"].DeepClone(), ["tournament_score"] = best["tournament_score"]
             };
         }
@@ -270,7 +274,8 @@ namespace GameServer
                     ["round_result"] = RoundResult(state, r, clanId), ["round"] = r, ["tournament_score"] = score["score"],
                     ["tournament_matches_played"] = (long)score["win"] + (long)score["lose"] + (long)score["draw"], ["mvp_info"] = Mvp(state, r, clanId),
                     ["win_matches"] = score["win"], ["lose_matches"] = score["lose"], ["draw_matches"] = score["draw"],
-                    ["round_opponent_clan"] = other != null && clans.ContainsKey(other) ? ClanSummary(other) : JValue.CreateNull()
+                    ["round_opponent_clan"] = other != null && clans.ContainsKey(other)
+                        ? new JObject((JObject)ClanSummary(other)) { ["tournament_score"] = RoundScore(state, r, other)["score"] } : JValue.CreateNull()
                 };
             }));
             List<JObject> standings = ended ? Standings(state, data) : null;
@@ -372,6 +377,7 @@ namespace GameServer
             }
             mine["score"] = (long)mine["score"] + points;
             mine["battles"] = (long)mine["battles"] + 1;
+            mine[key] = ((long?)mine[key] ?? 0) + 1;
             if (result == 1)
             {
                 ProgressQuests(player, "win_battle", null, 1);

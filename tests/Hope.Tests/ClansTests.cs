@@ -237,6 +237,7 @@ namespace Hope.Tests
         {
             using (GameSession game = new GameSession())
             using (Peer requester = new Peer(Port(game, "game")))
+            using (Peer refused = new Peer(Port(game, "game")))
             {
                 game.StartAsGuest();
                 game.Click("clanButton");
@@ -253,6 +254,7 @@ namespace Hope.Tests
                 game.Run(1f);
 
                 Assert.Equal("SENT", (string)requester.Send("clan_join_request", new JObject { ["clan_id"] = clanId })["status"]);
+                Assert.Equal("SENT", (string)refused.Send("clan_join_request", new JObject { ["clan_id"] = clanId })["status"]);
                 game.WaitFor("tabController/clanMemberNotification");
                 game.Click("memberToggle");
                 string row = "scrollRect/Newcomer " + requester.PlayerId;
@@ -260,6 +262,10 @@ namespace Hope.Tests
                 game.Click(row + "/acceptButton");
                 game.WaitFor("clan_member_item[2]/playerName  text \"Newcomer " + requester.PlayerId + "\"");
                 AssertLogged(game, "\"action\":\"accept_clan_request\"");
+                game.Click("scrollRect/Newcomer " + refused.PlayerId + "/rejectButton");
+                AssertLogged(game, "\"action\":\"decline_join_request\"");
+                // Each reply takes its request out of the clan's activity history.
+                game.WaitForServer("\"action\":\"remove_activity_message\",\"server_time\"", count: 2);
                 // A dialog takes clicks once its opening transition has ended.
                 for (int i = 0; i < 10 && UiConsole.Show().Contains("ClanMemberRequestDialog(Clone)"); i++)
                 {
@@ -290,6 +296,22 @@ namespace Hope.Tests
                 game.Click("ClanEditDialog(Clone)/mainButton");
                 game.WaitFor("ClanDialog(Clone)/clanDescription  text \"We fly high\"");
                 AssertLogged(game, "\"action\":\"edit_clan\"");
+
+                // After a restart neither the accepted nor the declined request is listed again.
+                string loaded = "\"action\":\"get_player_clan\",\"server_time\"";
+                int loads = Regex.Matches(game.ServerLog, loaded).Count;
+                Engine.Reset();
+                TaltaTix.Utilities.Singleton.ClearAllSingleton();
+                game.Launch();
+                game.WaitForServer(loaded, count: loads + 1);
+                game.Run(1f);
+                game.Click("clanButton");
+                game.WaitFor("ClanDialog(Clone)/clanName  text \"Hawks\"");
+                game.Click("memberToggle");
+                game.WaitFor("scrollRect/clan_member_item/playerName");
+                game.Run(1f);
+                Assert.DoesNotContain("tabController/clanMemberNotification", UiConsole.Show());
+                Assert.DoesNotContain("ClanMemberRequestDialog(Clone)", UiConsole.Show());
             }
         }
 

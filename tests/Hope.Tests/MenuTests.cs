@@ -303,23 +303,32 @@ namespace Hope.Tests
                 game.StartAsGuest();
                 string player = CurrentPlayer.Profile.PlayerId;
 
-                // Another player founds a clan that takes requests, gets this player's request and declines it.
-                using (GameServerClient client = new GameServerClient(game.GamePort))
+                // Two other players each found a clan that takes requests, get this player's request and decline it.
+                foreach (string name in new[] { "Decliners", "Refusers" })
                 {
-                    string leader = (string)client.Call("register_user", new JObject { ["region"] = "TH" })["user"]["player_id"];
-                    string clan = (string)client.Call("create_clan", JObject.FromObject(new
+                    using (GameServerClient client = new GameServerClient(game.GamePort))
                     {
-                        player_id = leader, clan_name = "Decliners", clan_description = "", clan_country = "TH", clan_type = "1",
-                        clan_badge = "{\"background_id\":1,\"frame_id\":1,\"icon_id\":1}", clan_pvp_rating_required = "0",
-                    }))["clan"]["clan_id"];
-                    Assert.Equal("SENT", (string)client.Call("clan_join_request", new JObject { ["player_id"] = player, ["clan_id"] = clan })["status"]);
-                    client.Call("decline_join_request", new JObject { ["clan_member_id"] = leader, ["requester_id"] = player, ["clan_id"] = clan });
+                        string leader = (string)client.Call("register_user", new JObject { ["region"] = "TH" })["user"]["player_id"];
+                        string clan = (string)client.Call("create_clan", JObject.FromObject(new
+                        {
+                            player_id = leader, clan_name = name, clan_description = "", clan_country = "TH", clan_type = "1",
+                            clan_badge = "{\"background_id\":1,\"frame_id\":1,\"icon_id\":1}", clan_pvp_rating_required = "0",
+                        }))["clan"]["clan_id"];
+                        Assert.Equal("SENT", (string)client.Call("clan_join_request", new JObject { ["player_id"] = player, ["clan_id"] = clan })["status"]);
+                        client.Call("decline_join_request", new JObject { ["clan_member_id"] = leader, ["requester_id"] = player, ["clan_id"] = clan });
+                    }
                 }
 
+                // Each decline is a toast of its own, the second once the first has gone.
                 Engine.Reset();
                 Singleton.ClearAllSingleton();
                 game.Launch();
-                game.WaitFor("InGameNotificationManager/notificationCanvas/Clan/titleText  text \"Decliners\"");
+                string toast = "InGameNotificationManager/notificationCanvas/Clan/titleText  text \"";
+                string first = System.Text.RegularExpressions.Regex.Match(game.WaitFor(toast), toast + "(\\w+)\"").Groups[1].Value;
+                Assert.Contains(first, new[] { "Decliners", "Refusers" });
+                string second = first == "Decliners" ? "Refusers" : "Decliners";
+                game.WaitFor(toast + second + "\"");
+                Assert.DoesNotContain(toast + first, UiConsole.Show());
                 game.WaitForServer("\"action\":\"mark_decline_seen\",\"params\":{\"apiVersion\":\"1\",\"clan_ids\":\"[^}]*\"player_id\":\"" + player + "\"");
             }
         }

@@ -138,7 +138,8 @@ namespace Hope.Tests
         }
     
         // The other side of a played PvP match, as two more clients of the server stand-in: a new opponent and the
-        // game's player each enqueue, play two rounds and end the match; the game's player wins.
+        // game's player each enqueue, play two rounds and end the match with the damage done and avoided in them; the
+        // game's player wins.
         private static string PlayMatchAgainstANewOpponent(GameSession game, string playerId)
         {
             using (GameServerClient mine = new GameServerClient(game.GamePort))
@@ -149,7 +150,7 @@ namespace Hope.Tests
                 mine.Call("enqueue_pvp_match", new JObject { ["player_id"] = playerId });
                 JToken match = mine.Event("START_MATCH");
                 string room = (string)match["room_id"];
-                foreach ((GameServerClient client, string id, string win) in new[] { (mine, playerId, "1"), (theirs, opponent, "0") })
+                foreach ((GameServerClient client, string id, string win, int damage) in new[] { (mine, playerId, "1", 37), (theirs, opponent, "0", 5) })
                 {
                     for (int round = 0; round < 2; round++)
                     {
@@ -159,7 +160,11 @@ namespace Hope.Tests
                             ["replay"] = RecordedRound((JObject)match["data"], playerId, opponent, round)
                         });
                     }
-                    client.Call("end_pvp_match", new JObject { ["player_id"] = id, ["room_id"] = room, ["match_res"] = win });
+                    client.Call("end_pvp_match", new JObject
+                    {
+                        ["player_id"] = id, ["room_id"] = room, ["match_res"] = win,
+                        ["battle_stats"] = new JObject { ["damage_done"] = damage, ["damage_avoided"] = damage / 3 }.ToString(Formatting.None)
+                    });
                 }
                 return opponent;
             }
@@ -282,8 +287,11 @@ namespace Hope.Tests
                 game.Click(panel + "pauseButton");
                 Assert.False(Singleton<ReplayManager>.Instance.IsPaused);
 
-                // The last round ends with the match's result; the replay starts over until its back button leads to the history.
+                // The last round ends with the match's result and damage; the replay starts over until its back button leads to
+                // the history.
                 screen = game.WaitFor("BattleResultDialog(Clone)/resultNextButton", 180f);
+                Assert.Contains("BattleResultDialog(Clone)/damageDoneValue  text \"37\"", screen);
+                Assert.Contains("BattleResultDialog(Clone)/damageAvoidedValue  text \"12\"", screen);
                 game.Click("resultNextButton");
                 WaitForRound(game, 1, 60f);
                 game.Click(panel + "backButton");
@@ -331,9 +339,12 @@ namespace Hope.Tests
             game.Launch();
             game.WaitFor("TitleDialog(Clone)/loginGroup", 90f);
             game.Click("socialLoginButton");
-            string screen = game.WaitFor("MainMenuDialog(Clone)/playerProfilePanel/playerName  text \"Newcomer", 90f);
-            if (screen.Contains("StorytellingDialog(Clone)/skipButton"))
+            game.WaitFor("MainMenuDialog(Clone)/playerProfilePanel/playerName  text \"Newcomer", 90f);
+            // Until its first checkpoint is saved, the quest tutorial opens with its story once the menu is shown.
+            if (!game.ServerLog.Contains("\"checkpoint_id\":\"start_tutorialText_mainmenu\""))
             {
+                game.WaitFor("StorytellingDialog(Clone)/skipButton");
+                game.Run(1f);
                 game.Click("skipButton");
                 WaitForReply(game, "save_tutorial_checkpoint");
                 game.Run(1f);

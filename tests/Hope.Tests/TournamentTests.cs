@@ -114,7 +114,7 @@ namespace Hope.Tests
                 game.WaitFor(Overview + "TournamentOverviewStarted(Clone)/battleButton/activateObject");
 
                 rival.Start();
-                rival.WaitFor(game, "MainMenuDialog(Clone)/tournamentButton");
+                rival.WaitFor(game, "StorytellingDialog(Clone)/skipButton");
                 rival.Type("click skipButton");
                 rival.Type("click tournamentButton");
                 rival.WaitFor(game, "TournamentOverviewStarted(Clone)/battleButton/activateObject");
@@ -213,15 +213,19 @@ namespace Hope.Tests
             }
         }
 
+        // The player loses one battle of round 1 and draws another: the clan loses the round and wins none of the three.
         [Fact]
         public void T5TheContributionsAndTheSummaryShowTheClansMembersAndRounds()
         {
             using (GameSession game = new GameSession())
             {
                 string mine = StartInClan(game, "Blades");
-                Register(game, null, "Shields");
-                Register(game, CurrentPlayer.Profile.PlayerId, mine);
+                string me = CurrentPlayer.Profile.PlayerId;
+                string rival = Rival(game);
+                Register(game, me, mine);
                 Relaunch(game, "--today_offset -1");
+                Battle(game, me, 0, rival, 1);
+                Battle(game, me, 2, rival, 2);
                 OpenTournament(game);
                 game.Click("contributionButton");
                 game.WaitFor("TournamentContributionDialog(Clone)/enemyClanName  text \"Shields\"");
@@ -232,20 +236,37 @@ namespace Hope.Tests
                 game.WaitFor("SummaryResult(Clone)/renderController/scrollRect/summary_result_row[3]/roundNumber  text \"3\"");
                 game.Click("mVPSubTab");
                 game.WaitFor("TournamentSummary(Clone)/contentParent/SummaryMVP(Clone)");
+
+                // Once it has ended (its rewards received): the MVPs' battles and the end reward of no wins.
+                Relaunch(game, "--today_offset -4");
+                GameServerClient.Send(game, "get_tournament_reward", new JObject { ["player_id"] = me, ["clan_id"] = mine, ["tournament_id"] = "t-001" });
+                OpenTournament(game);
+                game.Click("summaryTab");
+                game.Click("mVPSubTab");
+                game.WaitFor("SummaryMVP(Clone)/renderController/scrollRect/summary_mvp_row[1]/battlePlayed  text \"2\"");
+                game.WaitFor("SummaryMVP(Clone)/renderController/scrollRect/SummaryMVPEndedRow(Clone)/battlePlayed  text \"2\"");
+                game.Click("rewardsSubTab");
+                game.WaitFor("SummaryRewardEndedRow(Clone)/totalWinText  text \"0\"");
+                game.WaitFor("SummaryRewardEndedRow(Clone)/rewardDrawer/parent/TournamentRewardItem(Clone)[2]/amountText  text \"50\"");
             }
         }
 
+        // Round 1 has one drawn battle, its two points to each clan.
         [Fact]
         public void T6RoundAndFinalResultsShowAndTheirRewardsAreReceivedOnce()
         {
             using (GameSession game = new GameSession())
             {
                 string mine = StartInClan(game, "Blades");
-                Register(game, null, "Shields");
+                string rival = Rival(game);
                 Register(game, CurrentPlayer.Profile.PlayerId, mine);
+                Relaunch(game, "--today_offset -1");
+                Battle(game, CurrentPlayer.Profile.PlayerId, 2, rival, 2);
                 Relaunch(game, "--today_offset -2");
                 OpenTournament(game);
                 game.WaitFor("TournamentRoundEndedResult(Clone)/roundText  text \"tournament/round 1/3\"");
+                game.WaitFor("TournamentRoundEndedResult(Clone)/playerClanScore  text \"2\"");
+                game.WaitFor("TournamentRoundEndedResult(Clone)/opponentClanScore  text \"2\"");
                 game.Click("TournamentRoundEndedResult(Clone)/okButton");
                 game.WaitFor("TournamentReceivedRewardDialog(Clone)/titleText  text \"tournament/received-reward-dialog/round-end-title\"");
                 game.Click("TournamentReceivedRewardDialog(Clone)/backButton");
@@ -265,7 +286,7 @@ namespace Hope.Tests
                 game.Click("TournamentReceivedRewardDialog(Clone)/backButton");
                 game.WaitFor("TournamentFinalResultDialog(Clone)/tournamentName  text \"First Tournament\"");
                 game.Click("TournamentFinalResultDialog(Clone)/okayButton");
-                game.WaitFor("TournamentEndedMvpResult(Clone)");
+                game.WaitFor("TournamentEndedMvpResult(Clone)/drawAmount  text \"1\"");
                 game.Click("TournamentEndedMvpResult(Clone)/okButton");
                 game.WaitFor("TournamentReceivedRewardDialog(Clone)/titleText  text \"tournament/received-reward-dialog/tournament-end-title\"");
                 game.Click("TournamentReceivedRewardDialog(Clone)/backButton");
@@ -382,6 +403,30 @@ namespace Hope.Tests
         private static void Raise(object source, string name, object argument)
         {
             ((Delegate)Field(source, name).GetValue(source))?.DynamicInvoke(argument);
+        }
+
+        // A new player's clan Shields, registered for the tournament; the player.
+        private static string Rival(GameSession game)
+        {
+            string rival = (string)GameServerClient.Send(game, "register_user", new JObject { ["region"] = "US" })["result"]["user"]["player_id"];
+            Register(game, rival, CreateClan(game, rival, "Shields"));
+            return rival;
+        }
+
+        // A tournament battle of the running round between players of the two clans it pairs, as their clients send it; each
+        // ends it with its result (0 lose, 1 win, 2 draw) and no rule points.
+        private static void Battle(GameSession game, string one, int oneResult, string other, int otherResult)
+        {
+            using (GameServerClient first = new GameServerClient(game.GamePort), second = new GameServerClient(game.GamePort))
+            {
+                first.Call("enqueue_tournament_match", new JObject { ["player_id"] = one });
+                second.Call("enqueue_tournament_match", new JObject { ["player_id"] = other });
+                string room = (string)second.Event("START_TOURNAMENT_MATCH")["room_id"];
+                foreach ((GameServerClient client, string id, int result) in new[] { (first, one, oneResult), (second, other, otherResult) })
+                {
+                    client.Call("end_tournament_match", new JObject { ["player_id"] = id, ["room_id"] = room, ["match_res"] = result.ToString(), ["points_earned"] = "0" });
+                }
+            }
         }
 
         // Registers the clan for the tournament; without a player, a new player's new clan of that name.

@@ -88,6 +88,12 @@ namespace Hope.Tests
             }
         }
 
+        private static void PressWhenShown(GameSession game, string path)
+        {
+            game.WaitFor(path);
+            Press(game, path);
+        }
+
         // Runs the game until the server has answered the checkpoint's save.
         private static void WaitForCheckpoint(GameSession game, string checkpoint)
         {
@@ -156,10 +162,17 @@ namespace Hope.Tests
             Directory.Delete(saves, true);
         }
 
+        // A new guest whose long sword has fewer cards than a deck holds, so that the quest's battle is against the AI.
         [Fact]
         public void TheQuestTutorialLeadsToTheQuestsAndResumesFromItsCheckpoint()
         {
-            using (GameSession game = new GameSession())
+            string folder = Path.Combine(Path.GetTempPath(), "hope-tutorial-" + Guid.NewGuid().ToString("N"));
+            string data = GameSession.ServerData(folder, (gameData, template) =>
+            {
+                template["cards"] = new JArray(template["cards"].Take(7));
+                template["card_presets"]["1"] = new JArray(template["card_presets"]["1"].Take(7));
+            });
+            using (GameSession game = new GameSession(data))
             {
                 game.Launch();
                 game.WaitFor("TitleDialog(Clone)/loginGroup");
@@ -176,7 +189,7 @@ namespace Hope.Tests
                 game.WaitFor("QuestDialog(Clone)/TutorialPanel(Clone)");
                 game.WaitFor("description  text \"tutorial/storytelling/story-alysha-quest-screen\"");
                 Assert.Contains("\"action\":\"create_tutorial_set\"", game.ServerLog);
-                Assert.Contains("\"checkpoint_id\":\"action_questButtonPress1\"", game.ServerLog);
+                WaitForCheckpoint(game, "action_questButtonPress1");
 
                 Engine.Reset();
                 Singleton.ClearAllSingleton();
@@ -186,7 +199,44 @@ namespace Hope.Tests
                 Assert.DoesNotContain("Welcome to the arena", UiConsole.Show());
                 game.Click("questButton");
                 game.WaitFor("description  text \"tutorial/storytelling/story-alysha-quest-screen\"");
+
+                // The tutorial quest's battle is won; the quest is claimed for its XP and its loot box opened, which ends the set.
+                game.Run(1f);
+                game.Click("nextButton");
+                PressWhenShown(game, "QuestDialog(Clone)/TutorialPanel(Clone)/mainButton");
+                FightUntil(game, "BattleResultDialog(Clone)/resultNextButton");
+                Press(game, "resultNextButton");
+                game.WaitFor("MainMenuDialog(Clone)/TutorialPanel(Clone)/title  text \"CLAIM REWARDS!\"", 60f);
+                Press(game, "TutorialPanel(Clone)/questButton");
+                game.WaitFor("QuestDialog(Clone)/TutorialPanel(Clone)/mainButton/buttonText  text \"common/buttons/claim\"");
+                PressWhenShown(game, "QuestDialog(Clone)/TutorialPanel(Clone)/mainButton");
+                game.WaitFor("QuestClaimXPRewardDialog(Clone)");
+                PressWhenShown(game, "ReceivedLootBoxDialog(Clone)/TutorialPanel(Clone)/openNowButton");
+                PressWhenShown(game, "LootBoxRewardDialog(Clone)/TutorialPanel(Clone)/doneButton");
+                WaitForCheckpoint(game, "openLootBox_TQ-LB-00");
+
+                // The second quest tutorial shows the searching event quest that the first one's end gave, free to finish now
+                // while it runs; after it, finishing the search is sent at the price of the time left.
+                game.WaitForServer("TUTORIAL_FINISHED_QUESTS");
+                PressWhenShown(game, "QuestDialog(Clone)/prefabPlaceholder/TopBar(Clone)/backButton");
+                game.WaitGone("QuestDialog(Clone)");
+                game.WaitForServer("\"action\":\"create_tutorial_set\",\"params\":\\{[^}]*\"tutorial_set\":\"tutorial_quest_2\"");
+                Press(game, "MainMenuDialog(Clone)/questButton");
+                string tutorialQuest = "QuestDialog(Clone)/TutorialPanel(Clone)/Slot: 02 | QuestDBID: q-tut-01/";
+                game.WaitFor("QuestDialog(Clone)/TutorialPanel(Clone)/title  text \"tutorial/quest-dialog/searching-quest-title\"");
+                game.WaitFor(tutorialQuest + "mainContainerController/waitingText  text \"quest/quest-element/searching-title\"");
+                game.WaitFor("QuestDialog(Clone)/TutorialPanel(Clone)/mainButton/buttonText  text \"0\"");
+                Press(game, "QuestDialog(Clone)/TutorialPanel(Clone)/nextButton");
+                WaitForCheckpoint(game, "start_tutorialText_findingQuest");
+                string quest = "QuestDialog(Clone)/questElementContainer/Slot: 02 | QuestDBID: q-tut-01/mainButton";
+                game.WaitFor(quest + "/buttonText  text \"10\"");
+                game.WaitFor(quest + "  button\n");
+                Press(game, quest);
+                game.WaitForServer("\"action\":\"fast_forward_quest\",\"server_time\"");
+                game.WaitFor("QuestDBID: q-tut-01/mainButton/buttonText  text \"common/buttons/proceed\"");
+                game.WaitFor("QuestDialog(Clone)/prefabPlaceholder/TopBar(Clone)/hardCurrencyButton/buttonText  text \"100\"");
             }
+            Directory.Delete(folder, true);
         }
     }
 }

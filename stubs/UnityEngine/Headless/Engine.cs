@@ -791,6 +791,7 @@ namespace UnityEngine.Headless
                 if (co.stack.Count == 0)
                 {
                     co.finished = true;
+                    ResumeWaiters(co);
                     return;
                 }
                 IEnumerator top = co.stack.Peek();
@@ -827,6 +828,19 @@ namespace UnityEngine.Headless
                     co.resumeTime = Time.timeValue + wait.seconds;
                 }
                 return;
+            }
+        }
+
+        // Unity resumes a coroutine that yielded another in the frame the other ends, not in the next.
+        private static void ResumeWaiters(Coroutine done)
+        {
+            foreach (Coroutine co in coroutines.ToArray())
+            {
+                if (!co.finished && co.waitingOn == done && !Object.IsNull(co.owner))
+                {
+                    co.waitingOn = null;
+                    Advance(co);
+                }
             }
         }
 
