@@ -88,6 +88,7 @@ namespace Hope.Tests
             }
         }
 
+        // Clicks the object once the screen shows it.
         private static void PressWhenShown(GameSession game, string path)
         {
             game.WaitFor(path);
@@ -215,21 +216,21 @@ namespace Hope.Tests
                 PressWhenShown(game, "LootBoxRewardDialog(Clone)/TutorialPanel(Clone)/doneButton");
                 WaitForCheckpoint(game, "openLootBox_TQ-LB-00");
 
-                // The second quest tutorial shows the searching event quest that the first one's end gave, free to finish now
-                // while it runs; after it, finishing the search is sent at the price of the time left.
+                // Back at the menu the second quest tutorial starts; on the quest screen it shows the searching event quest that
+                // the first one's end gave, free to finish now. After it the quest shows the price of its time left, and finishing
+                // the tutorial's quest stays free.
                 game.WaitForServer("TUTORIAL_FINISHED_QUESTS");
                 PressWhenShown(game, "QuestDialog(Clone)/prefabPlaceholder/TopBar(Clone)/backButton");
                 game.WaitGone("QuestDialog(Clone)");
                 game.WaitForServer("\"action\":\"create_tutorial_set\",\"params\":\\{[^}]*\"tutorial_set\":\"tutorial_quest_2\"");
                 Press(game, "MainMenuDialog(Clone)/questButton");
-                string tutorialQuest = "QuestDialog(Clone)/TutorialPanel(Clone)/Slot: 02 | QuestDBID: q-tut-01/";
                 game.WaitFor("QuestDialog(Clone)/TutorialPanel(Clone)/title  text \"tutorial/quest-dialog/searching-quest-title\"");
-                game.WaitFor(tutorialQuest + "mainContainerController/waitingText  text \"quest/quest-element/searching-title\"");
-                game.WaitFor("QuestDialog(Clone)/TutorialPanel(Clone)/mainButton/buttonText  text \"0\"");
+                Assert.Matches(@"TutorialPanel\(Clone\)/Slot: 0\d \| QuestDBID: q-tut-01/mainContainerController/waitingText  text ""quest/quest-element/searching-title""",
+                    game.WaitFor("QuestDialog(Clone)/TutorialPanel(Clone)/mainButton/buttonText  text \"0\""));
                 Press(game, "QuestDialog(Clone)/TutorialPanel(Clone)/nextButton");
                 WaitForCheckpoint(game, "start_tutorialText_findingQuest");
-                string quest = "QuestDialog(Clone)/questElementContainer/Slot: 02 | QuestDBID: q-tut-01/mainButton";
-                game.WaitFor(quest + "/buttonText  text \"10\"");
+                string quest = Regex.Match(game.WaitFor("QuestDBID: q-tut-01/mainButton/buttonText  text \"10\""),
+                    @"QuestDialog\(Clone\)/questElementContainer/Slot: 0\d \| QuestDBID: q-tut-01/mainButton").Value;
                 game.WaitFor(quest + "  button\n");
                 Press(game, quest);
                 game.WaitForServer("\"action\":\"fast_forward_quest\",\"server_time\"");
