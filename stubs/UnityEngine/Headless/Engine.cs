@@ -809,6 +809,7 @@ namespace UnityEngine.Headless
                 if (co.stack.Count == 0)
                 {
                     co.finished = true;
+                    ResumeWaiters(co);
                     return;
                 }
                 IEnumerator top = co.stack.Peek();
@@ -845,6 +846,19 @@ namespace UnityEngine.Headless
                     co.resumeTime = Time.timeValue + wait.seconds;
                 }
                 return;
+            }
+        }
+
+        // Unity resumes a coroutine that yielded another in the frame the other ends, not in the next.
+        private static void ResumeWaiters(Coroutine done)
+        {
+            foreach (Coroutine co in coroutines.ToArray())
+            {
+                if (!co.finished && co.waitingOn == done && !Object.IsNull(co.owner))
+                {
+                    co.waitingOn = null;
+                    Advance(co);
+                }
             }
         }
 
