@@ -31,6 +31,19 @@ namespace Hope.Tests
             }
         }
 
+        // A clan that the player founds (type 0 open to all, 1 taking requests), sent as the clan creation dialog sends it; its id.
+        public static string CreateClan(GameSession game, string playerId, string clanName, int type = 0)
+        {
+            JObject reply = Send(game, "create_clan", new JObject
+            {
+                ["player_id"] = playerId, ["clan_name"] = clanName, ["clan_description"] = "",
+                ["clan_badge"] = "{\"badge_crest\":\"crest-01\",\"badge_color\":\"color-01\"}", ["clan_country"] = "US",
+                ["clan_pvp_rating_required"] = "0", ["clan_type"] = type.ToString()
+            });
+            Assert.True(reply["result"]?["clan"] != null, reply.ToString());
+            return (string)reply["result"]["clan"]["clan_id"];
+        }
+
         // The request's reply, error or result.
         public JObject Request(string action, JObject parameters)
         {

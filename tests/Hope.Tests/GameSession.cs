@@ -193,6 +193,17 @@ namespace Hope.Tests
             }
         }
 
+        // What the game logs while the action runs, a message a line.
+        public static string Logged(Action action)
+        {
+            string log = "";
+            UnityEngine.Application.LogCallback record = (message, stack, type) => log += message + "\n";
+            UnityEngine.Application.logMessageReceivedThreaded += record;
+            action();
+            UnityEngine.Application.logMessageReceivedThreaded -= record;
+            return log;
+        }
+
         // The game's buttons ignore clicks while the loading overlay shows (a request in flight): a player waits it out.
         public string Click(string path)
         {

@@ -112,13 +112,12 @@ namespace Hope.Tests
                 game.Run(1f);
 
                 GameConfig config = Singleton<GameAuthentication<PlayerData, GameData>>.Instance.GameData.GameConfig;
-                string log = "";
-                Application.LogCallback record = (message, stack, type) => log += message + "\n";
-                Application.logMessageReceivedThreaded += record;
-                game.Click("helpButton");
-                game.Click("termOfUseButton");
-                game.Click("rateUsButton");
-                Application.logMessageReceivedThreaded -= record;
+                string log = GameSession.Logged(() =>
+                {
+                    game.Click("helpButton");
+                    game.Click("termOfUseButton");
+                    game.Click("rateUsButton");
+                });
                 Assert.Contains("Application.OpenURL: " + config.HelpURL + "\n", log);
                 Assert.Contains("Application.OpenURL: " + config.TermsURL + "\n", log);
                 Assert.Contains("Application.OpenURL: " + config.StoreAndroid + "\n", log);
@@ -251,11 +250,7 @@ namespace Hope.Tests
                 game.Click(Menu + "/settingsButton");
                 game.WaitFor("contactUsButton/buttonText  text \"Contact us\"");
                 game.Run(1f);
-                string log = "";
-                Application.LogCallback record = (message, stack, type) => log += message + "\n";
-                Application.logMessageReceivedThreaded += record;
-                game.Click("contactUsButton");
-                Application.logMessageReceivedThreaded -= record;
+                string log = GameSession.Logged(() => game.Click("contactUsButton"));
                 Assert.Contains("ContactUS button clicked\n", log);
 
                 game.Click("redeemCodeButton");
@@ -303,13 +298,12 @@ namespace Hope.Tests
                 game.StartAsGuest();
                 game.WaitFor(Menu + "/dailyRewardsButton/dailyRewardsUINotification/icon");
                 game.Run(1f);
-                string log = "";
-                Application.LogCallback record = (message, stack, type) => log += message + "\n";
-                Application.logMessageReceivedThreaded += record;
-                game.Click(Menu + "/dailyRewardsButton");
-                game.WaitForServer("\"action\":\"get_free_loot_box\"");
-                game.Run(1f);
-                Application.logMessageReceivedThreaded -= record;
+                string log = GameSession.Logged(() =>
+                {
+                    game.Click(Menu + "/dailyRewardsButton");
+                    game.WaitForServer("\"action\":\"get_free_loot_box\"");
+                    game.Run(1f);
+                });
                 Assert.Matches("Local notification scheduled for [0-9: -]+: Free loot box - Your free loot box is ready.\n", log);
                 Assert.DoesNotContain(Menu + "/dailyRewardsButton/dailyRewardsUINotification/icon", UiConsole.Show());
             }
@@ -329,11 +323,7 @@ namespace Hope.Tests
                     using (GameServerClient client = new GameServerClient(game.GamePort))
                     {
                         string leader = (string)client.Call("register_user", new JObject { ["region"] = "TH" })["user"]["player_id"];
-                        string clan = (string)client.Call("create_clan", JObject.FromObject(new
-                        {
-                            player_id = leader, clan_name = name, clan_description = "", clan_country = "TH", clan_type = "1",
-                            clan_badge = "{\"background_id\":1,\"frame_id\":1,\"icon_id\":1}", clan_pvp_rating_required = "0",
-                        }))["clan"]["clan_id"];
+                        string clan = GameServerClient.CreateClan(game, leader, name, 1);
                         Assert.Equal("SENT", (string)client.Call("clan_join_request", new JObject { ["player_id"] = player, ["clan_id"] = clan })["status"]);
                         client.Call("decline_join_request", new JObject { ["clan_member_id"] = leader, ["requester_id"] = player, ["clan_id"] = clan });
                     }

@@ -80,15 +80,8 @@ namespace Hope.Tests
                 game.Click("tournamentTab");
                 WaitForReply(game, "get_seasonal_player_score_leaderboard");
                 game.WaitFor(Row + "pvpScore  text \"0\"");
-                using (GameServerClient other = new GameServerClient(game.GamePort))
-                {
-                    string leader = (string)other.Call("register_user", new JObject { ["region"] = "US" })["user"]["player_id"];
-                    other.Call("create_clan", new JObject
-                    {
-                        ["player_id"] = leader, ["clan_name"] = "Owls", ["clan_description"] = "", ["clan_country"] = "INTERNATIONAL",
-                        ["clan_badge"] = "{\"badge_crest\":\"crest-01\",\"badge_color\":\"color-01\"}", ["clan_pvp_rating_required"] = "0", ["clan_type"] = "0",
-                    });
-                }
+                string leader = (string)GameServerClient.Send(game, "register_user", new JObject { ["region"] = "US" })["result"]["user"]["player_id"];
+                GameServerClient.CreateClan(game, leader, "Owls");
                 game.Click("clanToggle");
                 WaitForReply(game, "get_seasonal_clan_score_leaderboard");
                 screen = game.WaitFor(Row + "clanNameText  text \"Owls\"");

@@ -37,12 +37,11 @@ namespace Hope.Tests
             {
                 game.Launch();
                 game.WaitFor("titleText  text \"Update Required\"");
-                string log = "";
-                UnityEngine.Application.LogCallback record = (message, stack, type) => log += message + "\n";
-                UnityEngine.Application.logMessageReceivedThreaded += record;
-                game.Run(1f);
-                game.Click("yesButton");
-                UnityEngine.Application.logMessageReceivedThreaded -= record;
+                string log = GameSession.Logged(() =>
+                {
+                    game.Run(1f);
+                    game.Click("yesButton");
+                });
                 Assert.Matches("Application.OpenURL: http://127.0.0.1:[0-9]+/files/store\n", log);
             }
         }

@@ -60,7 +60,7 @@ namespace Hope.Tests
             {
                 StartAsGuest(game);
                 string leader = (string)GameServerClient.Send(game, "register_user", new JObject { ["region"] = "US" })["result"]["user"]["player_id"];
-                string clan = CreateClan(game, leader, "Shields");
+                string clan = GameServerClient.CreateClan(game, leader, "Shields");
                 string me = CurrentPlayer.Profile.PlayerId;
                 Assert.Equal("JOINED", (string)GameServerClient.Send(game, "clan_join_request", new JObject { ["player_id"] = me, ["clan_id"] = clan })["result"]["status"]);
                 Relaunch(game, null);
@@ -99,7 +99,7 @@ namespace Hope.Tests
                 rival.WaitFor(game, "MainMenuDialog(Clone)/softCurrencyButton");
                 rival.Stop();
                 string rivalId = Regex.Matches(game.ServerLog, "<- \\{\"action\":\"register_user\".*?\"player_id\":\"([^\"]+)\"").Last().Groups[1].Value;
-                Register(game, rivalId, CreateClan(game, rivalId, "Shields"));
+                Register(game, rivalId, GameServerClient.CreateClan(game, rivalId, "Shields"));
                 Register(game, me, mine);
                 Relaunch(game, "--today_offset -1");
                 OpenTournament(game);
@@ -165,7 +165,7 @@ namespace Hope.Tests
             using (GameSession game = new GameSession())
             {
                 string[] ids = Enumerable.Range(0, 4).Select(i => (string)GameServerClient.Send(game, "register_user", new JObject { ["region"] = "US" })["result"]["user"]["player_id"]).ToArray();
-                string[] clans = new[] { "Blades", "Shields", "Spears", "Axes" }.Select((name, i) => CreateClan(game, ids[i], name)).ToArray();
+                string[] clans = new[] { "Blades", "Shields", "Spears", "Axes" }.Select((name, i) => GameServerClient.CreateClan(game, ids[i], name)).ToArray();
                 for (int i = 0; i < 3; i++)
                 {
                     Register(game, ids[i], clans[i]);
@@ -409,7 +409,7 @@ namespace Hope.Tests
         private static string Rival(GameSession game)
         {
             string rival = (string)GameServerClient.Send(game, "register_user", new JObject { ["region"] = "US" })["result"]["user"]["player_id"];
-            Register(game, rival, CreateClan(game, rival, "Shields"));
+            Register(game, rival, GameServerClient.CreateClan(game, rival, "Shields"));
             return rival;
         }
 
@@ -435,7 +435,7 @@ namespace Hope.Tests
             if (playerId == null)
             {
                 playerId = (string)GameServerClient.Send(game, "register_user", new JObject { ["region"] = "US" })["result"]["user"]["player_id"];
-                clan = CreateClan(game, playerId, clan);
+                clan = GameServerClient.CreateClan(game, playerId, clan);
             }
             JObject reply = GameServerClient.Send(game, "register_tournament", new JObject { ["player_id"] = playerId, ["clan_id"] = clan, ["tournament_id"] = "t-001" });
             Assert.True(reply["result"] != null, reply.ToString());
@@ -450,23 +450,11 @@ namespace Hope.Tests
             game.WaitFor("MainMenuDialog(Clone)/softCurrencyButton", 60f);
         }
 
-        private static string CreateClan(GameSession game, string playerId, string clanName)
-        {
-            JObject reply = GameServerClient.Send(game, "create_clan", new JObject
-            {
-                ["player_id"] = playerId, ["clan_name"] = clanName, ["clan_description"] = "",
-                ["clan_badge"] = "{\"badge_crest\":\"crest-01\",\"badge_color\":\"color-01\"}", ["clan_country"] = "US",
-                ["clan_pvp_rating_required"] = "0", ["clan_type"] = "0"
-            });
-            Assert.True(reply["result"]?["clan"] != null, reply.ToString());
-            return (string)reply["result"]["clan"]["clan_id"];
-        }
-
         // A new guest who then founds a clan (a raw request, as the clan dialog would send it) and comes back in.
         private static string StartInClan(GameSession game, string clanName)
         {
             StartAsGuest(game);
-            string clan = CreateClan(game, CurrentPlayer.Profile.PlayerId, clanName);
+            string clan = GameServerClient.CreateClan(game, CurrentPlayer.Profile.PlayerId, clanName);
             Relaunch(game, null);
             return clan;
         }
