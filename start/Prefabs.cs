@@ -66,6 +66,7 @@ namespace Hope.Start
             [typeof(CameraToScreenshotDialog)] = new[] { typeof(BackButton) },
             [typeof(LoginWithFacebookDialog)] = new[] { typeof(BackButton) },
             [typeof(TournamentDialog)] = new[] { typeof(BackButton) },
+            [typeof(ClansSearchDialog)] = new[] { typeof(BackButton) },
             [typeof(TournamentInfoDialog)] = new[] { typeof(BackButton) },
             [typeof(TournamentReceivedRewardDialog)] = new[] { typeof(BackButton) },
             [typeof(RedeemCodeDialog)] = new[] { typeof(BackButton) },
@@ -583,13 +584,15 @@ namespace Hope.Start
             field.SetValue(owner, settings);
         }
 
-        // One slot tab per equipment slot type.
+        // One slot tab per equipment slot type, in one toggle group.
         private static void EquipmentTabs(Component dialog)
         {
+            ToggleGroup group = (ToggleGroup)Child(dialog, typeof(ToggleGroup), "tabGroup");
             Placeholders.SetField(dialog, "equipmentTabToggles", Enum.GetValues(typeof(EquipmentSlotType)).Cast<EquipmentSlotType>().Select(slot =>
             {
                 Component tab = Child(dialog, typeof(EquipmentTabToggle), char.ToLowerInvariant(slot.ToString()[0]) + slot.ToString().Substring(1) + "Tab");
                 Placeholders.SetField(tab, "slotType", slot);
+                ((Toggle)tab).group = group;
                 return (EquipmentTabToggle)tab;
             }).ToArray());
         }
@@ -711,9 +714,29 @@ namespace Hope.Start
             LeaderboardPanel panel = dialog.GetComponentInChildren<LeaderboardPanel>(true);
             LeaderboardRenderController renderer = panel.GetComponentInChildren<LeaderboardRenderController>(true);
             Link(renderer, "leaderboardPanel", panel);
-            Link(panel, "itemPrefab", Create(typeof(LeaderboardItemUI)));
+            Link(panel, "itemPrefab", LeaderboardRow());
             Placeholders.SetField(panel, "poolOption", LongRent());
             InView(renderer);
+        }
+
+        // The row's fields under its playerContent or clanContent, as the class's headers group them.
+        private static Component LeaderboardRow()
+        {
+            Component row = Create(typeof(LeaderboardItemUI));
+            Transform content = null;
+            foreach (FieldInfo field in typeof(LeaderboardItemUI).GetFields(AllFields | BindingFlags.DeclaredOnly))
+            {
+                Transform part = (field.GetValue(row) as Component)?.transform ?? (field.GetValue(row) as GameObject)?.transform;
+                if (field.IsDefined(typeof(HeaderAttribute)))
+                {
+                    content = part;
+                }
+                else if (content != null && part != null)
+                {
+                    part.SetParent(content, false);
+                }
+            }
+            return row;
         }
 
         // A row renderer's scroll view as big as the reference screen, so that rows are in view.
@@ -758,9 +781,10 @@ namespace Hope.Start
         }
 
         // A serialized array of tab entries (tab, toggle, content prefab, in that field order): per tab a toggle child
-        // named after it that knows its tab (in its field toggleTab), and the prefab of the tab's content.
+        // named after it that knows its tab (in its field toggleTab), and the prefab of the tab's content; the toggles in one group.
         private static void Tabs(Component owner, string array, string suffix, string toggleTab, (object Tab, Type Content)[] tabs)
         {
+            ToggleGroup group = (ToggleGroup)Child(owner, typeof(ToggleGroup), char.ToLowerInvariant(suffix[0]) + suffix.Substring(1) + "Group");
             FieldInfo field = FieldOf(owner, array);
             Type entry = field.FieldType.GetElementType();
             FieldInfo[] parts = entry.GetFields();
@@ -769,7 +793,11 @@ namespace Hope.Start
             {
                 string name = tabs[i].Tab.ToString();
                 Component toggle = Child(owner, parts[1].FieldType, char.ToLowerInvariant(name[0]) + name.Substring(1) + suffix,
-                    part => Placeholders.SetField(part, toggleTab, tabs[i].Tab));
+                    part =>
+                    {
+                        Placeholders.SetField(part, toggleTab, tabs[i].Tab);
+                        ((Toggle)part).group = group;
+                    });
                 object tab = Activator.CreateInstance(entry, true);
                 parts[0].SetValue(tab, tabs[i].Tab);
                 parts[1].SetValue(tab, toggle);

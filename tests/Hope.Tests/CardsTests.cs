@@ -177,6 +177,11 @@ namespace Hope.Tests
                 // Opened again, the list shows the rows the closed dialog gave back to the pool.
                 game.Click(Inventory + "/avatarEquipmentLeftColumn/equipmentHolderPrefab(Clone)[1]");
                 game.WaitFor(Grid + "[3]");
+                // One click on a slot's tab shows that slot alone: the weapon, then the helmets again.
+                game.Click("EquipmentDialog(Clone)/weaponTab");
+                game.WaitGone(Grid + "[3]");
+                game.Click("EquipmentDialog(Clone)/helmetTab");
+                game.WaitFor(Grid + "[3]");
             }
         }
 

@@ -44,7 +44,8 @@ namespace Hope.Tests
                 {
                     ("newsButton", "NewsDialog"), ("settingsButton", "NewSettingDialog"),
                     ("achievementButton", "AchievementsDialog"), ("matchHistoryButton", "MatchHistoryDialog"),
-                    ("socialButton", "SocialNotConnectedDialog"), ("shopButton", "ShopDialog"), ("inventoryButton", "InventoryDialog"),
+                    ("socialButton", "SocialNotConnectedDialog"), ("clanButton", "ClansSearchDialog"), ("shopButton", "ShopDialog"),
+                    ("inventoryButton", "InventoryDialog"),
                 })
                 {
                     game.Click(button);

@@ -73,19 +73,21 @@ namespace Hope.Tests
                 WaitForReply(game, "get_global_leaderboard");
                 // The rows stay while the list shows them, past the pool's rent time.
                 game.Run(10f);
-                string screen = game.WaitFor(Row + "playerName  text \"Newcomer p1\"");
-                Assert.Contains(Row + "pvpScore  text \"0\"", screen);
+                string screen = game.WaitFor(Row + "playerContent/playerName  text \"Newcomer p1\"");
+                Assert.Contains(Row + "playerContent/pvpScore  text \"0\"", screen);
                 Assert.Contains("\"initial_position\":\"0\",", game.ServerLog);
 
                 game.Click("tournamentTab");
                 WaitForReply(game, "get_seasonal_player_score_leaderboard");
-                game.WaitFor(Row + "pvpScore  text \"0\"");
+                game.WaitFor(Row + "playerContent/pvpScore  text \"0\"");
                 string leader = (string)GameServerClient.Send(game, "register_user", new JObject { ["region"] = "US" })["result"]["user"]["player_id"];
                 GameServerClient.CreateClan(game, leader, "Owls");
                 game.Click("clanToggle");
                 WaitForReply(game, "get_seasonal_clan_score_leaderboard");
-                screen = game.WaitFor(Row + "clanNameText  text \"Owls\"");
-                Assert.Contains(Row + "clanBadgePrefabPlaceHolder/ClanBadge(Clone)/badgeImage", screen);
+                screen = game.WaitFor(Row + "clanContent/clanNameText  text \"Owls\"");
+                // A clan row shows none of a player's texts, nor the button to a player's profile.
+                Assert.DoesNotMatch(@"leaderboard_item\S*/(playerName|pvpScore|profileButton)", screen);
+                Assert.Contains(Row + "clanContent/clanBadgePrefabPlaceHolder/ClanBadge(Clone)/badgeImage", screen);
                 game.Click("pvpTab");
                 game.Click("clanToggle");
                 WaitForReply(game, "get_clan_strength_leaderboard");
@@ -476,9 +478,9 @@ namespace Hope.Tests
                     // The rows stay while the list shows them, past the pool's rent time.
                     game.Run(10f);
                     string rows = "SocialFriendsListDialog(Clone)/leaderboardPanel/";
-                    string screen = game.WaitFor("leaderboard_item[2]/playerName");
+                    string screen = game.WaitFor("leaderboard_item[2]/playerContent/playerName");
                     Assert.Contains("\"friend_ids\":\"[\\\"100000000000002\\\",\\\"100000000000003\\\"]\"", game.ServerLog);
-                    Assert.Equal(2, Regex.Matches(screen, Regex.Escape(rows) + @"(.*/)?leaderboard_item(\[\d\])?/playerName  text ""Newcomer p\d+""").Count);
+                    Assert.Equal(2, Regex.Matches(screen, Regex.Escape(rows) + @"(.*/)?leaderboard_item(\[\d\])?/playerContent/playerName  text ""Newcomer p\d+""").Count);
                 }
             }
             finally

@@ -44,6 +44,8 @@ namespace Hope.Tests
                 game.WaitFor(Overview + "TournamentOverviewRegistration(Clone)/tournamentNameText  text \"First Tournament\"");
                 game.Click("rulesTab");
                 game.WaitFor("/subContentText  text \"tournament/special/stamina\"");
+                game.Click("overviewTab");
+                game.WaitFor(Overview + "TournamentOverviewRegistration(Clone)/tournamentNameText  text \"First Tournament\"");
                 game.Click("infoButton");
                 game.WaitFor("TournamentInfoDialog(Clone)/tournamentStory  text \"Clans fight for glory.\"");
 
