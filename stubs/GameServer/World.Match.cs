@@ -99,6 +99,7 @@ namespace GameServer
             JObject user = User(player);
             int result = int.Parse(Arg(args, "match_res"));
             var stats = (JObject)player["player_stats"]["stats"];
+            JObject battle = args["battle_stats"] != null ? Json.Parse(Arg(args, "battle_stats")) : new JObject();
             DateTime now = DateTime.UtcNow;
             if (now >= ParseTime(user["daily_match_expired_timestamp"]))
             {
@@ -129,13 +130,21 @@ namespace GameServer
                 stats["games_won"] = (long)stats["games_won"] + 1;
                 ProgressQuests(player, "win_battle", null, 1);
                 ProgressAchievements(player, "win_battle", 1);
+                // A won match counts as flawless with a round unhit, and as a close call when its last round ended with
+                // at most close_call_round of the level's HP.
+                long hp = (long?)battle["hp_remaining"]?.LastOrDefault() ?? long.MaxValue;
+                long maxHp = (long)Table("player_level").First(l => (long)l["player_level"] == (long)user["level"])["HP"];
+                stats["flawless"] = (long)stats["flawless"] + ((bool?)battle["flawless"] == true ? 1 : 0);
+                stats["close_call"] = (long)stats["close_call"] + (hp <= maxHp * (double)Config["close_call_round"] ? 1 : 0);
             }
+            stats["damage_done_high"] = Math.Max((long)stats["damage_done_high"], (long?)battle["damage_done"] ?? 0);
+            stats["damage_avoided_high"] = Math.Max((long)stats["damage_avoided_high"], (long?)battle["damage_avoided"] ?? 0);
             string activeWeapon = ActiveWeaponType(player);
             if (activeWeapon != null && weaponQuestObjective.TryGetValue(activeWeapon, out string objectiveValue))
             {
                 ProgressQuests(player, "play_weapon", objectiveValue, 1);
             }
-            RecordHistory(player, (string)args["room_id"], rating, soft, args["battle_stats"] != null ? Json.Parse(Arg(args, "battle_stats")) : new JObject());
+            RecordHistory(player, (string)args["room_id"], rating, soft, battle);
             return new JObject
             {
                 ["user"] = user.DeepClone(),

@@ -251,13 +251,10 @@ namespace GameServer
             user["blacksmith_npc_xp"] = (long)user["blacksmith_npc_xp"] + (long)level["npc_xp_gain"] * used.Count;
             if (power >= (long)level["power_required"])
             {
-                JObject next = Table("equipment_level").FirstOrDefault(r => (string)r["rarity"] == (string)data["rarity"] && (long)r["level"] == (long)target["level"] + 1) as JObject;
-                if (next != null)
-                {
-                    string stat = (long)data["slot_id"] == 6 ? "attack_value" : "armor_value";
-                    target["level"] = (long)target["level"] + 1;
-                    target["stats"] = Roll((long)next[stat + "_min"], (long)next[stat + "_max"]);
-                }
+                // Enhancing is one step within the item's level, to the level's enhanced range.
+                string stat = (long)data["slot_id"] == 6 ? "enhanced_attack_value" : "enhanced_armor_value";
+                target["is_enhanced"] = 1;
+                target["stats"] = Roll((long)level[stat + "_min"], (long)level[stat + "_max"]);
             }
             ProgressQuests(player, "upgrade_equipment", null, 1);
             return new JObject { ["user"] = user.DeepClone(), ["equipment"] = target.DeepClone(), ["loot_box"] = new JArray() };

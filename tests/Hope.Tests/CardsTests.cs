@@ -232,7 +232,10 @@ namespace Hope.Tests
                 game.WaitFor(Selection + "targetEquipmentData/power  text \"10 / 10\"");
                 int before = CurrentPlayer.Data.Equipments.Count;
                 game.Click(Selection + "enhanceButton");
-                game.WaitFor("EnhanceEquipmentDialog(Clone)/successPanel/levelValue  text \"2\"");
+                // Enhancing keeps the level and rolls the promised range; the gear is then enhanced, with no enhance button.
+                string success = game.WaitFor("EnhanceEquipmentDialog(Clone)/successPanel/statValue");
+                Assert.Equal("1", Text(success, "successPanel/levelValue"));
+                Assert.InRange(int.Parse(Text(success, "successPanel/statValue")), 11, 14);
                 Assert.Contains(worn.EquipmentDbId, WaitSent(game, "upgrade_equipment"));
                 Assert.Equal(before - 1, CurrentPlayer.Data.Equipments.Count);
                 Assert.Equal(990, CurrentPlayer.Profile.SoftCurrency);
@@ -241,6 +244,7 @@ namespace Hope.Tests
                 game.Run(1f);
                 game.Click("NpcLevelUpDialog(Clone)/okButton");
                 game.WaitGone("NpcLevelUpDialog(Clone)");
+                Assert.DoesNotContain("EquipmentInfoDialog(Clone)/enhanceButton  button", game.WaitFor("EquipmentInfoDialog(Clone)/enhanceButtonDisabled"));
 
                 // The gear's details close with their back button.
                 game.Click("EquipmentInfoDialog(Clone)/backButton");
@@ -282,7 +286,7 @@ namespace Hope.Tests
                 game.Click("inventoryButton");
                 game.WaitFor(Inventory + "/staminaAverageText");
                 game.Click(Inventory + "/showEmote");
-                game.WaitFor(Row + "emoteIconUI[2]/emoteNameText  text \"emote/emote-bow\"");
+                game.WaitFor(Row + "emoteIconUI[2]/emoteNameText  text \"emote/EmoteFunnyAwkwardBow\"");
 
                 // The only active emote stays active.
                 game.Click(Row + "emoteIconUI[1]/activeButton");
@@ -291,7 +295,7 @@ namespace Hope.Tests
 
                 game.Click(Row + "emoteIconUI[2]/activeButton");
                 game.WaitFor(Row + "emoteIconUI[2]/activeText  text \"inventory/emote-dialog/emote-active\"");
-                Assert.Contains("emote-bow", WaitSent(game, "set_emote_active"));
+                Assert.Contains("EmoteFunnyAwkwardBow", WaitSent(game, "set_emote_active"));
 
                 // The rows stay past the pool's rent time, and the list opened again, after the closed one's rows expired, shows them.
                 game.Run(5f);
@@ -300,11 +304,11 @@ namespace Hope.Tests
                 game.WaitGone("EmoteInventoryDialog(Clone)");
                 game.Run(11f);
                 game.Click(Inventory + "/showEmote");
-                game.WaitFor(Row + "emoteIconUI[2]/emoteNameText  text \"emote/emote-bow\"");
+                game.WaitFor(Row + "emoteIconUI[2]/emoteNameText  text \"emote/EmoteFunnyAwkwardBow\"");
                 game.Click(Row + "emoteIconUI[1]/activeButton");
                 game.WaitFor(Row + "emoteIconUI[1]/activeText  text \"inventory/emote-dialog/emote-inactive\"");
-                Assert.Contains("emote-wave", WaitSent(game, "set_emote_deactivate"));
-                Assert.Equal(new[] { "emote-bow" }, CurrentPlayer.EmoteManager.Inventory.CurrentActivatedEmotes().Select(e => e.GameDataID));
+                Assert.Contains("EmoteCoolTooEasy", WaitSent(game, "set_emote_deactivate"));
+                Assert.Equal(new[] { "EmoteFunnyAwkwardBow" }, CurrentPlayer.EmoteManager.Inventory.CurrentActivatedEmotes().Select(e => e.GameDataID));
 
                 game.Click(Row + "emoteIconUI[2]/previewButton");
                 game.WaitFor("EmotePreviewDialog(Clone)");

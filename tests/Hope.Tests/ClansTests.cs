@@ -313,6 +313,9 @@ namespace Hope.Tests
                 game.Click("ClanEditDialog(Clone)/mainButton");
                 game.WaitFor("ClanDialog(Clone)/clanDescription  text \"We fly high\"");
                 AssertLogged(game, "\"action\":\"edit_clan\"");
+                // The clan chat shows the replies as texts.
+                game.WaitFor("accepted Newcomer " + requester.PlayerId + " into the clan.");
+                game.WaitFor("declined the join request of Newcomer " + refused.PlayerId + ".");
 
                 // After a restart neither the accepted nor the declined request is listed again.
                 string loaded = "\"action\":\"get_player_clan\",\"server_time\"";

@@ -74,7 +74,7 @@ namespace Hope.Tests
                 // here), and its preview's buy button asks and buys it.
                 game.Click("emotesTab");
                 game.WaitFor("emote_item[3]/buyButton/priceText  text \"40\"");
-                Assert.Null(CurrentPlayer.EmoteManager.Inventory.GetEmote("emote-taunt"));
+                Assert.Null(CurrentPlayer.EmoteManager.Inventory.GetEmote("EmoteTauntThumb"));
                 long hard = CurrentPlayer.Profile.HardCurrency;
                 game.Click("emote_item[3]/buyButton/buyButton");
                 game.Click("confirmationPopupPrefab(Clone)/noButton");
@@ -86,7 +86,7 @@ namespace Hope.Tests
                 game.WaitFor("emote_item[3]/purchasedButtonRoot");
                 Assert.Contains("-> {\"action\":\"purchase_emote\"", game.ServerLog);
                 Assert.Equal(hard - 40, CurrentPlayer.Profile.HardCurrency);
-                Assert.NotNull(CurrentPlayer.EmoteManager.Inventory.GetEmote("emote-taunt"));
+                Assert.NotNull(CurrentPlayer.EmoteManager.Inventory.GetEmote("EmoteTauntThumb"));
             }
         }
 

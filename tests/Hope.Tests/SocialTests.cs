@@ -102,6 +102,8 @@ namespace Hope.Tests
             {
                 ReachMenu(game);
                 string first = PlayerName(UiConsole.Show());
+                PlayMatchAgainstANewOpponent(game, first.Substring(first.LastIndexOf(' ') + 1), 52);
+                PlayMatchAgainstANewOpponent(game, first.Substring(first.LastIndexOf(' ') + 1));
                 ReachMenuAsAnotherPlayer(game);
                 string second = PlayerName(UiConsole.Show());
                 Assert.NotEqual(first, second);
@@ -119,6 +121,12 @@ namespace Hope.Tests
                 screen = game.WaitFor("/playerName  text \"" + first + "\"");
                 game.Click(PathOf(screen, "playerName  text \"" + first + "\"") + "profileButton");
                 game.WaitFor("PlayerProfileCurveItemPlayerData(Clone)/playerName  text \"" + first + "\"");
+                // The best damage done and avoided of its two matches, and each win's flawless round and close call.
+                screen = game.WaitFor("stats-average-stamina");
+                foreach ((string stat, string value) in new[] { ("damage-done-high", "52"), ("damage-avoided-high", "17"), ("flawless", "2"), ("close-call", "2") })
+                {
+                    Assert.Contains(PathOf(screen, "stats-" + stat) + "value  text \"" + value + "\"", screen);
+                }
                 Assert.Contains("\"action\":\"get_profile_stats\",\"params\":{\"apiVersion\":\"1\",\"client_version\":\"1.0.0\",\"passwd\"", game.ServerLog);
             }
         }
@@ -147,8 +155,8 @@ namespace Hope.Tests
     
         // The other side of a played PvP match, as two more clients of the server stand-in: a new opponent and the
         // game's player each enqueue, play two rounds and end the match with the damage done and avoided in them; the
-        // game's player wins.
-        private static string PlayMatchAgainstANewOpponent(GameSession game, string playerId)
+        // game's player wins, with a flawless first round and a close call in the second.
+        private static string PlayMatchAgainstANewOpponent(GameSession game, string playerId, int damageDone = 37)
         {
             using (GameServerClient mine = new GameServerClient(game.GamePort))
             using (GameServerClient theirs = new GameServerClient(game.GamePort))
@@ -158,7 +166,7 @@ namespace Hope.Tests
                 mine.Call("enqueue_pvp_match", new JObject { ["player_id"] = playerId });
                 JToken match = mine.Event("START_MATCH");
                 string room = (string)match["room_id"];
-                foreach ((GameServerClient client, string id, string win, int damage) in new[] { (mine, playerId, "1", 37), (theirs, opponent, "0", 5) })
+                foreach ((GameServerClient client, string id, string win, int damage) in new[] { (mine, playerId, "1", damageDone), (theirs, opponent, "0", 5) })
                 {
                     for (int round = 0; round < 2; round++)
                     {
@@ -171,7 +179,7 @@ namespace Hope.Tests
                     client.Call("end_pvp_match", new JObject
                     {
                         ["player_id"] = id, ["room_id"] = room, ["match_res"] = win,
-                        ["battle_stats"] = new JObject { ["damage_done"] = damage, ["damage_avoided"] = damage / 3 }.ToString(Formatting.None)
+                        ["battle_stats"] = new JObject { ["damage_done"] = damage, ["damage_avoided"] = damage / 3, ["flawless"] = win == "1", ["hp_remaining"] = new JArray(110, 8) }.ToString(Formatting.None)
                     });
                 }
                 return opponent;
