@@ -33,6 +33,12 @@ namespace Hope.Start
         private static readonly FP HitTime = FP.One * 4 / 10;
         private static readonly FP DefenceTime = FP.One / 10;
         private static readonly FP AttackRange = 2;
+        // Where a hit from each direction lands on the body; a blocked hit lands on the weapon.
+        private static readonly Dictionary<HitDirection, FXTarget> HitTargets = new Dictionary<HitDirection, FXTarget>
+        {
+            [HitDirection.Down] = FXTarget.StomachFront, [HitDirection.Up] = FXTarget.Head, [HitDirection.Left] = FXTarget.ShoulderSideL,
+            [HitDirection.Right] = FXTarget.ShoulderSideR, [HitDirection.Middle] = FXTarget.ChestFront, [HitDirection.None] = FXTarget.Chest,
+        };
         private static readonly AnimationState[] LoopedStates =
         {
             AnimationState.Idle, AnimationState.IdleUI, AnimationState.WalkForward, AnimationState.WalkBackward,
@@ -60,6 +66,15 @@ namespace Hope.Start
             SpecialCameraPositionProvider specialCamera = Engine.CreatePrefab<SpecialCameraPositionProvider>();
             specialCamera.gameObject.AddComponent<Animator>().runtimeAnimatorController = Resources.Load<RuntimeAnimatorController>("Battle/SpecialCamera");
             Placeholders.SetField(camera, "specialCameraPrefab", specialCamera);
+            // Each camera mode's settings, at a camera's default clip planes.
+            Placeholders.SetField(camera, "cameraModeSettingsArray", Enum.GetValues(typeof(CameraMode)).Cast<CameraMode>().Select(mode =>
+            {
+                CameraModeSettings settings = new CameraModeSettings();
+                Placeholders.SetField(settings, "mode", mode);
+                Placeholders.SetField(settings, "nearClip", 0.3f);
+                Placeholders.SetField(settings, "farClip", 1000f);
+                return settings;
+            }).ToArray());
             Placeholders.Fill(camera);
             gameplay.gameObject.SetActive(true);
 
@@ -74,10 +89,11 @@ namespace Hope.Start
         }
 
         // The battle dialog's card panels lay their card holders over slot placeholders, one per card in hand; the tips
-        // of the health bars fade through a canvas group.
+        // of the health bars fade through a canvas group; the replay panel shows only in replays.
         public static void FillBattleDialog(Component dialog)
         {
             BattleDialog battleDialog = (BattleDialog)dialog;
+            ((Component)Prefabs.Field(battleDialog, "replayPanel")).gameObject.SetActive(false);
             foreach (HpBar bar in battleDialog.GetComponentsInChildren<HpBar>())
             {
                 foreach (Transform tip in bar.transform.Cast<Transform>().Where(child => child.name.EndsWith("TipFX")))
@@ -138,10 +154,17 @@ namespace Hope.Start
             Placeholders.SetField(fx, "RightHand", Hand(go, "RightHand"));
             Placeholders.SetField(fx, "LefttHand", Hand(go, "LeftHand"));
             HitStatesLibrary hitStates = ScriptableObject.CreateInstance<HitStatesLibrary>();
+            GameObject hitFX = Engine.CreatePrefab<ParticleSystem>().gameObject;
             hitStates.HitStatesList = WeaponSets().Select(set =>
             {
                 HitStates states = ScriptableObject.CreateInstance<HitStates>();
                 states.Weapon = set;
+                states.DirectHitTargets = HitTargets.Select(target => new HitStates.DirectionTargets { HitDir = target.Key, FXTgt = target.Value }).ToList();
+                states.BlockedHitTargets = HitTargets.Keys.Select(direction => new HitStates.DirectionTargets { HitDir = direction, FXTgt = FXTarget.WpnMidR }).ToList();
+                states.Lib = Enum.GetValues(typeof(HitType)).Cast<HitType>().Select(type => new HitStates.HitFXLib
+                {
+                    TypeOfHit = type, FXPrefabs = new List<HitStates.HitFXPrefab> { new HitStates.HitFXPrefab { HitStr = HitStrength.None, FXGO = hitFX } },
+                }).ToList();
                 return states;
             }).ToList();
             Placeholders.SetField(fx, "hitStatesLib", hitStates);

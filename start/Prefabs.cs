@@ -253,6 +253,9 @@ namespace Hope.Start
             // The buttons the quest tutorial points at hold the spot for the tutorial's arrow.
             [typeof(ReceivedLootBoxDialog)] = dialog => Child((Component)Field(dialog, "openNowButton"), typeof(TaltaTix.Hope.UI.Tutorial.ArrowDummy), "arrowDummy"),
             [typeof(LootBoxRewardDialog)] = dialog => Child((Component)Field(dialog, "doneButton"), typeof(TaltaTix.Hope.UI.Tutorial.ArrowDummy), "arrowDummy"),
+            // The tournament MVP's avatar stands in front of the scene's background, which its environment shows.
+            [typeof(TournamentEndedMVPRenderer)] = renderer =>
+                Placeholders.Fill(((TournamentEndedMVPRenderer)renderer).RenderEnvironment.AddComponent<TournamentEndedMVPResultEnvironment>()),
             [typeof(RewardItem)] = item =>
             {
                 // The reward item's show-up and convert clips end with events that call the item back.
@@ -329,6 +332,13 @@ namespace Hope.Start
                 }).ToArray());
             },
             [typeof(InventoryPresetInfoPanel)] = RowPer("presetInfoData", "weaponType", WeaponType.Members),
+            [typeof(RankRowUIConfig)] = asset => Placeholders.SetField(asset, "rowRankUIConfig", Enum.GetValues(typeof(RankRowUIConfig.RankingType))
+                .Cast<RankRowUIConfig.RankingType>().Select(type => Art(new RankRowUIConfig.RankRowSpriteData { type = type })).ToArray()),
+            [typeof(QuestUIConfig)] = asset => Placeholders.SetField(asset, "icons", Enum.GetValues(typeof(QuestIcon)).Cast<QuestIcon>().Select(icon => new QuestUIConfig.Icon
+            {
+                QuestIcon = icon,
+                IconSprites = Enum.GetValues(typeof(QuestLevel)).Cast<QuestLevel>().Select(level => Art(new QuestUIConfig.IconSprite { QuestLevel = level })).ToArray(),
+            }).ToArray()),
             [typeof(CardHolderCurveItemController)] = Pooled(typeof(CardHolder)),
             [typeof(CardRenderController)] = target =>
             {
@@ -383,6 +393,14 @@ namespace Hope.Start
                 Placeholders.SetField(target, "poolName", target.GetType().Name);
                 Placeholders.SetField(target, "poolOption", LongRent());
             };
+        }
+
+        // A config row with its blank art.
+        private static T Art<T>(T row)
+        {
+            object filled = row;
+            Placeholders.Fill(filled);
+            return (T)filled;
         }
 
         // A list's items stay rented while the list shows them.

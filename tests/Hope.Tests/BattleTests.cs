@@ -275,6 +275,9 @@ namespace Hope.Tests
                 {
                     Assert.True(DateTime.UtcNow < shown, "No menu shows the reward. Screens:\n" + screen + other);
                 }
+                // The battle's sounds, camera, replay panel, hit effects and quest icons throw and assert nothing.
+                Assert.DoesNotContain(game.Errors, error => Regex.IsMatch(error,
+                    "^(Exception|Assert: (Missing settings|Asset not found|Empty sounds set|Trying to set volume|Stopping sound|Cannot find quest icon))"));
             }
         }
 

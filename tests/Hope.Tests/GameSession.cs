@@ -68,6 +68,18 @@ namespace Hope.Tests
             }
         }
 
+        // What the game logged as errors, exceptions and failed assertions so far, each with its type first.
+        public string[] Errors
+        {
+            get
+            {
+                lock (errors)
+                {
+                    return errors.ToArray();
+                }
+            }
+        }
+
         public string ServerLog { get; private set; } = "";
 
         public int GamePort

@@ -285,7 +285,13 @@ namespace Hope.Tests
                 game.WaitFor("TournamentReceivedRewardDialog(Clone)/titleText  text \"tournament/received-reward-dialog/round-end-title\"");
                 game.Click("TournamentReceivedRewardDialog(Clone)/backButton");
                 game.WaitFor("TournamentFinalResultDialog(Clone)/tournamentName  text \"First Tournament\"");
-                game.Click("TournamentFinalResultDialog(Clone)/okayButton");
+                // The MVP's avatar stands in its renderer's environment once its profile arrives.
+                string log = GameSession.Logged(() =>
+                {
+                    game.Click("TournamentFinalResultDialog(Clone)/okayButton");
+                    game.WaitFor("TournamentEndedMvpResult(Clone)/avatarRenderer/renderEnvironment/Avatar_");
+                });
+                Assert.DoesNotContain("Exception", log);
                 game.WaitFor("TournamentEndedMvpResult(Clone)/drawAmount  text \"1\"");
                 game.Click("TournamentEndedMvpResult(Clone)/okButton");
                 game.WaitFor("TournamentReceivedRewardDialog(Clone)/titleText  text \"tournament/received-reward-dialog/tournament-end-title\"");
