@@ -113,6 +113,9 @@ namespace Hope.Start
             {
                 Type = item.Type, Item = (BaseInGameNotificationItem)Prefabs.Create(item.Item),
             }).ToArray());
+            // The quest toast's bar fills up in a second.
+            Set(((InGameNotificationManager.InGameNotificationItemPrefab[])Get(manager, "inGameNotificationItemPrefabs"))
+                .First(prefab => prefab.Type == InGameNotificationType.Quest).Item, "progressBarAnimationTime", 1f);
             manager.gameObject.SetActive(true);
             return manager;
         }

@@ -219,6 +219,10 @@ namespace Hope.Tests
                     UiConsole.Type("chatInputField", "hello shit owls");
                     game.Run(0.5f);
                     Assert.Contains("hello **** owls", chat.ReadUntil("hello"));
+                    // A sent message warns of nothing; an empty one warns.
+                    Assert.DoesNotContain("clans/chat/empty-message-title", UiConsole.Show());
+                    UiConsole.Type("chatInputField", "");
+                    game.WaitFor("titleText  text \"clans/chat/empty-message-title\"");
                     for (int i = 0; i < 6; i++)
                     {
                         UiConsole.Type("chatInputField", "line " + i);

@@ -339,6 +339,15 @@ namespace Hope.Tests
                 string second = first == "Decliners" ? "Refusers" : "Decliners";
                 game.WaitFor(toast + second + "\"");
                 Assert.DoesNotContain(toast + first, UiConsole.Show());
+                // A won match progresses both quests: once the battle's result allows it, each one's toast shows, the second once
+                // the first has gone.
+                MonoSingleton<TaltaTix.Hope.QuestManagement.QuestManager>.Instance.SetIsInGameNotificationAllowed(true);
+                using (GameServerClient client = new GameServerClient(game.GamePort))
+                {
+                    client.Call("end_tutorial_pvp_match", new JObject { ["player_id"] = player, ["match_res"] = "1" });
+                }
+                game.WaitFor("InGameNotificationManager/notificationCanvas/Quest/titleText  text \"Q Tut 01\"");
+                game.WaitFor("InGameNotificationManager/notificationCanvas/Quest/titleText  text \"Q Win 3\"");
                 game.WaitForServer("\"action\":\"mark_decline_seen\",\"params\":{\"apiVersion\":\"1\",\"clan_ids\":\"[^}]*\"player_id\":\"" + player + "\"");
             }
         }

@@ -43,6 +43,9 @@ namespace TaltaTix.UI
             {
                 yield return new WaitForSeconds(delay);
             }
+            // The animation ends after the call that started it has returned, even with no time: its callers listen for the end
+            // after the call.
+            yield return null;
             for (float elapsed = 0f; elapsed < time; elapsed += Time.deltaTime)
             {
                 value = Mathf.Lerp(from, to, elapsed / time);

@@ -38,6 +38,8 @@ namespace UnityEngine.UI
 
         private bool focused;
 
+        private bool shouldActivateNextUpdate;
+
         public string text
         {
             get { return m_Text; }
@@ -116,6 +118,16 @@ namespace UnityEngine.UI
         {
             if (IsActive() && IsInteractable() && !focused)
             {
+                shouldActivateNextUpdate = true;
+            }
+        }
+
+        // A submit focuses the field again on its next update, not inside the submit.
+        protected virtual void LateUpdate()
+        {
+            if (shouldActivateNextUpdate)
+            {
+                shouldActivateNextUpdate = false;
                 ActivateInputField();
             }
         }
