@@ -104,8 +104,9 @@ namespace Hope.Tests
             {
                 ReachMenu(game);
                 string first = PlayerName(UiConsole.Show());
-                PlayMatchAgainstANewOpponent(game, first.Substring(first.LastIndexOf(' ') + 1), 52);
-                PlayMatchAgainstANewOpponent(game, first.Substring(first.LastIndexOf(' ') + 1));
+                string firstId = first.Substring(first.LastIndexOf(' ') + 1);
+                PlayMatchAgainstANewOpponent(game, firstId, 52);
+                PlayMatchAgainstANewOpponent(game, firstId);
                 ReachMenuAsAnotherPlayer(game);
                 string second = PlayerName(UiConsole.Show());
                 Assert.NotEqual(first, second);
