@@ -371,17 +371,17 @@ namespace GameServer
             return new JObject { ["recommended_clans"] = new JArray(list) };
         }
 
-        // name (part of the clan name), country, clan_type and pvp_rating_required (the least requirement) narrow the list when given.
+        // name (part of the clan name), country, clan_type and pvp_rating_required (the most a clan may require) narrow the list when given.
         private JToken SearchClans(GameSession session, JObject args)
         {
             Player(args);
             string name = (string)args["name"] ?? "";
             string country = (string)args["country"];
             int type = int.TryParse((string)args["clan_type"], out int t) ? t : -1;
-            long minRating = long.TryParse((string)args["pvp_rating_required"], out long r) ? r : 0;
+            long maxRating = long.TryParse((string)args["pvp_rating_required"], out long r) ? r : long.MaxValue;
             var list = clans.Values.Where(c => ((string)c["clan_name"]).Contains(name, StringComparison.OrdinalIgnoreCase)
                     && (string.IsNullOrEmpty(country) || (string)c["clan_country"] == country)
-                    && (type < 0 || (long)c["clan_type"] == type) && (long)c["clan_pvp_rating_required"] >= minRating)
+                    && (type < 0 || (long)c["clan_type"] == type) && (long)c["clan_pvp_rating_required"] <= maxRating)
                 .OrderBy(c => (string)c["clan_name"]).Take(50).Select(c => ClanSummary((string)c["clan_id"]));
             return new JObject { ["clan_search"] = new JArray(list) };
         }

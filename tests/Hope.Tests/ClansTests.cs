@@ -54,13 +54,19 @@ namespace Hope.Tests
         [Fact]
         public void K1FindClansRecommendedByNameAndByCountryAndType()
         {
-            using (GameSession game = new GameSession())
+            // The player has won a match (rating 20): the search lists the clans it may join, not those that require more.
+            string folder = Path.Combine(Path.GetTempPath(), "hope-clans-" + Guid.NewGuid().ToString("N"));
+            using (GameSession game = new GameSession(GameSession.ServerData(folder, (gameData, template) => template["user"]["pvp_rating"] = 20)))
             using (Peer other = new Peer(Port(game, "game")))
             {
                 other.CreateClan("Wolves", "INTERNATIONAL", 0);
                 using (Peer third = new Peer(Port(game, "game")))
                 {
                     third.CreateClan("Tigers", "TH", 1);
+                }
+                using (Peer fourth = new Peer(Port(game, "game")))
+                {
+                    fourth.CreateClan("Wolfpack", "INTERNATIONAL", 0, 50);
                 }
                 game.StartAsGuest();
 
@@ -73,6 +79,7 @@ namespace Hope.Tests
                 game.Click("buttonSearch");
                 screen = WaitForGone(game, "clanName  text \"Tigers\"");
                 Assert.Contains("clanName  text \"Wolves\"", screen);
+                Assert.DoesNotContain("clanName  text \"Wolfpack\"", screen);
 
                 game.Click("buttonAdvancedSearch");
                 game.WaitFor("ClansSearchAdvancedDialog(Clone)/buttonApply");
@@ -90,6 +97,7 @@ namespace Hope.Tests
                 Assert.Contains("clanName  text \"Tigers\"", screen);
                 AssertLogged(game, "\"action\":\"search_clan_any_type\"");
             }
+            Directory.Delete(folder, true);
         }
 
         [Fact]
@@ -280,11 +288,14 @@ namespace Hope.Tests
                 game.Click("memberToggle");
                 game.Run(10f);
                 game.WaitFor(row + "/playerNameText");
+                // The second request is declined first; the first one's row stays in the open dialog until it is accepted.
+                game.Click("scrollRect/Newcomer " + refused.PlayerId + "/rejectButton");
+                AssertLogged(game, "\"action\":\"decline_join_request\"");
+                game.Run(1f);
                 game.Click(row + "/acceptButton");
                 game.WaitFor("clan_member_item[2]/playerName  text \"Newcomer " + requester.PlayerId + "\"");
                 AssertLogged(game, "\"action\":\"accept_clan_request\"");
-                game.Click("scrollRect/Newcomer " + refused.PlayerId + "/rejectButton");
-                AssertLogged(game, "\"action\":\"decline_join_request\"");
+                Assert.DoesNotContain(game.Errors, error => error.Contains("ArgumentOutOfRangeException"));
                 // Each reply takes its request out of the clan's activity history.
                 game.WaitForServer("\"action\":\"remove_activity_message\",\"server_time\"", count: 2);
                 // A dialog takes clicks once its opening transition has ended.
@@ -461,12 +472,12 @@ namespace Hope.Tests
                 return client.Event(action);
             }
 
-            public string CreateClan(string name, string country, int type)
+            public string CreateClan(string name, string country, int type, int ratingRequired = 0)
             {
                 return (string)Send("create_clan", new JObject
                 {
                     ["clan_name"] = name, ["clan_description"] = "", ["clan_badge"] = Badge, ["clan_country"] = country,
-                    ["clan_pvp_rating_required"] = "0", ["clan_type"] = type.ToString()
+                    ["clan_pvp_rating_required"] = ratingRequired.ToString(), ["clan_type"] = type.ToString()
                 })["clan"]["clan_id"];
             }
 

@@ -92,10 +92,11 @@ namespace TaltaTix.UI.Optimize
             UpdateRenderedRows();
         }
 
-        /// <summary>Creates the content of the rendered rows again.</summary>
+        /// <summary>Creates the content of the rendered rows again (handed back from the last to the first, as callers index
+        /// a list that shrinks with each row).</summary>
         public void Refresh()
         {
-            foreach (RowInfo row in rowInfos)
+            foreach (RowInfo row in Enumerable.Reverse(rowInfos))
             {
                 if (row.IsRendered && row.Type == RenderType.Pooled)
                 {
@@ -105,10 +106,10 @@ namespace TaltaTix.UI.Optimize
             UpdateRenderedRows();
         }
 
-        /// <summary>Hands back the rendered content and removes every row.</summary>
+        /// <summary>Hands back the rendered content, from the last row to the first, and removes every row.</summary>
         public void Clear()
         {
-            foreach (RowInfo row in rowInfos)
+            foreach (RowInfo row in Enumerable.Reverse(rowInfos))
             {
                 if (row.IsRendered && row.Type == RenderType.Pooled)
                 {

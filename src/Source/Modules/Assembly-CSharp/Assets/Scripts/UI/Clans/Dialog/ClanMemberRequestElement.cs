@@ -47,6 +47,9 @@ namespace TaltaTix.Hope.UI.Clans
 			SetPlayerLevelText(joinRequest.Member.PlayerLevel);
 			SetDescriptionText(LocalizationKeyExtension.Get("clans/clan-member-request-element/description", null, true));
 
+			// A pooled row is initialised again each time it is rented.
+			acceptButton.ButtonClicked -= OnAcceptButtonClicked;
+			rejectButton.ButtonClicked -= OnRejectButtonClicked;
 			acceptButton.ButtonClicked += OnAcceptButtonClicked;
 			rejectButton.ButtonClicked += OnRejectButtonClicked;
 		}
