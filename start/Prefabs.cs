@@ -162,6 +162,13 @@ namespace Hope.Start
             [typeof(EmoteInventoryRow)] = new[] { ("poolOptions", (object)LongRent()) },
             [typeof(CardOfferContainer)] = new[] { ("itemPerRow", (object)4) },
             [typeof(AchievementsDialog)] = new[] { ("poolOptions", (object)LongRent()) },
+            [typeof(SummaryResult)] = new[] { ("poolOptions", (object)LongRent()) },
+            [typeof(SummaryReward)] = new[] { ("poolOptions", (object)LongRent()) },
+            [typeof(SummaryMVP)] = new[] { ("poolOptions", (object)LongRent()) },
+            [typeof(TournamentLeaderboard)] = new[] { ("poolOption", (object)LongRent()) },
+            [typeof(TournamentFinalResultDialog)] = new[] { ("poolOptions", (object)LongRent()) },
+            [typeof(TournamentContributionDialog)] = new[] { ("poolOptions", (object)LongRent()) },
+            [typeof(TournamentClanFullRecordDialog)] = new[] { ("poolOptions", (object)LongRent()) },
             [typeof(LootboxAndCurrencyOfferContainer)] = new[] { ("itemPerRow", (object)3) },
             [typeof(PVPRankIconPanel)] = new[]
             {
@@ -299,6 +306,17 @@ namespace Hope.Start
             [typeof(ClanMemberRequestDialog)] = new[] { "clanMemberRequestElementPrefab" },
             [typeof(EmoteInventoryDialog)] = new[] { "rowPrefab" },
             [typeof(EmoteInventoryRow)] = new[] { "emotePrefab" },
+        };
+
+        // The prefab assets that the code instantiates rows and popups from, made as own prefabs (no screen shows them)
+        // and named as their fields, as the copies are.
+        private static readonly Dictionary<Type, string[]> Templates = new Dictionary<Type, string[]>
+        {
+            [typeof(ClansSearchDialog)] = new[] { "clansSearchDialogItemPrefab" },
+            [typeof(QuestDialog)] = new[] { "questElementPrefab" },
+            [typeof(NewsDialog)] = new[] { "tabItemPrefab", "newsBannerPrefab" },
+            [typeof(NewsPopup)] = new[] { "bannerPrefab", "pagingDotPrefab" },
+            [typeof(ShopDialog)] = new[] { "confirmationPopupPrefab", "cardPopupPrefab" },
         };
 
         // Dialogs whose prefabs nest shared prefabs (card and equipment holders) deeper than the placeholder depth.
@@ -445,6 +463,12 @@ namespace Hope.Start
                 foreach (string name in OwnPrefabs.TryGetValue(owner.GetType(), out string[] names) ? names : new string[0])
                 {
                     Link(owner, name, Create(FieldOf(owner, name).FieldType));
+                }
+                foreach (string name in Templates.TryGetValue(owner.GetType(), out string[] templates) ? templates : new string[0])
+                {
+                    Component template = Create(FieldOf(owner, name).FieldType);
+                    template.name = name;
+                    Link(owner, name, template);
                 }
                 if (Placed.TryGetValue(owner.GetType(), out (string Field, Type Holds)[] placed))
                 {

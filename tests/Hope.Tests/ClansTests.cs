@@ -67,6 +67,8 @@ namespace Hope.Tests
                 game.Click("clanButton");
                 string screen = game.WaitFor("clanName  text \"Tigers\"");
                 Assert.Contains("clanName  text \"Wolves\"", screen);
+                // The row template is a prefab of its own: only the clans' rows show.
+                Assert.DoesNotContain("/clansSearchDialogItemPrefab/", screen);
                 AssertLogged(game, "\"action\":\"get_recommended_clans\"");
 
                 UiConsole.Type("searchInputField", "wol");

@@ -180,7 +180,7 @@ namespace Hope.Tests
                 game.Launch();
                 game.WaitFor("TitleDialog(Clone)/loginGroup");
                 game.Click("startGameButton");
-                game.WaitFor(Container + "NewsPopup(Clone)/headerText  text \"News n-002\"");
+                Assert.DoesNotMatch("/(bannerPrefab|pagingDotPrefab)[/\\s]", game.WaitFor(Container + "NewsPopup(Clone)/headerText  text \"News n-002\""));
                 game.Run(1f);
                 game.Click("NewsPopup(Clone)/closeButton");
                 game.WaitGone("NewsPopup(Clone)");
@@ -193,6 +193,8 @@ namespace Hope.Tests
                 Assert.Contains("NewsDialog(Clone)/newsButtonText  text \"Go to the shop\"", screen);
                 Assert.Contains("tabItemPrefab(Clone)[2]/highlight", screen);
                 Assert.DoesNotContain("tabItemPrefab(Clone)[1]/highlight", screen);
+                // The tab and banner templates are prefabs of their own: only the news' tabs and banners show.
+                Assert.DoesNotMatch("/(tabItemPrefab|newsBannerPrefab)[/\\s]", screen);
                 game.WaitForServer("GET /files/news_n-002.png");
 
                 game.Click("NewsDialog(Clone)/newsButton");

@@ -73,7 +73,9 @@ namespace Hope.Tests
                 NewPlayerAtMenu(game);
                 game.Click("questButton");
                 game.WaitFor(Slot2 + "/mainContainerController/descriptionText  text \"Reach 3 to finish.\"");
-                game.WaitFor(Slot2 + "/progressBarController/progressText  text \"0/3\"");
+                string screen = game.WaitFor(Slot2 + "/progressBarController/progressText  text \"0/3\"");
+                // The row template is a prefab of its own: only the quests' rows show.
+                Assert.DoesNotContain("/questElementPrefab/", screen);
                 game.WaitForServer("\"action\":\"mark_quest_seen\"");
             }
         }

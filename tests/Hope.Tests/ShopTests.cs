@@ -77,6 +77,8 @@ namespace Hope.Tests
                 Assert.Null(CurrentPlayer.EmoteManager.Inventory.GetEmote("EmoteTauntThumb"));
                 long hard = CurrentPlayer.Profile.HardCurrency;
                 game.Click("emote_item[3]/buyButton/buyButton");
+                // The popups' templates are prefabs of their own: only the opened popup shows.
+                Assert.DoesNotMatch("/(confirmationPopupPrefab|cardPopupPrefab)[/\\s]", game.WaitFor("confirmationPopupPrefab(Clone)/noButton"));
                 game.Click("confirmationPopupPrefab(Clone)/noButton");
                 game.WaitGone("confirmationPopupPrefab(Clone)");
                 game.Click("emote_item[3]/previewButton");

@@ -247,6 +247,11 @@ namespace Hope.Tests
                 game.Click("mVPSubTab");
                 game.WaitFor("SummaryMVP(Clone)/renderController/scrollRect/summary_mvp_row[1]/battlePlayed  text \"2\"");
                 game.WaitFor("SummaryMVP(Clone)/renderController/scrollRect/SummaryMVPEndedRow(Clone)/battlePlayed  text \"2\"");
+                // The rows stay past the pool's rent time, and the results' rows show again from their tab.
+                game.Run(11f);
+                Assert.Contains("SummaryMVP(Clone)/renderController/scrollRect/summary_mvp_row[1]/battlePlayed  text \"2\"", UiConsole.Show());
+                game.Click("resultsSubTab");
+                game.WaitFor("SummaryResult(Clone)/renderController/scrollRect/summary_result_row[3]/roundNumber  text \"3\"");
                 game.Click("rewardsSubTab");
                 game.WaitFor("SummaryRewardEndedRow(Clone)/totalWinText  text \"0\"");
                 game.WaitFor("SummaryRewardEndedRow(Clone)/rewardDrawer/parent/TournamentRewardItem(Clone)[2]/amountText  text \"50\"");
