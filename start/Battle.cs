@@ -80,10 +80,11 @@ namespace Hope.Start
 
             BattleController controller = Engine.CreatePlaceholder<BattleController>(false);
             BattleGameplayHolder holder = (BattleGameplayHolder)Prefabs.Field(controller, "gameplayHolder");
+            UnityEngine.Object.DestroyImmediate((GameObject)Prefabs.Field(holder, "playerPrefab"));
             Placeholders.SetField(holder, "playerPrefab", PlayerPrefab());
             controller.gameObject.SetActive(true);
             StatusEffectManager statusEffects = Engine.CreatePlaceholder<StatusEffectManager>(false);
-            Placeholders.SetField(statusEffects, "iconPrefab", Engine.CreatePrefab<StatusEffectIcon>());
+            Prefabs.Link(statusEffects, "iconPrefab", Engine.CreatePrefab<StatusEffectIcon>());
             statusEffects.gameObject.SetActive(true);
             return new Component[] { gameplay, controller, statusEffects };
         }
@@ -103,11 +104,11 @@ namespace Hope.Start
             }
             foreach (CardPanel panel in new[] { battleDialog.PlayerCardPanel, battleDialog.OpponentCardPanel })
             {
-                foreach (CardHolder holder in panel.GetComponentsInChildren<CardHolder>())
+                foreach (CardHolder holder in ((Component)Prefabs.Field(panel, "cardHolderPrefab")).GetComponentsInChildren<CardHolder>())
                 {
                     Placeholders.SetField(holder, "cardUIconfig", Resources.Load<CardUIConfig>("Config/Card/CardUIConfig"));
                 }
-                foreach (CardProgressBarController progress in panel.GetComponentsInChildren<CardProgressBarController>())
+                foreach (CardProgressBarController progress in ((Component)Prefabs.Field(panel, "cardHolderPrefab")).GetComponentsInChildren<CardProgressBarController>())
                 {
                     Placeholders.SetField(progress, "cardHolder", progress.transform.parent.GetComponent<CardHolder>());
                 }

@@ -308,8 +308,8 @@ namespace Hope.Start
             [typeof(EmoteInventoryRow)] = new[] { "emotePrefab" },
         };
 
-        // The prefab assets that the code instantiates rows and popups from, made as own prefabs (no screen shows them)
-        // and named as their fields, as the copies are.
+        // Fields holding the prefab asset that rows, items and popups are copied from: own prefabs (no screen shows them),
+        // named as their fields, as the copies are.
         private static readonly Dictionary<Type, string[]> Templates = new Dictionary<Type, string[]>
         {
             [typeof(ClansSearchDialog)] = new[] { "clansSearchDialogItemPrefab" },
@@ -317,6 +317,52 @@ namespace Hope.Start
             [typeof(NewsDialog)] = new[] { "tabItemPrefab", "newsBannerPrefab" },
             [typeof(NewsPopup)] = new[] { "bannerPrefab", "pagingDotPrefab" },
             [typeof(ShopDialog)] = new[] { "confirmationPopupPrefab", "cardPopupPrefab" },
+            [typeof(SkillShopPanel)] = new[] { "skillShopCardItem", "shopLootBoxItem" },
+            [typeof(SkillShopCardItem)] = new[] { "cardHolderPrefab" },
+            [typeof(WeaponShopPanel)] = new[] { "shopLootBoxItemPrefab" },
+            [typeof(BankShopPanel)] = new[]
+            {
+                "receivePopup", "softCurrencyHeaderRow", "hardCurrencyHeaderRow", "rowPrefab", "shopSoftCurrencyItemPrefab", "shopHardCurrencyItemPrefab",
+            },
+            [typeof(CharacterShopEyeColorHolder)] = new[] { "prefab" },
+            [typeof(CharacterShopHairColorHolder)] = new[] { "prefab" },
+            [typeof(CharacterShopSkinColorHolder)] = new[] { "prefab" },
+            [typeof(IAPResponseDialog)] = new[] { "purchaseErrorPrefab", "shopReceiveCurrencyPrefab" },
+            [typeof(CardOfferContainer)] = new[] { "contentRowPrefab", "cardHolderPrefab" },
+            [typeof(LootboxAndCurrencyOfferContainer)] = new[] { "contentRowPrefab", "offerItemPrefab" },
+            [typeof(OfferEquipmentItem)] = new[] { "perkPrefab" },
+            [typeof(LootBoxDialog)] = new[] { "lootBoxItemPrefab" },
+            [typeof(LootBoxOpeningDialog)] = new[] { "lootBoxItemPrefab" },
+            [typeof(LootBoxRewardDialog)] = new[] { "lootBoxItemPrefab" },
+            [typeof(ReceivedLootBoxDialog)] = new[] { "lootBoxItemPrefab" },
+            [typeof(LootBoxInfoDialog)] = new[] { "itemPrefab" },
+            [typeof(TaltaTix.Hope.UI.BattleFlow.Battle.CardPanel)] = new[] { "cardHolderPrefab" },
+            [typeof(CardPresetPanel)] = new[] { "cardHolderPrefab" },
+            [typeof(CardsPanel)] = new[] { "cardHolderPrefab" },
+            [typeof(LockedCardsPanel)] = new[] { "cardHolderPrefab" },
+            [typeof(UndiscoveredCardsPanel)] = new[] { "cardHolderPrefab" },
+            [typeof(AllPlayerCardsPanel)] = new[] { "cardHolderPrefab" },
+            [typeof(CardInfoDialog)] = new[] { "cardHolderPrefab" },
+            [typeof(CardUpgradeDialog)] = new[] { "cardHolderPrefab", "cardSuccessUpgradePopupPrefab" },
+            [typeof(InventoryDialog)] = new[] { "equipmentHolderPrefab" },
+            [typeof(InventoryDialogPerks)] = new[] { "itemPrefab" },
+            [typeof(InventoryDialogPerksItem)] = new[] { "perkItemPrefab" },
+            [typeof(EnhanceEquipmentDialogSelection)] = new[] { "equipmentHolderPrefab" },
+            [typeof(EquipmentInfoPerkPanel)] = new[] { "perkInfoPrefab" },
+            [typeof(LanguageChangeDialog)] = new[] { "languageItemPrefab" },
+            [typeof(BackgroundChooseDialog)] = new[] { "itemPrefab" },
+            [typeof(CountryChooseDialog)] = new[] { "itemPrefab" },
+            [typeof(SocialFriendsListDialog)] = new[] { "itemPrefab" },
+            [typeof(ClanBadgeSelectDialog)] = new[] { "clanBadgePrefab" },
+            [typeof(ClanBadgeColorCustomization)] = new[] { "prefab" },
+            [typeof(ClanQuickMenuPopupManager)] = new[] { "quickMenuPopup" },
+            [typeof(QuickMenuPopup)] = new[] { "buttonPrefab" },
+            [typeof(PVPRankCardRewardItem)] = new[] { "moreInfoPopupPrefab" },
+            [typeof(PVPRankEquipmentRewardItem)] = new[] { "moreInfoPopupPrefab" },
+            [typeof(PVPRankCardRewardContainer)] = new[] { "rewardItemRowPrefab" },
+            [typeof(PVPRankEquipmentRewardContainer)] = new[] { "rewardItemRowPrefab" },
+            [typeof(TournamentInfoDialog)] = new[] { "topicObjectPrefab" },
+            [typeof(TournamentTopicItem)] = new[] { "subContentPrefab" },
         };
 
         // Dialogs whose prefabs nest shared prefabs (card and equipment holders) deeper than the placeholder depth.
@@ -363,7 +409,7 @@ namespace Hope.Start
             {
                 PoolObject item = Pool(typeof(CardHolder), typeof(CardHolderPoolObject));
                 Placeholders.SetField(item, "cardHolder", item.GetComponent<CardHolder>());
-                Placeholders.SetField(target, "itemPrefab", item);
+                Link(target, "itemPrefab", item);
                 Placeholders.SetField(target, "columns", 4);
                 Placeholders.SetField(target, "poolName", nameof(CardRenderController));
                 Placeholders.SetField(target, "poolOption", LongRent());
@@ -371,7 +417,7 @@ namespace Hope.Start
             },
             [typeof(EquipmentGridRenderer)] = target =>
             {
-                Placeholders.SetField(target, "itemPrefab", Pool(typeof(EquipmentHolder), typeof(EquipmentHolder).Assembly.GetType("TaltaTix.Hope.UI.Common.EquipmentHolderPoolObject")));
+                Link(target, "itemPrefab", Pool(typeof(EquipmentHolder), typeof(EquipmentHolder).Assembly.GetType("TaltaTix.Hope.UI.Common.EquipmentHolderPoolObject")));
                 Placeholders.SetField(target, "columns", 4);
                 Placeholders.SetField(target, "poolName", nameof(EquipmentGridRenderer));
                 Placeholders.SetField(target, "poolOption", LongRent());
@@ -406,8 +452,8 @@ namespace Hope.Start
         {
             return target =>
             {
-                Placeholders.SetField(target, "rowPrefab", Pool(typeof(HorizontalLayoutGroup)));
-                Placeholders.SetField(target, "itemPrefab", Pool(item));
+                Link(target, "rowPrefab", Pool(typeof(HorizontalLayoutGroup)));
+                Link(target, "itemPrefab", Pool(item));
                 Placeholders.SetField(target, "itemPerRow", 4);
                 Placeholders.SetField(target, "poolName", target.GetType().Name);
                 Placeholders.SetField(target, "poolOption", LongRent());
@@ -466,9 +512,12 @@ namespace Hope.Start
                 }
                 foreach (string name in Templates.TryGetValue(owner.GetType(), out string[] templates) ? templates : new string[0])
                 {
-                    Component template = Create(FieldOf(owner, name).FieldType);
+                    // A row's template (a RectTransform or GameObject field) is a plain object.
+                    FieldInfo field = FieldOf(owner, name);
+                    Component template = Create(field.FieldType == typeof(GameObject) ? typeof(RectTransform) : field.FieldType);
                     template.name = name;
-                    Link(owner, name, template);
+                    Object.DestroyImmediate(field.GetValue(owner) as GameObject ?? (field.GetValue(owner) as Component)?.gameObject);
+                    field.SetValue(owner, field.FieldType == typeof(GameObject) ? (object)template.gameObject : template);
                 }
                 if (Placed.TryGetValue(owner.GetType(), out (string Field, Type Holds)[] placed))
                 {
@@ -478,6 +527,7 @@ namespace Hope.Start
                         {
                             Placeholders.Fill(owner);
                         }
+                        Object.DestroyImmediate((GameObject)Field(Field(owner, field), "prefab"));
                         Placeholders.SetField(Field(owner, field), "prefab", Create(holds).gameObject);
                     }
                 }
@@ -694,7 +744,7 @@ namespace Hope.Start
         }
 
         // A serialized reference that the asset points at another part of the same prefab: the blank placeholder goes.
-        private static void Link(object owner, string field, Component part)
+        internal static void Link(object owner, string field, Component part)
         {
             FieldInfo info = FieldOf(owner, field);
             if (info.GetValue(owner) is Component blank && blank != null && blank != part)

@@ -133,6 +133,8 @@ namespace Hope.Tests
                     playable = Regex.Match(screen, Regex.Escape(Cards) + @"\[(\d)\]  button\n");
                 }
                 int staminaBefore = Stamina(screen);
+                // The hands' card template is a prefab of its own: only the dealt cards show.
+                Assert.DoesNotMatch(@"/\w*[Pp]refab[/\s]", screen);
                 game.Click(Cards + "[" + playable.Groups[1].Value + "]");
                 Assert.True(Stamina(UiConsole.Show()) < staminaBefore);
 

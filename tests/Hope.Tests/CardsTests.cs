@@ -50,6 +50,8 @@ namespace Hope.Tests
                 Assert.Equal("1", Text(screen, Inventory + "/avatarEquipmentLeftColumn/equipmentHolderPrefab(Clone)[1]/levelCaption"));
                 Assert.True(int.Parse(Text(screen, Inventory + "/statsPanel/hpStat/statValueText")) > 0);
                 Assert.True(int.Parse(Text(screen, Inventory + "/statsPanel/atkStat/statValueText")) > 0);
+                // The deck's, gear's and perks' templates are prefabs of their own: no blank copy shows.
+                Assert.DoesNotMatch(@"/\w*[Pp]refab[/\s]", screen);
 
                 game.Click(Inventory + "/backButton");
                 game.Run(1f);

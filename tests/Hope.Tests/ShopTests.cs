@@ -67,7 +67,8 @@ namespace Hope.Tests
                 {
                     game.Click(tab + "Tab");
                     game.WaitFor("ShopDialog(Clone)/tabPanel/" + tab + "Tab  toggle on");
-                    game.WaitFor("ShopDialog(Clone)/contentPanel/" + panel + "ShopPanel(Clone)\n");
+                    // The panel's row and popup templates are prefabs of their own: no blank copy shows.
+                    Assert.DoesNotMatch(@"/\w*([Pp]refab|Popup|HeaderRow|[Ss]hop\w*Item)[/\s]", game.WaitFor("ShopDialog(Clone)/contentPanel/" + panel + "ShopPanel(Clone)\n"));
                 }
 
                 // S8: an emote from the emote tab, for hard currency, is then in the inventory; its buy button asks first (declined
