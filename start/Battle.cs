@@ -80,8 +80,7 @@ namespace Hope.Start
 
             BattleController controller = Engine.CreatePlaceholder<BattleController>(false);
             BattleGameplayHolder holder = (BattleGameplayHolder)Prefabs.Field(controller, "gameplayHolder");
-            UnityEngine.Object.DestroyImmediate((GameObject)Prefabs.Field(holder, "playerPrefab"));
-            Placeholders.SetField(holder, "playerPrefab", PlayerPrefab());
+            Prefabs.Link(holder, "playerPrefab", PlayerPrefab().transform);
             controller.gameObject.SetActive(true);
             StatusEffectManager statusEffects = Engine.CreatePlaceholder<StatusEffectManager>(false);
             Prefabs.Link(statusEffects, "iconPrefab", Engine.CreatePrefab<StatusEffectIcon>());
@@ -104,11 +103,12 @@ namespace Hope.Start
             }
             foreach (CardPanel panel in new[] { battleDialog.PlayerCardPanel, battleDialog.OpponentCardPanel })
             {
-                foreach (CardHolder holder in ((Component)Prefabs.Field(panel, "cardHolderPrefab")).GetComponentsInChildren<CardHolder>())
+                Component template = (Component)Prefabs.Field(panel, "cardHolderPrefab");
+                foreach (CardHolder holder in template.GetComponentsInChildren<CardHolder>())
                 {
                     Placeholders.SetField(holder, "cardUIconfig", Resources.Load<CardUIConfig>("Config/Card/CardUIConfig"));
                 }
-                foreach (CardProgressBarController progress in ((Component)Prefabs.Field(panel, "cardHolderPrefab")).GetComponentsInChildren<CardProgressBarController>())
+                foreach (CardProgressBarController progress in template.GetComponentsInChildren<CardProgressBarController>())
                 {
                     Placeholders.SetField(progress, "cardHolder", progress.transform.parent.GetComponent<CardHolder>());
                 }

@@ -513,11 +513,10 @@ namespace Hope.Start
                 foreach (string name in Templates.TryGetValue(owner.GetType(), out string[] templates) ? templates : new string[0])
                 {
                     // A row's template (a RectTransform or GameObject field) is a plain object.
-                    FieldInfo field = FieldOf(owner, name);
-                    Component template = Create(field.FieldType == typeof(GameObject) ? typeof(RectTransform) : field.FieldType);
+                    Type held = FieldOf(owner, name).FieldType;
+                    Component template = Create(held == typeof(GameObject) ? typeof(RectTransform) : held);
                     template.name = name;
-                    Object.DestroyImmediate(field.GetValue(owner) as GameObject ?? (field.GetValue(owner) as Component)?.gameObject);
-                    field.SetValue(owner, field.FieldType == typeof(GameObject) ? (object)template.gameObject : template);
+                    Link(owner, name, template);
                 }
                 if (Placed.TryGetValue(owner.GetType(), out (string Field, Type Holds)[] placed))
                 {
@@ -527,8 +526,7 @@ namespace Hope.Start
                         {
                             Placeholders.Fill(owner);
                         }
-                        Object.DestroyImmediate((GameObject)Field(Field(owner, field), "prefab"));
-                        Placeholders.SetField(Field(owner, field), "prefab", Create(holds).gameObject);
+                        Link(Field(owner, field), "prefab", Create(holds));
                     }
                 }
                 if (owner is TaltaTix.UI.TAToggle toggle && toggle.targetGraphic == null)
@@ -744,14 +742,16 @@ namespace Hope.Start
         }
 
         // A serialized reference that the asset points at another part of the same prefab: the blank placeholder goes.
+        // A GameObject field holds the part's object.
         internal static void Link(object owner, string field, Component part)
         {
             FieldInfo info = FieldOf(owner, field);
-            if (info.GetValue(owner) is Component blank && blank != null && blank != part)
+            UnityEngine.Object value = info.FieldType == typeof(GameObject) ? (UnityEngine.Object)part.gameObject : part;
+            if (info.GetValue(owner) is UnityEngine.Object blank && blank != null && blank != value)
             {
-                UnityEngine.Object.DestroyImmediate(blank.gameObject);
+                UnityEngine.Object.DestroyImmediate(blank is Component component ? component.gameObject : blank);
             }
-            info.SetValue(owner, part);
+            info.SetValue(owner, value);
         }
 
         internal static FieldInfo FieldOf(object owner, string field)
