@@ -247,7 +247,12 @@ namespace Hope.Tests
                 {
                     Assert.True(DateTime.UtcNow < end, "The match did not end. Screen:\n" + screen);
                     PlayACard(game);
-                    opponent.Type($"click {Cards}[{turn % 4 + 1}]");
+                    // The opponent plays the first round only, so that the match has a winner (a round in which both
+                    // fall is drawn, and one won, one lost and one drawn round make a drawn match, with no reward).
+                    if (!roundResult)
+                    {
+                        opponent.Type($"click {Cards}[{turn % 4 + 1}]");
+                    }
                     other = opponent.Show(game);
                     if (other.Contains(OpponentStamina))
                     {
