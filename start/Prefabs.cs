@@ -40,6 +40,7 @@ using System.Collections;
 using TaltaTix.Hope.LootBox;
 using TaltaTix.Hope.Sound;
 using TaltaTix.Sound;
+using TaltaTix.Sound.Enum;
 using UnityEngine;
 using Object = UnityEngine.Object;
 using TaltaTix.Utilities;
@@ -109,6 +110,7 @@ namespace Hope.Start
             [typeof(PlayerProfileDialog)] = new[] { ("curvePlaceholder", typeof(TaltaTix.Hope.UI.UICurve)) },
             [typeof(PVPRankInfoDialog)] = new[] { ("topBarPlaceholder", typeof(TopBar)) },
             [typeof(LootBoxDialog)] = new[] { ("topBarPlaceholder", typeof(TopBar)) },
+            [typeof(LootBoxRewardDialog)] = new[] { ("topBarPlaceHolder", typeof(TopBar)) },
             [typeof(ShopDialog)] = new[]
             {
                 ("topBarPlaceHolder", typeof(TopBar)), ("curvePlaceholder", typeof(TaltaTix.Hope.UI.UICurve)), ("npcPanelPlaceholder", typeof(NpcPanel)),
@@ -170,6 +172,9 @@ namespace Hope.Start
             [typeof(TournamentContributionDialog)] = new[] { ("poolOptions", (object)LongRent()) },
             [typeof(TournamentClanFullRecordDialog)] = new[] { ("poolOptions", (object)LongRent()) },
             [typeof(LootboxAndCurrencyOfferContainer)] = new[] { ("itemPerRow", (object)3) },
+            [typeof(PVPRankCardRewardContainer)] = new[] { ("itemPerRow", (object)4) },
+            [typeof(PVPRankEquipmentRewardContainer)] = new[] { ("itemPerRow", (object)4) },
+            [typeof(CutScenesPlayerDialog)] = new[] { ("soundTypeID", (object)(SoundTypeID.Serializable)SoundTypeID.Cutscene) },
             [typeof(PVPRankIconPanel)] = new[]
             {
                 ("moveToNearestMaxDelta", (object)40f), ("moveToTargetMaxDelta", 40f), ("minDistance", 1f), ("nextRankDuration", 0.5f),
@@ -258,6 +263,7 @@ namespace Hope.Start
             [typeof(InventoryDialog)] = InventoryPresetToggles,
             [typeof(ToggleChangeGraphicQuality)] = QualityToggles,
             [typeof(LootBoxItem)] = LootBoxModel,
+            [typeof(ClanBadgeColorCustomization)] = ScrollsItsGroup,
             // The buttons the quest tutorial points at hold the spot for the tutorial's arrow.
             [typeof(ReceivedLootBoxDialog)] = dialog => Child((Component)Field(dialog, "openNowButton"), typeof(TaltaTix.Hope.UI.Tutorial.ArrowDummy), "arrowDummy"),
             [typeof(LootBoxRewardDialog)] = dialog => Child((Component)Field(dialog, "doneButton"), typeof(TaltaTix.Hope.UI.Tutorial.ArrowDummy), "arrowDummy"),
@@ -924,6 +930,13 @@ namespace Hope.Start
             Placeholders.SetField(donations, "clanMemberElementHeight", 100f);
             Placeholders.SetField(donations, "poolOptions", LongRent());
             ScrollView(Field(donations, "donationRequestRenderController"));
+            // The sparring panel's request button sits in its request-available panel, the rest in its in-progress panel.
+            Component sparring = (Component)Field(dialog, "friendlyMatchPanel");
+            ((Component)Field(sparring, "requestButton")).transform.SetParent(((GameObject)Field(sparring, "requestAvailablePanel")).transform, false);
+            foreach (string part in new[] { "battleButton", "cancelButton", "playerNameText", "waitingInfoText", "waitingTimerText", "progressBar" })
+            {
+                ((Component)Field(sparring, part)).transform.SetParent(((GameObject)Field(sparring, "requestInProgressPanel")).transform, false);
+            }
             ChatMessagesContainer chat = dialog.GetComponentInChildren<ChatMessagesContainer>(true);
             Placeholders.SetField(chat, "poolOptions", LongRent());
             ((RectTransform)Field(chat, "viewport")).SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, 1000f);
@@ -985,10 +998,7 @@ namespace Hope.Start
             ((Toggle)Field(panel, "femaleToggle")).group = genders;
             foreach (string row in new[] { "facePresetHolder", "eyeColorHolder", "hairColorHolder", "skinColorHolder" })
             {
-                object holder = Field(panel, row);
-                ToggleGroup group = (ToggleGroup)Field(holder, "group");
-                group.gameObject.AddComponent<HorizontalLayoutGroup>();
-                ((ScrollRect)Field(holder, "scrollRect")).content = (RectTransform)group.transform;
+                ScrollsItsGroup(Field(panel, row));
             }
             object faces = Field(panel, "facePresetHolder");
             Link(faces, "prefab", Create(typeof(HairStyleCharacterCustomizationToggle)));
@@ -996,6 +1006,14 @@ namespace Hope.Start
             {
                 Placeholders.SetField(faces, field, new[] { Resources.Load<Sprite>("Shop/" + field + "1"), Resources.Load<Sprite>("Shop/" + field + "2") });
             }
+        }
+
+        // A horizontal toggle list scrolls a horizontal group of its toggles.
+        private static void ScrollsItsGroup(object holder)
+        {
+            ToggleGroup group = (ToggleGroup)Field(holder, "group");
+            group.gameObject.AddComponent<HorizontalLayoutGroup>();
+            ((ScrollRect)Field(holder, "scrollRect")).content = (RectTransform)group.transform;
         }
 
         // The face models of the character customisation asset bundle, each with the eyes, skin and hair it colours.

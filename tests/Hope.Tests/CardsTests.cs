@@ -281,6 +281,17 @@ namespace Hope.Tests
                 Assert.Equal(TaltaTix.Hope.Battle.AnimationState.Idle, avatar.Animation.CurrentState);
                 game.Click("ls-01/cardAvatarAnimationContainer/playPreviewButton");
                 Assert.Equal(move, avatar.Animation.CurrentState);
+
+                // A card of a weapon type with no valid preset (a Sword & Shield daily offer) previews the type's default weapon.
+                game.Click("ls-01/topBarPlaceholder/TopBar(Clone)/homeButton");
+                game.WaitFor("MainMenuDialog(Clone)/shopButton");
+                game.Click("shopButton");
+                game.WaitFor("ShopDialog(Clone)/tabPanel/skillTab");
+                game.Click("skillTab");
+                string offer = Regex.Match(game.WaitFor("(Sword & Shield)\""), @"dailyOfferPanel/(ss-\d+)/itemMessage").Groups[1].Value;
+                game.Click("dailyOfferPanel/" + offer + "/cardContainer/cardHolderPrefab(Clone)");
+                game.WaitFor(offer + "/cardDescriptionText");
+                Assert.DoesNotContain(game.Errors, error => error.Contains("Invalid weapon ID"));
             }
         }
 

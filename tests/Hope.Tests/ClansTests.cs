@@ -135,12 +135,13 @@ namespace Hope.Tests
                 Assert.Contains("ClanDialog(Clone)/clanName  text \"Wolves\"", screen);
                 AssertLogged(game, "\"status\":\"JOINED\"");
 
-                // K15: the clanmate's sparring request shows in the panel; accepting it starts the match for both.
+                // K15: the clanmate's sparring request shows in the panel with the battle button alone; accepting it starts the match for both.
                 AssertLogged(game, "roomAdd " + wolves);
                 game.Run(1f);
                 Assert.Equal("SENT", (string)other.Send("send_friendly_sparring_request", new JObject { ["preset_id"] = "1" })["request_status"]);
-                game.WaitFor("friendlyMatchPanel/playerNameText  text \"Newcomer " + other.PlayerId + "\"");
-                game.Click("friendlyMatchPanel/battleButton");
+                string panel = game.WaitFor("friendlyMatchPanel/requestInProgressPanel/playerNameText  text \"Newcomer " + other.PlayerId + "\"");
+                Assert.DoesNotMatch(@"friendlyMatchPanel/\S*(requestButton|cancelButton)", panel);
+                game.Click("friendlyMatchPanel/requestInProgressPanel/battleButton");
                 AssertLogged(game, "\"action\":\"accept_friendly_sparring_request\",\"server_time\"");
                 string room = (string)other.Event("START_MATCH")["room_id"];
                 // The battle flow joins the match's room on the relay (the raw clanmate never does, so it waits there).
@@ -171,6 +172,12 @@ namespace Hope.Tests
                 Assert.DoesNotContain("\"action\":\"create_clan\"", game.ServerLog);
 
                 UiConsole.Type("ClanCreationDialog(Clone)/clanName", "Ravens");
+                // K5: the badge picker's colour row scrolls at its arrows.
+                game.Click("browseBadgeButton");
+                game.WaitFor("clanBadgeColorCustomization/leftArrowButton  button (not interactable)");
+                game.Click("clanBadgeColorCustomization/rightArrowButton");
+                game.WaitFor("clanBadgeColorCustomization/leftArrowButton  button\n");
+                game.Click("ClanBadgeSelectDialog(Clone)/okButton");
                 game.Click("clanType/switchRight");
                 game.Click("browseLocationButton");
                 string screen = game.WaitFor("label  text \"Thailand\"");
@@ -181,13 +188,16 @@ namespace Hope.Tests
                 Assert.Contains("clanTypeValuetext  text \"clans/common/type/request\"", screen);
                 Assert.Contains("locationValueText  text \"TH\"", screen);
                 Assert.Contains("ClanDialog(Clone)/editClanButton", screen);
-                game.WaitFor("softCurrencyButton/buttonText  text \"0\"");
+                screen = game.WaitFor("softCurrencyButton/buttonText  text \"0\"");
 
-                game.Click("friendlyMatchPanel/requestButton");
-                game.WaitFor("friendlyMatchPanel/waitingInfoText  text \"clans/friendly-sparring/waiting-message\"");
+                // K15: only the request button shows until a request is sent; then the sender's cancel button.
+                Assert.DoesNotMatch(@"friendlyMatchPanel/\S*(battleButton|cancelButton)", screen);
+                game.Click("friendlyMatchPanel/requestAvailablePanel/requestButton");
+                screen = game.WaitFor("friendlyMatchPanel/requestInProgressPanel/waitingInfoText  text \"clans/friendly-sparring/waiting-message\"");
+                Assert.DoesNotMatch(@"friendlyMatchPanel/\S*(requestButton|battleButton)", screen);
                 AssertLogged(game, "\"request_status\":\"SENT\"");
-                game.Click("friendlyMatchPanel/cancelButton");
-                game.WaitFor("friendlyMatchPanel/requestAvailablePanel");
+                game.Click("friendlyMatchPanel/requestInProgressPanel/cancelButton");
+                game.WaitFor("friendlyMatchPanel/requestAvailablePanel/requestButton");
                 AssertLogged(game, "\"cancelled\":1");
             }
         }

@@ -235,6 +235,8 @@ namespace Hope.Tests
                 game.Run(1f);
                 game.Click("buttonCredits");
                 game.WaitFor("CutScenesPlayerDialog(Clone)/skipButton");
+                // The cut scene's audio takes its sound type's mixer group and volume.
+                Assert.DoesNotContain(game.Errors, error => error.Contains("CutScenesPlayerDialog"));
                 game.Run(1f);
                 game.Click("CutScenesPlayerDialog(Clone)/skipButton");
                 game.WaitGone("CutScenesPlayerDialog(Clone)");

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Newtonsoft.Json;
@@ -46,6 +47,10 @@ namespace Hope.Tests
                 Assert.Contains("EquipmentHolder(Clone)", screen);
                 Assert.Contains("CardHolder(Clone)", screen);
                 game.WaitFor("RewardItem(Clone)[2]  button\n");
+                // The top bar shows the currencies after the box, with its buttons.
+                screen = game.WaitFor("LootBoxRewardDialog(Clone)/topBarPlaceHolder/TopBar(Clone)/softCurrencyButton/buttonText  text \"" + CurrentPlayer.Profile.SoftCurrency.ToString("N0", CultureInfo.InvariantCulture) + "\"");
+                Assert.Contains("LootBoxRewardDialog(Clone)/topBarPlaceHolder/TopBar(Clone)/homeButton  button", screen);
+                Assert.DoesNotContain("topBarPlaceHolder/prefab", screen);
 
                 game.Click("LootBoxRewardDialog(Clone)/buyMoreButton");
                 game.WaitFor("ShopDialog(Clone)/tabPanel/promotionTab  toggle on");

@@ -144,7 +144,9 @@ namespace Hope.Tests
                 string screen = game.WaitFor("PVPRankIconItem(Clone)[2]/rankRequired  text \"100\"");
                 Assert.Contains("PVPRankIconItem(Clone)[1]/rankName  text \"rank/1\"", screen);
                 Assert.Contains("PVPRankRewardInfoPanel(Clone)/rewardAmount  text \"10\"", screen);
-                Assert.Contains("PVPRankCardRewardItem(Clone)/prefabPlaceholder/CardHolder(Clone)/staminaText", screen);
+                // The reward lists start with a full row.
+                Assert.Contains("cardContainer/containerRect/rewardItemRowPrefab(Clone)[1]/PVPRankCardRewardItem(Clone)[4]/prefabPlaceholder/CardHolder(Clone)/staminaText", screen);
+                Assert.Contains("equipmentContainer/containerRect/rewardItemRowPrefab(Clone)[1]/PVPRankEquipmentRewardItem(Clone)[4]/prefabPlaceholder/EquipmentHolder(Clone)", screen);
                 game.Click("PVPRankIconItem(Clone)[2]");
                 game.WaitFor("PVPRankRewardInfoPanel(Clone)/rewardAmount  text \"20\"");
 
