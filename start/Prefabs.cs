@@ -246,14 +246,8 @@ namespace Hope.Start
             [typeof(TournamentContributionDialog)] = dialog => Refer(dialog, "renderController", "dialog"),
             [typeof(TournamentClanFullRecordDialog)] = dialog => Refer(dialog, "renderController", "dialog"),
             [typeof(EquipmentDialog)] = EquipmentTabs,
-            [typeof(RedeemCodeResponseDialog)] = dialog =>
-            {
-                // The success panel's buttons are in its container, shown only on a success.
-                foreach (string button in new[] { "goToInboxButton", "successOkayButton" })
-                {
-                    ((Component)Field(dialog, button)).transform.SetParent(((GameObject)Field(dialog, "redeemSuccessContainer")).transform, false);
-                }
-            },
+            // The success panel's buttons are in its container, shown only on a success.
+            [typeof(RedeemCodeResponseDialog)] = dialog => Nest(dialog, "redeemSuccessContainer", "goToInboxButton", "successOkayButton"),
         };
 
         // What a component's asset holds beyond its blank fields, made in code.
@@ -931,18 +925,24 @@ namespace Hope.Start
             Placeholders.SetField(donations, "poolOptions", LongRent());
             ScrollView(Field(donations, "donationRequestRenderController"));
             // The sparring panel's request button sits in its request-available panel, the rest in its in-progress panel.
-            Component sparring = (Component)Field(dialog, "friendlyMatchPanel");
-            ((Component)Field(sparring, "requestButton")).transform.SetParent(((GameObject)Field(sparring, "requestAvailablePanel")).transform, false);
-            foreach (string part in new[] { "battleButton", "cancelButton", "playerNameText", "waitingInfoText", "waitingTimerText", "progressBar" })
-            {
-                ((Component)Field(sparring, part)).transform.SetParent(((GameObject)Field(sparring, "requestInProgressPanel")).transform, false);
-            }
+            object sparring = Field(dialog, "friendlyMatchPanel");
+            Nest(sparring, "requestAvailablePanel", "requestButton");
+            Nest(sparring, "requestInProgressPanel", "battleButton", "cancelButton", "playerNameText", "waitingInfoText", "waitingTimerText", "progressBar");
             ChatMessagesContainer chat = dialog.GetComponentInChildren<ChatMessagesContainer>(true);
             Placeholders.SetField(chat, "poolOptions", LongRent());
             ((RectTransform)Field(chat, "viewport")).SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, 1000f);
             foreach (string item in new[] { "infoMessagePrefab", "statusMessagePrefab", "requestMessagePrefab" })
             {
                 ((RectTransform)((Component)Field(chat, item)).transform).SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, 60f);
+            }
+        }
+
+        // Parts (the owner's component fields) that its asset nests in one of its panels (a GameObject field).
+        private static void Nest(object owner, string panel, params string[] parts)
+        {
+            foreach (string part in parts)
+            {
+                ((Component)Field(owner, part)).transform.SetParent(((GameObject)Field(owner, panel)).transform, false);
             }
         }
 
