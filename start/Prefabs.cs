@@ -207,7 +207,8 @@ namespace Hope.Start
             },
             [typeof(LeaderboardDialog)] = LeaderboardParts,
             [typeof(SocialFriendsListDialog)] = LeaderboardPanelParts,
-            [typeof(LoginWithFacebookDialog)] = dialog => Placeholders.SetField(dialog.GetComponentInChildren<SocialConnectButton>(true), "autoLinkAccount", true),
+            [typeof(LoginWithFacebookDialog)] = LinksOnConnect,
+            [typeof(SocialNotConnectedDialog)] = LinksOnConnect,
             [typeof(PlayerProfileDialog)] = ProfileParts,
             [typeof(ShopDialog)] = ShopParts,
             [typeof(BankShopPanel)] = BankParts,
@@ -248,6 +249,13 @@ namespace Hope.Start
             [typeof(EquipmentDialog)] = EquipmentTabs,
             // The success panel's buttons are in its container, shown only on a success.
             [typeof(RedeemCodeResponseDialog)] = dialog => Nest(dialog, "redeemSuccessContainer", "goToInboxButton", "successOkayButton"),
+            // A card holder's texts and icon sit in the panels it shows and hides by the card's state.
+            [typeof(CardHolder)] = holder =>
+            {
+                Nest(holder, "levelPanel", "levelText", "amountProgressText");
+                Nest(holder, "pvpLockedPanel", "pvpLockedText");
+                Nest(holder, "rootCardTypeIcon", "cardTypeIcon");
+            },
         };
 
         // What a component's asset holds beyond its blank fields, made in code.
@@ -569,7 +577,7 @@ namespace Hope.Start
                     Placeholders.Fill(component, 1);
                 }
             }
-            foreach (Component component in prefab.GetComponentsInChildren<Component>())
+            foreach (Component component in prefab.GetComponentsInChildren<Component>(true))
             {
                 Complete(component, true);
                 Sounds(component);
@@ -596,6 +604,12 @@ namespace Hope.Start
             }
         }
 
+        // A dialog whose connect button links the signed-in Facebook account to the player.
+        private static void LinksOnConnect(Component dialog)
+        {
+            Placeholders.SetField(dialog.GetComponentInChildren<SocialConnectButton>(true), "autoLinkAccount", true);
+        }
+
         // The hub's badges, each on its button (a count up to 99, then "99+"), listed in the notification controller;
         // and one preset tab per weapon type in the preset toggles panel, in one toggle group.
         private static void MainMenuBadgesAndToggles(Component dialog)
@@ -613,6 +627,7 @@ namespace Hope.Start
                 BaseUINotification notification = (BaseUINotification)Child(dialog.transform.Find(button), badge, char.ToLowerInvariant(badge.Name[0]) + badge.Name.Substring(1));
                 Placeholders.SetField(notification, "maxCount", 99);
                 Placeholders.SetField(notification, "maxCountDisplayText", "99+");
+                Nest(notification, "icon", "numText");
                 notifications.Add(notification);
             }
             Component controller = dialog.transform.Find("notificationController").GetComponent<UINotificationController>();
@@ -937,12 +952,13 @@ namespace Hope.Start
             }
         }
 
-        // Parts (the owner's component fields) that its asset nests in one of its panels (a GameObject field).
+        // Parts (the owner's component fields) that its asset nests in one of its panels (a GameObject or component field).
         private static void Nest(object owner, string panel, params string[] parts)
         {
+            object holder = Field(owner, panel);
             foreach (string part in parts)
             {
-                ((Component)Field(owner, part)).transform.SetParent(((GameObject)Field(owner, panel)).transform, false);
+                ((Component)Field(owner, part)).transform.SetParent(holder is GameObject panelObject ? panelObject.transform : ((Component)holder).transform, false);
             }
         }
 

@@ -745,6 +745,8 @@ namespace GameServer
             ClanEvent(clan, "ACCEPT_FRIENDLY_SPARRING_REQUEST", owner, new JObject { ["challenged_id"] = playerId, ["challenged_name"] = User(player)["name"] }, true);
             string room = Guid.NewGuid().ToString();
             string ownerId = (string)User(owner)["player_id"];
+            // The match's result goes to the chat once, from whichever player ends it first.
+            Server(clan)["sparring_match"] = new JArray(ownerId, playerId);
             var data = new JObject { [ownerId] = MatchData(owner), [playerId] = MatchData(player) };
             OpenRoom(room, ownerId, playerId, false);
             foreach (var (target, self, other) in new[] { (ownerSession, ownerId, playerId), (session, playerId, ownerId) })
@@ -774,8 +776,10 @@ namespace GameServer
         {
             JObject player = Player(args);
             JObject opponent = Player(args, "opponent_id");
-            if (clans.TryGetValue((string)User(player)["clan_id"] ?? "", out var clan))
+            if (clans.TryGetValue((string)User(player)["clan_id"] ?? "", out var clan) && Server(clan)["sparring_match"] is JArray match
+                && match.Values<string>().Contains((string)User(player)["player_id"]) && match.Values<string>().Contains((string)User(opponent)["player_id"]))
             {
+                Server(clan).Remove("sparring_match");
                 ClanEvent(clan, "FRIENDLY_SPARRING_RESULT", player, new JObject
                 {
                     ["opponent_id"] = User(opponent)["player_id"], ["opponent_name"] = User(opponent)["name"], ["match_res"] = int.Parse(Arg(args, "match_res"))

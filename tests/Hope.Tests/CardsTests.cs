@@ -53,6 +53,11 @@ namespace Hope.Tests
                 // The deck's, gear's and perks' templates are prefabs of their own: no blank copy shows.
                 Assert.DoesNotMatch(@"/\w*[Pp]refab[/\s]", screen);
 
+                // The empty Great Weapon deck's slots show no card's level, copies or type icon.
+                game.Click(Inventory + "/presetTypeTogglesPanel/gwPresetToggle");
+                screen = game.WaitFor(Inventory + "/presetPanel/cardHolderPrefab(Clone)[1]/emptySlotText");
+                Assert.DoesNotMatch(@"presetPanel/cardHolderPrefab\(Clone\)\[\d\]/\S*(levelText|amountProgressText|cardTypeIcon)", screen);
+
                 game.Click(Inventory + "/backButton");
                 game.Run(1f);
                 Assert.DoesNotContain(Inventory, game.WaitFor("MainMenuDialog(Clone)/inventoryButton"));
@@ -79,8 +84,8 @@ namespace Hope.Tests
                 game.Click("inventoryButton");
                 game.WaitFor(Inventory + "/staminaAverageText");
                 game.Click(Inventory + "/presetPanel/cardHolderPrefab(Clone)[1]");
-                game.WaitFor("CardInventoryDialog(Clone)/renderController/scrollRect/card/ls-09/name  button");
-                game.Click("CardInventoryDialog(Clone)/renderController/scrollRect/card/ls-09/name");
+                game.WaitFor("CardInventoryDialog(Clone)/renderController/scrollRect/Whirling Strike (Long Sword)  button");
+                game.Click("CardInventoryDialog(Clone)/renderController/scrollRect/Whirling Strike (Long Sword)");
                 game.WaitFor("ls-09/cardNameText");
                 game.Click("ls-09/addCardButton");
                 game.WaitFor("CardEquipDialog(Clone)/instructionText");
@@ -95,11 +100,11 @@ namespace Hope.Tests
             }
         }
 
-        // The card holder in the collection's deck panel whose child shows the text.
+        // The card holder in the collection's deck panel whose child (a path below the holder) shows the text.
         private static string DeckCard(string screen, string childText)
         {
-            string line = screen.Split('\n').First(l => l.Contains("CardInventoryDialog(Clone)/presetPanel/") && l.Contains(childText)).Trim();
-            return line.Substring(0, line.LastIndexOf('/', line.IndexOf("  ")));
+            string line = screen.Split('\n').First(l => l.Contains("CardInventoryDialog(Clone)/presetPanel/") && l.Contains("/" + childText)).Trim();
+            return line.Substring(0, line.IndexOf("/" + childText));
         }
 
         private static void OpenDeckCard(GameSession game, string childText)
@@ -115,15 +120,20 @@ namespace Hope.Tests
         {
             using (GameSession game = AtMainMenu())
             {
-                OpenDeckCard(game, "amountProgressText  text \"3/2\"");
+                OpenDeckCard(game, "levelPanel/amountProgressText  text \"3/2\"");
                 game.WaitFor("ls-01/upgradeButton");
                 game.Click("ls-01/upgradeButton");
                 game.WaitFor("CardUpgradeDialog(Clone)/priceText  text \"5\"");
                 game.Click("CardUpgradeDialog(Clone)/upgradeButton");
-                game.WaitFor("cardSuccessUpgradePopupPrefab(Clone)/okayButton");
+                string upgraded = game.WaitFor("cardSuccessUpgradePopupPrefab(Clone)/okayButton");
                 Assert.Contains("ls-01", WaitSent(game, "upgrade_card"));
                 Assert.Equal(995, CurrentPlayer.Profile.SoftCurrency);
-                Assert.Equal(2, CurrentPlayer.CardManager.Inventory.GetCards().First(card => card.GameDataID == "ls-01").Level);
+                var strike = CurrentPlayer.CardManager.Inventory.GetCards().First(card => card.GameDataID == "ls-01");
+                Assert.Equal(2, strike.Level);
+                // The details and the popup show the damage at the new level (param A, 1.5 + 0.1 a level, as a percent).
+                string damage = $">{strike.GetGameData().GetParamsAtLevel<GameDataCardAttackParams>(strike.Level).Damage * 100}%<";
+                Assert.Contains(damage, Text(upgraded, "ls-01/cardDescriptionText"));
+                Assert.Contains(damage, Text(upgraded, "cardSuccessUpgradePopupPrefab(Clone)/descriptionText"));
                 game.Click("CardUpgradeDialog(Clone)/cardSuccessUpgradePopupPrefab(Clone)/okayButton");
                 game.WaitFor("NpcLevelUpDialog(Clone)/okButton");
                 game.Click("NpcLevelUpDialog(Clone)/okButton");
@@ -265,13 +275,15 @@ namespace Hope.Tests
         {
             using (GameSession game = AtMainMenu())
             {
-                OpenDeckCard(game, "amountProgressText  text \"3/2\"");
+                OpenDeckCard(game, "levelPanel/amountProgressText  text \"3/2\"");
                 string screen = game.WaitFor("ls-01/cardDescriptionText");
                 var card = CurrentPlayer.CardManager.Inventory.GetCards().First(c => c.GameDataID == "ls-01");
                 Assert.Equal("Strike (Long Sword)", Text(screen, "ls-01/cardNameText"));
-                Assert.Equal(card.GetGameData().GetDescriptionAtLevel(card.Level), Text(screen, "ls-01/cardDescriptionText"));
+                // The description names the damage the battle deals with the card at its level (param A, 1.5 at level 1, as a percent).
+                Assert.Contains($">{card.GetGameData().GetParamsAtLevel<GameDataCardAttackParams>(card.Level).Damage * 100}%<", Text(screen, "ls-01/cardDescriptionText"));
                 Assert.Equal("2", Text(screen, "ls-01/cardHolderContainer/cardHolderPrefab(Clone)/staminaText"));
-                Assert.Equal("3/2", Text(screen, "ls-01/cardHolderContainer/cardHolderPrefab(Clone)/amountProgressText"));
+                Assert.Equal("Lv. 1", Text(screen, "ls-01/cardHolderContainer/cardHolderPrefab(Clone)/levelPanel/levelText"));
+                Assert.Equal("3/2", Text(screen, "ls-01/cardHolderContainer/cardHolderPrefab(Clone)/levelPanel/amountProgressText"));
                 Assert.Contains("ls-01/upgradeButton  button", screen);
 
                 // The preview plays the card's move on the avatar, again at the play button.
@@ -365,7 +377,7 @@ namespace Hope.Tests
                 Assert.Contains($"CommonModalDialog(Clone)/messageText  text \"Add {slots.AddedSlot} gear slots?\"", screen);
                 game.Run(1f);
                 game.Click("CommonModalDialog(Clone)/yesButton");
-                game.WaitFor("CommonModalDialog(Clone)/titleText  text \"common/dialog-helper/currency-not-enough/title\"");
+                game.WaitFor("CommonModalDialog(Clone)/titleText  text \"Not enough Gems\"");
                 game.Run(1f);
                 game.Click("CommonModalDialog(Clone)/noButton");
                 game.Run(1f);

@@ -143,10 +143,20 @@ namespace Hope.Tests
                 Assert.DoesNotMatch(@"friendlyMatchPanel/\S*(requestButton|cancelButton)", panel);
                 game.Click("friendlyMatchPanel/requestInProgressPanel/battleButton");
                 AssertLogged(game, "\"action\":\"accept_friendly_sparring_request\",\"server_time\"");
-                string room = (string)other.Event("START_MATCH")["room_id"];
+                JObject start = other.Event("START_MATCH");
+                string room = (string)start["room_id"];
                 // The battle flow joins the match's room on the relay (the raw clanmate never does, so it waits there).
                 AssertLogged(game, "\"op\":\"joined\",\"room\":\"" + room + "\"");
                 Assert.Equal(2, Regex.Matches(game.ServerLog, "<- \\{\"action\":\"START_MATCH\"").Count);
+                game.WaitFor("accepted the sparring match of Newcomer " + other.PlayerId + ".");
+
+                // Both players report the match's end; the clan's activities get one result.
+                other.Send("end_friendly_match", new JObject { ["opponent_id"] = start["opponent_id"], ["match_res"] = "1" });
+                using (Peer player = new Peer(Port(game, "game"), (string)start["opponent_id"]))
+                {
+                    player.Send("end_friendly_match", new JObject { ["opponent_id"] = other.PlayerId, ["match_res"] = "2" });
+                }
+                Assert.Single(other.Send("get_player_clan", new JObject())["activities"], a => ((string)a["message_content"]).Contains("FRIENDLY_SPARRING_RESULT"));
             }
         }
 
@@ -319,7 +329,7 @@ namespace Hope.Tests
                 WaitForGone(game, "ClanMemberRequestDialog(Clone)");
 
                 game.Click("clan_member_item[2]/editButton");
-                string menu = game.WaitFor("buttonPrefab(Clone)[1]/buttonText  text \"clans/edit-member-popup/promote-button\"");
+                string menu = game.WaitFor("buttonPrefab(Clone)[1]/buttonText  text \"Promote\"");
                 Assert.Contains("buttonPrefab(Clone)[2]  button (not interactable)", menu);
                 game.Click("buttonLayoutGroup/buttonPrefab(Clone)[1]");
                 game.WaitFor("titleText  text \"clans/edit-member-popup/promote-confirm-title\"");
@@ -414,9 +424,9 @@ namespace Hope.Tests
                 // K13 from me: the clanmate's common card request takes at most half of it from one donor, for a reward.
                 mate.Send("request_card_donation", new JObject { ["clan_id"] = clanId, ["card_code"] = "ls-01" });
                 string row = "donationRequestRenderController/scrollRect/Newcomer " + mate.PlayerId + "_ls-01/mainButton";
-                game.WaitFor(row + "/buttonText  text \"common/buttons/donate 0/5\"");
+                game.WaitFor(row + "/buttonText  text \"Donate 0/5\"");
                 game.Click(row);
-                game.WaitFor(row + "/buttonText  text \"common/buttons/donate 1/5\"");
+                game.WaitFor(row + "/buttonText  text \"Donate 1/5\"");
                 game.WaitFor("TopBar(Clone)/softCurrencyButton/buttonText  text \"5\"");
                 game.WaitFor("donationLimitText  text \"clans/donation-dialog/donation-limit-message <color=#>1</color>/10\"");
 

@@ -36,9 +36,9 @@ namespace Hope.Tests
                 string screen = game.WaitFor(Menu + "/playerProfilePanel/playerName  text \"Newcomer");
                 Assert.Contains(Menu + "/playerProfilePanel/currentLevel  text \"1\"", screen);
                 Assert.Contains(Menu + "/hardCurrencyButton/buttonText  text \"100\"", screen);
-                Assert.Contains(Menu + "/lootBoxButton/lootBoxUINotification/numText  text \"1\"", screen);
+                Assert.Contains(Menu + "/lootBoxButton/lootBoxUINotification/icon/numText  text \"1\"", screen);
                 Assert.Contains("/questButton/questUINotification/icon", screen); // the quest tutorial highlights the quest button
-                Assert.DoesNotContain(Menu + "/shopButton/shopUINotification/icon", screen);
+                Assert.DoesNotContain(Menu + "/shopButton/shopUINotification/", screen); // a hidden badge shows no count either
 
                 foreach ((string button, string dialog) in new[]
                 {

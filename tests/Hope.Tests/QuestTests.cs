@@ -186,7 +186,7 @@ namespace Hope.Tests
                 game.Run(3f);
                 game.Click(Slot2 + "/mainButton");
                 game.Click("yesButton");
-                game.WaitFor("CommonModalDialog(Clone)/titleText  text \"common/dialog-helper/currency-not-enough/title\"");
+                game.WaitFor("CommonModalDialog(Clone)/titleText  text \"Not enough Gems\"");
                 Assert.DoesNotContain("\"action\":\"fast_forward_quest\"", game.ServerLog);
 
                 ChangePlayer(game, saves, player =>

@@ -295,6 +295,7 @@ namespace Hope.Tests
                 game.Click(panel + "speedLoopButton");
                 game.Click(panel + "speedLoopButton");
                 Assert.Equal(3f, UnityEngine.Time.timeScale);
+                Assert.DoesNotContain(game.Errors, e => e.Contains("SoundManager.Play")); // each click plays its sound
 
                 // R6: sharing pauses the replay and uploads its screenshot and share page to the bucket; the page's link goes to
                 // Facebook.
@@ -492,6 +493,15 @@ namespace Hope.Tests
                     string screen = game.WaitFor("leaderboard_item[2]/playerContent/playerName");
                     Assert.Contains("\"friend_ids\":\"[\\\"100000000000002\\\",\\\"100000000000003\\\"]\"", game.ServerLog);
                     Assert.Equal(2, Regex.Matches(screen, Regex.Escape(rows) + @"(.*/)?leaderboard_item(\[\d\])?/playerContent/playerName  text ""Newcomer p\d+""").Count);
+                    // Connecting linked the account, so the list asks with the player's id, and the next visit opens it again.
+                    Assert.Contains("\"action\":\"link_account\"", game.ServerLog);
+                    Assert.Matches("get_friend_leaderboard\",\"params\":\\{[^}]*\"facebook_id\":\"100000000000001\"", game.ServerLog);
+                    game.Click("SocialFriendsListDialog(Clone)/topBar/backButton");
+                    game.WaitGone("SocialFriendsListDialog(Clone)");
+                    game.Click("socialButton");
+                    WaitForReply(game, "get_friend_leaderboard", 2);
+                    game.WaitFor("SocialFriendsListDialog(Clone)/leaderboardPanel");
+                    Assert.DoesNotContain(game.Errors, e => e.Contains("Social ID mismatch"));
                 }
             }
             finally

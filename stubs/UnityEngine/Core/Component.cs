@@ -72,6 +72,11 @@ namespace UnityEngine
             return gameObjectValue.GetComponentsInChildren<T>();
         }
 
+        public T[] GetComponentsInChildren<T>(bool includeInactive)
+        {
+            return gameObjectValue.GetComponentsInChildren<T>(includeInactive);
+        }
+
         public T GetComponentInParent<T>()
         {
             return gameObjectValue.GetComponentInParent<T>();

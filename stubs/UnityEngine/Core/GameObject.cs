@@ -141,7 +141,12 @@ namespace UnityEngine
 
         public T[] GetComponentsInChildren<T>()
         {
-            return Engine.ComponentsInChildren(this, typeof(T), false).Cast<T>().ToArray();
+            return GetComponentsInChildren<T>(false);
+        }
+
+        public T[] GetComponentsInChildren<T>(bool includeInactive)
+        {
+            return Engine.ComponentsInChildren(this, typeof(T), includeInactive).Cast<T>().ToArray();
         }
 
         public T GetComponentInParent<T>()
