@@ -833,7 +833,7 @@ namespace Hope.Start
             Transform content = null;
             foreach (FieldInfo field in typeof(LeaderboardItemUI).GetFields(AllFields | BindingFlags.DeclaredOnly))
             {
-                Transform part = (field.GetValue(row) as Component)?.transform ?? (field.GetValue(row) as GameObject)?.transform;
+                Transform part = TransformOf(field.GetValue(row));
                 if (field.IsDefined(typeof(HeaderAttribute)))
                 {
                     content = part;
@@ -955,11 +955,17 @@ namespace Hope.Start
         // Parts (the owner's component fields) that its asset nests in one of its panels (a GameObject or component field).
         private static void Nest(object owner, string panel, params string[] parts)
         {
-            object holder = Field(owner, panel);
+            Transform holder = TransformOf(Field(owner, panel));
             foreach (string part in parts)
             {
-                ((Component)Field(owner, part)).transform.SetParent(holder is GameObject panelObject ? panelObject.transform : ((Component)holder).transform, false);
+                ((Component)Field(owner, part)).transform.SetParent(holder, false);
             }
+        }
+
+        // The transform of a field's value, a component or a GameObject (null for anything else).
+        private static Transform TransformOf(object value)
+        {
+            return (value as Component)?.transform ?? (value as GameObject)?.transform;
         }
 
         // A list's scroll view has the height its asset gives it, room for a screenful of rows.
