@@ -179,6 +179,10 @@ namespace Hope.Start
             {
                 ("moveToNearestMaxDelta", (object)40f), ("moveToTargetMaxDelta", 40f), ("minDistance", 1f), ("nextRankDuration", 0.5f),
             },
+            // The colour codes (hex, no '#') of the highlighted words their texts format in.
+            [typeof(CardDonationTab)] = new[] { ("donationLimitColorCode", (object)"78BECD") },
+            [typeof(ClanMemberDonationRequestElement)] = new[] { ("clanMemberRoleColorCode", (object)"F2C14E") },
+            [typeof(PlayerDonationRequestElement)] = new[] { ("clanMemberRoleColorCode", (object)"F2C14E"), ("colorCodeWaitinTimeInfo", "78BECD") },
         };
 
         private static readonly Dictionary<Type, Type> Carries = new Dictionary<Type, Type>
@@ -249,6 +253,8 @@ namespace Hope.Start
             [typeof(EquipmentDialog)] = EquipmentTabs,
             // The success panel's buttons are in its container, shown only on a success.
             [typeof(RedeemCodeResponseDialog)] = dialog => Nest(dialog, "redeemSuccessContainer", "goToInboxButton", "successOkayButton"),
+            // The empty inventory's text sits in the panel shown only with no loot box.
+            [typeof(LootBoxDialog)] = dialog => Nest(dialog, "emptyInventoryPanel", "inventoryEmptyText"),
             // A card holder's texts and icon sit in the panels it shows and hides by the card's state.
             [typeof(CardHolder)] = holder =>
             {
@@ -266,6 +272,9 @@ namespace Hope.Start
             [typeof(ToggleChangeGraphicQuality)] = QualityToggles,
             [typeof(LootBoxItem)] = LootBoxModel,
             [typeof(ClanBadgeColorCustomization)] = ScrollsItsGroup,
+            // Each stat holder of a stats panel shows the stat its field names.
+            [typeof(StatsPanel)] = StatTypes,
+            [typeof(ComparisonStatsPanel)] = StatTypes,
             // The buttons the quest tutorial points at hold the spot for the tutorial's arrow.
             [typeof(ReceivedLootBoxDialog)] = dialog => Child((Component)Field(dialog, "openNowButton"), typeof(TaltaTix.Hope.UI.Tutorial.ArrowDummy), "arrowDummy"),
             [typeof(LootBoxRewardDialog)] = dialog => Child((Component)Field(dialog, "doneButton"), typeof(TaltaTix.Hope.UI.Tutorial.ArrowDummy), "arrowDummy"),
@@ -383,9 +392,14 @@ namespace Hope.Start
 
         private const BindingFlags AllFields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 
-        // What config assets and components hold in their assets: rows per rarity or weapon type, pooled row and item prefabs.
+        // What config assets and components hold in their assets: rows per rarity or weapon type, pooled row and item prefabs, colour codes.
         private static readonly Dictionary<Type, Action<Object>> Rows = new Dictionary<Type, Action<Object>>
         {
+            [typeof(TextHighlightConfig)] = asset =>
+            {
+                Placeholders.SetField(asset, "positiveHighlightTextColorCode", "7ED957");
+                Placeholders.SetField(asset, "negativeHighlightTextColorCode", "F2564B");
+            },
             [typeof(CardUIConfig)] = RowPer("cardUIConfigs", "CardRarity", Rarity.Members) + RowPer("cardTypeIcons", "WeaponType", WeaponType.Members),
             [typeof(EquipmentUIConfig)] = RowPer("equipmentUIConfigs", "EquipmentRarity", Rarity.Members),
             [typeof(QuickMenuPopupConfig)] = asset =>
@@ -670,6 +684,14 @@ namespace Hope.Start
                 Placeholders.SetField(toggle, "sequenceID", sequence);
                 ((Toggle)toggle).group = group;
             })).ToArray());
+        }
+
+        private static void StatTypes(Component panel)
+        {
+            foreach ((string field, EquipmentStatType type) in new[] { ("hpStat", EquipmentStatType.Health), ("atkStat", EquipmentStatType.Atk), ("defStat", EquipmentStatType.Def) })
+            {
+                Placeholders.SetField(Field(panel, field), "statType", type);
+            }
         }
 
         // One toggle per quality level (the dialog switches the others off itself).

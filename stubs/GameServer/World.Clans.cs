@@ -106,6 +106,7 @@ namespace GameServer
         {
             var c = (JObject)clan.DeepClone();
             c.Remove("_server");
+            c["tournament_id"] = TournamentOf(clan);
             c["clan_members"] = new JArray(Members(clan).Cast<JObject>().Select(MemberOut));
             return c;
         }

@@ -78,14 +78,25 @@ namespace GameServer
             return (int)Math.Floor((now - Start(data)).TotalHours / (double)data["round_duration"]) + 1;
         }
 
-        // Round-robin pairing: the clans in registration order, all but the first rotated by the round; null is a bye.
-        private static string Opponent(JObject state, string clanId, int round)
+        // The clans in the tournament, in registration order: once registration has closed, the last one registered of an
+        // odd number is left out (the tournament is not its clan's), so that each round pairs them all.
+        private static List<string> Entrants(JObject state, bool registering)
         {
             var list = state["clans"].Select(c => (string)c).ToList();
-            if (list.Count % 2 == 1)
-            {
-                list.Add(null);
-            }
+            return registering || list.Count % 2 == 0 ? list : list.Take(list.Count - 1).ToList();
+        }
+
+        // The tournament the clan registered for, or null if it was left out.
+        private string TournamentOf(JObject clan)
+        {
+            string id = (string)clan["tournament_id"];
+            return string.IsNullOrEmpty(id) || Entrants(TournamentState(id), Registering(TournamentData(id))).Contains((string)clan["clan_id"]) ? id : null;
+        }
+
+        // Round-robin pairing: the clans in the tournament, all but the first rotated by the round; null for a clan not in it.
+        private static string Opponent(JObject state, string clanId, int round)
+        {
+            var list = Entrants(state, false);
             if (list.Count < 2 || round < 1)
             {
                 return null;
@@ -126,14 +137,10 @@ namespace GameServer
             return score;
         }
 
-        // A finished round's result for the clan: 1 win, 0 lose, 2 draw (a bye wins).
+        // A finished round's result for the clan: 1 win, 0 lose, 2 draw.
         private int RoundResult(JObject state, int round, string clanId)
         {
             string other = Opponent(state, clanId, round);
-            if (other == null)
-            {
-                return 1;
-            }
             long mine = (long)RoundScore(state, round, clanId)["score"];
             long theirs = (long)RoundScore(state, round, other)["score"];
             return mine > theirs ? 1 : mine < theirs ? 0 : 2;
@@ -223,7 +230,7 @@ namespace GameServer
 
         private List<JObject> Standings(JObject state, JObject data)
         {
-            var items = state["clans"].Select(c => LeaderboardItem(state, data, (string)c, 0))
+            var items = Entrants(state, Registering(data)).Select(c => LeaderboardItem(state, data, c, 0))
                 .OrderByDescending(i => (long)i["win_matches"]).ThenByDescending(i => (long)i["current_total_score_for_current_tournament"]).ToList();
             for (int i = 0; i < items.Count; i++)
             {
@@ -265,7 +272,7 @@ namespace GameServer
             bool ended = round > amount;
             int live = Math.Min(round, amount);
             string opponent = live > 0 ? Opponent(state, clanId, live) : null;
-            var roundResults = new JArray(Enumerable.Range(1, Math.Max(0, Math.Min(round - 1, amount))).Select(r =>
+            var roundResults = new JArray(Enumerable.Range(1, TournamentOf(clan) == id ? Math.Max(0, Math.Min(round - 1, amount)) : 0).Select(r =>
             {
                 JObject score = RoundScore(state, r, clanId);
                 string other = Opponent(state, clanId, r);
@@ -312,7 +319,7 @@ namespace GameServer
         private string TournamentOfMatch(JObject player)
         {
             JObject clan = ClanOf(player);
-            string id = (string)clan["tournament_id"] ?? throw new GameError(BadRequest, "clan is not in a tournament");
+            string id = TournamentOf(clan) ?? throw new GameError(BadRequest, "clan is not in a tournament");
             JObject data = TournamentData(id);
             int round = CurrentRound(data);
             if (round < 1 || round > (long)data["round_amount"])
@@ -400,7 +407,7 @@ namespace GameServer
             string id = Arg(args, "tournament_id");
             JObject data = TournamentData(id);
             JObject state = TournamentState(id);
-            if (!state["clans"].Any(c => (string)c == clanId))
+            if (!Entrants(state, Registering(data)).Contains(clanId))
             {
                 throw new GameError(BadRequest, "clan did not take part");
             }

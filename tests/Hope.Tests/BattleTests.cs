@@ -10,7 +10,11 @@ using TaltaTix.Hope.MainGameplay;
 using TaltaTix.Hope.MainGameplay.Controller;
 using TaltaTix.Hope.MainGameplay.Extension;
 using TaltaTix.Hope.MainGameplay.Manager;
+using TaltaTix.Hope.MainGameplay.Model;
 using TaltaTix.Hope.MainGameplay.PlayerStatusEffect;
+using TaltaTix.Hope.PlayerManagement;
+using TaltaTix.Hope.UI.BattleFlow.Battle;
+using TaltaTix.Hope.UI.Common;
 using TaltaTix.Hope.UserAuthentication;
 using TrueSync;
 using UnityEngine.Headless;
@@ -88,6 +92,19 @@ namespace Hope.Tests
             {
                 game.Click(Cards + "[" + playable.Groups[1].Value + "]");
             }
+        }
+
+        // The hand's slot that holds the card, as the screen names it (among the active holders named alike); null if none does.
+        private static string HandSlot(string cardId)
+        {
+            CardHolder holder = UnityEngine.Object.FindObjectOfType<BattleDialog>().PlayerCardPanel.GetCardHolders().FirstOrDefault(h => h.PlayerBattleCard?.GameDataID == cardId);
+            if (holder == null)
+            {
+                return null;
+            }
+            UnityEngine.Transform panel = holder.transform.parent;
+            List<UnityEngine.Transform> alike = Enumerable.Range(0, panel.childCount).Select(panel.GetChild).Where(t => t.gameObject.activeSelf && t.name == holder.name).ToList();
+            return Cards + "[" + (alike.IndexOf(holder.transform) + 1) + "]";
         }
 
         // Two veterans with full decks at the main menu, matched for ranked PvP until both see the battle.
@@ -170,9 +187,10 @@ namespace Hope.Tests
                 Assert.Equal("0.04".ToFP(), player.PerkController.EffectValues.BaseDefenseIncrease);
                 Assert.Equal(FP.Zero, ai.PerkController.EffectValues.BaseDamageIncrease);
 
-                // A status effect: the support card's stats effect raises the player's attack by its value while it
-                // lasts, then expires.
-                StatusEffect support = player.StatusEffectController.ApplyEffect(player.Deck.GetCardById("ls-04"), ConfiguredCardEffect.Create("player_stats;duration"));
+                // A status effect: the support card's own effect (its stats) raises the player's attack by its value while
+                // it lasts, then expires.
+                PlayerBattleCard sharpen = player.Deck.GetCardById("ls-04");
+                StatusEffect support = player.StatusEffectController.ApplyEffect(sharpen, sharpen.ActionsConfig.PostActionEffects.Single());
                 Assert.Equal("0.2".ToFP(), player.StatusEffectController.GetStatsAddition().ATK);
                 game.Run(4f);
                 Assert.False(support.IsActive);
@@ -240,13 +258,33 @@ namespace Hope.Tests
                 int playerHits = 0;
                 MainGameplayManager.Instance.EnemyController.CardUseStarted += card => opponentCards++;
                 MainGameplayManager.Instance.MyController.BattleController.HPChanged += transaction => playerHits++;
+                // In the first round the player raises its guard (Block) whenever it can and holds it for two seconds while
+                // the opponent plays: the hits it blocks are lowered.
+                List<BattleHitInfo> blocked = new List<BattleHitInfo>();
+                MainGameplayManager.Instance.MyController.BattleController.TransactionModifyHP += transaction =>
+                {
+                    if (transaction.HitInfo?.BlockResult == BattleHitInfo.BlockResultType.Blocked && transaction.HitInfo.FinalDamage < transaction.HitInfo.UnblockedDamage)
+                    {
+                        blocked.Add(transaction.HitInfo);
+                    }
+                };
+                float guarded = float.MinValue;
                 int lowestStaminaSeenByOpponent = int.MaxValue;
                 bool roundResult = false;
                 DateTime end = DateTime.UtcNow.AddSeconds(400);
                 for (int turn = 0; !screen.Contains("BattleResultDialog(Clone)/resultNextButton"); turn++)
                 {
                     Assert.True(DateTime.UtcNow < end, "The match did not end. Screen:\n" + screen);
-                    PlayACard(game);
+                    string block = roundResult ? null : HandSlot("ls-03");
+                    if (block != null && UiConsole.Show().Contains(block + "  button\n"))
+                    {
+                        game.Click(block);
+                        guarded = UnityEngine.Time.time;
+                    }
+                    else if (UnityEngine.Time.time > guarded + 2)
+                    {
+                        PlayACard(game);
+                    }
                     // The opponent plays the first round only, so that the match has a winner (a round in which both
                     // fall is drawn, and one won, one lost and one drawn round make a drawn match, with no reward).
                     if (!roundResult)
@@ -265,6 +303,7 @@ namespace Hope.Tests
                 Assert.True(playerHits > 0);
                 Assert.True(lowestStaminaSeenByOpponent < 10);
                 Assert.True(roundResult);
+                Assert.NotEmpty(blocked);
 
                 // B4, B5: both send the result and each round's replay; the winner gains rating and the rank's win reward,
                 // which its menu shows (a new player has 1,000).
@@ -272,6 +311,9 @@ namespace Hope.Tests
                 Assert.Equal(2, Regex.Matches(game.ServerLog, "-> \\{\"action\":\"end_pvp_match\"").Count);
                 Assert.True(Regex.Matches(game.ServerLog, "-> \\{\"action\":\"upload_replay\"").Count >= 4);
                 Assert.Contains("\"rewards\":{\"soft_currency\":10,\"pvp_rating\":20", game.ServerLog);
+                // The player's result counts the damage its blocks avoided.
+                string sent = game.ServerLog.Split('\n').First(line => line.Contains("-> {\"action\":\"end_pvp_match\"") && line.Contains("\"player_id\":\"" + CurrentPlayer.Profile.PlayerId + "\""));
+                Assert.True(int.Parse(Regex.Match(sent, @"damage_avoided\\"":(\d+)").Groups[1].Value) >= blocked.Sum(hit => (hit.UnblockedDamage - hit.FinalDamage).AsInt()), sent);
                 game.Click("resultNextButton");
                 opponent.Type("click resultNextButton");
                 screen = WaitUntil(game, shown => shown.Contains("MainMenuDialog(Clone)/battleButton") && !shown.Contains("BattleDialog"), 60f);

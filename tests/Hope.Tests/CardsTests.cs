@@ -50,6 +50,8 @@ namespace Hope.Tests
                 Assert.Equal("1", Text(screen, Inventory + "/avatarEquipmentLeftColumn/equipmentHolderPrefab(Clone)[1]/levelCaption"));
                 Assert.True(int.Parse(Text(screen, Inventory + "/statsPanel/hpStat/statValueText")) > 0);
                 Assert.True(int.Parse(Text(screen, Inventory + "/statsPanel/atkStat/statValueText")) > 0);
+                // Each stat's label names its stat (EquipmentStatHolder labels it by its type).
+                Assert.Equal(new[] { "HEALTH", "ATK", "DEF" }, new[] { "hp", "atk", "def" }.Select(stat => Text(screen, Inventory + $"/statsPanel/{stat}Stat/statLabel")));
                 // The deck's, gear's and perks' templates are prefabs of their own: no blank copy shows.
                 Assert.DoesNotMatch(@"/\w*[Pp]refab[/\s]", screen);
 
@@ -123,9 +125,11 @@ namespace Hope.Tests
                 OpenDeckCard(game, "levelPanel/amountProgressText  text \"3/2\"");
                 game.WaitFor("ls-01/upgradeButton");
                 game.Click("ls-01/upgradeButton");
-                game.WaitFor("CardUpgradeDialog(Clone)/priceText  text \"5\"");
+                string upgrade = game.WaitFor("CardUpgradeDialog(Clone)/priceText  text \"5\"");
                 game.Click("CardUpgradeDialog(Clone)/upgradeButton");
                 string upgraded = game.WaitFor("cardSuccessUpgradePopupPrefab(Clone)/okayButton");
+                // The dialog's and the popup's highlighted values carry the highlight's colour code.
+                Assert.DoesNotContain("<color=#>", upgrade + upgraded);
                 Assert.Contains("ls-01", WaitSent(game, "upgrade_card"));
                 Assert.Equal(995, CurrentPlayer.Profile.SoftCurrency);
                 var strike = CurrentPlayer.CardManager.Inventory.GetCards().First(card => card.GameDataID == "ls-01");
@@ -207,7 +211,7 @@ namespace Hope.Tests
                 game.Click("EquipmentInfoDialog(Clone)/lockButton");
                 game.WaitFor("EquipmentInfoDialog(Clone)/sellButtonDisabled  button");
                 game.Click("EquipmentInfoDialog(Clone)/sellButtonDisabled");
-                game.WaitFor("CommonModalDialog(Clone)/messageText  text \"equipment-info/sell-not-allowed/message-locked\"");
+                game.WaitFor("CommonModalDialog(Clone)/messageText  text \"This item is locked. Unlock it before you sell it.\"");
                 game.Run(1f);
                 Assert.Contains(spare.EquipmentDbId, WaitSent(game, "set_equipment_lock"));
                 Assert.True(spare.IsLocked);
@@ -294,8 +298,20 @@ namespace Hope.Tests
                 game.Click("ls-01/cardAvatarAnimationContainer/playPreviewButton");
                 Assert.Equal(move, avatar.Animation.CurrentState);
 
+                // Block's and Sharpen's details name the seconds that their guard and raised attack last in battle.
+                string[] deck = CurrentPlayer.CardManager.GetPreset(CurrentPlayer.PresetManager.ActivePresetID).Cards.Select(c => c.GameDataID).ToArray();
+                string shown = "ls-01";
+                foreach ((string id, string seconds) in new[] { ("ls-03", "2"), ("ls-04", "5") })
+                {
+                    game.Click(shown + "/topBarPlaceholder/TopBar(Clone)/backButton");
+                    game.WaitGone("dialogContainer/" + shown + "/");
+                    game.Click($"CardInventoryDialog(Clone)/presetPanel/cardHolderPrefab(Clone)[{Array.IndexOf(deck, id) + 1}]");
+                    Assert.Contains($">{seconds}</color> seconds", Text(game.WaitFor(id + "/cardDescriptionText"), id + "/cardDescriptionText"));
+                    shown = id;
+                }
+
                 // A card of a weapon type with no valid preset (a Sword & Shield daily offer) previews the type's default weapon.
-                game.Click("ls-01/topBarPlaceholder/TopBar(Clone)/homeButton");
+                game.Click(shown + "/topBarPlaceholder/TopBar(Clone)/homeButton");
                 game.WaitFor("MainMenuDialog(Clone)/shopButton");
                 game.Click("shopButton");
                 game.WaitFor("ShopDialog(Clone)/tabPanel/skillTab");
@@ -316,7 +332,7 @@ namespace Hope.Tests
                 game.Click("inventoryButton");
                 game.WaitFor(Inventory + "/staminaAverageText");
                 game.Click(Inventory + "/showEmote");
-                game.WaitFor(Row + "emoteIconUI[2]/emoteNameText  text \"emote/EmoteFunnyAwkwardBow\"");
+                game.WaitFor(Row + "emoteIconUI[2]/emoteNameText  text \"Awkward bow\"");
 
                 // The only active emote stays active.
                 game.Click(Row + "emoteIconUI[1]/activeButton");
@@ -324,19 +340,19 @@ namespace Hope.Tests
                 Assert.Null(Sent(game, "set_emote_deactivate"));
 
                 game.Click(Row + "emoteIconUI[2]/activeButton");
-                game.WaitFor(Row + "emoteIconUI[2]/activeText  text \"inventory/emote-dialog/emote-active\"");
+                game.WaitFor(Row + "emoteIconUI[2]/activeText  text \"On\"");
                 Assert.Contains("EmoteFunnyAwkwardBow", WaitSent(game, "set_emote_active"));
 
                 // The rows stay past the pool's rent time, and the list opened again, after the closed one's rows expired, shows them.
                 game.Run(5f);
-                Assert.Contains(Row + "emoteIconUI[2]/activeText  text \"inventory/emote-dialog/emote-active\"", UiConsole.Show());
+                Assert.Contains(Row + "emoteIconUI[2]/activeText  text \"On\"", UiConsole.Show());
                 game.Click("EmoteInventoryDialog(Clone)/closeButton");
                 game.WaitGone("EmoteInventoryDialog(Clone)");
                 game.Run(11f);
                 game.Click(Inventory + "/showEmote");
-                game.WaitFor(Row + "emoteIconUI[2]/emoteNameText  text \"emote/EmoteFunnyAwkwardBow\"");
+                game.WaitFor(Row + "emoteIconUI[2]/emoteNameText  text \"Awkward bow\"");
                 game.Click(Row + "emoteIconUI[1]/activeButton");
-                game.WaitFor(Row + "emoteIconUI[1]/activeText  text \"inventory/emote-dialog/emote-inactive\"");
+                game.WaitFor(Row + "emoteIconUI[1]/activeText  text \"Off\"");
                 Assert.Contains("EmoteCoolTooEasy", WaitSent(game, "set_emote_deactivate"));
                 Assert.Equal(new[] { "EmoteFunnyAwkwardBow" }, CurrentPlayer.EmoteManager.Inventory.CurrentActivatedEmotes().Select(e => e.GameDataID));
 

@@ -91,7 +91,7 @@ namespace Hope.Tests
                 game.Click("okButton");
                 game.WaitFor("clanLocation  text \"Thailand\"");
                 game.Click("clanType/switchLeft");
-                game.WaitFor("clanType/label  text \"common/misc/any\"");
+                game.WaitFor("clanType/label  text \"Any\"");
                 game.Click("buttonApply");
                 UiConsole.Type("searchInputField", "i");
                 game.Click("buttonSearch");
@@ -116,14 +116,14 @@ namespace Hope.Tests
                 string tigers = Row(game.WaitFor("clanName  text \"Tigers\""), "Tigers");
 
                 game.Click(tigers + "/joinButton");
-                game.WaitFor(tigers + "/stateLabel  text \"clans/search-dialog/join-request-sent-message\"");
+                game.WaitFor(tigers + "/stateLabel  text \"Request sent\"");
                 AssertLogged(game, "\"status\":\"SENT\"");
 
                 game.Click(tigers + "/showClanButton");
                 game.WaitFor("ClanDialog(Clone)/clanName  text \"Tigers\"");
                 AssertLogged(game, "\"action\":\"get_clan_info\"");
                 game.Click("cancelJoinClanRequestButton");
-                game.WaitFor("titleText  text \"clans/clan-info-dialog/cancel-request\"");
+                game.WaitFor("titleText  text \"Cancel request\"");
                 game.Click("yesButton");
                 game.WaitFor("joinClanPanelController/joinClanRequestButton");
                 AssertLogged(game, "\"action\":\"cancel_clan_request\"");
@@ -172,12 +172,12 @@ namespace Hope.Tests
                 game.WaitFor("ClanCreationDialog(Clone)/mainButtonText  text \"1000\"");
 
                 game.Click("mainButton");
-                game.WaitFor("titleText  text \"clans/creation-dialog/not-valid/title\"");
+                game.WaitFor("titleText  text \"Invalid details\"");
                 game.Click("yesButton");
                 UiConsole.Type("ClanCreationDialog(Clone)/clanName", "Shit Squad");
                 UiConsole.Type("ClanCreationDialog(Clone)/clanDescription", "We fight");
                 game.Click("mainButton");
-                game.WaitFor("titleText  text \"clans/creation-dialog/bad-word/title\"");
+                game.WaitFor("titleText  text \"Words not allowed\"");
                 game.Click("yesButton");
                 Assert.DoesNotContain("\"action\":\"create_clan\"", game.ServerLog);
 
@@ -195,7 +195,7 @@ namespace Hope.Tests
                 game.Click("CountryChooseDialog(Clone)/okButton");
                 game.Click("mainButton");
                 screen = game.WaitFor("ClanDialog(Clone)/clanName  text \"Ravens\"");
-                Assert.Contains("clanTypeValuetext  text \"clans/common/type/request\"", screen);
+                Assert.Contains("clanTypeValuetext  text \"By request\"", screen);
                 Assert.Contains("locationValueText  text \"TH\"", screen);
                 Assert.Contains("ClanDialog(Clone)/editClanButton", screen);
                 screen = game.WaitFor("softCurrencyButton/buttonText  text \"0\"");
@@ -203,7 +203,7 @@ namespace Hope.Tests
                 // K15: only the request button shows until a request is sent; then the sender's cancel button.
                 Assert.DoesNotMatch(@"friendlyMatchPanel/\S*(battleButton|cancelButton)", screen);
                 game.Click("friendlyMatchPanel/requestAvailablePanel/requestButton");
-                screen = game.WaitFor("friendlyMatchPanel/requestInProgressPanel/waitingInfoText  text \"clans/friendly-sparring/waiting-message\"");
+                screen = game.WaitFor("friendlyMatchPanel/requestInProgressPanel/waitingInfoText  text \"Waiting for a sparring partner...\"");
                 Assert.DoesNotMatch(@"friendlyMatchPanel/\S*(requestButton|battleButton)", screen);
                 AssertLogged(game, "\"request_status\":\"SENT\"");
                 game.Click("friendlyMatchPanel/requestInProgressPanel/cancelButton");
@@ -250,15 +250,15 @@ namespace Hope.Tests
                     game.Run(0.5f);
                     Assert.Contains("hello **** owls", chat.ReadUntil("hello"));
                     // A sent message warns of nothing; an empty one warns.
-                    Assert.DoesNotContain("clans/chat/empty-message-title", UiConsole.Show());
+                    Assert.DoesNotContain("Empty message", UiConsole.Show());
                     UiConsole.Type("chatInputField", "");
-                    game.WaitFor("titleText  text \"clans/chat/empty-message-title\"");
+                    game.WaitFor("titleText  text \"Empty message\"");
                     for (int i = 0; i < 6; i++)
                     {
                         UiConsole.Type("chatInputField", "line " + i);
                         game.Run(0.2f);
                     }
-                    game.WaitFor("titleText  text \"clans/chat/cooldown-message-title\"");
+                    game.WaitFor("titleText  text \"Slow down\"");
                     AssertLogged(game, "line 4");
                     Assert.DoesNotContain("line 5", game.ServerLog);
                 }
@@ -266,7 +266,7 @@ namespace Hope.Tests
                 DismissMessages(game);
 
                 game.Click("leaveClanButton");
-                game.WaitFor("titleText  text \"clans/clan-info-dialog/leave-message-title\"");
+                game.WaitFor("titleText  text \"Leave clan\"");
                 DismissMessages(game);
                 game.WaitFor("ClanDialog(Clone)/memberOnlyText");
                 AssertLogged(game, "\"action\":\"leave_clan\"");
@@ -332,12 +332,12 @@ namespace Hope.Tests
                 string menu = game.WaitFor("buttonPrefab(Clone)[1]/buttonText  text \"Promote\"");
                 Assert.Contains("buttonPrefab(Clone)[2]  button (not interactable)", menu);
                 game.Click("buttonLayoutGroup/buttonPrefab(Clone)[1]");
-                game.WaitFor("titleText  text \"clans/edit-member-popup/promote-confirm-title\"");
+                game.WaitFor("titleText  text \"Promote member\"");
                 DismissMessages(game);
-                game.WaitFor("clan_member_item[2]/playerRole  text \"clans/common/role/elder\"");
+                game.WaitFor("clan_member_item[2]/playerRole  text \"Elder\"");
 
                 game.Click("clan_member_item[2]/editButton");
-                game.WaitFor("buttonPrefab(Clone)[3]/buttonText  text \"clans/edit-member-popup/kick-button\"");
+                game.WaitFor("buttonPrefab(Clone)[3]/buttonText  text \"Kick\"");
                 game.Click("buttonLayoutGroup/buttonPrefab(Clone)[3]");
                 game.Run(1f);
                 DismissMessages(game);
@@ -399,9 +399,9 @@ namespace Hope.Tests
                 string card = "DonationRequestCardSelectionDialog(Clone)/cardRenderController/scrollRect/Whirlwind (Long Sword)";
                 game.WaitFor(card + "  button");
                 game.Click(card);
-                game.WaitFor("cardNameText  text \"<color=\\\"#eae297\\\">common/misc/rarity-legendary</color>\"");
+                game.WaitFor("cardNameText  text \"<color=\\\"#eae297\\\">Legendary</color>\"");
                 game.Click("DonationRequestCardConfirmationDialog(Clone)/okButton");
-                string mine = "playerDonationRequestElement/cardReceivedAmountText  text \"clans/base-donation-request-element/card-received-prefix ";
+                string mine = "playerDonationRequestElement/cardReceivedAmountText  text \"Received: ";
                 game.WaitFor(mine + "0/1\"");
                 WaitForGone(game, "DonationRequestCardSelectionDialog(Clone)");
                 AssertLogged(game, "\"action\":\"request_card_donation\"");
@@ -413,11 +413,11 @@ namespace Hope.Tests
                 Assert.NotNull(mate.Reply("send_card_donation", (JObject)donation.DeepClone())["error"]);
 
                 // K14: the claim dialog names the donor; the card is in the collection after.
-                game.WaitFor("playerDonationRequestElement/mainButton/buttonText  text \"common/buttons/claim\"");
+                game.WaitFor("playerDonationRequestElement/mainButton/buttonText  text \"Claim\"");
                 game.Click("playerDonationRequestElement/mainButton");
                 game.WaitFor("donorElementRenderController/scrollRect/Newcomer " + mate.PlayerId + "/donateAmountText  text \"1\"");
                 game.Click("DonationClaimDialog(Clone)/okButton");
-                game.WaitFor("waitingInfoText  text \"<color=#>clans/player-donation-request-element/request-not-available-message</color>\"");
+                game.WaitFor("waitingInfoText  text \"<color=#78BECD>Next request available in</color>\"");
                 AssertLogged(game, "\"received_card\":{\"amount\":2,\"card_code\":\"ls-08\"");
                 Assert.NotNull(mate.Reply("request_card_donation", new JObject { ["player_id"] = me, ["clan_id"] = clanId, ["card_code"] = "ls-01" })["error"]);
 
@@ -428,7 +428,7 @@ namespace Hope.Tests
                 game.Click(row);
                 game.WaitFor(row + "/buttonText  text \"Donate 1/5\"");
                 game.WaitFor("TopBar(Clone)/softCurrencyButton/buttonText  text \"5\"");
-                game.WaitFor("donationLimitText  text \"clans/donation-dialog/donation-limit-message <color=#>1</color>/10\"");
+                game.WaitFor("donationLimitText  text \"Donated today: <color=#78BECD>1</color>/10\"");
 
                 // A day later my next request is open and the clanmate's request has expired: no more donations to it.
                 int clanReplies = Regex.Matches(game.ServerLog, "\"action\":\"get_player_clan\",\"server_time\"").Count;

@@ -93,7 +93,7 @@ namespace Hope.Tests
                     player["user"]["xp"] = 50;
                 });
                 game.Click("questButton");
-                game.WaitFor(Slot2 + "/mainButton/buttonText  text \"common/buttons/claim\"");
+                game.WaitFor(Slot2 + "/mainButton/buttonText  text \"Claim\"");
                 game.Run(3f);
                 game.Click(Slot2 + "/mainButton");
                 game.WaitFor("QuestClaimXPRewardDialog(Clone)/level  text \"2\"");
@@ -135,7 +135,7 @@ namespace Hope.Tests
                 game.WaitFor(Slot2 + "/rerollButton");
                 game.Run(3f);
                 game.Click(Slot2 + "/rerollButton");
-                game.WaitFor("CommonModalDialog(Clone)/messageText  text \"quest/quest-reroll-dialog/confirmation-possible-message\"");
+                game.WaitFor("CommonModalDialog(Clone)/messageText  text \"Swap this quest for a new one?\"");
                 game.Click("yesButton");
                 WaitForReply(game, "reroll_quest");
                 game.Run(3f);
@@ -144,7 +144,7 @@ namespace Hope.Tests
                 string slot = Regex.Match(screen, @"Slot: 02 \| QuestDBID: [^/\n]+/rerollButton").Value;
                 Assert.NotEmpty(slot);
                 game.Click(slot);
-                game.WaitFor("CommonModalDialog(Clone)/messageText  text \"quest/quest-reroll-dialog/confirmation-impossible-message\"");
+                game.WaitFor("CommonModalDialog(Clone)/messageText  text \"You can't change a quest yet. Try again later.\"");
             }
         }
     
@@ -160,10 +160,10 @@ namespace Hope.Tests
                 game.WaitFor(Slot2 + "/mainButton/buttonText  text \"20\"");
                 game.Run(3f);
                 game.Click(Slot2 + "/mainButton");
-                game.WaitFor("CommonModalDialog(Clone)/messageText  text \"quest/quest-fast-forward-dialog/limit-message: <color=#78becd>0/3</color>");
+                game.WaitFor("CommonModalDialog(Clone)/messageText  text \"Fast forwards used today: <color=#78becd>0/3</color>");
                 game.Click("yesButton");
                 WaitForReply(game, "fast_forward_quest");
-                game.WaitFor(Slot2 + "/mainButton/buttonText  text \"common/buttons/proceed\"");
+                game.WaitFor(Slot2 + "/mainButton/buttonText  text \"Proceed\"");
                 game.WaitFor("MainMenuDialog(Clone)/hardCurrencyButton/buttonText  text \"80\"");
             }
             Directory.Delete(saves, true);
@@ -195,10 +195,10 @@ namespace Hope.Tests
                     player["_server"] = new JObject { ["fast_forward_ts"] = DateTime.UtcNow.ToString("yyyy-MM-dd'T'HH:mm:ss'Z'") };
                 });
                 game.Click("questButton");
-                game.WaitFor(Slot2 + "/mainButton/buttonText  text \"common/buttons/maxed\"");
+                game.WaitFor(Slot2 + "/mainButton/buttonText  text \"Maxed\"");
                 game.Run(3f);
                 game.Click(Slot2 + "/mainButton");
-                game.WaitFor("CommonModalDialog(Clone)/messageText  text \"quest/quest-fast-forward-dialog/reached-limit-message\"");
+                game.WaitFor("CommonModalDialog(Clone)/messageText  text \"You have used all of today's fast forwards. Try again tomorrow.\"");
             }
             Directory.Delete(saves, true);
         }
@@ -251,7 +251,7 @@ namespace Hope.Tests
                 ChangePlayer(game, saves, player => Quest(player, "q-win-3")["quest_game_data_id"] = "q-upgrade");
                 game.Click("questButton");
                 string slot = "QuestDialog(Clone)/questElementContainer/Slot: 02 | QuestDBID: q-upgrade";
-                game.WaitFor(slot + "/mainButton/buttonText  text \"common/buttons/proceed\"");
+                game.WaitFor(slot + "/mainButton/buttonText  text \"Proceed\"");
                 game.Run(3f);
                 game.Click(slot + "/mainButton");
                 game.WaitFor("DialogManager/dialogContainer/InventoryDialog(Clone)");
@@ -285,7 +285,7 @@ namespace Hope.Tests
                 game.Run(2f);
                 game.Click("questButton");
                 game.WaitFor(slot + "/progressBarController/progressText  text \"1/1\"");
-                game.WaitFor(slot + "/mainButton/buttonText  text \"common/buttons/claim\"");
+                game.WaitFor(slot + "/mainButton/buttonText  text \"Claim\"");
             }
             Directory.Delete(saves, true);
         }

@@ -36,7 +36,8 @@ namespace Hope.Tests
             {
                 EnterMenu(game);
                 game.Click("lootBoxButton");
-                game.WaitFor("LootBoxDialog(Clone)/currentSelectIndex  text \"1/1\"");
+                // The empty inventory's text is in its panel, hidden while a box is owned.
+                Assert.DoesNotContain("inventoryEmptyText", game.WaitFor("LootBoxDialog(Clone)/currentSelectIndex  text \"1/1\""));
                 int equipment = CurrentPlayer.Data.Equipments.Count;
                 game.Click("openNowButton");
                 string screen = game.WaitFor("LootBoxRewardDialog(Clone)/doneButton");
@@ -54,6 +55,13 @@ namespace Hope.Tests
 
                 game.Click("LootBoxRewardDialog(Clone)/buyMoreButton");
                 game.WaitFor("ShopDialog(Clone)/tabPanel/promotionTab  toggle on");
+
+                // With no box left, the loot-box dialog shows its empty inventory's text.
+                game.Click("ShopDialog(Clone)/topBarPlaceHolder/TopBar(Clone)/backButton");
+                game.WaitGone("ShopDialog(Clone)");
+                game.Click("LootBoxRewardDialog(Clone)/doneButton");
+                game.Click("lootBoxButton");
+                game.WaitFor("LootBoxDialog(Clone)/emptyInventoryPanel/inventoryEmptyText  text \"You have no loot boxes. Win battles or <color=#000000>buy more</color>.\"");
             }
         }
 
@@ -109,10 +117,12 @@ namespace Hope.Tests
                 game.Click("skillTab");
                 string screen = game.WaitFor("dailyOfferPanel/");
                 string card = Regex.Match(screen, @"dailyOfferPanel/([\w-]+)/buyButton/buyButton").Groups[1].Value;
+                Assert.Contains("dailyOfferPanel/" + card + "/amountText  text \"x1\"", screen);
                 long soft = CurrentPlayer.Profile.SoftCurrency;
+                string title = CurrentPlayer.CardManager.Inventory.GetCard(card) == null ? "New card unlocked!" : "You got a card!";
                 game.Click("dailyOfferPanel/" + card + "/buyButton/buyButton");
                 game.Click("confirmationPopupPrefab(Clone)/yesButton");
-                game.WaitFor("cardPopupPrefab(Clone)/titleText  text \"shop/skill-shop-panel/");
+                game.WaitFor("cardPopupPrefab(Clone)/titleText  text \"" + title + "\"");
 
                 Assert.Contains("\"action\":\"purchase_card\"", game.ServerLog);
                 Assert.True(CurrentPlayer.Profile.SoftCurrency < soft);
@@ -207,7 +217,7 @@ namespace Hope.Tests
                 string screen = game.WaitFor("LootBoxInfoDialog(Clone)/closeButton");
 
                 Assert.Contains("LootBoxInfoDialog(Clone)/titleText  text \"Lb Quest\"", screen);
-                Assert.Contains("itemPrefab(Clone)[1]/rarityText  text \"common/misc/rarity-rare\"", screen);
+                Assert.Contains("itemPrefab(Clone)[1]/rarityText  text \"Rare\"", screen);
                 Assert.Contains("itemPrefab(Clone)[1]/descriptionText  text \"1-2\"", screen);
                 Assert.Contains("itemPrefab(Clone)[3]/commonRateText  text \"70\"", screen);
                 Assert.Contains("itemPrefab(Clone)[3]/legendaryRateText  text \"2\"", screen);
@@ -237,7 +247,7 @@ namespace Hope.Tests
                 Assert.DoesNotContain("\"action\":\"buy_product\"", game.ServerLog);
 
                 game.Click("ShopPromotionItem(Clone)/viewAllButton");
-                string screen = game.WaitFor("OfferDetailsDialog(Clone)/titleText  text \"shop/starter/title\"");
+                string screen = game.WaitFor("OfferDetailsDialog(Clone)/titleText  text \"Starter pack\"");
                 Assert.Contains("OfferEquipmentItem(Clone)/equipmentNameText  text \"Rare Long Sword\"", screen);
                 Assert.Contains("contentRowPrefab(Clone)/cardHolderPrefab(Clone)", screen);
                 Assert.Contains("offerItemPrefab(Clone)[1]/amountText  text \"x1\"", screen);

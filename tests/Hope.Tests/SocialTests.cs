@@ -115,8 +115,8 @@ namespace Hope.Tests
                 string screen = game.WaitFor("PlayerProfileCurveItemPlayerData(Clone)/playerName  text \"" + second + "\"");
                 Assert.Contains("PlayerProfileCurveItemClanAndRating(Clone)/ratingValue  text \"0\"", screen);
                 Assert.Contains("CardHolder(Clone)[1]/staminaText", screen);
-                screen = game.WaitFor("stats-average-stamina");
-                Assert.Contains(PathOf(screen, "stats-cards-found") + "value  text \"8\"", screen);
+                screen = game.WaitFor("/label  text \"Average stamina\"");
+                Assert.Contains(PathOf(screen, "/label  text \"Cards found\"") + "value  text \"8\"", screen);
 
                 game.Click("PlayerProfileDialog(Clone)/backButton");
                 game.Run(1f);
@@ -125,10 +125,10 @@ namespace Hope.Tests
                 game.Click(PathOf(screen, "playerName  text \"" + first + "\"") + "profileButton");
                 game.WaitFor("PlayerProfileCurveItemPlayerData(Clone)/playerName  text \"" + first + "\"");
                 // The best damage done and avoided of its two matches, and each win's flawless round and close call.
-                screen = game.WaitFor("stats-average-stamina");
-                foreach ((string stat, string value) in new[] { ("damage-done-high", "52"), ("damage-avoided-high", "17"), ("flawless", "2"), ("close-call", "2") })
+                screen = game.WaitFor("/label  text \"Average stamina\"");
+                foreach ((string stat, string value) in new[] { ("Most damage done", "52"), ("Most damage avoided", "17"), ("Flawless wins", "2"), ("Close calls", "2") })
                 {
-                    Assert.Contains(PathOf(screen, "stats-" + stat) + "value  text \"" + value + "\"", screen);
+                    Assert.Contains(PathOf(screen, "/label  text \"" + stat + "\"") + "value  text \"" + value + "\"", screen);
                 }
                 Assert.Contains("\"action\":\"get_profile_stats\",\"params\":{\"apiVersion\":\"1\",\"client_version\":\"1.0.0\",\"passwd\"", game.ServerLog);
             }
@@ -200,7 +200,7 @@ namespace Hope.Tests
         // The round's replay runs once its controls, held during the round's title, take clicks.
         private static string WaitForRound(GameSession game, int round, float seconds = 30f)
         {
-            game.WaitFor("BattleDialog(Clone)/replayPanel/roundText  text \"replay/battle/round-message " + round + "\"", seconds);
+            game.WaitFor("BattleDialog(Clone)/replayPanel/roundText  text \"Round " + round + "\"", seconds);
             foreach (bool takesClicks in new[] { false, true })
             {
                 Stopwatch clock = Stopwatch.StartNew();
@@ -255,7 +255,7 @@ namespace Hope.Tests
                 string screen = game.WaitFor(element + "resultPanel/opponentInfo/userName  text \"Newcomer " + opponent + "\"");
                 Assert.Contains(element + "resultPanel/playerInfo/userName  text \"" + name + "\"", screen);
                 Assert.Contains(element + "resultPanel/playerInfo/winCount  text \"2\"", screen);
-                Assert.Contains(element + "resultPanel/battleWinStateHolder/resultText  text \"replay/result/win-text\"", screen);
+                Assert.Contains(element + "resultPanel/battleWinStateHolder/resultText  text \"Victory\"", screen);
 
                 game.Click(element + "deckButton");
                 screen = game.WaitFor("MatchHistoryDialog(Clone)/detailPopup/gridLeft/CardHolder(Clone)[1]/staminaText");
@@ -339,7 +339,7 @@ namespace Hope.Tests
                 game.Click(panel + "editNameButton");
                 UiConsole.Type(panel + "nameInput", "No");
                 game.Run(0.5f);
-                game.WaitFor("CommonModalDialog(Clone)/titleText  text \"shop/character-shop-panel/invalid-name/title\"");
+                game.WaitFor("CommonModalDialog(Clone)/titleText  text \"Invalid name\"");
                 Assert.Contains(panel + "nameInput  input \"Newcomer p1\"", UiConsole.Show());
                 game.Click("CommonModalDialog(Clone)/yesButton");
 
@@ -425,20 +425,20 @@ namespace Hope.Tests
                     ReachMenu(game);
                     string first = PlayerName(UiConsole.Show());
                     OpenFacebookSettings(game);
-                    Assert.Contains("connectToFacebookButtonText  text \"common/social/facebook-link-button\"", UiConsole.Show());
+                    Assert.Contains("connectToFacebookButtonText  text \"Connect\"", UiConsole.Show());
                     game.Click("connectToFacebookButton");
                     WaitForReply(game, "link_account");
-                    game.WaitFor("loginWithFacebookButton/buttonText  text \"settings/dialog/button/facebook-logout\"");
+                    game.WaitFor("loginWithFacebookButton/buttonText  text \"Log out of Facebook\"");
                     Assert.Contains("\"result\":{\"player_id\":null}", game.ServerLog);
 
                     game.Click("loginWithFacebookButton");
-                    game.WaitFor("connectToFacebookButtonText  text \"common/social/facebook-unlink-button\"");
+                    game.WaitFor("connectToFacebookButtonText  text \"Disconnect\"");
                     game.Run(1f);
                     game.Click("connectToFacebookButton");
-                    game.WaitFor("CommonModalDialog(Clone)/titleText  text \"social/connect-button/unlink-account-title\"");
+                    game.WaitFor("CommonModalDialog(Clone)/titleText  text \"Unlink account\"");
                     game.Click("CommonModalDialog(Clone)/yesButton");
                     WaitForReply(game, "unlink_account");
-                    game.WaitFor("loginWithFacebookButton/buttonText  text \"settings/dialog/button/facebook-login\"");
+                    game.WaitFor("loginWithFacebookButton/buttonText  text \"Log in with Facebook\"");
                     Assert.False(FB.IsLoggedIn);
 
                     game.Click("loginWithFacebookButton");
@@ -450,7 +450,7 @@ namespace Hope.Tests
                     ReachMenuAsAnotherPlayer(game);
                     OpenFacebookSettings(game);
                     game.Click("connectToFacebookButton");
-                    game.WaitFor("CommonModalDialog(Clone)/titleText  text \"social/connect-button/account-already-link-title\"");
+                    game.WaitFor("CommonModalDialog(Clone)/titleText  text \"Account already linked\"");
                     // Refused, the switch fails the connection and leaves the player here; confirmed, the game restarts as
                     // the account of that id.
                     game.Click("CommonModalDialog(Clone)/noButton");
@@ -459,7 +459,7 @@ namespace Hope.Tests
                     game.Click("CommonModalDialog(Clone)/yesButton");
                     game.WaitGone("CommonModalDialog(Clone)");
                     game.Click("connectToFacebookButton");
-                    game.WaitFor("CommonModalDialog(Clone)/titleText  text \"social/connect-button/account-already-link-title\"");
+                    game.WaitFor("CommonModalDialog(Clone)/titleText  text \"Account already linked\"");
                     game.Click("CommonModalDialog(Clone)/yesButton");
                     game.WaitFor("TitleDialog(Clone)");
                     game.WaitGone("TitleDialog(Clone)");
@@ -484,7 +484,7 @@ namespace Hope.Tests
                     ReachMenu(game);
                     GameServerClient.Send(game, "register_user", new JObject { ["region"] = "US", ["facebook_id"] = "100000000000002" });
                     game.Click("socialButton");
-                    game.WaitFor("SocialNotConnectedDialog(Clone)/description  text \"social/not-connected-dialog/message-connect\"");
+                    game.WaitFor("SocialNotConnectedDialog(Clone)/description  text \"Connect to Facebook to see your friends and save your progress.\"");
                     game.Click("SocialNotConnectedDialog(Clone)/connectToFacebookButton");
                     WaitForReply(game, "get_friend_leaderboard");
                     // The rows stay while the list shows them, past the pool's rent time.

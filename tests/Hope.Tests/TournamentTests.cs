@@ -43,7 +43,7 @@ namespace Hope.Tests
                 OpenTournament(game);
                 game.WaitFor(Overview + "TournamentOverviewRegistration(Clone)/tournamentNameText  text \"First Tournament\"");
                 game.Click("rulesTab");
-                game.WaitFor("/subContentText  text \"tournament/special/stamina\"");
+                game.WaitFor("/subContentText  text \"Stamina refills at 150% of the normal speed.\"");
                 game.Click("overviewTab");
                 game.WaitFor(Overview + "TournamentOverviewRegistration(Clone)/tournamentNameText  text \"First Tournament\"");
                 game.Click("infoButton");
@@ -68,7 +68,7 @@ namespace Hope.Tests
                 Relaunch(game, null);
                 OpenTournament(game);
                 game.Click("registerButton");
-                game.WaitFor("titleText  text \"tournament/overview/unable-to-register\"");
+                game.WaitFor("titleText  text \"Unable to register\"");
 
                 GameServerClient.Send(game, "change_member_role", new JObject { ["requester_player_id"] = leader, ["change_role_player_id"] = me, ["new_role"] = "CoLeader" });
                 Relaunch(game, null);
@@ -77,6 +77,21 @@ namespace Hope.Tests
                 game.WaitFor(Overview + "TournamentOverviewStarted(Clone)/pendingContent");
                 Assert.Contains("REGISTERED_TOURNAMENT", game.ServerLog);
 
+                // Registered alone, the clan is left out once the tournament starts: the running round shows it the
+                // tournament it is not in, with no exception, and the dialog's back closes it.
+                Relaunch(game, "--today_offset -1");
+                string log = GameSession.Logged(() =>
+                {
+                    OpenTournament(game);
+                    game.WaitFor(Overview + "TournamentOverviewResult(Clone)/tournamentDescText  text \"" + "tournament/overview/tournament-started-not-registered".Get() + "\"");
+                    game.Click(Dialog + "/backButton");
+                    game.WaitGone(Dialog);
+                });
+                Assert.DoesNotContain("Exception", log);
+
+                // With a second clan registered while registration is open again, the round shows the clan battle.
+                Relaunch(game, "");
+                Register(game, null, "Blades");
                 Relaunch(game, "--today_offset -2");
                 OpenTournament(game);
                 game.WaitFor(Overview + "TournamentOverviewStarted(Clone)/battleContent/playerClanName  text \"Shields\"");
@@ -159,8 +174,9 @@ namespace Hope.Tests
             }
         }
 
-        // The server's tournament matches: players of clans that meet in the running round are paired (a clan with a bye
-        // waits), a player whose clan is not in the tournament is refused, and a match ends once for each of its players.
+        // The server's tournament matches: players of clans that meet in the running round are paired, a player whose clan is
+        // not in the tournament (as the odd clan left out, the last registered, is not) is refused, and a match ends once for
+        // each of its players.
         [Fact]
         public void TournamentMatchesPairTheRoundsRivalClansAndEndOncePerPlayer()
         {
@@ -176,21 +192,21 @@ namespace Hope.Tests
                 game.StartServer("--today_offset -1");
                 using (GameServerClient blades = new GameServerClient(game.GamePort), shields = new GameServerClient(game.GamePort), spears = new GameServerClient(game.GamePort), axes = new GameServerClient(game.GamePort))
                 {
-                    // Round 1 of three clans: Blades has the bye, Shields meets Spears.
+                    // Round 1 of three clans: Spears, the last registered, is left out, Blades meets Shields.
                     Assert.Equal(400, (int)axes.Request("enqueue_tournament_match", new JObject { ["player_id"] = ids[3] })["error"]["error_code"]);
+                    Assert.Equal(400, (int)spears.Request("enqueue_tournament_match", new JObject { ["player_id"] = ids[2] })["error"]["error_code"]);
                     Assert.NotNull(blades.Request("enqueue_tournament_match", new JObject { ["player_id"] = ids[0] })["result"]);
                     Assert.NotNull(shields.Request("enqueue_tournament_match", new JObject { ["player_id"] = ids[1] })["result"]);
-                    Assert.NotNull(spears.Request("enqueue_tournament_match", new JObject { ["player_id"] = ids[2] })["result"]);
-                    JObject match = spears.Event("START_TOURNAMENT_MATCH");
-                    Assert.Equal(ids[1], (string)match["opponent_id"]);
-                    Assert.Equal((string)match["room_id"], (string)shields.Event("START_TOURNAMENT_MATCH")["room_id"]);
+                    JObject match = shields.Event("START_TOURNAMENT_MATCH");
+                    Assert.Equal(ids[0], (string)match["opponent_id"]);
+                    Assert.Equal((string)match["room_id"], (string)blades.Event("START_TOURNAMENT_MATCH")["room_id"]);
 
                     JObject end = new JObject { ["room_id"] = match["room_id"], ["match_res"] = "1", ["points_earned"] = "2" };
-                    end["player_id"] = ids[0];
-                    Assert.Equal(400, (int)blades.Request("end_tournament_match", end)["error"]["error_code"]);
                     end["player_id"] = ids[2];
-                    Assert.Equal(2 + 3, (int)spears.Request("end_tournament_match", end)["result"]["rewards"]["points_earned"]);
                     Assert.Equal(400, (int)spears.Request("end_tournament_match", end)["error"]["error_code"]);
+                    end["player_id"] = ids[1];
+                    Assert.Equal(2 + 3, (int)shields.Request("end_tournament_match", end)["result"]["rewards"]["points_earned"]);
+                    Assert.Equal(400, (int)shields.Request("end_tournament_match", end)["error"]["error_code"]);
                 }
             }
         }
@@ -271,11 +287,11 @@ namespace Hope.Tests
                 Battle(game, CurrentPlayer.Profile.PlayerId, 2, rival, 2);
                 Relaunch(game, "--today_offset -2");
                 OpenTournament(game);
-                game.WaitFor("TournamentRoundEndedResult(Clone)/roundText  text \"tournament/round 1/3\"");
+                game.WaitFor("TournamentRoundEndedResult(Clone)/roundText  text \"Round 1/3\"");
                 game.WaitFor("TournamentRoundEndedResult(Clone)/playerClanScore  text \"2\"");
                 game.WaitFor("TournamentRoundEndedResult(Clone)/opponentClanScore  text \"2\"");
                 game.Click("TournamentRoundEndedResult(Clone)/okButton");
-                game.WaitFor("TournamentReceivedRewardDialog(Clone)/titleText  text \"tournament/received-reward-dialog/round-end-title\"");
+                game.WaitFor("TournamentReceivedRewardDialog(Clone)/titleText  text \"Round rewards\"");
                 game.Click("TournamentReceivedRewardDialog(Clone)/backButton");
                 Assert.Equal(100, CurrentPlayer.Profile.SoftCurrency);
 
@@ -287,9 +303,9 @@ namespace Hope.Tests
 
                 Relaunch(game, "--today_offset -4");
                 OpenTournament(game);
-                game.WaitFor("TournamentRoundEndedResult(Clone)/roundText  text \"tournament/round 3/3\"");
+                game.WaitFor("TournamentRoundEndedResult(Clone)/roundText  text \"Round 3/3\"");
                 game.Click("TournamentRoundEndedResult(Clone)/okButton");
-                game.WaitFor("TournamentReceivedRewardDialog(Clone)/titleText  text \"tournament/received-reward-dialog/round-end-title\"");
+                game.WaitFor("TournamentReceivedRewardDialog(Clone)/titleText  text \"Round rewards\"");
                 game.Click("TournamentReceivedRewardDialog(Clone)/backButton");
                 game.WaitFor("TournamentFinalResultDialog(Clone)/tournamentName  text \"First Tournament\"");
                 // The MVP's avatar stands in its renderer's environment once its profile arrives.
@@ -301,7 +317,7 @@ namespace Hope.Tests
                 Assert.DoesNotContain("Exception", log);
                 game.WaitFor("TournamentEndedMvpResult(Clone)/drawAmount  text \"1\"");
                 game.Click("TournamentEndedMvpResult(Clone)/okButton");
-                game.WaitFor("TournamentReceivedRewardDialog(Clone)/titleText  text \"tournament/received-reward-dialog/tournament-end-title\"");
+                game.WaitFor("TournamentReceivedRewardDialog(Clone)/titleText  text \"Tournament rewards\"");
                 game.Click("TournamentReceivedRewardDialog(Clone)/backButton");
             }
         }
@@ -498,7 +514,7 @@ namespace Hope.Tests
             Assert.StartsWith("clicked", game.Click("tournamentButton"));
             game.WaitFor(Dialog + "/overviewTab  toggle on");
             game.Run(1f);
-            if (UiConsole.Show().Contains("text \"tournament/special-rules-popup-title\""))
+            if (UiConsole.Show().Contains("text \"Special rules\""))
             {
                 game.Click("CommonModalDialog(Clone)/yesButton");
             }

@@ -188,7 +188,7 @@ namespace Hope.Tests
                 game.WaitFor("MainMenuDialog(Clone)/TutorialPanel(Clone)/questButton");
                 game.Click("TutorialPanel(Clone)/questButton");
                 game.WaitFor("QuestDialog(Clone)/TutorialPanel(Clone)");
-                game.WaitFor("description  text \"tutorial/storytelling/story-alysha-quest-screen\"");
+                game.WaitFor("description  text \"These are your quests. Finish them to earn XP and rewards.\"");
                 Assert.Contains("\"action\":\"create_tutorial_set\"", game.ServerLog);
                 WaitForCheckpoint(game, "action_questButtonPress1");
 
@@ -199,7 +199,7 @@ namespace Hope.Tests
                 game.Run(3f);
                 Assert.DoesNotContain("Welcome to the arena", UiConsole.Show());
                 game.Click("questButton");
-                game.WaitFor("description  text \"tutorial/storytelling/story-alysha-quest-screen\"");
+                game.WaitFor("description  text \"These are your quests. Finish them to earn XP and rewards.\"");
 
                 // The tutorial quest's battle is won; the quest is claimed for its XP and its loot box opened, which ends the set.
                 game.Run(1f);
@@ -209,7 +209,7 @@ namespace Hope.Tests
                 Press(game, "resultNextButton");
                 game.WaitFor("MainMenuDialog(Clone)/TutorialPanel(Clone)/title  text \"CLAIM REWARDS!\"", 60f);
                 Press(game, "TutorialPanel(Clone)/questButton");
-                game.WaitFor("QuestDialog(Clone)/TutorialPanel(Clone)/mainButton/buttonText  text \"common/buttons/claim\"");
+                game.WaitFor("QuestDialog(Clone)/TutorialPanel(Clone)/mainButton/buttonText  text \"Claim\"");
                 PressWhenShown(game, "QuestDialog(Clone)/TutorialPanel(Clone)/mainButton");
                 game.WaitFor("QuestClaimXPRewardDialog(Clone)");
                 PressWhenShown(game, "ReceivedLootBoxDialog(Clone)/TutorialPanel(Clone)/openNowButton");
@@ -224,8 +224,8 @@ namespace Hope.Tests
                 game.WaitGone("QuestDialog(Clone)");
                 game.WaitForServer("\"action\":\"create_tutorial_set\",\"params\":\\{[^}]*\"tutorial_set\":\"tutorial_quest_2\"");
                 Press(game, "MainMenuDialog(Clone)/questButton");
-                game.WaitFor("QuestDialog(Clone)/TutorialPanel(Clone)/title  text \"tutorial/quest-dialog/searching-quest-title\"");
-                Assert.Matches(@"TutorialPanel\(Clone\)/Slot: 0\d \| QuestDBID: q-tut-01/mainContainerController/waitingText  text ""quest/quest-element/searching-title""",
+                game.WaitFor("QuestDialog(Clone)/TutorialPanel(Clone)/title  text \"Quests\"");
+                Assert.Matches(@"TutorialPanel\(Clone\)/Slot: 0\d \| QuestDBID: q-tut-01/mainContainerController/waitingText  text ""Searching for a quest...""",
                     game.WaitFor("QuestDialog(Clone)/TutorialPanel(Clone)/mainButton/buttonText  text \"0\""));
                 Press(game, "QuestDialog(Clone)/TutorialPanel(Clone)/nextButton");
                 WaitForCheckpoint(game, "start_tutorialText_findingQuest");
@@ -234,7 +234,7 @@ namespace Hope.Tests
                 game.WaitFor(quest + "  button\n");
                 Press(game, quest);
                 game.WaitForServer("\"action\":\"fast_forward_quest\",\"server_time\"");
-                game.WaitFor("QuestDBID: q-tut-01/mainButton/buttonText  text \"common/buttons/proceed\"");
+                game.WaitFor("QuestDBID: q-tut-01/mainButton/buttonText  text \"Proceed\"");
                 game.WaitFor("QuestDialog(Clone)/prefabPlaceholder/TopBar(Clone)/hardCurrencyButton/buttonText  text \"100\"");
             }
             Directory.Delete(folder, true);
