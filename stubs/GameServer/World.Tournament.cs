@@ -272,7 +272,7 @@ namespace GameServer
             bool ended = round > amount;
             int live = Math.Min(round, amount);
             string opponent = live > 0 ? Opponent(state, clanId, live) : null;
-            var roundResults = new JArray(Enumerable.Range(1, TournamentOf(clan) == id ? Math.Max(0, Math.Min(round - 1, amount)) : 0).Select(r =>
+            var roundResults = new JArray(Enumerable.Range(1, Entrants(state, Registering(data)).Contains(clanId) ? Math.Max(0, Math.Min(round - 1, amount)) : 0).Select(r =>
             {
                 JObject score = RoundScore(state, r, clanId);
                 string other = Opponent(state, clanId, r);
