@@ -183,6 +183,9 @@ namespace Hope.Start
             [typeof(CardDonationTab)] = new[] { ("donationLimitColorCode", (object)"78BECD") },
             [typeof(ClanMemberDonationRequestElement)] = new[] { ("clanMemberRoleColorCode", (object)"F2C14E") },
             [typeof(PlayerDonationRequestElement)] = new[] { ("clanMemberRoleColorCode", (object)"F2C14E"), ("colorCodeWaitinTimeInfo", "78BECD") },
+            // A stat holder's colour and blank icon for a compared value that is less, equal or greater.
+            [typeof(EquipmentStatHolder)] = new[] { ("compareUIConfigs", (object)new[] { Color.red, Color.white, Color.green }.Select((color, i) =>
+                Art(new EquipmentStatHolder.CompareResultUIConfig { Result = (EquipmentStatHolder.StatCompareResult)(i - 1), Color = color })).ToArray()) },
         };
 
         private static readonly Dictionary<Type, Type> Carries = new Dictionary<Type, Type>
@@ -253,8 +256,14 @@ namespace Hope.Start
             [typeof(EquipmentDialog)] = EquipmentTabs,
             // The success panel's buttons are in its container, shown only on a success.
             [typeof(RedeemCodeResponseDialog)] = dialog => Nest(dialog, "redeemSuccessContainer", "goToInboxButton", "successOkayButton"),
-            // The empty inventory's text sits in the panel shown only with no loot box.
-            [typeof(LootBoxDialog)] = dialog => Nest(dialog, "emptyInventoryPanel", "inventoryEmptyText"),
+            // The empty inventory's text sits in the panel shown only with no loot box, the box's texts and info button in the one shown with a box.
+            [typeof(LootBoxDialog)] = dialog =>
+            {
+                Nest(dialog, "emptyInventoryPanel", "inventoryEmptyText");
+                Nest(dialog, "inventoryPanel", "boxName", "boxDetail", "currentSelectIndex", "infoButton");
+            },
+            // A daily offer's sold-out text sits in the panel shown only for an offer no longer for sale.
+            [typeof(SkillShopCardItem)] = item => Nest(item, "soldOutPanel", "soldOutMessage"),
             // A card holder's texts and icon sit in the panels it shows and hides by the card's state.
             [typeof(CardHolder)] = holder =>
             {
@@ -272,9 +281,11 @@ namespace Hope.Start
             [typeof(ToggleChangeGraphicQuality)] = QualityToggles,
             [typeof(LootBoxItem)] = LootBoxModel,
             [typeof(ClanBadgeColorCustomization)] = ScrollsItsGroup,
-            // Each stat holder of a stats panel shows the stat its field names.
+            // Each stat holder of a stats panel shows the stat its field names, and a comparison panel's the change too.
             [typeof(StatsPanel)] = StatTypes,
             [typeof(ComparisonStatsPanel)] = StatTypes,
+            // A gear cell's stat holder shows the cell's value against the worn piece's.
+            [typeof(EquipmentHolder)] = holder => Placeholders.SetField(Field(holder, "statHolder"), "isEnableChange", true),
             // The buttons the quest tutorial points at hold the spot for the tutorial's arrow.
             [typeof(ReceivedLootBoxDialog)] = dialog => Child((Component)Field(dialog, "openNowButton"), typeof(TaltaTix.Hope.UI.Tutorial.ArrowDummy), "arrowDummy"),
             [typeof(LootBoxRewardDialog)] = dialog => Child((Component)Field(dialog, "doneButton"), typeof(TaltaTix.Hope.UI.Tutorial.ArrowDummy), "arrowDummy"),
@@ -691,6 +702,7 @@ namespace Hope.Start
             foreach ((string field, EquipmentStatType type) in new[] { ("hpStat", EquipmentStatType.Health), ("atkStat", EquipmentStatType.Atk), ("defStat", EquipmentStatType.Def) })
             {
                 Placeholders.SetField(Field(panel, field), "statType", type);
+                Placeholders.SetField(Field(panel, field), "isEnableChange", panel is ComparisonStatsPanel);
             }
         }
 
@@ -953,8 +965,10 @@ namespace Hope.Start
             ScrollView(Field(members, "renderController"));
             CardDonationTab donations = dialog.GetComponentInChildren<CardDonationTab>(true);
             Placeholders.Fill(Field(donations, "playerDonationRequestElement"));
-            // The request button sits in the element's request-available panel.
+            // The request button and its text sit in the element's request-available panel, the waiting texts in its request-not-available panel.
             Child(((GameObject)Field(Field(donations, "playerDonationRequestElement"), "requestAvailablePanel")).transform, typeof(DonationRequestButton), "donationRequestButton");
+            Nest(Field(donations, "playerDonationRequestElement"), "requestAvailablePanel", "requestAvailableText");
+            Nest(Field(donations, "playerDonationRequestElement"), "requestNotAvailablePanel", "waitingInfoText", "waitingTimerText");
             Placeholders.SetField(donations, "clanMemberDonationRequestElementPrefab", Create(typeof(ClanMemberDonationRequestElement)));
             Placeholders.SetField(Field(donations, "donationRequestRenderController"), "cardDonationTab", donations);
             Placeholders.Fill(Field(donations, "donationRequestRenderController"));

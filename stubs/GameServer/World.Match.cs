@@ -64,11 +64,15 @@ namespace GameServer
         private JObject MatchData(JObject player)
         {
             string clanId = (string)User(player)["clan_id"];
+            // The battle is built from the active preset's cards and gear (as the client's AI match sends them).
+            string preset = (string)User(player)["active_preset"];
+            var cards = player["card_presets"][preset].Select(c => (string)c["card_code"]).ToList();
+            var gear = player["presets"][preset].Select(e => (string)e["equipment_database_id"]).ToList();
             return new JObject
             {
                 ["user"] = User(player).DeepClone(),
-                ["cards"] = player["cards"].DeepClone(),
-                ["equipment"] = player["equipment"].DeepClone(),
+                ["cards"] = new JArray(player["cards"].Where(c => cards.Contains((string)c["card_code"]))),
+                ["equipment"] = new JArray(player["equipment"].Where(e => gear.Contains((string)e["equipment_database_id"]))),
                 ["presets"] = player["presets"].DeepClone(),
                 ["card_presets"] = player["card_presets"].DeepClone(),
                 ["clan_info"] = string.IsNullOrEmpty(clanId) ? JValue.CreateNull() : ClanSummary(clanId)

@@ -315,13 +315,14 @@ namespace GameServer
             };
         }
 
-        // Presets 1-3 are long sword, 4-6 sword and shield, 7-9 great weapon (the client's PresetManager).
+        // Presets 1-3 are long sword, 4-6 sword and shield, 7-9 great weapon (the client's PresetManager); as its IsPresetValid,
+        // a deck of any size is valid.
         private bool PresetValid(JObject player, int preset)
         {
             string weaponType = new[] { "Long Sword", "Sword and Shield", "Great Weapon" }[(preset - 1) / 3 % 3];
             var equipment = player["presets"][preset.ToString()];
             var cards = player["card_presets"][preset.ToString()];
-            if (equipment == null || cards == null || equipment.Count() != Cfg("equip_preset_amount") || cards.Count() != Cfg("preset_card_amount"))
+            if (equipment == null || cards == null || equipment.Count() != Cfg("equip_preset_amount"))
             {
                 return false;
             }

@@ -271,7 +271,9 @@ namespace GameServer
         {
             int version = (int?)localization["version"] ?? 1;
             bool hasUpdate = (string)args["cached_version"] != version.ToString();
-            JToken texts = localization[(string)args["language_code"] ?? "en"] ?? localization["en"] ?? new JObject();
+            // A language's table holds its own texts, and the English text for each key it lacks.
+            var texts = (JObject)localization["en"].DeepClone();
+            texts.Merge(localization[(string)args["language_code"] ?? "en"]);
             return new JObject
             {
                 ["localization_version"] = version,
@@ -304,6 +306,15 @@ namespace GameServer
             player["utils"] = new JObject { ["crypt"] = new JObject { ["key"] = Convert.ToBase64String(key), ["IV"] = Convert.ToBase64String(iv) } };
             RenumberItems(player, id);
             SkipTutorials(player);
+            // Before the quest tutorial the deck holds only the starter cards and the combat tutorial's (six, enough for a
+            // hand and fewer than a deck), so that its battles are against the AI; one registered past it keeps the template's.
+            if (!player["tutorial_checkpoints"].Any(t => (string)t["tutorial_set"] == "tutorial_quest_1"))
+            {
+                var later = player["card_presets"]["1"].Select(c => CardData((string)c["card_code"]))
+                    .Where(d => string.IsNullOrEmpty((string)d["init_card"]) && (string)d["tutorial_card"] == null).Select(d => (string)d["id"]).ToList();
+                player["cards"] = new JArray(player["cards"].Where(c => !later.Contains((string)c["card_code"])));
+                player["card_presets"]["1"] = new JArray(player["card_presets"]["1"].Where(c => !later.Contains((string)c["card_code"])));
+            }
             players[id] = player;
             Login(session, id);
             return Public(player);

@@ -33,8 +33,8 @@ namespace Hope.Tests
         private const string PlayerName = "BattleDialog(Clone)/playerPanel/playerName  text \"";
         private const string OpponentName = "BattleDialog(Clone)/opponentPanel/playerName  text \"";
 
-        // The server's new players start as veterans of every tutorial whose long sword has only the given cards (and,
-        // given perk values, is the rare long sword with its attack and defence perks); as server options.
+        // The server's new players start as veterans of every tutorial who own only the template's first given cards (and,
+        // given perk values, whose sword and shield is the rare one with its attack and defence perks); as server options.
         private static string ServerData(string folder, int cards, JObject swordPerks = null, Action<JObject> changeGameData = null)
         {
             return GameSession.ServerData(folder, (gameData, template) =>
@@ -45,9 +45,9 @@ namespace Hope.Tests
                 GameSession.PastEveryTutorial(gameData, template);
                 if (swordPerks != null)
                 {
-                    foreach (JObject sword in template.SelectTokens("$..[?(@.equipment_database_id == 'e6')]").Cast<JObject>())
+                    foreach (JObject sword in template.SelectTokens("$..[?(@.equipment_database_id == 'e7')]").Cast<JObject>())
                     {
-                        sword["game_data_id"] = "wp-ls-02";
+                        sword["game_data_id"] = "wp-ss-02";
                         if (sword["perk_map"] != null)
                         {
                             sword["perk_map"] = swordPerks;
@@ -130,14 +130,19 @@ namespace Hope.Tests
         {
             string folder = Path.Combine(Path.GetTempPath(), "hope-battle-" + Guid.NewGuid().ToString("N"));
             JObject perks = new JObject { ["perk-atk"] = "0.05", ["perk-def"] = "0.04" };
-            // The long sword's support card lasts 3 s (its duration is in milliseconds).
-            string data = ServerData(folder, 7, perks, gameData => gameData["cards"].First(card => (string)card["id"] == "ls-04")["param_f_base"] = "3000");
+            // All the template's cards: a full long-sword deck and six sword-and-shield cards. The sword and shield's support
+            // card lasts 3 s (its duration is in milliseconds).
+            string data = ServerData(folder, 15, perks, gameData => gameData["cards"].First(card => (string)card["id"] == "ss-04")["param_f_base"] = "3000");
             using (GameSession game = new GameSession(data))
             {
                 game.Launch();
                 game.WaitFor("TitleDialog(Clone)/loginGroup");
                 game.Click("startGameButton");
                 game.WaitFor("MainMenuDialog(Clone)/battleButton");
+                // The sword-and-shield tab's preset, filled and saved by the client, is valid with fewer cards than a deck.
+                game.Click("MainMenuDialog(Clone)/presetTypeTogglesPanel/ssPresetToggle");
+                game.WaitForServer("<- \\{\"action\":\"upload_preset\"");
+                game.Run(1f);
                 game.Click("battleButton");
 
                 // The battle scene is loaded with the AI as the opponent; a playable card costs stamina when clicked.
@@ -189,7 +194,7 @@ namespace Hope.Tests
 
                 // A status effect: the support card's own effect (its stats) raises the player's attack by its value while
                 // it lasts, then expires.
-                PlayerBattleCard sharpen = player.Deck.GetCardById("ls-04");
+                PlayerBattleCard sharpen = player.Deck.GetCardById("ss-04");
                 StatusEffect support = player.StatusEffectController.ApplyEffect(sharpen, sharpen.ActionsConfig.PostActionEffects.Single());
                 Assert.Equal("0.2".ToFP(), player.StatusEffectController.GetStatsAddition().ATK);
                 game.Run(4f);
@@ -242,12 +247,14 @@ namespace Hope.Tests
         public void TwoPlayersWithFullDecksFightRankedPvPRoundByRoundUntilTheResultAndRewards()
         {
             string folder = Path.Combine(Path.GetTempPath(), "hope-battle-" + Guid.NewGuid().ToString("N"));
-            using (GameSession game = new GameSession(ServerData(folder, 8)))
+            using (GameSession game = new GameSession(ServerData(folder, 9)))
             using (SecondPlayer opponent = new SecondPlayer(Path.Combine(folder, "second")))
             {
-                // B1: both are matched into one room and see each other's name.
+                // B1: both are matched into one room and see each other's name; each one's battle is built from its active
+                // preset alone (no card outside the deck, no spare helmet or other weapon).
                 MatchBoth(game, opponent);
                 Assert.Equal(2, Regex.Matches(game.ServerLog, "<- \\{\"action\":\"START_MATCH\"").Count);
+                Assert.DoesNotMatch("ls-09|ar-helmet-02|wp-ss-01|wp-gw-01", game.ServerLog.Split('\n').First(line => line.Contains("<- {\"action\":\"START_MATCH\"")));
                 string screen = UiConsole.Show();
                 string other = opponent.Show(game);
                 Assert.Equal(Text(screen, PlayerName), Text(other, OpponentName));

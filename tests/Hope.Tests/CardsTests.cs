@@ -29,6 +29,18 @@ namespace Hope.Tests
             return game;
         }
 
+        // The same, with a full long-sword deck (ls-05 and ls-06 kept as starter cards) and ls-09 beside it in the collection.
+        private static GameSession WithAFullDeck(string folder)
+        {
+            return AtMainMenu(GameSession.ServerData(folder, (gameData, template) =>
+            {
+                foreach (JToken card in gameData["cards"].Where(card => (string)card["id"] == "ls-05" || (string)card["id"] == "ls-06"))
+                {
+                    card["init_card"] = "ls";
+                }
+            }));
+        }
+
         private static string Text(string screen, string path)
         {
             Match match = Regex.Match(screen, Regex.Escape(path) + "  text \"([^\"]*)\"");
@@ -81,7 +93,8 @@ namespace Hope.Tests
         [Fact]
         public void ACollectionCardSwappedIntoTheDeckIsUploadedAndItsNewMarkCleared()
         {
-            using (GameSession game = AtMainMenu())
+            string folder = Path.Combine(Path.GetTempPath(), "hope-cards-" + Guid.NewGuid().ToString("N"));
+            using (GameSession game = WithAFullDeck(folder))
             {
                 game.Click("inventoryButton");
                 game.WaitFor(Inventory + "/staminaAverageText");
@@ -100,6 +113,7 @@ namespace Hope.Tests
                 Assert.Contains("ls-09", WaitSent(game, "mark_card_seen"));
                 Assert.False(CurrentPlayer.CardManager.Inventory.GetCards().First(card => card.GameDataID == "ls-09").IsNew);
             }
+            Directory.Delete(folder, true);
         }
 
         // The card holder in the collection's deck panel whose child (a path below the holder) shows the text.
@@ -120,7 +134,8 @@ namespace Hope.Tests
         [Fact]
         public void AnUpgradeSpendsCurrencyRaisesTheLevelAndShowsThePopupsAndWithoutCurrencyOnlyThePrompt()
         {
-            using (GameSession game = AtMainMenu())
+            string folder = Path.Combine(Path.GetTempPath(), "hope-cards-" + Guid.NewGuid().ToString("N"));
+            using (GameSession game = WithAFullDeck(folder))
             {
                 OpenDeckCard(game, "levelPanel/amountProgressText  text \"3/2\"");
                 game.WaitFor("ls-01/upgradeButton");
@@ -155,6 +170,7 @@ namespace Hope.Tests
                 Assert.DoesNotContain("ls-08", Sent(game, "upgrade_card"));
                 Assert.Equal(1, CurrentPlayer.CardManager.Inventory.GetCards().First(card => card.GameDataID == "ls-08").Level);
             }
+            Directory.Delete(folder, true);
         }
 
         private const string Grid = "EquipmentDialog(Clone)/gridRenderer/scrollRect/EquipmentGridRenderer";
@@ -175,7 +191,12 @@ namespace Hope.Tests
         {
             using (GameSession game = AtMainMenu())
             {
-                OpenHelmet(game, 2);
+                string info = OpenHelmet(game, 2);
+                // Its details show the change against the worn DEF 7 helmet (35 to 40) in the greater colour, and its cell its own DEF 12.
+                Assert.Contains("EquipmentInfoDialog(Clone)/statsPanel/defStat/comparisonStatValueText  text \"5\"", info);
+                Assert.Equal(UnityEngine.Color.green, UnityEngine.Object.FindObjectOfType<TaltaTix.Hope.UI.Equipment.ComparisonStatsPanel>()
+                    .transform.Find("defStat/statValueText").GetComponent<UnityEngine.UI.Text>().color);
+                Assert.Contains(Grid + "[2]/statHolder/statValueText  text \"12\"", info);
                 PlayerEquipment helmet = CurrentPlayer.Data.Equipments.First(e => e.GameDataID == "ar-helmet-02");
                 game.Click("EquipmentInfoDialog(Clone)/equipButton");
                 string screen = game.WaitFor("EquipmentDialog(Clone)/statsPanel/defStat/statValueText  text \"40\"");
@@ -384,7 +405,7 @@ namespace Hope.Tests
                 var slots = CurrentPlayer.EquipmentManager.GetInventorySlotsData();
                 int capacity = CurrentPlayer.EquipmentManager.GetInventoryCapacity();
                 game.Click("lootBoxButton");
-                game.WaitFor("LootBoxDialog(Clone)/currentSelectIndex  text \"1/1\"");
+                game.WaitFor("LootBoxDialog(Clone)/inventoryPanel/currentSelectIndex  text \"1/1\"");
 
                 // Without the hard currency the offer leads to the Bank's prompt and nothing is sent.
                 CurrentPlayer.Profile.SetCurrencies(CurrentPlayer.Profile.SoftCurrency, slots.HardCurrencyUpgradePrice - 1);

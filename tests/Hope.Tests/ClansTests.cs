@@ -402,7 +402,7 @@ namespace Hope.Tests
                 game.WaitFor("cardNameText  text \"<color=\\\"#eae297\\\">Legendary</color>\"");
                 game.Click("DonationRequestCardConfirmationDialog(Clone)/okButton");
                 string mine = "playerDonationRequestElement/cardReceivedAmountText  text \"Received: ";
-                game.WaitFor(mine + "0/1\"");
+                Assert.DoesNotContain("You can ask your clan", game.WaitFor(mine + "0/1\""));
                 WaitForGone(game, "DonationRequestCardSelectionDialog(Clone)");
                 AssertLogged(game, "\"action\":\"request_card_donation\"");
 

@@ -160,6 +160,8 @@ namespace Hope.Tests
                 game.Click("selectButton");
                 string screen = game.WaitFor("changeLanguageButton/buttonText  text \"ไทย\"");
                 Assert.Contains("NewSettingDialog(Clone)/prefabPlaceHolder/TopBar(Clone)/titleText  text \"การตั้งค่า\"", screen);
+                // A text the Thai table lacks is the English one.
+                Assert.Contains("NewSettingDialog(Clone)/loginWithFacebookButton/buttonText  text \"Log in with Facebook\"", screen);
                 Assert.Contains("\"action\":\"get_localization\",\"params\":{\"apiVersion\":\"1\",\"cached_version\":\"0\",\"client_version\":\"1.0.0\",\"language_code\":\"th\"", game.ServerLog);
                 game.WaitGone("LanguageChangeDialog(Clone)");
             }

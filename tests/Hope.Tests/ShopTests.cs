@@ -37,7 +37,7 @@ namespace Hope.Tests
                 EnterMenu(game);
                 game.Click("lootBoxButton");
                 // The empty inventory's text is in its panel, hidden while a box is owned.
-                Assert.DoesNotContain("inventoryEmptyText", game.WaitFor("LootBoxDialog(Clone)/currentSelectIndex  text \"1/1\""));
+                Assert.DoesNotContain("inventoryEmptyText", game.WaitFor("LootBoxDialog(Clone)/inventoryPanel/currentSelectIndex  text \"1/1\""));
                 int equipment = CurrentPlayer.Data.Equipments.Count;
                 game.Click("openNowButton");
                 string screen = game.WaitFor("LootBoxRewardDialog(Clone)/doneButton");
@@ -56,12 +56,12 @@ namespace Hope.Tests
                 game.Click("LootBoxRewardDialog(Clone)/buyMoreButton");
                 game.WaitFor("ShopDialog(Clone)/tabPanel/promotionTab  toggle on");
 
-                // With no box left, the loot-box dialog shows its empty inventory's text.
+                // With no box left, the loot-box dialog shows its empty inventory's text and no info button.
                 game.Click("ShopDialog(Clone)/topBarPlaceHolder/TopBar(Clone)/backButton");
                 game.WaitGone("ShopDialog(Clone)");
                 game.Click("LootBoxRewardDialog(Clone)/doneButton");
                 game.Click("lootBoxButton");
-                game.WaitFor("LootBoxDialog(Clone)/emptyInventoryPanel/inventoryEmptyText  text \"You have no loot boxes. Win battles or <color=#000000>buy more</color>.\"");
+                Assert.DoesNotContain("/infoButton", game.WaitFor("LootBoxDialog(Clone)/emptyInventoryPanel/inventoryEmptyText  text \"You have no loot boxes. Win battles or <color=#000000>buy more</color>.\""));
             }
         }
 
@@ -116,6 +116,7 @@ namespace Hope.Tests
                 game.WaitFor("ShopDialog(Clone)/tabPanel/skillTab");
                 game.Click("skillTab");
                 string screen = game.WaitFor("dailyOfferPanel/");
+                Assert.DoesNotContain("Sold out", screen);
                 string card = Regex.Match(screen, @"dailyOfferPanel/([\w-]+)/buyButton/buyButton").Groups[1].Value;
                 Assert.Contains("dailyOfferPanel/" + card + "/amountText  text \"x1\"", screen);
                 long soft = CurrentPlayer.Profile.SoftCurrency;
@@ -123,6 +124,7 @@ namespace Hope.Tests
                 game.Click("dailyOfferPanel/" + card + "/buyButton/buyButton");
                 game.Click("confirmationPopupPrefab(Clone)/yesButton");
                 game.WaitFor("cardPopupPrefab(Clone)/titleText  text \"" + title + "\"");
+                game.WaitFor("dailyOfferPanel/" + card + "/soldOutPanel/soldOutMessage  text \"Sold out\"");
 
                 Assert.Contains("\"action\":\"purchase_card\"", game.ServerLog);
                 Assert.True(CurrentPlayer.Profile.SoftCurrency < soft);
@@ -212,8 +214,8 @@ namespace Hope.Tests
             {
                 EnterMenu(game);
                 game.Click("lootBoxButton");
-                game.WaitFor("LootBoxDialog(Clone)/infoButton");
-                game.Click("LootBoxDialog(Clone)/infoButton");
+                game.WaitFor("LootBoxDialog(Clone)/inventoryPanel/infoButton");
+                game.Click("LootBoxDialog(Clone)/inventoryPanel/infoButton");
                 string screen = game.WaitFor("LootBoxInfoDialog(Clone)/closeButton");
 
                 Assert.Contains("LootBoxInfoDialog(Clone)/titleText  text \"Lb Quest\"", screen);

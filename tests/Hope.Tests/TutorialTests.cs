@@ -167,13 +167,7 @@ namespace Hope.Tests
         [Fact]
         public void TheQuestTutorialLeadsToTheQuestsAndResumesFromItsCheckpoint()
         {
-            string folder = Path.Combine(Path.GetTempPath(), "hope-tutorial-" + Guid.NewGuid().ToString("N"));
-            string data = GameSession.ServerData(folder, (gameData, template) =>
-            {
-                template["cards"] = new JArray(template["cards"].Take(7));
-                template["card_presets"]["1"] = new JArray(template["card_presets"]["1"].Take(7));
-            });
-            using (GameSession game = new GameSession(data))
+            using (GameSession game = new GameSession())
             {
                 game.Launch();
                 game.WaitFor("TitleDialog(Clone)/loginGroup");
@@ -205,7 +199,9 @@ namespace Hope.Tests
                 game.Run(1f);
                 game.Click("nextButton");
                 PressWhenShown(game, "QuestDialog(Clone)/TutorialPanel(Clone)/mainButton");
+                game.WaitFor("BattleDialog(Clone)/opponentPanel/playerName  text \"Sparring Dummy 1\"", 60f);
                 FightUntil(game, "BattleResultDialog(Clone)/resultNextButton");
+                Assert.DoesNotContain("\"action\":\"enqueue_pvp_match\"", game.ServerLog);
                 Press(game, "resultNextButton");
                 game.WaitFor("MainMenuDialog(Clone)/TutorialPanel(Clone)/title  text \"CLAIM REWARDS!\"", 60f);
                 Press(game, "TutorialPanel(Clone)/questButton");
@@ -224,7 +220,7 @@ namespace Hope.Tests
                 game.WaitGone("QuestDialog(Clone)");
                 game.WaitForServer("\"action\":\"create_tutorial_set\",\"params\":\\{[^}]*\"tutorial_set\":\"tutorial_quest_2\"");
                 Press(game, "MainMenuDialog(Clone)/questButton");
-                game.WaitFor("QuestDialog(Clone)/TutorialPanel(Clone)/title  text \"Quests\"");
+                game.WaitFor("QuestDialog(Clone)/TutorialPanel(Clone)/title  text \"Searching for a quest\"");
                 Assert.Matches(@"TutorialPanel\(Clone\)/Slot: 0\d \| QuestDBID: q-tut-01/mainContainerController/waitingText  text ""Searching for a quest...""",
                     game.WaitFor("QuestDialog(Clone)/TutorialPanel(Clone)/mainButton/buttonText  text \"0\""));
                 Press(game, "QuestDialog(Clone)/TutorialPanel(Clone)/nextButton");
@@ -237,7 +233,6 @@ namespace Hope.Tests
                 game.WaitFor("QuestDBID: q-tut-01/mainButton/buttonText  text \"Proceed\"");
                 game.WaitFor("QuestDialog(Clone)/prefabPlaceholder/TopBar(Clone)/hardCurrencyButton/buttonText  text \"100\"");
             }
-            Directory.Delete(folder, true);
         }
     }
 }
