@@ -964,11 +964,12 @@ namespace Hope.Start
             Placeholders.SetField(members, "poolOption", LongRent());
             ScrollView(Field(members, "renderController"));
             CardDonationTab donations = dialog.GetComponentInChildren<CardDonationTab>(true);
-            Placeholders.Fill(Field(donations, "playerDonationRequestElement"));
+            object request = Field(donations, "playerDonationRequestElement");
+            Placeholders.Fill(request);
             // The request button and its text sit in the element's request-available panel, the waiting texts in its request-not-available panel.
-            Child(((GameObject)Field(Field(donations, "playerDonationRequestElement"), "requestAvailablePanel")).transform, typeof(DonationRequestButton), "donationRequestButton");
-            Nest(Field(donations, "playerDonationRequestElement"), "requestAvailablePanel", "requestAvailableText");
-            Nest(Field(donations, "playerDonationRequestElement"), "requestNotAvailablePanel", "waitingInfoText", "waitingTimerText");
+            Child(((GameObject)Field(request, "requestAvailablePanel")).transform, typeof(DonationRequestButton), "donationRequestButton");
+            Nest(request, "requestAvailablePanel", "requestAvailableText");
+            Nest(request, "requestNotAvailablePanel", "waitingInfoText", "waitingTimerText");
             Placeholders.SetField(donations, "clanMemberDonationRequestElementPrefab", Create(typeof(ClanMemberDonationRequestElement)));
             Placeholders.SetField(Field(donations, "donationRequestRenderController"), "cardDonationTab", donations);
             Placeholders.Fill(Field(donations, "donationRequestRenderController"));
