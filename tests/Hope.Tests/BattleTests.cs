@@ -97,7 +97,7 @@ namespace Hope.Tests
         // The hand's slot that holds the card, as the screen names it (among the active holders named alike); null if none does.
         private static string HandSlot(string cardId)
         {
-            CardHolder holder = UnityEngine.Object.FindObjectOfType<BattleDialog>().PlayerCardPanel.GetCardHolders().FirstOrDefault(h => h.PlayerBattleCard?.GameDataID == cardId);
+            CardHolder holder = UnityEngine.Object.FindObjectOfType<BattleDialog>()?.PlayerCardPanel.GetCardHolders().FirstOrDefault(h => h.PlayerBattleCard?.GameDataID == cardId);
             if (holder == null)
             {
                 return null;
@@ -139,6 +139,8 @@ namespace Hope.Tests
                 game.WaitFor("TitleDialog(Clone)/loginGroup");
                 game.Click("startGameButton");
                 game.WaitFor("MainMenuDialog(Clone)/battleButton");
+                // The menu's opening transition ends before its weapon tabs take the click.
+                game.Run(1f);
                 // The sword-and-shield tab's preset, filled and saved by the client, is valid with fewer cards than a deck.
                 game.Click("MainMenuDialog(Clone)/presetTypeTogglesPanel/ssPresetToggle");
                 game.WaitForServer("<- \\{\"action\":\"upload_preset\"");
