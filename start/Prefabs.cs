@@ -701,8 +701,9 @@ namespace Hope.Start
         {
             foreach ((string field, EquipmentStatType type) in new[] { ("hpStat", EquipmentStatType.Health), ("atkStat", EquipmentStatType.Atk), ("defStat", EquipmentStatType.Def) })
             {
-                Placeholders.SetField(Field(panel, field), "statType", type);
-                Placeholders.SetField(Field(panel, field), "isEnableChange", panel is ComparisonStatsPanel);
+                object holder = Field(panel, field);
+                Placeholders.SetField(holder, "statType", type);
+                Placeholders.SetField(holder, "isEnableChange", panel is ComparisonStatsPanel);
             }
         }
 
