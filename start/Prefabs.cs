@@ -256,10 +256,12 @@ namespace Hope.Start
             [typeof(EquipmentDialog)] = EquipmentTabs,
             // The success panel's buttons are in its container, shown only on a success.
             [typeof(RedeemCodeResponseDialog)] = dialog => Nest(dialog, "redeemSuccessContainer", "goToInboxButton", "successOkayButton"),
-            // The empty inventory's text sits in the panel shown only with no loot box, the box's texts and info button in the one shown with a box.
+            // The empty inventory's text and its buy-more button (opening the shop) sit in the panel shown only with no loot box, the box's texts
+            // and info button in the one shown with a box.
             [typeof(LootBoxDialog)] = dialog =>
             {
                 Nest(dialog, "emptyInventoryPanel", "inventoryEmptyText");
+                Link(dialog, "buyMoreButton", Child(TransformOf(Field(dialog, "emptyInventoryPanel")), typeof(BuyMoreButton), "buyMoreButton"));
                 Nest(dialog, "inventoryPanel", "boxName", "boxDetail", "currentSelectIndex", "infoButton");
             },
             // A daily offer's sold-out text sits in the panel shown only for an offer no longer for sale.
@@ -332,6 +334,7 @@ namespace Hope.Start
             [typeof(EquipmentOfferContainer)] = new[] { "equipmentItemPrefab" },
             [typeof(ChatMessagesContainer)] = new[] { "infoMessagePrefab", "statusMessagePrefab", "requestMessagePrefab" },
             [typeof(ClanMemberRequestDialog)] = new[] { "clanMemberRequestElementPrefab" },
+            [typeof(DonationClaimDialog)] = new[] { "cardDonorElementPrefab" },
             [typeof(EmoteInventoryDialog)] = new[] { "rowPrefab" },
             [typeof(EmoteInventoryRow)] = new[] { "emotePrefab" },
         };
@@ -967,11 +970,14 @@ namespace Hope.Start
             CardDonationTab donations = dialog.GetComponentInChildren<CardDonationTab>(true);
             object request = Field(donations, "playerDonationRequestElement");
             Placeholders.Fill(request);
-            // The request button and its text sit in the element's request-available panel, the waiting texts in its request-not-available panel.
+            // The request button and its text sit in the element's request-available panel, the waiting texts in its request-not-available panel,
+            // the request's card, texts and button in its request-in-progress panel.
             Child(((GameObject)Field(request, "requestAvailablePanel")).transform, typeof(DonationRequestButton), "donationRequestButton");
             Nest(request, "requestAvailablePanel", "requestAvailableText");
             Nest(request, "requestNotAvailablePanel", "waitingInfoText", "waitingTimerText");
-            Placeholders.SetField(donations, "clanMemberDonationRequestElementPrefab", Create(typeof(ClanMemberDonationRequestElement)));
+            Nest(request, "requestInProgressPanel", "mainButton", "progressBar", "playerNameText", "playerRoleText", "cardNameText", "cardOwnedAmountText",
+                "cardReceivedAmountText", "expiringTimeText", "prefabPlaceholder");
+            Link(donations, "clanMemberDonationRequestElementPrefab", Create(typeof(ClanMemberDonationRequestElement)));
             Placeholders.SetField(Field(donations, "donationRequestRenderController"), "cardDonationTab", donations);
             Placeholders.Fill(Field(donations, "donationRequestRenderController"));
             Placeholders.SetField(donations, "clanMemberElementHeight", 100f);

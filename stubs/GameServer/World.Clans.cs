@@ -748,7 +748,7 @@ namespace GameServer
             string ownerId = (string)User(owner)["player_id"];
             // The match's result goes to the chat once, from whichever player ends it first.
             Server(clan)["sparring_match"] = new JArray(ownerId, playerId);
-            var data = new JObject { [ownerId] = MatchData(owner), [playerId] = MatchData(player) };
+            var data = new JObject { [ownerId] = MatchData(owner, (string)s["preset_id"]), [playerId] = MatchData(player, Arg(args, "preset_id")) };
             OpenRoom(room, ownerId, playerId, false);
             foreach (var (target, self, other) in new[] { (ownerSession, ownerId, playerId), (session, playerId, ownerId) })
             {

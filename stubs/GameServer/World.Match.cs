@@ -61,16 +61,17 @@ namespace GameServer
             return new JObject();
         }
 
-        private JObject MatchData(JObject player)
+        private JObject MatchData(JObject player, string preset = null)
         {
             string clanId = (string)User(player)["clan_id"];
-            // The battle is built from the active preset's cards and gear (as the client's AI match sends them).
-            string preset = (string)User(player)["active_preset"];
+            // The battle is built from the active preset's cards and gear (as the client's AI match sends them), or from the
+            // preset a sparring request carried, which the user's copy names as its active one.
+            preset = preset ?? (string)User(player)["active_preset"];
             var cards = player["card_presets"][preset].Select(c => (string)c["card_code"]).ToList();
             var gear = player["presets"][preset].Select(e => (string)e["equipment_database_id"]).ToList();
             return new JObject
             {
-                ["user"] = User(player).DeepClone(),
+                ["user"] = new JObject(User(player).Properties()) { ["active_preset"] = int.Parse(preset) },
                 ["cards"] = new JArray(player["cards"].Where(c => cards.Contains((string)c["card_code"]))),
                 ["equipment"] = new JArray(player["equipment"].Where(e => gear.Contains((string)e["equipment_database_id"]))),
                 ["presets"] = player["presets"].DeepClone(),

@@ -35,7 +35,7 @@ namespace Hope.Tests
 
         // The server's new players start as veterans of every tutorial who own only the template's first given cards (and,
         // given perk values, whose sword and shield is the rare one with its attack and defence perks); as server options.
-        private static string ServerData(string folder, int cards, JObject swordPerks = null, Action<JObject> changeGameData = null)
+        private static string ServerData(string folder, int cards, JObject swordPerks = null, Action<JObject> changeGameData = null, Action<JObject> changeTemplate = null)
         {
             return GameSession.ServerData(folder, (gameData, template) =>
             {
@@ -55,6 +55,7 @@ namespace Hope.Tests
                     }
                 }
                 changeGameData?.Invoke(gameData);
+                changeTemplate?.Invoke(template);
             });
         }
 
@@ -107,8 +108,9 @@ namespace Hope.Tests
             return Cards + "[" + (alike.IndexOf(holder.transform) + 1) + "]";
         }
 
-        // Two veterans with full decks at the main menu, matched for ranked PvP until both see the battle.
-        private static void MatchBoth(GameSession game, SecondPlayer opponent)
+        // Two veterans with full decks at the main menu (given a weapon tab, each picks it), matched for ranked PvP until both
+        // see the battle.
+        private static void MatchBoth(GameSession game, SecondPlayer opponent, string tab = null)
         {
             opponent.Start();
             game.Launch();
@@ -118,6 +120,15 @@ namespace Hope.Tests
             opponent.WaitFor(game, "TitleDialog(Clone)/loginGroup", 60f);
             opponent.Type("click startGameButton");
             opponent.WaitFor(game, "MainMenuDialog(Clone)/battleButton", 60f);
+            if (tab != null)
+            {
+                // The menu's opening transition ends before its weapon tabs take the click; the client fills and saves the tab's preset.
+                game.Run(1f);
+                game.Click(tab);
+                opponent.Type("wait 1");
+                opponent.Type("click " + tab);
+                game.WaitForServer("<- \\{\"action\":\"upload_preset\"", 30f, 2);
+            }
 
             game.Click("battleButton");
             opponent.Type("click battleButton");
@@ -130,9 +141,9 @@ namespace Hope.Tests
         {
             string folder = Path.Combine(Path.GetTempPath(), "hope-battle-" + Guid.NewGuid().ToString("N"));
             JObject perks = new JObject { ["perk-atk"] = "0.05", ["perk-def"] = "0.04" };
-            // All the template's cards: a full long-sword deck and six sword-and-shield cards. The sword and shield's support
-            // card lasts 3 s (its duration is in milliseconds).
-            string data = ServerData(folder, 15, perks, gameData => gameData["cards"].First(card => (string)card["id"] == "ss-04")["param_f_base"] = "3000");
+            // All the template's cards: a full long-sword deck and six sword-and-shield and six great-weapon cards. The sword
+            // and shield's support card lasts 3 s (its duration is in milliseconds).
+            string data = ServerData(folder, 21, perks, gameData => gameData["cards"].First(card => (string)card["id"] == "ss-04")["param_f_base"] = "3000");
             using (GameSession game = new GameSession(data))
             {
                 game.Launch();
@@ -221,6 +232,14 @@ namespace Hope.Tests
                 Assert.Equal(won > lost ? "1" : "0", Regex.Match(game.ServerLog, "\"action\":\"end_tutorial_pvp_match\",\"params\":\\{.*?\"match_res\":\"(\\d)\"").Groups[1].Value);
                 game.Click("resultNextButton");
                 WaitUntil(game, screen => screen.Contains("MainMenuDialog(Clone)/battleButton") && !screen.Contains("BattleDialog"), 60f);
+
+                // The great-weapon tab's battle against the AI deals the great weapon's cards.
+                game.Click("MainMenuDialog(Clone)/presetTypeTogglesPanel/gwPresetToggle");
+                game.Run(1f);
+                game.Click("battleButton");
+                game.WaitFor(Cards + "[1]", 60f);
+                Assert.All(UnityEngine.Object.FindObjectOfType<BattleDialog>().PlayerCardPanel.GetCardHolders().Where(h => h.PlayerBattleCard != null),
+                    h => Assert.StartsWith("gw-", h.PlayerBattleCard.GameDataID));
             }
         }
 
@@ -249,14 +268,22 @@ namespace Hope.Tests
         public void TwoPlayersWithFullDecksFightRankedPvPRoundByRoundUntilTheResultAndRewards()
         {
             string folder = Path.Combine(Path.GetTempPath(), "hope-battle-" + Guid.NewGuid().ToString("N"));
-            using (GameSession game = new GameSession(ServerData(folder, 9)))
+            // All the template's cards and the sword and shield's last two: a full deck of each weapon, and a spare card.
+            string data = ServerData(folder, 15, changeTemplate: template => ((JArray)template["cards"]).Add(new[] { "ss-07", "ss-08" }.Select(code =>
+                new JObject { ["amount"] = 1, ["card_code"] = code, ["level"] = 1, ["player_id"] = "", ["is_new"] = 0 })));
+            using (GameSession game = new GameSession(data))
             using (SecondPlayer opponent = new SecondPlayer(Path.Combine(folder, "second")))
             {
-                // B1: both are matched into one room and see each other's name; each one's battle is built from its active
-                // preset alone (no card outside the deck, no spare helmet or other weapon).
-                MatchBoth(game, opponent);
+                // B1: both pick the sword and shield on the menu, are matched into one room and see each other's name; each
+                // one's battle is built from the preset picked alone (its weapon and deck, no spare card, helmet or weapon).
+                MatchBoth(game, opponent, "MainMenuDialog(Clone)/presetTypeTogglesPanel/ssPresetToggle");
                 Assert.Equal(2, Regex.Matches(game.ServerLog, "<- \\{\"action\":\"START_MATCH\"").Count);
-                Assert.DoesNotMatch("ls-09|ar-helmet-02|wp-ss-01|wp-gw-01", game.ServerLog.Split('\n').First(line => line.Contains("<- {\"action\":\"START_MATCH\"")));
+                Assert.DoesNotMatch("ls-09|ar-helmet-02|wp-gw-01", game.ServerLog.Split('\n').First(line => line.Contains("<- {\"action\":\"START_MATCH\"")));
+                foreach (PlayerBattleData side in new[] { MainGameplayManager.Instance.BattleDataManager.LocalBattleData, MainGameplayManager.Instance.BattleDataManager.RemoteBattleData })
+                {
+                    Assert.Equal("wp-ss-01", side.Equipments.GetEquipmentBySlot(EquipmentSlotType.Weapon).GameDataID);
+                    Assert.Equal(Enumerable.Range(1, 8).Select(i => "ss-0" + i), side.Cards.Select(card => card.GameDataID).OrderBy(id => id));
+                }
                 string screen = UiConsole.Show();
                 string other = opponent.Show(game);
                 Assert.Equal(Text(screen, PlayerName), Text(other, OpponentName));
@@ -284,7 +311,7 @@ namespace Hope.Tests
                 for (int turn = 0; !screen.Contains("BattleResultDialog(Clone)/resultNextButton"); turn++)
                 {
                     Assert.True(DateTime.UtcNow < end, "The match did not end. Screen:\n" + screen);
-                    string block = roundResult ? null : HandSlot("ls-03");
+                    string block = roundResult ? null : HandSlot("ss-03");
                     if (block != null && UiConsole.Show().Contains(block + "  button\n"))
                     {
                         game.Click(block);

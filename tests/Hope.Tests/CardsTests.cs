@@ -51,7 +51,10 @@ namespace Hope.Tests
         [Fact]
         public void TheInventoryShowsTheActivePresetsGearDeckAndStatsAndClosesBackToTheMenu()
         {
-            using (GameSession game = AtMainMenu())
+            // A player who holds no sword-and-shield card.
+            string folder = Path.Combine(Path.GetTempPath(), "hope-cards-" + Guid.NewGuid().ToString("N"));
+            using (GameSession game = AtMainMenu(GameSession.ServerData(folder, (gameData, template) =>
+                template["cards"] = new JArray(template["cards"].Where(card => !((string)card["card_code"]).StartsWith("ss-"))))))
             {
                 game.Click("inventoryButton");
                 string screen = game.WaitFor(Inventory + "/staminaAverageText  text");
@@ -67,8 +70,8 @@ namespace Hope.Tests
                 // The deck's, gear's and perks' templates are prefabs of their own: no blank copy shows.
                 Assert.DoesNotMatch(@"/\w*[Pp]refab[/\s]", screen);
 
-                // The empty Great Weapon deck's slots show no card's level, copies or type icon.
-                game.Click(Inventory + "/presetTypeTogglesPanel/gwPresetToggle");
+                // The empty Sword and Shield deck's slots show no card's level, copies or type icon.
+                game.Click(Inventory + "/presetTypeTogglesPanel/ssPresetToggle");
                 screen = game.WaitFor(Inventory + "/presetPanel/cardHolderPrefab(Clone)[1]/emptySlotText");
                 Assert.DoesNotMatch(@"presetPanel/cardHolderPrefab\(Clone\)\[\d\]/\S*(levelText|amountProgressText|cardTypeIcon)", screen);
 
@@ -76,6 +79,7 @@ namespace Hope.Tests
                 game.Run(1f);
                 Assert.DoesNotContain(Inventory, game.WaitFor("MainMenuDialog(Clone)/inventoryButton"));
             }
+            Directory.Delete(folder, true);
         }
 
         private static string Sent(GameSession game, string action)

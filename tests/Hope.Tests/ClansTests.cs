@@ -112,6 +112,9 @@ namespace Hope.Tests
                 leader.CreateClan("Tigers", "INTERNATIONAL", 1);
                 string wolves = other.CreateClan("Wolves", "INTERNATIONAL", 0);
                 game.StartAsGuest();
+                // The player picks the sword and shield on the menu (the client fills and saves its preset).
+                game.Click("MainMenuDialog(Clone)/presetTypeTogglesPanel/ssPresetToggle");
+                game.WaitForServer("<- \\{\"action\":\"upload_preset\"");
                 game.Click("clanButton");
                 string tigers = Row(game.WaitFor("clanName  text \"Tigers\""), "Tigers");
 
@@ -145,6 +148,11 @@ namespace Hope.Tests
                 AssertLogged(game, "\"action\":\"accept_friendly_sparring_request\",\"server_time\"");
                 JObject start = other.Event("START_MATCH");
                 string room = (string)start["room_id"];
+                // The accepting player's side is built from the sword and shield it picked, the one its request carried.
+                JToken mine = start["data"][(string)start["opponent_id"]];
+                Assert.Equal(4, (int)mine["user"]["active_preset"]);
+                Assert.Contains(mine["equipment"], e => (string)e["game_data_id"] == "wp-ss-01");
+                Assert.All(mine["cards"], c => Assert.StartsWith("ss-", (string)c["card_code"]));
                 // The battle flow joins the match's room on the relay (the raw clanmate never does, so it waits there).
                 AssertLogged(game, "\"op\":\"joined\",\"room\":\"" + room + "\"");
                 Assert.Equal(2, Regex.Matches(game.ServerLog, "<- \\{\"action\":\"START_MATCH\"").Count);
@@ -395,13 +403,16 @@ namespace Hope.Tests
 
                 // K12: the legendary card, one of which a clanmate may give.
                 game.Click("donationToggle");
+                // Before a request the own row shows no request's parts, and the list no row template.
+                string before = game.WaitFor("requestAvailablePanel/donationRequestButton  button");
+                Assert.DoesNotContain("mainButton", before);
                 game.Click("donationRequestButton");
                 string card = "DonationRequestCardSelectionDialog(Clone)/cardRenderController/scrollRect/Whirlwind (Long Sword)";
                 game.WaitFor(card + "  button");
                 game.Click(card);
                 game.WaitFor("cardNameText  text \"<color=\\\"#eae297\\\">Legendary</color>\"");
                 game.Click("DonationRequestCardConfirmationDialog(Clone)/okButton");
-                string mine = "playerDonationRequestElement/cardReceivedAmountText  text \"Received: ";
+                string mine = "playerDonationRequestElement/requestInProgressPanel/cardReceivedAmountText  text \"Received: ";
                 Assert.DoesNotContain("You can ask your clan", game.WaitFor(mine + "0/1\""));
                 WaitForGone(game, "DonationRequestCardSelectionDialog(Clone)");
                 AssertLogged(game, "\"action\":\"request_card_donation\"");
@@ -413,11 +424,13 @@ namespace Hope.Tests
                 Assert.NotNull(mate.Reply("send_card_donation", (JObject)donation.DeepClone())["error"]);
 
                 // K14: the claim dialog names the donor; the card is in the collection after.
-                game.WaitFor("playerDonationRequestElement/mainButton/buttonText  text \"Claim\"");
-                game.Click("playerDonationRequestElement/mainButton");
-                game.WaitFor("donorElementRenderController/scrollRect/Newcomer " + mate.PlayerId + "/donateAmountText  text \"1\"");
+                game.WaitFor("playerDonationRequestElement/requestInProgressPanel/mainButton/buttonText  text \"Claim\"");
+                game.Click("playerDonationRequestElement/requestInProgressPanel/mainButton");
+                Assert.DoesNotContain("cardDonorElementPrefab", game.WaitFor("donorElementRenderController/scrollRect/Newcomer " + mate.PlayerId + "/donateAmountText  text \"1\""));
                 game.Click("DonationClaimDialog(Clone)/okButton");
-                game.WaitFor("waitingInfoText  text \"<color=#78BECD>Next request available in</color>\"");
+                string claimed = game.WaitFor("waitingInfoText  text \"<color=#78BECD>Next request available in</color>\"");
+                Assert.DoesNotContain("\"Claim\"", claimed);
+                Assert.DoesNotContain("Received: ", claimed);
                 AssertLogged(game, "\"received_card\":{\"amount\":2,\"card_code\":\"ls-08\"");
                 Assert.NotNull(mate.Reply("request_card_donation", new JObject { ["player_id"] = me, ["clan_id"] = clanId, ["card_code"] = "ls-01" })["error"]);
 

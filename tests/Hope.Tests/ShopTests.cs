@@ -62,6 +62,8 @@ namespace Hope.Tests
                 game.Click("LootBoxRewardDialog(Clone)/doneButton");
                 game.Click("lootBoxButton");
                 Assert.DoesNotContain("/infoButton", game.WaitFor("LootBoxDialog(Clone)/emptyInventoryPanel/inventoryEmptyText  text \"You have no loot boxes. Win battles or <color=#000000>buy more</color>.\""));
+                game.Click("LootBoxDialog(Clone)/emptyInventoryPanel/buyMoreButton");
+                game.WaitFor("ShopDialog(Clone)/tabPanel/promotionTab  toggle on");
             }
         }
 

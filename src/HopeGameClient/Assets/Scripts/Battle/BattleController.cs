@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using TaltaTix.GameState;
 using TaltaTix.Hope.Enums;
 using TaltaTix.Hope.MainGameplay.Manager;
+using TaltaTix.Hope.PlayerManagement;
 using TaltaTix.Hope.UI.Common;
 using TaltaTix.Utilities;
 using UnityEngine;
@@ -66,13 +67,17 @@ namespace TaltaTix.Hope.Battle
             base.OnDestroy();
         }
 
+        // The server builds a ranked or tournament match from the saved active preset: the weapon chosen on the menu is saved
+        // first, as the profile button does (the server answers the requests in order).
         public void StartBattleFlow()
         {
+            CurrentPlayer.PresetManager.SaveActivePreset(null);
             StartFlow(BattleType.PVP, StateType.Matchmaking);
         }
 
         public void StartTournamentBattleFlow()
         {
+            CurrentPlayer.PresetManager.SaveActivePreset(null);
             StartFlow(BattleType.TournamentPVP, StateType.Matchmaking);
         }
 
