@@ -256,12 +256,13 @@ namespace Hope.Start
             [typeof(EquipmentDialog)] = EquipmentTabs,
             // The success panel's buttons are in its container, shown only on a success.
             [typeof(RedeemCodeResponseDialog)] = dialog => Nest(dialog, "redeemSuccessContainer", "goToInboxButton", "successOkayButton"),
-            // The empty inventory's text and its buy-more button (opening the shop) sit in the panel shown only with no loot box, the box's texts
-            // and info button in the one shown with a box.
+            // The empty inventory's text and its buy-more button (opening the shop, with its label) sit in the panel shown only with no loot box,
+            // the box's texts and info button in the one shown with a box.
             [typeof(LootBoxDialog)] = dialog =>
             {
                 Nest(dialog, "emptyInventoryPanel", "inventoryEmptyText");
                 Link(dialog, "buyMoreButton", Child(TransformOf(Field(dialog, "emptyInventoryPanel")), typeof(BuyMoreButton), "buyMoreButton"));
+                Nest(dialog, "buyMoreButton", "buyMoreText");
                 Nest(dialog, "inventoryPanel", "boxName", "boxDetail", "currentSelectIndex", "infoButton");
             },
             // A daily offer's sold-out text sits in the panel shown only for an offer no longer for sale.

@@ -62,6 +62,7 @@ namespace Hope.Tests
                 game.Click("LootBoxRewardDialog(Clone)/doneButton");
                 game.Click("lootBoxButton");
                 Assert.DoesNotContain("/infoButton", game.WaitFor("LootBoxDialog(Clone)/emptyInventoryPanel/inventoryEmptyText  text \"You have no loot boxes. Win battles or <color=#000000>buy more</color>.\""));
+                game.WaitFor("LootBoxDialog(Clone)/emptyInventoryPanel/buyMoreButton/buyMoreText  text \"Buy more\"");
                 game.Click("LootBoxDialog(Clone)/emptyInventoryPanel/buyMoreButton");
                 game.WaitFor("ShopDialog(Clone)/tabPanel/promotionTab  toggle on");
             }
