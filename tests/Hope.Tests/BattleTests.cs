@@ -233,7 +233,9 @@ namespace Hope.Tests
                 game.Click("resultNextButton");
                 WaitUntil(game, screen => screen.Contains("MainMenuDialog(Clone)/battleButton") && !screen.Contains("BattleDialog"), 60f);
 
-                // The great-weapon tab's battle against the AI deals the great weapon's cards.
+                // The great-weapon tab's battle against the AI deals the great weapon's cards (the tab clicked once the menu's
+                // opening transition has ended).
+                game.Run(1f);
                 game.Click("MainMenuDialog(Clone)/presetTypeTogglesPanel/gwPresetToggle");
                 game.Run(1f);
                 game.Click("battleButton");
