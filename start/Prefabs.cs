@@ -235,6 +235,12 @@ namespace Hope.Start
                 Placeholders.SetField(dialog, "poolOption", LongRent());
             },
             [typeof(TournamentDialog)] = TournamentTabs,
+            // The battle result loads the rank-progress dialog by its asset path; its rank info shows once a rise has played.
+            [typeof(RankProgressDialog)] = dialog =>
+            {
+                Engine.RegisterPrefab("AssetBundles/UI/Dialogs/RankProgressDialog", dialog.gameObject);
+                ((GameObject)Field(dialog, "rankInfoPanelHolder")).SetActive(false);
+            },
             [typeof(AchievementsDialog)] = dialog => InView((Component)Field(dialog, "renderController")),
             [typeof(TournamentSummary)] = summary => Tabs(summary, "contentData", "SubTab", "tabName", new (object, Type)[]
             {
@@ -295,6 +301,19 @@ namespace Hope.Start
             // The tournament MVP's avatar stands in front of the scene's background, which its environment shows.
             [typeof(TournamentEndedMVPRenderer)] = renderer =>
                 Placeholders.Fill(((TournamentEndedMVPRenderer)renderer).RenderEnvironment.AddComponent<TournamentEndedMVPResultEnvironment>()),
+            // A rank panel's controller steps to the next rank on the bool named after the step ("1to2", "2to1"), across
+            // a ladder of ten ranks, and each step's clip calls the panel back at its end.
+            [typeof(RankProgressDialogPanelChange)] = panel =>
+            {
+                Animator animator = (Animator)Field(panel, "animator");
+                foreach (int rank in Enumerable.Range(1, 9))
+                {
+                    foreach (string step in new[] { rank + "to" + (rank + 1), (rank + 1) + "to" + rank })
+                    {
+                        animator.gameObject.AddComponent<ClipEndEvent>().Init(animator, step, (MonoBehaviour)panel, nameof(RankProgressDialogPanelChange.AnimationFinished), true);
+                    }
+                }
+            },
             [typeof(RewardItem)] = item =>
             {
                 // The reward item's show-up and convert clips end with events that call the item back.
@@ -1171,27 +1190,34 @@ namespace Hope.Start
     }
 
     // An animation clip's event as the clip asset holds it: when the animator's state ends, the named method of the
-    // receiver is called, as Unity calls an event's function on the animated object.
+    // receiver is called, as Unity calls an event's function on the animated object. Where the controller enters the
+    // state on the bool of its name, setting that bool plays it.
     public class ClipEndEvent : MonoBehaviour
     {
         [SerializeField] private Animator animator;
         [SerializeField] private string state;
         [SerializeField] private MonoBehaviour receiver;
         [SerializeField] private string function;
+        [SerializeField] private bool enteredOnBool;
         private bool fired;
 
-        public void Init(Animator animator, string state, MonoBehaviour receiver, string function)
+        public void Init(Animator animator, string state, MonoBehaviour receiver, string function, bool enteredOnBool = false)
         {
             this.animator = animator;
             this.state = state;
             this.receiver = receiver;
             this.function = function;
+            this.enteredOnBool = enteredOnBool;
         }
 
         private void Update()
         {
             AnimatorStateInfo info = animator.GetCurrentAnimatorStateInfo(0);
-            if (!info.IsName(state))
+            if (enteredOnBool && !info.IsName(state) && animator.GetBool(state))
+            {
+                animator.Play(state, 0, 0f);
+            }
+            else if (!info.IsName(state))
             {
                 fired = false;
             }

@@ -6,6 +6,7 @@ using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
 using Newtonsoft.Json.Linq;
+using TaltaTix.Hope.Battle.Timer;
 using TaltaTix.Hope.MainGameplay;
 using TaltaTix.Hope.MainGameplay.Controller;
 using TaltaTix.Hope.MainGameplay.Extension;
@@ -214,6 +215,18 @@ namespace Hope.Tests
                 Assert.False(support.IsActive);
                 Assert.Equal(FP.Zero, player.StatusEffectController.GetStatsAddition().ATK);
 
+                // The round's clock: the overtime's last HP loss is queued at an earlier update than the one that ends the
+                // overtime, so that the loss is applied before the round is judged.
+                BattleTimerStateMachine timer = new BattleTimerStateMachine();
+                int updates = 0, lastLoss = 0, overtimeEnd = 0;
+                timer.OvertimeReduceHPRatio += ratio => lastLoss = updates;
+                timer.StateChanged += (from, to) => overtimeEnd = from == BattleTimerStateType.Overtime ? updates : overtimeEnd;
+                for (; updates < 100; updates++)
+                {
+                    timer.Update(FP.One);
+                }
+                Assert.True(overtimeEnd > lastLoss);
+
                 game.WaitFor("RoundResultDialog(Clone)/header", 120f);
                 Assert.True(aiCards > 0);
                 Assert.True(playerHits > 0);
@@ -270,9 +283,14 @@ namespace Hope.Tests
         public void TwoPlayersWithFullDecksFightRankedPvPRoundByRoundUntilTheResultAndRewards()
         {
             string folder = Path.Combine(Path.GetTempPath(), "hope-battle-" + Guid.NewGuid().ToString("N"));
-            // All the template's cards and the sword and shield's last two: a full deck of each weapon, and a spare card.
-            string data = ServerData(folder, 15, changeTemplate: template => ((JArray)template["cards"]).Add(new[] { "ss-07", "ss-08" }.Select(code =>
-                new JObject { ["amount"] = 1, ["card_code"] = code, ["level"] = 1, ["player_id"] = "", ["is_new"] = 0 })));
+            // All the template's cards and the sword and shield's last two: a full deck of each weapon, and a spare card; a
+            // rating one win short of the second rank (100).
+            string data = ServerData(folder, 15, changeTemplate: template =>
+            {
+                ((JArray)template["cards"]).Add(new[] { "ss-07", "ss-08" }.Select(code =>
+                    new JObject { ["amount"] = 1, ["card_code"] = code, ["level"] = 1, ["player_id"] = "", ["is_new"] = 0 }));
+                template["user"]["pvp_rating"] = 95;
+            });
             using (GameSession game = new GameSession(data))
             using (SecondPlayer opponent = new SecondPlayer(Path.Combine(folder, "second")))
             {
@@ -355,12 +373,14 @@ namespace Hope.Tests
                 game.Click("resultNextButton");
                 opponent.Type("click resultNextButton");
                 screen = WaitUntil(game, shown => shown.Contains("MainMenuDialog(Clone)/battleButton") && !shown.Contains("BattleDialog"), 60f);
-                // The second player's menu may still be the one under its battle until that closes.
+                // The second player's menu may still be the one under its battle until that closes. The winner's rise to the
+                // second rank shows in the rank-progress dialog, which leads to the menu, where the rank ladder moves to rank 2.
                 string reward = "MainMenuDialog(Clone)/softCurrencyButton/buttonText  text \"1,010\"";
+                string risen = "PVPRankIconItem(Clone)[2]/currentRankGlow";
                 other = opponent.WaitFor(game, "MainMenuDialog(Clone)/softCurrencyButton", 60f);
-                for (DateTime shown = DateTime.UtcNow.AddSeconds(30); !(screen + other).Contains(reward); other = opponent.Show(game), screen = UiConsole.Show())
+                for (DateTime shown = DateTime.UtcNow.AddSeconds(30); !(screen.Contains(reward) && screen.Contains(risen)) && !(other.Contains(reward) && other.Contains(risen)); other = opponent.Show(game), screen = UiConsole.Show())
                 {
-                    Assert.True(DateTime.UtcNow < shown, "No menu shows the reward. Screens:\n" + screen + other);
+                    Assert.True(DateTime.UtcNow < shown, "No menu shows the reward and the new rank. Screens:\n" + screen + other);
                 }
                 // The battle's sounds, camera, replay panel, hit effects and quest icons throw and assert nothing.
                 Assert.DoesNotContain(game.Errors, error => Regex.IsMatch(error,

@@ -142,7 +142,7 @@ namespace Hope.Tests
                 ReachMenu(game);
                 game.Click("rankPanelButton");
                 string screen = game.WaitFor("PVPRankIconItem(Clone)[2]/rankRequired  text \"100\"");
-                Assert.Contains("PVPRankIconItem(Clone)[1]/rankName  text \"rank/1\"", screen);
+                Assert.Contains("PVPRankIconItem(Clone)[1]/rankName  text \"Rank 1\"", screen);
                 Assert.Contains("PVPRankRewardInfoPanel(Clone)/rewardAmount  text \"10\"", screen);
                 // The reward lists start with a full row.
                 Assert.Contains("cardContainer/containerRect/rewardItemRowPrefab(Clone)[1]/PVPRankCardRewardItem(Clone)[4]/prefabPlaceholder/CardHolder(Clone)/staminaText", screen);

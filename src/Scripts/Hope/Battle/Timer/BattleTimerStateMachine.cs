@@ -79,9 +79,10 @@ namespace TaltaTix.Hope.Battle.Timer
                 FP used = CurrentState.Advance(deltaTime);
                 deltaTime -= used;
 
-                if (CurrentState.StateType == BattleTimerStateType.Overtime)
+                // The overtime ends at a later update than its last second's HP loss, once that loss is applied.
+                if (CurrentState.StateType == BattleTimerStateType.Overtime && DrainHP(used) && CurrentState.IsOver)
                 {
-                    DrainHP(used);
+                    break;
                 }
 
                 if (CurrentState.IsOver)
@@ -97,15 +98,19 @@ namespace TaltaTix.Hope.Battle.Timer
             return FP.Ceiling(CurrentState.TimeLeft).AsInt().ToString();
         }
 
-        private void DrainHP(FP deltaTime)
+        // Whether an HP loss was queued.
+        private bool DrainHP(FP deltaTime)
         {
             overtimeSecond += deltaTime;
+            bool drained = false;
 
             while (overtimeSecond >= FP.One)
             {
                 overtimeSecond -= FP.One;
                 OvertimeReduceHPRatio?.Invoke(config.OvertimeHPReductionFP);
+                drained = true;
             }
+            return drained;
         }
 
         private void GoToNextState()
