@@ -312,10 +312,19 @@ namespace Hope.Tests
                 // B3: each one's cards reach the other's simulation, the hits change health, the rounds end.
                 int opponentCards = 0;
                 int playerHits = 0;
-                MainGameplayManager.Instance.EnemyController.CardUseStarted += card => opponentCards++;
+                bool roundResult = false;
+                // In the first round the player keeps its guard (Block) in hand and raises it as the opponent starts an attack:
+                // the hits it blocks are lowered.
+                MainGameplayManager.Instance.EnemyController.CardUseStarted += card =>
+                {
+                    opponentCards++;
+                    string block = roundResult ? null : HandSlot("ss-03");
+                    if (card.GameData.CardType == CardType.Attack && block != null && UiConsole.Show().Contains(block + "  button\n"))
+                    {
+                        UiConsole.Click(block);
+                    }
+                };
                 MainGameplayManager.Instance.MyController.BattleController.HPChanged += transaction => playerHits++;
-                // In the first round the player raises its guard (Block) whenever it can and holds it for two seconds while
-                // the opponent plays: the hits it blocks are lowered.
                 List<BattleHitInfo> blocked = new List<BattleHitInfo>();
                 MainGameplayManager.Instance.MyController.BattleController.TransactionModifyHP += transaction =>
                 {
@@ -324,20 +333,13 @@ namespace Hope.Tests
                         blocked.Add(transaction.HitInfo);
                     }
                 };
-                float guarded = float.MinValue;
                 int lowestStaminaSeenByOpponent = int.MaxValue;
-                bool roundResult = false;
                 DateTime end = DateTime.UtcNow.AddSeconds(400);
                 for (int turn = 0; !screen.Contains("BattleResultDialog(Clone)/resultNextButton"); turn++)
                 {
                     Assert.True(DateTime.UtcNow < end, "The match did not end. Screen:\n" + screen);
-                    string block = roundResult ? null : HandSlot("ss-03");
-                    if (block != null && UiConsole.Show().Contains(block + "  button\n"))
-                    {
-                        game.Click(block);
-                        guarded = UnityEngine.Time.time;
-                    }
-                    else if (UnityEngine.Time.time > guarded + 2)
+                    // In the first round the player plays its other cards only to bring the guard into its hand.
+                    if (roundResult || HandSlot("ss-03") == null)
                     {
                         PlayACard(game);
                     }
