@@ -143,6 +143,10 @@ namespace TaltaTix.UserAuthentication
                 {
                     this.GetUser();
                 }
+                else
+                {
+                    this.OnError(response);
+                }
             });
             
             BackendService.Instance.SendRequest(request);
@@ -155,6 +159,10 @@ namespace TaltaTix.UserAuthentication
                 if (response.IsSuccess)
                 {
                     this.GetUser(socialMediaKey, socialMediaID);
+                }
+                else
+                {
+                    this.OnError(response);
                 }
             });
             
