@@ -23,6 +23,7 @@ namespace TaltaTix.SocialMedia
         private FacebookUser currentUser;
         private Action<bool> onLoggedIn;
         private Action<bool> onShared;
+        private float timeScaleBeforeHide = 1f;
 
         public event Action SetupUserInfoFinished;
         public event Action<FacebookUser[]> FriendInfoReceived;
@@ -216,7 +217,8 @@ namespace TaltaTix.SocialMedia
             Debug.Assert(facebookFriendDataLookup.Count > 0 && facebookFriendDataLookup.ContainsKey(facebookId),
                 "There is something wrong with friend table");
 
-            return facebookFriendDataLookup[facebookId];
+            FacebookUser friend;
+            return facebookFriendDataLookup.TryGetValue(facebookId, out friend) ? friend : null;
         }
 
         #region Reset Properties
@@ -256,7 +258,8 @@ namespace TaltaTix.SocialMedia
         private void OnHideUnity(bool isGameShown)
         {
             var prev = Time.timeScale;
-            Time.timeScale = isGameShown ? prev : 0; // ? Resume : Pause;
+            if (!isGameShown) timeScaleBeforeHide = prev;
+            Time.timeScale = isGameShown ? timeScaleBeforeHide : 0; // ? Resume : Pause;
         }
 
         private void SetCurrentFacebookUserInfo()
