@@ -65,6 +65,7 @@ namespace TaltaTix.Hope.LootBox
                 if (!response.IsSuccess)
                 {
                     HopeDialogHelper.ShowResponseError(response);
+                    callback.Invoke(false, null, -1, null);
                     return;
                 }
 
