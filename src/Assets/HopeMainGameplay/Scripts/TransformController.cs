@@ -76,7 +76,7 @@ namespace TaltaTix.Hope.MainGameplay
 
         private void UpdateWorldSpaceRotation()
         {
-            this.tsTransform.rotation = this.LocalRotation * this.CenterRotation;
+            this.tsTransform.rotation = this.CenterRotation * this.LocalRotation;
         }
 
         private TSVector RotateAround(TSVector position, TSVector centerPoint, TSQuaternion rotation)
