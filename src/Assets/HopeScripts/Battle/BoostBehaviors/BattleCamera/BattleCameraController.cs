@@ -210,7 +210,7 @@ namespace TaltaTix.Hope.Battle
         private void UpdateNormalizedDistance()
         {
             float distance = Mathf.Abs((myTransform.position - opponentTransform.position).z);
-            this.NormalizedDistance = Mathf.Clamp01(distance / (this.Settings.FarthestSettings.Distance - this.Settings.NearestSettings.Distance));
+            this.NormalizedDistance = Mathf.Clamp01((distance - this.Settings.NearestSettings.Distance) / (this.Settings.FarthestSettings.Distance - this.Settings.NearestSettings.Distance));
         }
 
         public void Enable()
