@@ -138,7 +138,7 @@ namespace TaltaTix.UI.CardManagement
 
         private void OnDestroy()
         {
-            this.StopCoroutine(this.waitingAnimTransitionEndRoutine);
+            GlobalCoroutineStarter.Instance.StopCoroutine(this.waitingAnimTransitionEndRoutine);
             this.waitingAnimTransitionEndRoutine = null;
         }
 
