@@ -68,15 +68,19 @@ namespace TaltaTix.Hope.Emote
         {
             Debug.Assert(Inventory.PlayerEmotes.Find(element => element.GameDataID == emoteID) != null,"Emote ID not found in player inventory");
 
-            setActivationEmoteResponse = response;
+            Action<Response> handler = r =>
+            {
+                setActivationEmoteResponse = response;
+                ActivationEmoteResponse(r);
+            };
             ActivationEmoteRequest request;
             if (isActive)
             {
-                request = new ActivateEmoteRequest(emoteID, ActivationEmoteResponse);
+                request = new ActivateEmoteRequest(emoteID, handler);
             }
             else
             {
-                request = new DeactiveEmoteRequest(emoteID, ActivationEmoteResponse);
+                request = new DeactiveEmoteRequest(emoteID, handler);
             }
 
             BackendService.Instance.SendRequest(request);
