@@ -28,6 +28,6 @@ public class MecanimTestController : MonoBehaviour
         yield return new WaitForSeconds(0.3f);
         yield return null;
         AnimatorStateInfo info = modelA.GetAnimatorStateInfo();
-        modelB.SyncAnimation(info.shortNameHash, startTime, info.length, Time.deltaTime);
+        modelB.SyncAnimation(info.shortNameHash, startTime, info.length, Time.time);
     }
 }
