@@ -154,7 +154,7 @@ namespace TaltaTix.AssetBundle
                 var assetbundleNames = cachedAssetbundleNames.Split('/');
                 var cachedBundleNameList = new List<string>();
                 cachedBundleNameList.AddRange(assetbundleNames);
-                if (cachedBundleNameList.Count > manifestBundles.Count)
+                if (cachedBundleNameList.Any(name => !manifestBundles.Contains(name)))
                 {
                     var removeCandidates = cachedBundleNameList.Except(manifestBundles);
                     foreach (var removeBundleName in removeCandidates)
