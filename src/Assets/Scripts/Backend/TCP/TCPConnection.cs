@@ -213,7 +213,14 @@ namespace TaltaTix.Backend.TCP
             while (!this.threadTerminated)
             {
                 this.UpdateRequestQueue();
-                this.ReadStream();
+                try
+                {
+                    this.ReadStream();
+                }
+                catch (Exception e)
+                {
+                    this.RaiseEvent(NetworkEvent.OnStreamError, data: e.ToString());
+                }
                 this.UpdateKeepAlive();
 
                 Thread.Sleep(TCPConnection.ThreadSleepTimeoutMS);
