@@ -74,7 +74,10 @@ namespace TaltaTix.Backend
 
         internal void Enqueue(Request request)
         {
-            this.requestQueue.Enqueue(request);
+            lock (this.requestQueue)
+            {
+                this.requestQueue.Enqueue(request);
+            }
         }
 
         internal void SetConnectionUUID(string uuid)
@@ -94,8 +97,11 @@ namespace TaltaTix.Backend
                         if (fatalErrors.Contains(response.StatusCode))
                         {
                             BackendLogger.Log(this.connection.Type, response.IsSuccess ? Log.LogLevel.Debug : Log.LogLevel.Error, $"{response.ExceptionMessage} {response.Raw}");
-                            if (this.requestQueue.Count > 0)
-                                this.requestQueue.Dequeue();
+                            lock (this.requestQueue)
+                            {
+                                if (this.requestQueue.Count > 0)
+                                    this.requestQueue.Dequeue();
+                            }
                             this.networkEventHandler(this.connection.Type, NetworkEvent.OnFatalError, response);
                         }
                         else
@@ -110,7 +116,12 @@ namespace TaltaTix.Backend
                                 BackendLogger.Log(this.connection.Type, response.IsSuccess ? Log.LogLevel.Debug : Log.LogLevel.Error, response.Raw);
                                 UnityEngine.Debug.AssertFormat(this.requestQueue.Count > 0, "Requests queue is empty: [{0}]: {1}", response.Type, response.Raw);
                                 UnityEngine.Debug.Assert(this.requestQueue.Peek().ValidateResponse(response), "Request validation failed!");
-                                this.requestQueue.Dequeue().OnResponse(response);
+                                Request completedRequest;
+                                lock (this.requestQueue)
+                                {
+                                    completedRequest = this.requestQueue.Dequeue();
+                                }
+                                completedRequest.OnResponse(response);
                                 this.networkEventHandler(this.connection.Type, NetworkEvent.OnMessageReceived, response);
                             }
                         }
@@ -189,7 +200,11 @@ namespace TaltaTix.Backend
                     }
                     break;
                 case NetworkEvent.OnMessageReceived:
-                    Request request = this.requestQueue.Count > 0 ? this.requestQueue.Peek() : null;
+                    Request request;
+                    lock (this.requestQueue)
+                    {
+                        request = this.requestQueue.Count > 0 ? this.requestQueue.Peek() : null;
+                    }
                     Response response = ResponseParser.ParseResponse(this.connection.Type, this.connection.Compression, data, request, this.receivedWelcome, this.serverEventDataTypes);
                     if (response.ActionName == "keep_alive")
                     {
