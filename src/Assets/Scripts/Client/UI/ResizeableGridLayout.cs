@@ -55,7 +55,7 @@ namespace TaltaTix.Hope.UI
             float childrenHeight = gridRow * cellSize.y;
             float freeSpace = rectTransform.rect.height - childrenHeight;
 
-            if (freeSpace > 0)
+            if (freeSpace > 0 && gridRow > 1)
             {
                 float expandHeight = freeSpace / (gridRow - 1);
                 spacing = new Vector2(spacing.x, expandHeight);
