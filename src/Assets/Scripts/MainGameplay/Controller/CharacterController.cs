@@ -203,6 +203,10 @@ namespace TaltaTix.Hope.MainGameplay
             {
                 hitInfo.SetBlockResult(BattleHitInfo.BlockResultType.Blocked);
             }
+            else
+            {
+                hitInfo.SetBlockResult(BattleHitInfo.BlockResultType.NotBlocked);
+            }
 
             FP blockingDamage;
             hitInfo.SetFinalDamage(GetFinalDamage(hitInfo, out blockingDamage));
