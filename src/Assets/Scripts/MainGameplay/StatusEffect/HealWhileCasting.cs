@@ -19,7 +19,7 @@ namespace TaltaTix.Hope.MainGameplay.PlayerStatusEffect
     public override void Init(PlayerController player, PlayerBattleCard card, ConfiguredCardEffect configuredEffect)
     {
       base.Init(player, card, configuredEffect);
-      var increasePercent = FP.One + Player.PerkController.EffectValues.HealEffectivenessIncrease * GetEfficiencyMultiplier();
+      var increasePercent = (FP.One + Player.PerkController.EffectValues.HealEffectivenessIncrease) * GetEfficiencyMultiplier();
       healPercent = Card.SupportParams.HPRegeneration * increasePercent;
     }
 
