@@ -148,7 +148,7 @@ namespace TaltaTix.Hope.NotificationManagement
 
         private IEnumerator DisplayNotification()
         {
-            while (notificationInQueue.Count > 0)
+            while (notificationInQueue.Count > 0 && !hideAllNotifications)
             {
                 isDisplayingNotification = true;
                 BaseInGameNotificationData data = notificationInQueue.Dequeue();
