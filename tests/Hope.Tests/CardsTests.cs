@@ -104,6 +104,8 @@ namespace Hope.Tests
                 game.WaitFor(Inventory + "/staminaAverageText");
                 game.Click(Inventory + "/presetPanel/cardHolderPrefab(Clone)[1]");
                 game.WaitFor("CardInventoryDialog(Clone)/renderController/scrollRect/Whirling Strike (Long Sword)  button");
+                // Once the collection's cards have shown, its sort button shows.
+                game.WaitFor("CardInventoryDialog(Clone)/sortButtonContainer");
                 game.Click("CardInventoryDialog(Clone)/renderController/scrollRect/Whirling Strike (Long Sword)");
                 game.WaitFor("ls-09/cardNameText");
                 game.Click("ls-09/addCardButton");

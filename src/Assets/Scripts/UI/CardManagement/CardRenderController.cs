@@ -63,6 +63,7 @@ namespace TaltaTix.UI.CardManagement
 
         private void Update()
         {
+            FinishedAddingVisibleItems |= pendingDisplayItems.Count == 0 && CurrentIndex > 0;
             if (pendingDisplayItems.Count == 0)
                 return;            
             
