@@ -232,12 +232,12 @@ public class CardDonationTab : BaseClanTab
         }
         else
         {
-            Debug.Assert(clanMemberRequestElementLookup.ContainsKey(clanMember),
-                $"Something is incorrect with request element for clan member: {clanMember.Data.PlayerName}");
-
-            clanMemberRequestElementLookup[clanMember]
-                .UpdateDonationProgress(
-                    clanMember.Data.DonationRequest.GetTotalCardReceivedAmount());
+            if (clanMemberRequestElementLookup.TryGetValue(clanMember, out var clanMemberRequestElement))
+            {
+                clanMemberRequestElement
+                    .UpdateDonationProgress(
+                        clanMember.Data.DonationRequest.GetTotalCardReceivedAmount());
+            }
         }
     }
 
