@@ -49,7 +49,10 @@ namespace TaltaTix.Hope.UI.Clans.Tournament.Overview
         public void Setup(TournamentDataLiveOps data)
         {
             tournamentManager = ClanSystem.Instance.PlayerClan.TournamentManager;
-            SetPlaceholder();
+            if (playerClanBadge == null)
+            {
+                SetPlaceholder();
+            }
 
             tournamentData = data;
             if (tournamentManager.CurrentTournamentInfo != null)
