@@ -243,7 +243,7 @@ namespace TaltaTix.Hope.UI.Inventory
 			presetTypeTogglesPanel.RefreshUI();
 			GoToActivePreset();
 
-			prevPresetType = weaponType;
+			prevPresetType = CurrentPlayer.PresetManager.ActivePreset.WeaponType;
 		}
 
 		void ChangePresetTo(int presetID)
