@@ -44,7 +44,7 @@ namespace TaltaTix.Hope.MainGameplay.PlayerBattleActions
             if (stepbackDuration <= 0) {
                 stepbackDuration = animationDuration;
             }
-            FP stepBackSpeed = stepbackDuration / animationDuration;
+            FP stepBackSpeed = animationDuration / stepbackDuration;
             return stepBackSpeed;
         }
     }
