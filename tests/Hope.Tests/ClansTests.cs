@@ -248,6 +248,10 @@ namespace Hope.Tests
                 game.Run(15f);
                 game.Click("clanButton");
                 game.WaitFor("ClanDialog(Clone)/leaveClanButton");
+                // A member who declines to leave stays in the chat.
+                game.Click("leaveClanButton");
+                game.WaitFor("titleText  text \"Leave clan\"");
+                game.Click("CommonModalDialog(Clone)/noButton");
 
                 using (ChatPeer chat = new ChatPeer(Port(game, "chat"), leader.PlayerId, clanId))
                 {

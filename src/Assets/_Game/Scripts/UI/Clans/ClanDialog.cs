@@ -227,6 +227,10 @@ namespace TaltaTix.Hope.UI.Clans
                     clan.Chat.RegisterChatListener(this, chatEvents);
                     clan.FriendlyMatch.FriendlyMatchCreated += OnFriendlyMatchCreated;
                     clan.FriendlyMatch.SetPlayedFriendlyMatch(false);
+                    leaveClanButton.ButtonClicked -= OnLeaveClanButtonClicked;
+                    leaveClanButton.ButtonClicked += OnLeaveClanButtonClicked;
+                    editClanButton.ButtonClicked -= OnEditClanButtonClicked;
+                    editClanButton.ButtonClicked += OnEditClanButtonClicked;
                         
                     friendlyMatchPanel.Init(clan);
                     tabController.Init(this, clan, isClanMember);
@@ -400,11 +404,6 @@ namespace TaltaTix.Hope.UI.Clans
                                 HopeDialogHelper.ShowResponseError(response);
                             }
                         });
-                    }
-                    else if (isClanMember)
-                    {
-                        clan.Chat.UnregisterChatListener(this);
-                        clan.FriendlyMatch.FriendlyMatchCreated -= OnFriendlyMatchCreated;
                     }
                 });
         }
