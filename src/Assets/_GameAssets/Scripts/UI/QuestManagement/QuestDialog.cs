@@ -135,6 +135,10 @@ namespace TaltaTix.Hope.UI.QuestManagement
         private void DisplayQuestElements()
         {
             calculatedDelayToDisplayEachQuestElement = 0;
+            if (displayCoroutine != null)
+            {
+                StopCoroutine(displayCoroutine);
+            }
             displayCoroutine = StartCoroutine(DisplayQuestElementsRoutine());
         }
 
@@ -256,6 +260,7 @@ namespace TaltaTix.Hope.UI.QuestManagement
             {
                 StopCoroutine(displayCoroutine);
                 displayCoroutine = null;
+                shouldReinitialize = true;
             }
         }
     }
