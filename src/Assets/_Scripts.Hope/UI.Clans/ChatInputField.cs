@@ -80,6 +80,7 @@ namespace TaltaTix.Hope.UI.Clans
                 this.isInputFinished = false;
                 if (this.isSubmited)
                 {
+                    this.isSubmited = false;
                     Submited?.Invoke(this.text);
                 }
             }
