@@ -212,7 +212,7 @@ namespace TaltaTix.Hope.Clans
             Debug.Assert(serverEvent.ModelData != null, "Matchmaking Data cannot be null for FriendlyBattle");
             FriendlyMatchData = serverEvent.ModelData as MatchmakingData;
             BattleController.Instance.StartFriendlyMatchFlow();
-            ResetPendingRequest();
+            CleanUp();
             SetPlayedFriendlyMatch(true);
 
             if (LoadingOverlay.IsShowing == false)
