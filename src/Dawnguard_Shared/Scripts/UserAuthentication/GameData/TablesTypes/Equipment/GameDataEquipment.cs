@@ -108,7 +108,7 @@ namespace TaltaTix.Hope.UserAuthentication
         {
             string tag = "_big";
 
-            var maleAssetSpritePath = malePath + MaleAssetName;
+            var maleAssetSpritePath = malePath + MaleAssetSprite;
             var femaleAssetSpritePath = femalePath + FemaleAssetSprite;
             
             string assetPath;
