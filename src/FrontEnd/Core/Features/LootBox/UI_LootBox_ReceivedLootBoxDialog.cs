@@ -63,6 +63,7 @@ namespace TaltaTix.Hope.UI.LootBox
 		{
 			var gameDataLootbox = TaltaTix.UserAuthentication.GameAuthentication<PlayerData, GameData>.Instance.GameData.GetGameDataLootBoxByID(lootbox.LootBoxGameDataID);
 
+			this.playerLootBoxes = new PlayerLootBox[] { lootbox };
 			this.amountText.text = string.Format("x{0}", amount);
 			this.box = CreateLootBoxItem(lootbox, true);
 			this.lootBoxName.text = gameDataLootbox.LocalizationName.Get();
