@@ -152,6 +152,7 @@ namespace TaltaTix.Hope.UI.Common
 
         public void SetCard(GameDataCard gameDataCard)
         {
+            UnsubscribeEvent();
             PlayerCard = null;
             DataCard = gameDataCard;
 
