@@ -130,7 +130,7 @@ namespace TaltaTix.Hope
 
         private void OnRemoteConfigFetched(bool isSuccess, RemoteConfig config, DownloadRequestResponse response)
         {
-            bool isMaintenance = isSuccess && config.Maintenance != null && config.Maintenance.IsMaintenance;
+            bool isMaintenance = isSuccess && config != null && config.Maintenance != null && config.Maintenance.IsMaintenance;
             if (!isSuccess || config == null || !config.IsValid())
             {
                 if (config != null && !config.IsValid())
@@ -239,6 +239,7 @@ namespace TaltaTix.Hope
 
         private void ShowLogin()
         {
+            titleDialog.Authenticate -= StartAuthentication;
             titleDialog.Authenticate += StartAuthentication;
             titleDialog.ShowLogin();
         }
@@ -403,6 +404,7 @@ namespace TaltaTix.Hope
 
                 new ReplaySceneTransition((int)Enums.GameStateID.BattleReplayPreparation, (int)Enums.GameStateID.BattleIntroduction, "Battle"),
                 new GameSceneTransition((int)Enums.GameStateID.BattleRound,(int)Enums.GameStateID.MainMenu,"MainMenu"),
+                new GameSceneTransition((int)Enums.GameStateID.BattleRoundResult,(int)Enums.GameStateID.MainMenu,"MainMenu"),
             };
 
             Singleton<GameSceneManager>.Instance.Init(gameSceneTransitionList);
