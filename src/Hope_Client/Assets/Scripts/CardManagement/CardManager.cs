@@ -306,7 +306,7 @@ namespace TaltaTix.Hope.CardManagement {
         public void Refresh() {
             var newPresetCards = Inventory.GetPresetCards(CardPresetID);
             var isChanged = Cards == null ||
-                            !(Cards.Intersect(newPresetCards).Count() == Cards.Count);
+                            !Cards.SetEquals(newPresetCards);
 
             if (isChanged) {
                 Cards = newPresetCards;
