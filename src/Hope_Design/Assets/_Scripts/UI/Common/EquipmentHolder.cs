@@ -167,7 +167,7 @@ namespace TaltaTix.Hope.UI.Common
                 style.SetRarity(Rarity.Common, false);
             }
 
-            ShowLockIcon(equipment.IsLocked);
+            ShowLockIcon(equipment != null && equipment.IsLocked);
 
             SetSelected(false);
             UpdateEquipmentPowerAndEnhanceCost();
@@ -213,7 +213,7 @@ namespace TaltaTix.Hope.UI.Common
                 ShowComparision();
             }
 
-            equipmentImage.sprite = gameDataEquipment.GetItemSprite(PlayerManagement.CurrentPlayer.Profile.IsMale(), isLargeIcon);
+            equipmentImage.sprite = gameDataEquipment != null ? gameDataEquipment.GetItemSprite(PlayerManagement.CurrentPlayer.Profile.IsMale(), isLargeIcon) : null;
             levelCaption.text = PlayerEquipment != null ? PlayerEquipment.Level.ToString() : "-";
         }
 
@@ -305,7 +305,7 @@ namespace TaltaTix.Hope.UI.Common
                 gdEquipment = PlayerEquipment.GetGameData<GameDataEquipmentWeapon>();
             }
             Debug.Assert(gdEquipment != null, "Equipment data should not be null");
-            return PlayerManagement.CurrentPlayer.EquipmentManager.Inventory.HasNewEquipmentByWeaponType(gdEquipment.WeaponType);
+            return gdEquipment != null && PlayerManagement.CurrentPlayer.EquipmentManager.Inventory.HasNewEquipmentByWeaponType(gdEquipment.WeaponType);
         }
 
         private bool CurrentEquipmentIsNew()
