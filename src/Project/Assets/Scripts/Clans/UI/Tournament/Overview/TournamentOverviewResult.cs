@@ -70,6 +70,7 @@ namespace TaltaTix.Hope.UI.Clans.Tournament.Overview
                 {
                     // 토너먼트 리더보드 로딩이 지연될 때, 토너먼트 끝나고 정보가 업데이트 됨
                     // 그래서 리더보드가 리로드될때까지 일단 기다리기
+                    tournamentManager.CurrentTournamentInfoChanged -= OnTournamentInfoUpdate;
                     tournamentManager.CurrentTournamentInfoChanged += OnTournamentInfoUpdate;
                 }
             }
@@ -82,6 +83,10 @@ namespace TaltaTix.Hope.UI.Clans.Tournament.Overview
         private void OnTournamentInfoUpdate(ClanTournamentInfo obj)
         {
             tournamentManager.CurrentTournamentInfoChanged -= OnTournamentInfoUpdate;
+            if (this == null)
+            {
+                return;
+            }
             UpdateResultByRegisterStatus();
         }
 
