@@ -23,10 +23,9 @@ namespace TaltaTix.Hope.UI.Common
             if (mainOverlay == null)
             {
                 mainOverlay = this;
+                mainOverlay.gameObject.SetActive(false);
+                loadingCount = 0;
             }
-
-            mainOverlay.gameObject.SetActive(false);
-            loadingCount = 0;
         }
         #endregion
 
@@ -50,6 +49,7 @@ namespace TaltaTix.Hope.UI.Common
             else
             {
                 loaingOverlayHolder = Instantiate(mainOverlay, parent, false);
+                loaingOverlayHolder.gameObject.SetActive(true);
             }
 
             if (transparent)
