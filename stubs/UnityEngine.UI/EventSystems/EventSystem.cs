@@ -45,6 +45,12 @@ namespace UnityEngine.EventSystems
             return PointerOver != null;
         }
 
+        // The console's click is the stand-in's one pointer, whichever mouse or finger id is asked for.
+        public bool IsPointerOverGameObject(int pointerId)
+        {
+            return IsPointerOverGameObject();
+        }
+
         protected override void OnEnable()
         {
             base.OnEnable();

@@ -67,7 +67,7 @@ namespace TaltaTix.Hope.UI.LootBox
         void SetStartTouchPosition(Vector2 startPosition)
         {
             startTouchPosition = startPosition;
-            if (EventSystem.current.IsPointerOverGameObject())
+            if (EventSystem.current.IsPointerOverGameObject(Input.GetTouch(0).fingerId))
             {
                 if (CheckTouchObject())
                 {
