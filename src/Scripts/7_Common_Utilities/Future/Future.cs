@@ -25,13 +25,15 @@ namespace TaltaTix.Utilities {
         public T Value {
             get {
                 if (IsDone == false) {
-                    mre = new ManualResetEvent(false);
+                    var ev = new ManualResetEvent(false);
+                    var current = Interlocked.CompareExchange(ref mre, ev, null);
+                    if (current != null) {
+                        ev.Close();
+                        ev = current;
+                    }
                     Thread.MemoryBarrier();
-                    if (IsDone) {
-                        mre.Close();
-                        mre = null;
-                    } else {
-                        mre.WaitOne();
+                    if (IsDone == false) {
+                        ev.WaitOne();
                     }
                 }
 
