@@ -41,6 +41,7 @@ namespace TaltaTix.Utilities {
                             monoSingleton.Destroy();
                         }
                     } else if (excludedObjectNameList.Contains(transform.name) == false &&
+                               transform.parent == null &&
                                transform.gameObject != restartGameObject) {
 #if UNITY_EDITOR
                         transform.name = "Destroying_On_Restart";
