@@ -14,7 +14,7 @@ namespace TaltaTix.Utilities
         public T Instantiate<T>() where T : Component
         {
             GameObject instance = Instantiate(prefab, transform, false);
-            T component = instance.GetComponent<T>();
+            T component = instance.GetComponentInChildren<T>(true);
             if (component == null)
             {
                 // Without the prefab's asset data the copy is blank: give it the component the prefab holds.
