@@ -52,7 +52,7 @@ namespace TaltaTix.Hope.UI.Shop
             {
                 if (currentIndex == itemPerRow)
                 {
-                    rowGameObject = Object.Instantiate(contentRowPrefab.gameObject, transform);
+                    rowGameObject = Object.Instantiate(contentRowPrefab.gameObject, containerRect.transform);
                     row = rowGameObject.GetComponent<RectTransform>();
                     rowDict[row] = new List<RectTransform>();
                     currentIndex = 0;
@@ -68,7 +68,7 @@ namespace TaltaTix.Hope.UI.Shop
             {
                 if (currentIndex == itemPerRow)
                 {
-                    rowGameObject = Object.Instantiate(contentRowPrefab.gameObject, transform);
+                    rowGameObject = Object.Instantiate(contentRowPrefab.gameObject, containerRect.transform);
                     row = rowGameObject.GetComponent<RectTransform>();
                     rowDict[row] = new List<RectTransform>();
                     currentIndex = 0;
