@@ -64,7 +64,7 @@ namespace TaltaTix.Backend
 		public override string Serialize(Connection connection)
 		{
 #if WASM_BUILD
-			if(Url.EndsWith("/") == false)
+			if(Url != null && Url.EndsWith("/") == false)
 				Url += "/";
 #endif // WASM_BUILD
 
