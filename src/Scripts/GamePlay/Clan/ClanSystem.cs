@@ -227,6 +227,7 @@ namespace TaltaTix.Hope.Clans
                     if (modelData == null)
                     {
                         OnSearchFailed();
+                        callback?.Invoke(new ClanSearchResultData[0]);
                     }
                     else
                     {
@@ -236,6 +237,7 @@ namespace TaltaTix.Hope.Clans
                 else
                 {
                     OnSearchFailed();
+                    callback?.Invoke(new ClanSearchResultData[0]);
                 }
             }));
         }
@@ -307,6 +309,7 @@ namespace TaltaTix.Hope.Clans
                 if (modelData == null)
                 {
                     OnSearchFailed();
+                    callback?.Invoke(new ClanSearchResultData[0]);
                 }
                 else
                 {
@@ -329,6 +332,7 @@ namespace TaltaTix.Hope.Clans
             else
             {
                 OnSearchFailed();
+                callback?.Invoke(new ClanSearchResultData[0]);
             }
         }
 
