@@ -91,6 +91,10 @@ namespace TaltaTix.Hope.UI.Common
             items.RemoveAt(idx);
 
             this.RelocateItems(idx);
+            var count = items.Count;
+            currentRowIndex = count > 0 ? (count - 1) / itemPerRow : 0;
+            currentItemIndex = count - currentRowIndex * itemPerRow;
+            currentRow = groups[currentRowIndex];
         }
 
         public virtual void RemoveGroup(HorizontalLayoutGroup group)
@@ -151,6 +155,11 @@ namespace TaltaTix.Hope.UI.Common
 
             items.Clear();
             currentItemIndex = 0;
+            currentRowIndex = 0;
+            if (groups != null && groups.Count > 0)
+            {
+                currentRow = groups[0];
+            }
         }
 
         protected void CreateNewRow()
