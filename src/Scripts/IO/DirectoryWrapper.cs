@@ -26,7 +26,7 @@ namespace TaltaTix.IO
 
         public static void DeleteDirectory(string path, bool recursive = true)
         {
-            if (IsExist(path))
+            if (Directory.Exists(GetAbsolutePath(path)))
                 Directory.Delete(GetAbsolutePath(path), recursive);
         }
 
