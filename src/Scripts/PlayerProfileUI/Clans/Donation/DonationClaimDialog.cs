@@ -40,6 +40,7 @@ namespace TaltaTix.Hope.UI.Clans.Donation
 
         private bool shouldUpdateTimer;
         private List<PoolObject> donorElements = new List<PoolObject>();
+        private Dictionary<int, PoolObject> donorElementsByIndex = new Dictionary<int, PoolObject>();
         private ClanMember playerClanMember;
         private Clan clan;
         private bool isInitializedLayout;
@@ -80,16 +81,18 @@ namespace TaltaTix.Hope.UI.Clans.Donation
             donorElement.Init(clanMember);
 
             donorElements.Add(donorElement);
+            donorElementsByIndex[index] = donorElement;
             return donorElement.GetComponent<RectTransform>();
         }
 
         public void CleanUpCardDonorElement(int index)
         {
-            PoolObject donorElement = donorElements[index];
+            PoolObject donorElement = donorElementsByIndex[index];
             Debug.Assert(donorElement != null, "DonorElement cannot be null");
 
             MonoSingleton<PoolManager>.Instance.ReturnObject(donorElement);
             donorElements.Remove(donorElement);
+            donorElementsByIndex.Remove(index);
         }
 
         protected override void OnActive()
