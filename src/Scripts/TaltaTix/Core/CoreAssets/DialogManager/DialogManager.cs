@@ -238,11 +238,12 @@ namespace TaltaTix.Dialog
 
         public void CloseAll(BaseDialog bottomDialog = null, Predicate<BaseDialog> predicate = null)
         {
-            var count = this.modalList.Count + this.dialogList.Count;
+            var dialogs = this.modalList.Cast<BaseDialog>().Concat(this.dialogList).ToArray();
+            var count = dialogs.Length;
             var reachEnd = false;
             for (int i = 0; i < count && !reachEnd; i++)
             {
-                BaseDialog dialog = GetTopDialog();
+                BaseDialog dialog = dialogs[i];
                 reachEnd = dialog == bottomDialog;
                 if (predicate == null || predicate(dialog))
                 {
