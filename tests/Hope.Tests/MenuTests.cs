@@ -214,6 +214,35 @@ namespace Hope.Tests
         }
 
         [Fact]
+        public void WithNoActiveNewsTheNewsPageOpensEmptyAndItsActionDoesNothing()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "hope-menu-" + Guid.NewGuid().ToString("N"));
+            string data = GameSession.ServerData(folder, (gameData, template) =>
+            {
+                foreach (JToken news in gameData["news"])
+                {
+                    news["is_active"] = 0;
+                }
+                GameSession.PastEveryTutorial(gameData, template);
+            });
+            using (GameSession game = new GameSession(data))
+            {
+                game.Launch();
+                game.WaitFor("TitleDialog(Clone)/loginGroup");
+                game.Click("startGameButton");
+                game.WaitFor(Container + Menu + "\n");
+                game.Click(Menu + "/newsButton");
+                game.WaitFor("NewsDialog(Clone)/topBarPlaceholder/TopBar(Clone)/backButton");
+                game.Run(1f);
+                Assert.DoesNotContain("failed", game.Click("NewsDialog(Clone)/newsButton"));
+                game.Click("NewsDialog(Clone)/topBarPlaceholder/TopBar(Clone)/backButton");
+                game.WaitGone(Container + "NewsDialog(Clone)\n");
+                game.WaitFor(Container + Menu + "\n");
+            }
+            Directory.Delete(folder, true);
+        }
+
+        [Fact]
         public void TheStoryPagesThroughItsPanelsAndTheCreditsCutsceneCanBeSkipped()
         {
             using (GameSession game = new GameSession())

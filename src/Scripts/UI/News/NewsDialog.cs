@@ -90,7 +90,10 @@ namespace TaltaTix.Hope.UI.News
             }
 
             currentNewsData = null;
-            OnChangeTab(allNews[0].NewsID);
+            if (allNews.Length > 0)
+            {
+                OnChangeTab(allNews[0].NewsID);
+            }
 
             // scroll the list back to top
             var leftPanelContentRootLocalPosition = leftPanelContentRoot.transform.localPosition;
@@ -165,6 +168,10 @@ namespace TaltaTix.Hope.UI.News
 
         private void OnClickNewsButton()
         {
+            if (this.currentNewsData == null)
+            {
+                return;
+            }
             NewsManager.Instance.PerformNewsAction(this.currentNewsData);
         }
 
