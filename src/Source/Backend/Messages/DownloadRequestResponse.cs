@@ -43,7 +43,9 @@ namespace TaltaTix.Backend
                 this.RawBytes = this.GetRawBytes(webResponse);
                 if (encoding == null)
                 {
-                    encoding = Encoding.GetEncoding(webResponse.CharacterSet);
+                    encoding = string.IsNullOrEmpty(webResponse.CharacterSet)
+                        ? Encoding.UTF8
+                        : Encoding.GetEncoding(webResponse.CharacterSet);
                 }
                 this.Raw = encoding.GetString(this.RawBytes);
                 this.IsDownloaded = webResponse.Method != "HEAD";
