@@ -20,6 +20,7 @@ namespace TaltaTix.Hope.Clans
         private readonly Dictionary<ChatEvent.Type, HashSet<IChatMessageListener>> chatListeners;
         private readonly Clan clan;
         private bool connected;
+        private bool destroyed;
 
         public Chat(Clan clan, ChatHistory history)
         {
@@ -81,6 +82,7 @@ namespace TaltaTix.Hope.Clans
 
         public void Destroy()
         {
+            destroyed = true;
             Disconnect();
         }
 
@@ -129,7 +131,8 @@ namespace TaltaTix.Hope.Clans
         {
             Disconnect();
             yield return new WaitForSeconds(reconnectTimeout);
-            Connect();
+            if (!destroyed)
+                Connect();
         }
 
         // Event Handlers
