@@ -467,7 +467,8 @@ namespace TaltaTix.Hope.UserAuthentication
         public static readonly CardEffectType PlayerStatsModifyForNextAttack = new CardEffectType(
             "player_stats_one_attack",
             BattleTargetType.Self,
-            () => { return new Hope.MainGameplay.PlayerStatusEffect.ModifyStatsMultipleAttacksLowHP(); });
+            () => { return new Hope.MainGameplay.PlayerStatusEffect.ModifyStatsSupport(
+                Hope.MainGameplay.PlayerStatusEffect.StatusEffectExpirationTrigger.Attack); });
 
         public static readonly CardEffectType EnemyStatsModifyForDuration = new CardEffectType(
             "enemy_stats_duration",
