@@ -193,7 +193,7 @@ namespace TaltaTix.Hope.Cutscene
         {
             if (pendingDownloads.Count > 0)
             {
-                currentDownload = pendingDownloads.Dequeue();
+                currentDownload = pendingDownloads.Peek();
                 currentDownload.Download(OnFileDownloaded);
             }
             else
@@ -213,6 +213,7 @@ namespace TaltaTix.Hope.Cutscene
 
             if (success)
             {
+                pendingDownloads.Dequeue();
                 finishedDownloadSize += download.DownloadedBytes;
                 cache.SaveFile(download.VideoURL, download.Data, download.Header.LastModified);
                 DownloadNextFile();
