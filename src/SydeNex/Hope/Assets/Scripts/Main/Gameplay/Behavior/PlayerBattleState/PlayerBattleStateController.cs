@@ -336,8 +336,11 @@ namespace TaltaTix.Hope.MainGameplay
 
 				if( PrimaryState != null )
 				{
+					PlayerBattleCard pendingCard = NextCard;
+					NextCard = null;
 					PrimaryState.EndState( false );
 					OnStateEnded( PrimaryState, PlayerBattleStateTypes.None );
+					NextCard = pendingCard;
 				}
 
 				PrimaryState = state;
