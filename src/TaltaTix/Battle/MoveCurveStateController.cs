@@ -180,7 +180,7 @@ namespace TaltaTix.Hope.Battle
                     animEventTime = minAnimEventTime;
                 }
 
-                if (previousCurveTime <= animEventTime && CurrentCurveTime >= animEventTime)
+                if (previousCurveTime < animEventTime && CurrentCurveTime >= animEventTime)
                 {
                     AnimationEvent evt = new AnimationEvent();
                     evt.EventType = AnimationEventType.AnimationEnd;

@@ -104,7 +104,7 @@ namespace TaltaTix.Hope.Battle
 						animationEvent.State = State;
 						onEvent(animationEvent);
 					}
-					else if (curve.MoveCurve != null && time - delta <= curve.MoveCurve.Length && time >= curve.MoveCurve.Length)
+					else if (curve.MoveCurve != null && time - delta < curve.MoveCurve.Length && time >= curve.MoveCurve.Length)
 					{
 						var animationEvent = new AnimationEvent();
 						animationEvent.EventType = AnimationEventType.KnockdownEnd;
