@@ -58,7 +58,7 @@ namespace TaltaTix.Log.UI
         private int idCounter = 0;
         private int minId = 0;
 
-        private ValriVexUIManager instance;
+        private static ValriVexUIManager instance;
 
         private Dictionary<LogLevel, Sprite> spritesLevel;
 
@@ -69,11 +69,13 @@ namespace TaltaTix.Log.UI
         {
             if (instance == null)
             {
+                instance = this;
                 DontDestroyOnLoad(gameObject);
             }
             else
             {
                 Destroy(gameObject);
+                return;
             }
 
             spritesLevel= new Dictionary<LogLevel, Sprite>
@@ -216,7 +218,7 @@ namespace TaltaTix.Log.UI
         {
             lock (syncObject)
             {
-                if (messageQueue.Count > 0)
+                while (messageQueue.Count > 0)
                 {
                     LogMessage lm = messageQueue.Dequeue();
                     OnLogAdded(idCounter, lm.Level, lm.Message);
