@@ -147,6 +147,7 @@ namespace TaltaTix.Hope.UI.AchievementsManagement
                 (isSuccess, claimedAchievement) =>
                 {
                     LoadingOverlay.LoadingFinish();
+                    if (!isSuccess) return;
                     
                     var dialog = MonoSingleton<DialogManager>.Instance.Factory.Create<AchievementRewardDialog>();
                     MonoSingleton<DialogManager>.Instance.ShowDialog(dialog);
