@@ -133,13 +133,14 @@ namespace TaltaTix.Hope.Tutorial
         {
             if (panelInstance != null)
             {
-                UnityEngine.Object.Destroy(panelInstance);
+                UnityEngine.Object.Destroy(panelInstance.gameObject);
                 panelInstance = null;
 
                 foreach (var highlighter in highlighters)
                 {
                     MonoSingleton<PoolManager>.Instance.ReturnObject(highlighter.Value);
                 }
+                highlighters.Clear();
             }
         }
 
