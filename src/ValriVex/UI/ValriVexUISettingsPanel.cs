@@ -60,6 +60,7 @@ namespace TaltaTix.Log.UI
 
             /** Level */
             this.levelDropdown.AddOptions(Enum.GetNames(typeof(LogLevel)).ToList());
+            this.levelDropdown.value = this.GetSliderValueFromLogLevel(ValriVex.GetAcceptableLogLevel());
             this.levelDropdown.onValueChanged.AddListener(this.OnLevelDropdownChanged);
         }
 
@@ -146,7 +147,7 @@ namespace TaltaTix.Log.UI
 
         private void OnEmailAddressEndEdit(string address)
         {
-            Regex ex = new Regex("^[_a-z0-9-]+(.[a-z0-9-]+)@[a-z0-9-]+(.[a-z0-9-]+)*(.[a-z]{2,4})$");
+            Regex ex = new Regex("^[_a-z0-9-]+(.[a-z0-9-]+)*@[a-z0-9-]+(.[a-z0-9-]+)*(.[a-z]{2,4})$", RegexOptions.IgnoreCase);
             if (ex.IsMatch(address))
             {
                 ValriVexUISettingsModel.SetMailAddress(address);
