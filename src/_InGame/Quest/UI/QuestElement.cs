@@ -79,6 +79,7 @@ namespace TaltaTix.Hope.UI.QuestManagement
             DisplayRerollButton();
             SetButtonsParameters();
 
+            progressBarController.ProgressBarSetValueFinished -= OnProgressBarSetValueFinished;
             progressBarController.ProgressBarSetValueFinished += OnProgressBarSetValueFinished;
             progressBarController.gameObject.SetActive(shouldSetQuestProgess);
 
@@ -95,6 +96,7 @@ namespace TaltaTix.Hope.UI.QuestManagement
             mainButton.gameObject.SetActive(false);
             DisplayCompleteProgressImage(false);
 
+            progressBarController.ProgressBarSetValueFinished -= OnProgressBarSetValueFinished;
             progressBarController.ProgressBarSetValueFinished += OnProgressBarSetValueFinished;
             SetQuestProgress(Quest.GetData().QuestTypeAmount, oldProgress, (float)oldProgress / (float)Quest.GetData().QuestTypeAmount);
             SetQuestProgressWithAnimationRoutine(Quest.QuestTypeProgress);
