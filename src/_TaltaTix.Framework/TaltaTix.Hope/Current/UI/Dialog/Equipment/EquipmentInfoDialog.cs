@@ -266,11 +266,19 @@ namespace TaltaTix.Hope.UI.Equipment
         private void OnPresetUpdated(EquipmentPreset equipmentPreset)
         {
             RefreshDisplay();
-            UpdateEquipButton();
+            if (!isCommonPreview)
+            {
+                UpdateEquipButton();
+            }
         }
 
         private void OnEquipmentsChanged()
         {
+            if (isCommonPreview)
+            {
+                return;
+            }
+
             PlayerEquipment updatedPlayerEquipment = CurrentPlayer.EquipmentManager.Inventory.GetEquipmentById(equipment.EquipmentDbId);
 
             if (updatedPlayerEquipment != null)
