@@ -108,7 +108,7 @@ namespace TaltaTix.Hope.UI.Common
             private static Data ParseBlock(string input)
             {
                 Data data = new Data();
-                Match matchBlock = Regex.Match(input, parseBlockPattern);
+                Match matchBlock = Regex.Match(input, parseBlockPattern, RegexOptions.Singleline);
                 // means the block information contains the "side" and "npc" part
                 if (!string.IsNullOrEmpty(matchBlock.Value))
                 {
