@@ -141,10 +141,13 @@ namespace TaltaTix.Cache
 
         private void DeleteWithoutMetadataSave(string id)
         {
-            CacheMetadata metadata = cacheDB[id];
+            if (!cacheDB.TryGetValue(id, out CacheMetadata metadata))
+            {
+                return;
+            }
             cacheDB.Remove(id);
 
-            if (metadata.IsFileDataLoaded)
+            if (metadata.IsFileDataLoaded || FileWrapper.IsExist(GetDataPathFromID(id)))
             {
                 FileWrapper.Delete(GetDataPathFromID(id));
             }
