@@ -227,6 +227,12 @@ namespace TaltaTix.Hope.UI.Clans.Tournament
                             DialogManager.Instance.ShowDialog(dialog);
                             dialog.DialogClosed += TryNextDialogQueue;
                         });
+
+                        // no round dialog was shown, so start the queue here
+                        if (rewardResponse.RoundReward == null)
+                        {
+                            dialogQueue.Dequeue()();
+                        }
                     }
                 });
         }
