@@ -35,7 +35,7 @@ namespace TaltaTix.Hope.UI.Clans
     protected override void Awake()
     {
       base.Awake();
-      this.Add((IEnumerable<StringLoopEntry>) new List<StringLoopEntry>()
+      this.Add(new List<StringLoopEntry>()
       {
         new StringLoopEntry{ entryData = this.ClanTypeLocalizationLookup[ClanMemberTab.ClanMemberDisplayTypes.Overall], entryCallback = new Action(this.OnSelectTypeOverall) },
         new StringLoopEntry{ entryData = this.ClanTypeLocalizationLookup[ClanMemberTab.ClanMemberDisplayTypes.Tournament], entryCallback = new Action(this.OnSelectTypeTournament) }

@@ -44,7 +44,7 @@ namespace TaltaTix.Hope.UI.Clans
 
     public void Init(Clan clan, ClanDialogTabController tabController)
     {
-      MonoSingleton<PoolManager>.Instance.CreatePoolIfNotExists("clan_member_item", (PoolObject) this.itemPrefab, this.poolOption);
+      MonoSingleton<PoolManager>.Instance.CreatePoolIfNotExists("clan_member_item", this.itemPrefab, this.poolOption);
       this.clan = clan;
       clan.ClanDataUpdated += new Action(this.OnClanDataUpdated);
       clan.MembersUpdated += new Action(this.OnClanDataUpdated);
@@ -75,12 +75,12 @@ namespace TaltaTix.Hope.UI.Clans
     {
       if (this.clanMembers.Count != clan.Members.Count)
       {
-        this.clanMembers = clan.Members.OrderBy<ClanMember, Role>((Func<ClanMember, Role>) (o => o.Role)).ThenByDescending<ClanMember, long>((Func<ClanMember, long>) (o => o.Data.PvpRating)).ThenBy<ClanMember, DateTime>((Func<ClanMember, DateTime>) (o => o.Data.JoinTimestamp)).ToList<ClanMember>();
+        this.clanMembers = clan.Members.OrderBy<ClanMember, Role>(o => o.Role).ThenByDescending<ClanMember, long>(o => o.Data.PvpRating).ThenBy<ClanMember, DateTime>(o => o.Data.JoinTimestamp).ToList<ClanMember>();
         this.BuildContentPanel();
       }
       else
       {
-        this.clanMembers = clan.Members.OrderBy<ClanMember, Role>((Func<ClanMember, Role>) (o => o.Role)).ThenByDescending<ClanMember, long>((Func<ClanMember, long>) (o => o.Data.PvpRating)).ThenBy<ClanMember, DateTime>((Func<ClanMember, DateTime>) (o => o.Data.JoinTimestamp)).ToList<ClanMember>();
+        this.clanMembers = clan.Members.OrderBy<ClanMember, Role>(o => o.Role).ThenByDescending<ClanMember, long>(o => o.Data.PvpRating).ThenBy<ClanMember, DateTime>(o => o.Data.JoinTimestamp).ToList<ClanMember>();
         this.renderController.Refresh();
       }
       this.SetOnLineCountText(clan.GetOnlinePlayersCount());
@@ -92,14 +92,14 @@ namespace TaltaTix.Hope.UI.Clans
       ClanMemberUIElement renderedObject = MonoSingleton<PoolManager>.Instance.RentObject("clan_member_item", this.content) as ClanMemberUIElement;
       renderedObject.Init(this.clan, this.viewer, member, this.displayTypeButton.CurrentDisplayType);
       this.clanMemberUIElements.Add(renderedObject);
-      return ((Component) renderedObject).GetComponent<RectTransform>();
+      return renderedObject.GetComponent<RectTransform>();
     }
 
     public void RemoveItem(RectTransform item)
     {
       if (!MonoSingleton<PoolManager>.HasInstance)
         return;
-      MonoSingleton<PoolManager>.Instance.ReturnObject((PoolObject) ((Component) item).GetComponent<ClanMemberUIElement>());
+      MonoSingleton<PoolManager>.Instance.ReturnObject(item.GetComponent<ClanMemberUIElement>());
     }
 
     private bool HasJoinRequest()
@@ -113,7 +113,7 @@ namespace TaltaTix.Hope.UI.Clans
     {
       ClanMemberRequestDialog concreteDialog = MonoSingleton<DialogManager>.Instance.Factory.Create<ClanMemberRequestDialog>();
       concreteDialog.Init(this.clan, new Action(this.UpdateNotification));
-      MonoSingleton<DialogManager>.Instance.ShowDialog((BaseDialog) concreteDialog);
+      MonoSingleton<DialogManager>.Instance.ShowDialog(concreteDialog);
     }
 
     private void UpdateNotification()
@@ -123,13 +123,13 @@ namespace TaltaTix.Hope.UI.Clans
 
     private void SetOnLineCountText(int clanMemberCount)
     {
-      this.onlineClanMemberCountText.text = string.Format("clans/clan-info-dialog/tab/members/online".Get((LocalizationSourceData) null, true), (object) clanMemberCount);
+      this.onlineClanMemberCountText.text = string.Format("clans/clan-info-dialog/tab/members/online".Get((LocalizationSourceData) null, true), clanMemberCount);
     }
 
     private void BuildContentPanel()
     {
       this.renderController.Clear();
-      this.renderController.AddRowInfo(this.contentHeight, this.clanMembers.Count, (object) null);
+      this.renderController.AddRowInfo(this.contentHeight, this.clanMembers.Count, null);
       this.renderController.InitContentSizeAndPosition();
     }
 

@@ -78,7 +78,7 @@ namespace TaltaTix.Hope.UI.Clans
         return;
       if (CurrentPlayer.Profile.PVPRating < this.clan.Data.PvpRatingRequired)
       {
-        HopeDialogHelper.ShowMessage("clans/common/error/failed-to-join-clan".Get((LocalizationSourceData) null, true), "clans/common/error/not-enough-rating-to-join".Get((LocalizationSourceData) null, true), (Action) null);
+        HopeDialogHelper.ShowMessage("clans/common/error/failed-to-join-clan".Get((LocalizationSourceData) null, true), "clans/common/error/not-enough-rating-to-join".Get((LocalizationSourceData) null, true), null);
       }
       else
       {
@@ -96,12 +96,12 @@ namespace TaltaTix.Hope.UI.Clans
             message = "clans/common/join-request-message".Get((LocalizationSourceData) null, true);
             break;
         }
-        HopeDialogHelper.ShowConfirmation(title, message, (Action<bool>) (result =>
+        HopeDialogHelper.ShowConfirmation(title, message, result =>
         {
           if (result)
           {
             LoadingOverlay.ShowLoading(true);
-            this.clan.JoinRequest((Action<JoinClanRequestResult.ResultStatus, string>) ((status, errorMessage) =>
+            this.clan.JoinRequest((status, errorMessage) =>
             {
               switch (status)
               {
@@ -115,27 +115,27 @@ namespace TaltaTix.Hope.UI.Clans
                   LoadingOverlay.LoadingFinish();
                   break;
                 default:
-                  HopeDialogHelper.ShowMessage("clans/common/error/unable-to-join-clan".Get((LocalizationSourceData) null, true), errorMessage, (Action) null);
+                  HopeDialogHelper.ShowMessage("clans/common/error/unable-to-join-clan".Get((LocalizationSourceData) null, true), errorMessage, null);
                   this.DisplayJoinButton();
                   break;
               }
               LoadingOverlay.LoadingFinish();
-            }));
+            });
           }
           else
             this.DisplayJoinButton();
-        }));
+        });
       }
     }
 
     private void OnClickedCancelButton()
     {
-      HopeDialogHelper.ShowConfirmation("clans/clan-info-dialog/cancel-request".Get((LocalizationSourceData) null, true), "clans/clan-info-dialog/cancel-request-message".Get((LocalizationSourceData) null, true), (Action<bool>) (result =>
+      HopeDialogHelper.ShowConfirmation("clans/clan-info-dialog/cancel-request".Get((LocalizationSourceData) null, true), "clans/clan-info-dialog/cancel-request-message".Get((LocalizationSourceData) null, true), result =>
       {
         if (!result)
           return;
         LoadingOverlay.ShowLoading(true);
-        this.clan.CancelJoinRequest((Action<TaltaTix.Backend.Response>) (response =>
+        this.clan.CancelJoinRequest(response =>
         {
           if (response.IsSuccess)
           {
@@ -143,10 +143,10 @@ namespace TaltaTix.Hope.UI.Clans
             this.DisplayJoinButton();
           }
           else
-            HopeDialogHelper.ShowResponseError(response, (Action) null);
+            HopeDialogHelper.ShowResponseError(response, null);
           LoadingOverlay.LoadingFinish();
-        }));
-      }));
+        });
+      });
     }
   }
 }

@@ -23,27 +23,27 @@ namespace TaltaTix.Hope.UI.Clans
       {
         case ChatEvent.Type.Kicked:
           KickEvent kickEvent = (KickEvent) message;
-          str1 = string.Format(StatusMessageItem.LocalizeStatus(message.EventType), (object) kickEvent.KickedName, (object) kickEvent.KickerName);
+          str1 = string.Format(StatusMessageItem.LocalizeStatus(message.EventType), kickEvent.KickedName, kickEvent.KickerName);
           break;
         case ChatEvent.Type.RequestDecline:
           DeclinedEvent declinedEvent = (DeclinedEvent) message;
-          str1 = string.Format(StatusMessageItem.LocalizeStatus(message.EventType), (object) message.OwnerName, (object) declinedEvent.DeclinedName);
+          str1 = string.Format(StatusMessageItem.LocalizeStatus(message.EventType), message.OwnerName, declinedEvent.DeclinedName);
           break;
         case ChatEvent.Type.RequestCancel:
           CancelEvent cancelEvent = (CancelEvent) message;
-          str1 = string.Format(StatusMessageItem.LocalizeStatus(message.EventType), (object) cancelEvent.CancelName);
+          str1 = string.Format(StatusMessageItem.LocalizeStatus(message.EventType), cancelEvent.CancelName);
           break;
         case ChatEvent.Type.Promoted:
           ChangedMemberRoleEvent memberRoleEvent = (ChangedMemberRoleEvent) message;
-          str1 = string.Format(!memberRoleEvent.IsPromotion() ? StatusMessageItem.LocalizeStatus(ChatEvent.Type.Demoted) : StatusMessageItem.LocalizeStatus(ChatEvent.Type.Promoted), (object) memberRoleEvent.ChangedPlayerName, (object) memberRoleEvent.Role);
+          str1 = string.Format(!memberRoleEvent.IsPromotion() ? StatusMessageItem.LocalizeStatus(ChatEvent.Type.Demoted) : StatusMessageItem.LocalizeStatus(ChatEvent.Type.Promoted), memberRoleEvent.ChangedPlayerName, memberRoleEvent.Role);
           break;
         case ChatEvent.Type.DonationReceived:
           DonationReceivedEvent receivedEvent = (DonationReceivedEvent) message;
-          str1 = string.Format(StatusMessageItem.LocalizeStatus(message.EventType), (object) receivedEvent.DonorName, (object) receivedEvent.RequesterName);
+          str1 = string.Format(StatusMessageItem.LocalizeStatus(message.EventType), receivedEvent.DonorName, receivedEvent.RequesterName);
           break;
         case ChatEvent.Type.AcceptJoinRequest:
           AcceptJoinEvent acceptJoinEvent = (AcceptJoinEvent) message;
-          str1 = string.Format(StatusMessageItem.LocalizeStatus(message.EventType), (object) acceptJoinEvent.OwnerName, (object) acceptJoinEvent.NewMemberName);
+          str1 = string.Format(StatusMessageItem.LocalizeStatus(message.EventType), acceptJoinEvent.OwnerName, acceptJoinEvent.NewMemberName);
           break;
         case ChatEvent.Type.Online:
         case ChatEvent.Type.Offline:
@@ -52,14 +52,14 @@ namespace TaltaTix.Hope.UI.Clans
         case ChatEvent.Type.Left:
         case ChatEvent.Type.Edit:
         case ChatEvent.Type.CardClaim:
-          str1 = string.Format(StatusMessageItem.LocalizeStatus(message.EventType), (object) message.OwnerName);
+          str1 = string.Format(StatusMessageItem.LocalizeStatus(message.EventType), message.OwnerName);
           break;
         case ChatEvent.Type.CancelFriendlyMatch:
-          str1 = string.Format(StatusMessageItem.LocalizeStatus(message.EventType), (object) message.OwnerName);
+          str1 = string.Format(StatusMessageItem.LocalizeStatus(message.EventType), message.OwnerName);
           break;
         case ChatEvent.Type.AcceptFriendlyMatch:
           AcceptFriendlySparringEvent friendlySparringEvent = (AcceptFriendlySparringEvent) message;
-          str1 = string.Format(StatusMessageItem.LocalizeStatus(message.EventType), (object) friendlySparringEvent.ChallengerName, (object) friendlySparringEvent.OwnerName);
+          str1 = string.Format(StatusMessageItem.LocalizeStatus(message.EventType), friendlySparringEvent.ChallengerName, friendlySparringEvent.OwnerName);
           break;
         case ChatEvent.Type.FriendlyMatchResult:
           FriendlySparringResultEvent sparringResultEvent = (FriendlySparringResultEvent) message;
@@ -78,7 +78,7 @@ namespace TaltaTix.Hope.UI.Clans
             str3 = sparringResultEvent.GetWinnerName();
             str4 = sparringResultEvent.GetLoserName();
           }
-          str1 = string.Format(StatusMessageItem.LocalizeStatus(message.EventType), (object) str3, (object) str2, (object) str4);
+          str1 = string.Format(StatusMessageItem.LocalizeStatus(message.EventType), str3, str2, str4);
           break;
         case ChatEvent.Type.TournamentRegistered:
           str1 = StatusMessageItem.LocalizeStatus(message.EventType);

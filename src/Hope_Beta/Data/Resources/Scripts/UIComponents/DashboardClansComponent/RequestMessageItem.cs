@@ -43,11 +43,11 @@ namespace TaltaTix.Hope.UI.Clans
       this.facebookName.gameObject.SetActive(false);
       if (!string.IsNullOrEmpty(this.message.Member.FacebookID))
       {
-        ((FacebookPlatform) PlatformManager.Instance.Get(PlatformType.Facebook)).FetchUserNameFromFacebook(this.message.Member.FacebookID, (Action<string>) (fbName => this.facebookName.text = fbName));
+        ((FacebookPlatform) PlatformManager.Instance.Get(PlatformType.Facebook)).FetchUserNameFromFacebook(this.message.Member.FacebookID, fbName => this.facebookName.text = fbName);
         this.facebookName.gameObject.SetActive(true);
       }
       this.levelValue.text = this.message.Member.PlayerLevel.ToString();
-      this.joinMessage.text = string.Format("clans/chat/join-request-message".Get((LocalizationSourceData) null, true), (object) this.message.Member.PlayerName);
+      this.joinMessage.text = string.Format("clans/chat/join-request-message".Get((LocalizationSourceData) null, true), this.message.Member.PlayerName);
       this.timestamp.text = this.FormatTimestamp(this.message.Timestamp);
       this.acceptButton.ButtonClicked += new Action(this.OnAccept);
       this.declineButton.ButtonClicked += new Action(this.OnDecline);
@@ -68,7 +68,7 @@ namespace TaltaTix.Hope.UI.Clans
     {
       PlayerProfileDialog playerProfileDialog = MonoSingleton<TaltaTix.Dialog.DialogManager>.Instance.Factory.Create<PlayerProfileDialog>();
       playerProfileDialog.SetPlayer(this.message.OwnerID);
-      MonoSingleton<TaltaTix.Dialog.DialogManager>.Instance.ShowDialog((TaltaTix.Dialog.BaseDialog) playerProfileDialog);
+      MonoSingleton<TaltaTix.Dialog.DialogManager>.Instance.ShowDialog(playerProfileDialog);
     }
 
     private void OnAccept()
