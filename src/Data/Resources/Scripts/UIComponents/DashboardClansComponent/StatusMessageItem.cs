@@ -18,32 +18,32 @@ namespace TaltaTix.Hope.UI.Clans
 
     public override void SetMessageData(ChatEvent message)
     {
-      string str1 = string.Empty;
+      string statusMessage = string.Empty;
       switch (message.EventType)
       {
         case ChatEvent.Type.Kicked:
           KickEvent kickEvent = (KickEvent) message;
-          str1 = string.Format(StatusMessageItem.LocalizeStatus(message.EventType), kickEvent.KickedName, kickEvent.KickerName);
+          statusMessage = string.Format(StatusMessageItem.LocalizeStatus(message.EventType), kickEvent.KickedName, kickEvent.KickerName);
           break;
         case ChatEvent.Type.RequestDecline:
           DeclinedEvent declinedEvent = (DeclinedEvent) message;
-          str1 = string.Format(StatusMessageItem.LocalizeStatus(message.EventType), message.OwnerName, declinedEvent.DeclinedName);
+          statusMessage = string.Format(StatusMessageItem.LocalizeStatus(message.EventType), message.OwnerName, declinedEvent.DeclinedName);
           break;
         case ChatEvent.Type.RequestCancel:
           CancelEvent cancelEvent = (CancelEvent) message;
-          str1 = string.Format(StatusMessageItem.LocalizeStatus(message.EventType), cancelEvent.CancelName);
+          statusMessage = string.Format(StatusMessageItem.LocalizeStatus(message.EventType), cancelEvent.CancelName);
           break;
         case ChatEvent.Type.Promoted:
           ChangedMemberRoleEvent memberRoleEvent = (ChangedMemberRoleEvent) message;
-          str1 = string.Format(!memberRoleEvent.IsPromotion() ? StatusMessageItem.LocalizeStatus(ChatEvent.Type.Demoted) : StatusMessageItem.LocalizeStatus(ChatEvent.Type.Promoted), memberRoleEvent.ChangedPlayerName, memberRoleEvent.Role);
+          statusMessage = string.Format(!memberRoleEvent.IsPromotion() ? StatusMessageItem.LocalizeStatus(ChatEvent.Type.Demoted) : StatusMessageItem.LocalizeStatus(ChatEvent.Type.Promoted), memberRoleEvent.ChangedPlayerName, memberRoleEvent.Role);
           break;
         case ChatEvent.Type.DonationReceived:
           DonationReceivedEvent receivedEvent = (DonationReceivedEvent) message;
-          str1 = string.Format(StatusMessageItem.LocalizeStatus(message.EventType), receivedEvent.DonorName, receivedEvent.RequesterName);
+          statusMessage = string.Format(StatusMessageItem.LocalizeStatus(message.EventType), receivedEvent.DonorName, receivedEvent.RequesterName);
           break;
         case ChatEvent.Type.AcceptJoinRequest:
           AcceptJoinEvent acceptJoinEvent = (AcceptJoinEvent) message;
-          str1 = string.Format(StatusMessageItem.LocalizeStatus(message.EventType), acceptJoinEvent.OwnerName, acceptJoinEvent.NewMemberName);
+          statusMessage = string.Format(StatusMessageItem.LocalizeStatus(message.EventType), acceptJoinEvent.OwnerName, acceptJoinEvent.NewMemberName);
           break;
         case ChatEvent.Type.Online:
         case ChatEvent.Type.Offline:
@@ -52,42 +52,42 @@ namespace TaltaTix.Hope.UI.Clans
         case ChatEvent.Type.Left:
         case ChatEvent.Type.Edit:
         case ChatEvent.Type.CardClaim:
-          str1 = string.Format(StatusMessageItem.LocalizeStatus(message.EventType), message.OwnerName);
+          statusMessage = string.Format(StatusMessageItem.LocalizeStatus(message.EventType), message.OwnerName);
           break;
         case ChatEvent.Type.CancelFriendlyMatch:
-          str1 = string.Format(StatusMessageItem.LocalizeStatus(message.EventType), message.OwnerName);
+          statusMessage = string.Format(StatusMessageItem.LocalizeStatus(message.EventType), message.OwnerName);
           break;
         case ChatEvent.Type.AcceptFriendlyMatch:
           AcceptFriendlySparringEvent friendlySparringEvent = (AcceptFriendlySparringEvent) message;
-          str1 = string.Format(StatusMessageItem.LocalizeStatus(message.EventType), friendlySparringEvent.ChallengerName, friendlySparringEvent.OwnerName);
+          statusMessage = string.Format(StatusMessageItem.LocalizeStatus(message.EventType), friendlySparringEvent.ChallengerName, friendlySparringEvent.OwnerName);
           break;
         case ChatEvent.Type.FriendlyMatchResult:
           FriendlySparringResultEvent sparringResultEvent = (FriendlySparringResultEvent) message;
-          string str2 = string.Empty;
-          string str3 = string.Empty;
-          string str4 = string.Empty;
+          string resultLabel = string.Empty;
+          string firstPlayerName = string.Empty;
+          string secondPlayerName = string.Empty;
           if (sparringResultEvent.IsMatchDraw())
           {
-            str2 = "battle/result/label-draws".Get((LocalizationSourceData) null, true);
-            str3 = sparringResultEvent.OwnerName;
-            str4 = sparringResultEvent.OpponentName;
+            resultLabel = "battle/result/label-draws".Get((LocalizationSourceData) null, true);
+            firstPlayerName = sparringResultEvent.OwnerName;
+            secondPlayerName = sparringResultEvent.OpponentName;
           }
           else
           {
-            str2 = "battle/result/label-wins".Get((LocalizationSourceData) null, true);
-            str3 = sparringResultEvent.GetWinnerName();
-            str4 = sparringResultEvent.GetLoserName();
+            resultLabel = "battle/result/label-wins".Get((LocalizationSourceData) null, true);
+            firstPlayerName = sparringResultEvent.GetWinnerName();
+            secondPlayerName = sparringResultEvent.GetLoserName();
           }
-          str1 = string.Format(StatusMessageItem.LocalizeStatus(message.EventType), str3, str2, str4);
+          statusMessage = string.Format(StatusMessageItem.LocalizeStatus(message.EventType), firstPlayerName, resultLabel, secondPlayerName);
           break;
         case ChatEvent.Type.TournamentRegistered:
-          str1 = StatusMessageItem.LocalizeStatus(message.EventType);
+          statusMessage = StatusMessageItem.LocalizeStatus(message.EventType);
           break;
         default:
           Debug.Assert(false, "Invalid message type");
           break;
       }
-      this.statusText.text = str1;
+      this.statusText.text = statusMessage;
     }
 
     private static string LocalizeStatus(ChatEvent.Type status)
@@ -98,9 +98,9 @@ namespace TaltaTix.Hope.UI.Clans
         foreach (ChatActivity chatActivity in Singleton<GameAuthentication<PlayerData, GameData>>.Instance.GameData.ChatActivity)
           StatusMessageItem.chatLocalizationMap[chatActivity.Status] = Singleton<LocalizationManager>.Instance.GetLocalizedString(chatActivity.LocalizationKey, (LocalizationSourceData) null, true);
       }
-      string str;
-      if (StatusMessageItem.chatLocalizationMap.TryGetValue(status, out str))
-        return str;
+      string localizedStatus;
+      if (StatusMessageItem.chatLocalizationMap.TryGetValue(status, out localizedStatus))
+        return localizedStatus;
       return status + " undefined";
     }
   }
