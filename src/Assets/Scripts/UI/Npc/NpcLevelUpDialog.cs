@@ -240,7 +240,7 @@ namespace TaltaTix.Hope.UI.Npc
 			long levelCurrentXpRequired = Singleton<HopeAuthentication>.Instance.GameData.GetNpcXpByLevel(levelCurrent);
 			long levelNextXpRequired = Singleton<HopeAuthentication>.Instance.GameData.GetNpcXpByLevel(nextLevel);
 
-			SetLevelUp(levelCurrent > Singleton<HopeAuthentication>.Instance.GameData.GetNpcLevelByXp((long)xpAtStart));
+			SetLevelUp(levelCurrent > Singleton<HopeAuthentication>.Instance.GameData.GetNpcLevelByXp(xpAtStart));
 			SetLevel(levelCurrent);
 
 			// Show max level if the NPC has already maxed its level
@@ -252,7 +252,7 @@ namespace TaltaTix.Hope.UI.Npc
 			else
 			{
 				SetExperienceText(xp, levelNextXpRequired);
-				SetExperienceBar((long)xp, (long)levelCurrentXpRequired, (long)levelNextXpRequired);
+				SetExperienceBar(xp, levelCurrentXpRequired, levelNextXpRequired);
 			}
 		}
 

@@ -114,7 +114,7 @@ namespace TaltaTix.Analytics
             CustomAnalyticsBase customAnalytic;
             if (customAnalytics.TryGetValue(analyticType, out customAnalytic))
             {
-                analyticsReferenceResult = customAnalytic as AnalyticsBase;
+                analyticsReferenceResult = customAnalytic;
             }
             else
             {

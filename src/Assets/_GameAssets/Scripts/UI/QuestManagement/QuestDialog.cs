@@ -195,7 +195,7 @@ namespace TaltaTix.Hope.UI.QuestManagement
                     ++i)
                 {
                     QuestElement questElement =
-                        Instantiate(questElementPrefab, questElementContainer) as QuestElement;
+                        Instantiate(questElementPrefab, questElementContainer);
                     questElementsLookup.Add(i, questElement);
                     questElement.gameObject.SetActive(false);
                 }

@@ -386,7 +386,7 @@ namespace TaltaTix.Dialog
             ModalDialog modal = dialog as ModalDialog;
             if (modalList.Count > 0 && modal != null && modalList.Contains(modal))
             {
-                modalList.Remove(modal as ModalDialog);
+                modalList.Remove(modal);
                 return modal;
             }
             else if (dialogList.Count > 0 && dialogList.Contains(dialog))

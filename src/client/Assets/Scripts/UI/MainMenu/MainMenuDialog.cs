@@ -263,7 +263,7 @@ namespace TaltaTix.Hope.UI.MainMenu
 
         private void InitFPSCollector()
         {
-            fpsCollector = PerformanceStatsCollector<FPSCollector>.Create() as FPSCollector;
+            fpsCollector = PerformanceStatsCollector<FPSCollector>.Create();
             fpsCollector.transform.SetParent(this.transform);
         }
         

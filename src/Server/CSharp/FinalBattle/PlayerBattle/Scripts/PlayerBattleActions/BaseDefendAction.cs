@@ -59,7 +59,7 @@ namespace TaltaTix.Hope.MainGameplay.PlayerBattleActions
 
         protected override void OnStart()
         {
-            defendingDuration = CurrentCard.DefenseParams.DefenseDuration / ((FP)FP.One * 1000);
+            defendingDuration = CurrentCard.DefenseParams.DefenseDuration / (FP.One * 1000);
             defendedTime = 0;
             isGetHitPlaying = false;
             LastHitDone = false;
