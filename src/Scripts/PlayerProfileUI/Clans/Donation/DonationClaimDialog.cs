@@ -39,8 +39,7 @@ namespace TaltaTix.Hope.UI.Clans.Donation
         private float timeToNextUpdate = 0;
 
         private bool shouldUpdateTimer;
-        private List<PoolObject> donorElements = new List<PoolObject>();
-        private Dictionary<int, PoolObject> donorElementsByIndex = new Dictionary<int, PoolObject>();
+        private Dictionary<int, PoolObject> donorElements = new Dictionary<int, PoolObject>();
         private ClanMember playerClanMember;
         private Clan clan;
         private bool isInitializedLayout;
@@ -80,19 +79,17 @@ namespace TaltaTix.Hope.UI.Clans.Donation
             donorElement.name = clanMember.Data.PlayerName;
             donorElement.Init(clanMember);
 
-            donorElements.Add(donorElement);
-            donorElementsByIndex[index] = donorElement;
+            donorElements[index] = donorElement;
             return donorElement.GetComponent<RectTransform>();
         }
 
         public void CleanUpCardDonorElement(int index)
         {
-            PoolObject donorElement = donorElementsByIndex[index];
+            PoolObject donorElement = donorElements[index];
             Debug.Assert(donorElement != null, "DonorElement cannot be null");
 
             MonoSingleton<PoolManager>.Instance.ReturnObject(donorElement);
-            donorElements.Remove(donorElement);
-            donorElementsByIndex.Remove(index);
+            donorElements.Remove(index);
         }
 
         protected override void OnActive()
@@ -177,7 +174,7 @@ namespace TaltaTix.Hope.UI.Clans.Donation
         {
             if (donorElements != null && MonoSingleton<PoolManager>.HasInstance)
             {
-                foreach (PoolObject item in donorElements)
+                foreach (PoolObject item in donorElements.Values)
                 {
                     if (item != null)
                     {
