@@ -356,12 +356,13 @@ namespace Hope.Tests
                 WaitForGone(game, "clan_member_item[2]");
                 AssertLogged(game, "\"action\":\"kick_clan_member\"");
 
+                // The edit dialog shows the clan's required rating (none), and saving keeps it.
                 game.Click("editClanButton");
-                game.WaitFor("ClanEditDialog(Clone)/mainButton");
+                game.WaitFor("ClanEditDialog(Clone)/requiredPVPRatingSwitch/label  text \"Any\"");
                 UiConsole.Type("ClanEditDialog(Clone)/clanDescription", "We fly high");
                 game.Click("ClanEditDialog(Clone)/mainButton");
                 game.WaitFor("ClanDialog(Clone)/clanDescription  text \"We fly high\"");
-                AssertLogged(game, "\"action\":\"edit_clan\"");
+                game.WaitForServer("\"action\":\"edit_clan\",\"params\":.*\"clan_pvp_rating_required\":\"0\"");
                 // The clan chat shows the replies as texts.
                 game.WaitFor("accepted Newcomer " + requester.PlayerId + " into the clan.");
                 game.WaitFor("declined the join request of Newcomer " + refused.PlayerId + ".");

@@ -19,7 +19,7 @@ namespace TaltaTix.Hope.UI.Clans
 
             clanType.Init(false);
             clanType.SetValue(clan.Data.Type);
-            requiredPVPRatingSwitch.SetValue((int)clan.Data.Type);
+            requiredPVPRatingSwitch.SetValue(clan.Data.PvpRatingRequired);
             SetLocationData(GameAuthentication<PlayerData, GameData>.Instance.GameData.GetGameDataCountry(clan.Data.Country));
             SetBadgeData(clan.Data.Badge);
             SetMainButtonText(LocalizationKeyExtension.Get("common/buttons/save"));
