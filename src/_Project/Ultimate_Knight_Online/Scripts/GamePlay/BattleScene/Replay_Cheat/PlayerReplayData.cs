@@ -16,6 +16,7 @@ namespace TaltaTix.Hope.Battle
 
         public PlayerReplayData()
         {
+            networkFrameToInput = new SortedDictionary<int, string>();
         }
 
         public PlayerReplayData(PlayerBattleData player)
