@@ -32,7 +32,8 @@ namespace TaltaTix.UI
             else
             {
                 value = to;
-                AnimationSetValueFinished?.Invoke();
+                // As an animation does, this ends after the call has returned.
+                Invoke(nameof(RaiseAnimationSetValueFinished), 0f);
             }
         }
 
@@ -56,6 +57,11 @@ namespace TaltaTix.UI
             AnimationSetValueFinished?.Invoke();
         }
 
+        private void RaiseAnimationSetValueFinished()
+        {
+            AnimationSetValueFinished?.Invoke();
+        }
+
         private void StopAnimation()
         {
             if (animation != null)
@@ -63,6 +69,7 @@ namespace TaltaTix.UI
                 StopCoroutine(animation);
                 animation = null;
             }
+            CancelInvoke(nameof(RaiseAnimationSetValueFinished));
         }
     }
 }
