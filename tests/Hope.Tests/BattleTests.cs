@@ -114,6 +114,8 @@ namespace Hope.Tests
         private static void MatchBoth(GameSession game, SecondPlayer opponent, string tab = null)
         {
             opponent.Start();
+            // A mistyped wait prints the command list, and the start goes on.
+            opponent.Type("wait l");
             game.Launch();
             game.WaitFor("TitleDialog(Clone)/loginGroup");
             game.Click("startGameButton");
